@@ -1,0 +1,569 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO.Compression;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Timers;
+using System.Windows;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using clipper_library;
+using Newtonsoft.Json;
+using PC.Core.Aps;
+using solraLor.XB.App.Base;
+using solraLor.XB.App.Common;
+using solraLor.XB.App.Common.Models;
+using solraLor.XB.App.Common.Models.Revit;
+using solraLor.XB.App.Extensions;
+using solraLor.XB.App.Model;
+using solraLor.XB.App.Model.IO;
+using solraLor.XB.App.Networking;
+using solraLor.XB.App.UI;
+using solraLor.XB.App.UI.DxfExport;
+using solraLor.XB.App.UI.DxfExport.Properties;
+using solraLor.XB.App.UI.DxfExport.ViewModels;
+using solraLor.XB.App.UI.DxfExport.Views;
+using solraLor.XB.License;
+using solraLor.XB.Utilities;
+using WW.Cad.Base;
+using WW.Cad.Drawing;
+using WW.Cad.IO;
+using WW.Cad.IO.Step;
+using WW.Cad.Model;
+using WW.Cad.Model.Entities;
+using WW.Cad.Model.Objects;
+using WW.Cad.Model.Tables;
+using WW.Drawing;
+using WW.Math;
+using WW.Math.Geometry;
+using XYZ = Autodesk.Revit.DB.XYZ;
+
+namespace solraLor.XB.App.Export
+{
+	public partial class ExportToDwg : BaseCommand
+	{
+		public void AddPolylineCornerHatches(DxfModel dxfModel, List<DxfLwPolyline> polylines)
+		{
+			// Polylines are grouped by layer and width, so corners are only filled between
+			// segments that share both; each hatch gets the group's layer.
+			foreach (var item in from a in polylines
+				group a by new { a.Layer, a.ConstantWidth })
+			{
+				List<Line> list = new List<Line>();
+				foreach (DxfLwPolyline item2 in item)
+				{
+					// Zero-width polylines have no visible thickness and so no gap to fill at
+					// their corners.
+					if (item2.ConstantWidth == 0.0)
+					{
+						continue;
+					}
+					List<XYZ> list2 = new List<XYZ>();
+					foreach (DxfLwPolyline.Vertex vertex in item2.Vertices)
+					{
+						// Only vertices with zero or negative bulge are kept, so a vertex that
+						// starts a positive-bulge arc is dropped and its neighbours are joined as
+						// a straight chord.
+						if (vertex.Bulge <= 0.0)
+						{
+							// Polyline coordinates are in millimetres and Revit works in feet;
+							// 0.0032808398950131233 is 1/304.8, so a vertex at 3048 mm becomes 10
+							// ft here.
+							XYZ point = new XYZ(vertex.X * 0.0032808398950131233, vertex.Y * 0.0032808398950131233, 0.0);
+							list2.Add(point);
+						}
+					}
+					for (int i = 0; i < list2.Count - 1; i++)
+					{
+						XYZ xYZ = list2[i];
+						XYZ xYZ2 = list2[i + 1];
+						// Segments of 0.01 ft or less are skipped because Line.CreateBound rejects
+						// endpoints that are too close together.
+						if (xYZ.DistanceTo(xYZ2) > 0.01)
+						{
+							Line item3 = Line.CreateBound(xYZ, xYZ2);
+							list.Add(item3);
+						}
+					}
+				}
+				list = list.OrderBy((Line o) => getCenter(o)).ToList();
+				double halfWidth = item.Key.ConstantWidth / 2.0;
+				while (list.Count > 0)
+				{
+					Line line = list[0];
+					// Each line is removed before its neighbours are searched, so a pair of
+					// touching lines produces at most one hatch per shared end instead of one from
+					// each side.
+					list.Remove(line);
+					XYZ xYZ3 = line.GetEndPoint(0);
+					XYZ xYZ4 = line.GetEndPoint(1);
+					using (List<Line>.Enumerator enumerator3 = (from a in list
+						where a.Distance(xYZ3) < 0.01
+						select a).ToList().GetEnumerator())
+					{
+						while (enumerator3.MoveNext())
+						{
+							Line other = enumerator3.Current;
+							// Collinear or opposite segments meet without a gap, so only segments
+							// that turn get a hatch.
+							if (!IsParallel(line.Direction, other.Direction, 4))
+							{
+								DxfHatch dxfHatch = CreateCornerHatch(xYZ3, line, other, halfWidth);
+								if (dxfHatch != null)
+								{
+									dxfHatch.Layer = item.Key.Layer;
+									dxfModel.Entities.Add(dxfHatch);
+								}
+							}
+						}
+					}
+					using (List<Line>.Enumerator enumerator4 = (from a in list
+						where a.Distance(xYZ4) < 0.01
+						select a).ToList().GetEnumerator())
+					{
+						while (enumerator4.MoveNext())
+						{
+							Line other = enumerator4.Current;
+							if (!IsParallel(line.Direction, other.Direction, 4))
+							{
+								DxfHatch dxfHatch2 = CreateCornerHatch(xYZ4, line, other, halfWidth);
+								if (dxfHatch2 != null)
+								{
+									dxfHatch2.Layer = item.Key.Layer;
+									dxfModel.Entities.Add(dxfHatch2);
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Builds the quadrilateral that fills the outer notch between two wide segments meeting at
+		/// corner: corner, the offset point on the first edge, where the two offset edges cross,
+		/// and the offset point on the second edge. Returns null when the shape would be
+		/// degenerate.
+		/// </summary>
+		private DxfHatch CreateCornerHatch(XYZ corner, Line line, Line otherLine, double halfWidth)
+		{
+			XYZ center = getCenter(line);
+			XYZ center2 = getCenter(otherLine);
+			// If the corner coincides with either midpoint, or the midpoints coincide, the
+			// directions below cannot be built.
+			if (corner.DistanceTo(center) < 0.01 || corner.DistanceTo(center2) < 0.01 || center.DistanceTo(center2) < 0.01)
+			{
+				return null;
+			}
+			Line firstLine = Line.CreateBound(corner, center);
+			XYZ endPoint = (firstLine = Line.CreateBound(corner, corner.Add(firstLine.Direction * line.Length))).GetEndPoint(1);
+			Line secondLine = Line.CreateBound(corner, center2);
+			XYZ endPoint2 = (secondLine = Line.CreateBound(corner, corner.Add(secondLine.Direction * otherLine.Length))).GetEndPoint(1);
+			// Turns sharper than 72 degrees (2π/5) between the two arms are skipped and get no
+			// hatch.
+			if (firstLine.Direction.AngleTo(secondLine.Direction) < Math.PI * 2.0 / 5.0)
+			{
+				return null;
+			}
+			Line endLine = Line.CreateBound(endPoint, endPoint2);
+			XYZ normal = line.Direction.CrossProduct(XYZ.BasisZ);
+			XYZ normal2 = otherLine.Direction.CrossProduct(XYZ.BasisZ);
+			// The perpendicular is aimed away from the other segment: if a ray from the midpoint
+			// along it crosses the chord joining the two far ends, it points inward and is
+			// flipped. The ray length is the sum of both lengths so it always reaches the chord.
+			Line normalLine = Line.CreateBound(center, center.Add(normal * (line.Length + otherLine.Length)));
+			if (getIntersectPoint(normalLine, endLine) != null)
+			{
+				normal = -normal;
+			}
+			Line normalLine2 = Line.CreateBound(center2, center2.Add(normal2 * (line.Length + otherLine.Length)));
+			if (getIntersectPoint(normalLine2, endLine) != null)
+			{
+				normal2 = -normal2;
+			}
+			// halfWidth is in millimetres, hence the division by 304.8 to offset in feet; a width
+			// of 100 mm gives an offset of about 0.164 ft.
+			XYZ xYZ = corner.Add(normal * halfWidth / 304.8);
+			XYZ xYZ2 = corner.Add(normal2 * halfWidth / 304.8);
+			// Each offset edge runs back along its own segment so the two edges cross behind the
+			// corner.
+			Line edgeLine = Line.CreateBound(xYZ, xYZ.Add(-firstLine.Direction * (line.Length + otherLine.Length)));
+			Line edgeLine2 = Line.CreateBound(xYZ2, xYZ2.Add(-secondLine.Direction * (line.Length + otherLine.Length)));
+			XYZ intersectPoint = getIntersectPoint(edgeLine, edgeLine2);
+			if (intersectPoint == null || xYZ.DistanceTo(intersectPoint) <= 0.01 || xYZ2.DistanceTo(intersectPoint) <= 0.01)
+			{
+				return null;
+			}
+			DxfHatch dxfHatch = new DxfHatch
+			{
+				HatchPatternType = HatchPatternType.Predefined,
+				HatchStyle = HatchStyle.Outermost,
+				PixelSize = 7.0
+			};
+			List<Point2D> points = new List<Point2D> { ToPoint2D(corner), ToPoint2D(xYZ), ToPoint2D(intersectPoint), ToPoint2D(xYZ2) };
+			dxfHatch.BoundaryPaths.Add(new DxfHatch.BoundaryPath
+			{
+				PolylineData = new DxfHatch.BoundaryPath.Polyline(points)
+				{
+					Closed = true
+				},
+				IsExternal = true,
+				Type = BoundaryPathType.External | BoundaryPathType.Polyline | BoundaryPathType.Derived
+			});
+			return dxfHatch;
+		}
+
+		private Point2D ToPoint2D(XYZ point)
+		{
+			// Converts feet back to the drawing's millimetres, the inverse of the scaling used
+			// when the lines were read.
+			return new Point2D(point.X * 304.8, point.Y * 304.8);
+		}
+
+		private XYZ getIntersectPoint(Line line_0, Line line_1)
+		{
+			XYZ result = null;
+			IntersectionResultArray intersectionResults = null;
+			// Only the first intersection is used; null means the lines do not cross.
+			line_1.Intersect(line_0, out intersectionResults);
+			if (intersectionResults != null)
+			{
+				result = intersectionResults[0].XYZPoint;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Two unit directions are parallel when their sum or difference rounds to zero length,
+		/// which covers both same and opposite directions.
+		/// </summary>
+		public static bool IsParallel(XYZ direction, XYZ otherDirection, int digits = 4)
+		{
+			XYZ xYZ = direction + otherDirection;
+			XYZ xYZ2 = direction - otherDirection;
+			double num = Math.Round(xYZ.DistanceTo(new XYZ()), digits);
+			double num2 = Math.Round(xYZ2.DistanceTo(new XYZ()), digits);
+			if (!(num == 0.0) && !(num2 == 0.0))
+			{
+				return false;
+			}
+			return true;
+		}
+
+		public List<DxfLwPolyline> ConvertEllipsesToPolylines(DxfModel dxfModel, List<DxfEllipse> ellipses, double width)
+		{
+			List<DxfLwPolyline> list = new List<DxfLwPolyline>();
+			foreach (DxfEllipse item in ellipses)
+			{
+				double num = 0.0;
+				Point2D point2D = new Point2D(0.0, 0.0);
+				Point2D point2D2 = new Point2D(0.0, 0.0);
+				try
+				{
+					Point3D point3D = item.Center + item.MajorAxisEndPoint * Math.Cos(item.StartParameter) + item.MinorAxisEndPoint * Math.Sin(item.StartParameter);
+					Point3D point3D2 = item.Center + item.MajorAxisEndPoint * Math.Cos(item.EndParameter) + item.MinorAxisEndPoint * Math.Sin(item.EndParameter);
+					point2D = new Point2D(point3D.X, point3D.Y);
+					point2D2 = new Point2D(point3D2.X, point3D2.Y);
+					// The sweep is measured in true angles, not ellipse parameters, so the bulge
+					// matches the angle seen on screen.
+					num = DxfEllipse.ParameterToAngle(item.EndParameter, item.MinorToMajorRatio) - DxfEllipse.ParameterToAngle(item.StartParameter, item.MinorToMajorRatio);
+				}
+				catch
+				{
+					// An ellipse whose points or angles cannot be computed is left in the model
+					// unchanged.
+					continue;
+				}
+				if (num < 0.0)
+				{
+					// A negative sweep means the end wraps past zero; adding 2π gives the
+					// counter-clockwise sweep, e.g. −π/2 becomes 3π/2.
+					num = Math.PI * 2.0 + num;
+				}
+				// The single bulge approximates the ellipse as a circular arc through its two end
+				// points.
+				double bulge = num / Math.PI;
+				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
+				dxfLwPolyline.Vertices.Add(point2D);
+				dxfLwPolyline.Vertices.Add(point2D2);
+				dxfLwPolyline.Vertices[0].Bulge = bulge;
+				dxfLwPolyline.Color = EntityColor.ByLayer;
+				dxfLwPolyline.Layer = item.Layer;
+				dxfLwPolyline.ConstantWidth = width;
+				dxfLwPolyline.LineType = item.LineType;
+				dxfLwPolyline.LineTypeScale = item.LineTypeScale;
+				dxfLwPolyline.LineWeight = item.LineWeight;
+				list.Add(dxfLwPolyline);
+				dxfModel.Entities.Remove(item);
+				dxfModel.Entities.Add(dxfLwPolyline);
+			}
+			return list;
+		}
+
+		public List<DxfLwPolyline> ConvertArcsToPolylines(DxfModel dxfModel, List<DxfArc> arcs, double width)
+		{
+			List<DxfLwPolyline> list = new List<DxfLwPolyline>();
+			foreach (DxfArc item in arcs)
+			{
+				double x = item.Radius * Math.Cos(item.StartAngle);
+				double y = item.Radius * Math.Sin(item.StartAngle);
+				double x2 = item.Radius * Math.Cos(item.EndAngle);
+				double y2 = item.Radius * Math.Sin(item.EndAngle);
+				Point2D point2D = new Point2D(item.Center.X + x, item.Center.Y + y);
+				Point2D point2D2 = new Point2D(item.Center.X + x2, item.Center.Y + y2);
+				double num = item.EndAngle - item.StartAngle;
+				if (num < 0.0)
+				{
+					num = Math.PI * 2.0 + num;
+				}
+				// This bulge is the sweep divided by π, e.g. a quarter arc gives 0.5.
+				double bulge = num / Math.PI;
+				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
+				dxfLwPolyline.Vertices.Add(point2D);
+				dxfLwPolyline.Vertices.Add(point2D2);
+				dxfLwPolyline.Vertices[0].Bulge = bulge;
+				dxfLwPolyline.Color = EntityColor.ByLayer;
+				dxfLwPolyline.Layer = item.Layer;
+				dxfLwPolyline.ConstantWidth = width;
+				dxfLwPolyline.LineType = item.LineType;
+				dxfLwPolyline.LineTypeScale = item.LineTypeScale;
+				dxfLwPolyline.LineWeight = item.LineWeight;
+				list.Add(dxfLwPolyline);
+				dxfModel.Entities.Remove(item);
+				dxfModel.Entities.Add(dxfLwPolyline);
+			}
+			return list;
+		}
+
+		public List<DxfLwPolyline> ConvertLinesToPolylines(DxfModel dxfModel, List<DxfLine> lines, double width)
+		{
+			List<DxfLwPolyline> list = new List<DxfLwPolyline>();
+			foreach (DxfLine line in lines)
+			{
+				if (dxfModel.Entities.Contains(line))
+				{
+					Point3D start = line.Start;
+					Point3D end = line.End;
+					DxfLwPolyline dxfLwPolyline = new DxfLwPolyline(new List<Point2D>
+					{
+						new Point2D(start.X, start.Y),
+						new Point2D(end.X, end.Y)
+					});
+					dxfLwPolyline.Color = EntityColor.ByLayer;
+					dxfLwPolyline.Layer = line.Layer;
+					dxfLwPolyline.ConstantWidth = width;
+					dxfLwPolyline.LineType = line.LineType;
+					dxfLwPolyline.LineTypeScale = line.LineTypeScale;
+					dxfLwPolyline.LineWeight = line.LineWeight;
+					list.Add(dxfLwPolyline);
+					dxfModel.Entities.Remove(line);
+					dxfModel.Entities.Add(dxfLwPolyline);
+				}
+				else
+				{
+					// Lines not found directly in the model are searched for in block definitions
+					// and replaced inside the block.
+					DxfBlock dxfBlock = dxfModel.Blocks.ToList().Find((DxfBlock m) => m.Entities.Contains(line));
+					if (dxfBlock == null)
+					{
+						continue;
+					}
+					DxfInsert dxfInsert = null;
+					try
+					{
+						// First throws when no insert uses the block; that case is caught and the
+						// line is skipped.
+						dxfInsert = dxfModel.Entities.First((DxfEntity m) => m.EntityType == "INSERT" && (m as DxfInsert).Block == dxfBlock) as DxfInsert;
+					}
+					catch
+					{
+					}
+					if (dxfInsert == null)
+					{
+						continue;
+					}
+					double num = 1.0;
+					try
+					{
+						num = dxfInsert.ScaleFactor.X;
+					}
+					catch
+					{
+					}
+					Point3D start2 = line.Start;
+					Point3D end2 = line.End;
+					DxfLwPolyline dxfLwPolyline2 = new DxfLwPolyline(new List<Point2D>
+					{
+						new Point2D(start2.X, start2.Y),
+						new Point2D(end2.X, end2.Y)
+					});
+					dxfLwPolyline2.Color = EntityColor.ByLayer;
+					dxfLwPolyline2.Layer = line.Layer;
+					// Width is divided by the first insert's X scale so the line shows the
+					// requested width after the block is scaled; a scale of 2 halves the stored
+					// width.
+					dxfLwPolyline2.ConstantWidth = width / num;
+					dxfLwPolyline2.LineType = line.LineType;
+					dxfLwPolyline2.LineTypeScale = line.LineTypeScale;
+					dxfLwPolyline2.LineWeight = line.LineWeight;
+					list.Add(dxfLwPolyline2);
+					dxfBlock.Entities.Remove(line);
+					dxfBlock.Entities.Add(dxfLwPolyline2);
+				}
+			}
+			return list;
+		}
+
+		/// <summary>
+		/// Repeats until one full pass changes nothing. Lines with both ends inside a circle are
+		/// deleted, lines crossing a circle twice are split into two pieces outside it, and lines
+		/// crossing once are trimmed at that point.
+		/// </summary>
+		public void CutLinesByCircles(DxfModel tDxfModel, List<DxfEntity> tDxfCircles, List<DxfLine> tDxfLines, List<DxfLine> tDxfDims)
+		{
+			List<DxfLine> list = new List<DxfLine>();
+			List<DxfLine> list2 = new List<DxfLine>();
+			bool flag = false;
+			bool flag2;
+			do
+			{
+				list = new List<DxfLine>();
+				list2 = new List<DxfLine>();
+				flag = false;
+				IEnumerator<DxfEntity> enumerator = tDxfCircles.GetEnumerator();
+				try
+				{
+					while (enumerator.MoveNext())
+					{
+						DxfEntity current = enumerator.Current;
+						Point2D point2D = new Point2D(0.0, 0.0);
+						Circle2D circle = new Circle2D(point2D, 1.0);
+						double num = 0.0;
+						if (current.EntityType == "ARC")
+						{
+							num = (current as DxfArc).Radius;
+							point2D = new Point2D((current as DxfArc).Center.X, (current as DxfArc).Center.Y);
+							circle = new Circle2D(point2D, num);
+						}
+						else
+						{
+							num = (current as DxfCircle).Radius;
+							point2D = new Point2D((current as DxfCircle).Center.X, (current as DxfCircle).Center.Y);
+							circle = new Circle2D(point2D, num);
+						}
+						IEnumerator<DxfLine> enumerator2 = tDxfLines.GetEnumerator();
+						try
+						{
+							while (enumerator2.MoveNext())
+							{
+								DxfLine current2 = enumerator2.Current;
+								// A line counts as inside only when both ends are strictly closer
+								// than the radius to the centre.
+								if (GetDistance(current2.Start, new Point3D(point2D.X, point2D.Y, 0.0)) < num && GetDistance(current2.End, new Point3D(point2D.X, point2D.Y, 0.0)) < num)
+								{
+									list2.Add(current2);
+									continue;
+								}
+								Segment2D segment2D = new Segment2D(new Point2D(current2.Start.X, current2.Start.Y), new Point2D(current2.End.X, current2.End.Y));
+								Point2D[] intersections = circle.GetIntersections(segment2D);
+								if (intersections == null || intersections.Count() < 1)
+								{
+									continue;
+								}
+								if (intersections.Count() == 2)
+								{
+									CloneContext context = new CloneContext(tDxfModel, tDxfModel, ReferenceResolutionType.CloneMissing);
+									Point2D point2D2 = intersections[0];
+									Point2D point2D3 = intersections[1];
+									// The crossing points are ordered by distance from the start,
+									// so the original keeps the near piece and the clone starts
+									// after the far crossing.
+									if (GetDistance(segment2D.Start, point2D3) < GetDistance(segment2D.Start, point2D2))
+									{
+										point2D2 = intersections[1];
+										point2D3 = intersections[0];
+									}
+									DxfLine dxfLine = (DxfLine)(DxfEntity)current2.Clone(context);
+									current2.End = new Point3D(point2D2.X, point2D2.Y, 0.0);
+									dxfLine.Start = new Point3D(point2D3.X, point2D3.Y, 0.0);
+									list.Add(dxfLine);
+									tDxfModel.Entities.Add(dxfLine);
+									// A piece cut from a dimension line is still treated as a
+									// dimension line.
+									if (tDxfDims.Contains(current2))
+									{
+										tDxfDims.Add(dxfLine);
+									}
+								}
+								// A single crossing within 1 unit of either end is ignored, so a
+								// line already trimmed to the circle is not trimmed again, which
+								// stops the loop.
+								if (intersections.Count() == 1 && GetDistance(segment2D.Start, intersections[0]) >= 1.0 && GetDistance(segment2D.End, intersections[0]) >= 1.0)
+								{
+									if (GetDistance(segment2D.Start, intersections[0]) < GetDistance(segment2D.End, intersections[0]))
+									{
+										current2.Start = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
+									}
+									else
+									{
+										current2.End = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
+									}
+									flag = true;
+									// Leaving the inner loop after a trim restarts scanning on the
+									// next circle; the outer loop then makes another pass because
+									// flag is set.
+									break;
+								}
+							}
+						}
+						finally
+						{
+							enumerator2?.Dispose();
+						}
+					}
+				}
+				finally
+				{
+					enumerator?.Dispose();
+				}
+				IEnumerator<DxfLine> enumerator3 = list.GetEnumerator();
+				try
+				{
+					while (enumerator3.MoveNext())
+					{
+						DxfLine current3 = enumerator3.Current;
+						tDxfLines.Add(current3);
+					}
+				}
+				finally
+				{
+					if (enumerator3 != null)
+					{
+						((IDisposable)enumerator3).Dispose();
+					}
+				}
+				IEnumerator<DxfLine> enumerator4 = list2.GetEnumerator();
+				try
+				{
+					while (enumerator4.MoveNext())
+					{
+						DxfLine current4 = enumerator4.Current;
+						tDxfLines.Remove(current4);
+						tDxfModel.Entities.Remove(current4);
+					}
+				}
+				finally
+				{
+					if (enumerator4 != null)
+					{
+						((IDisposable)enumerator4).Dispose();
+					}
+				}
+				flag2 = list.Count > 0 || flag || list2.Count > 0;
+			}
+			while (flag2);
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using System.Windows.Shapes;
+
+namespace solraLor.XB.App.PCB.StairModeling.View {
+   
+    /// <summary>
+    /// Canvas that scales, flips and centres its shapes so the preview fills the available area.
+    /// </summary>
+    public class AutoFitCanvas : Canvas {
+        protected override Size ArrangeOverride(Size arrangeSize) {
+            if(this.InternalChildren.OfType<UIElement>().Any()) {
+                // Extent is the largest shape size, not a union of positions.
+                var maxX = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
+                var maxY = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Height);
+                // Reserves a tenth of the shorter side, e.g. 40 for an 400x600 area.
+                var margin = arrangeSize.Width < arrangeSize.Height ? arrangeSize.Width / 10 : arrangeSize.Height / 10;
+                var realWidth = arrangeSize.Width - margin;
+                var realHeight = arrangeSize.Height - margin;
+                var transform = new TransformGroup();
+                // Either ratio orientation is taken, so the result is at most 1.
+                var xScale = realWidth / maxX < 1.0 ? realWidth / maxX : maxX / realWidth;
+                var yScale = realHeight / maxY < 1.0 ? realHeight / maxY : maxY / realHeight;
+                // The smaller axis factor keeps aspect ratio.
+                var scale = yScale < xScale ? yScale : xScale;
+                transform.Children.Add(new ScaleTransform(scale, scale));
+                // Mirrors Y so model coordinates point up; the following translate adds the scaled
+                // height to compensate.
+                transform.Children.Add(new MatrixTransform(1, 0, 0, -1, 0, 0));
+                transform.Children.Add(new TranslateTransform((arrangeSize.Width - (maxX * scale)) / 2, ((arrangeSize.Height + (maxY * scale))) / 2));
+                this.RenderTransform = transform;
+                foreach(var sh in this.InternalChildren.OfType<Shape>()) {
+                    // Divides by scale so strokes stay one device pixel thick after scaling.
+                    sh.StrokeThickness = 1 / scale;
+                }
+                foreach(var ct in this.InternalChildren.OfType<Control>()) {
+                    var invertTransform = new TransformGroup();
+                    invertTransform.Children.Add(new TranslateTransform((arrangeSize.Width - (maxX * scale)) / 2, ((arrangeSize.Height + (maxY * scale))) / 2));
+                    // Undoes the canvas transform for labels and text boxes so text stays upright
+                    // and unscaled.
+                    invertTransform.Children.Add(transform.Inverse as Transform);
+                    ct.GetChildrenOfType<Label>().RenderTransform = invertTransform;
+                    ct.GetChildrenOfType<TextBox>().RenderTransform = invertTransform;
+                }
+            }
+            return base.ArrangeOverride(arrangeSize);
+        }
+    }
+}
