@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using solraLor.XB.Utilities.Json;
-using solraLor.XB.DB.Model;
 
 namespace solraLor.XB.Utilities.Extension
 {

@@ -1,0 +1,162 @@
+// Stand-in for the Revit host (not Revit): a document that keeps its elements in memory, the
+// element base class and the collector that filters them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB.ExtensibleStorage;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementId : IComparable<ElementId>
+    {
+        public ElementId(int id)
+        {
+            IntegerValue = id;
+        }
+
+        public int IntegerValue { get; }
+
+        public static ElementId InvalidElementId => new ElementId(-1);
+
+        public int CompareTo(ElementId other) => IntegerValue.CompareTo(other.IntegerValue);
+        public override bool Equals(object obj) => obj is ElementId id && id.IntegerValue == IntegerValue;
+        public override int GetHashCode() => IntegerValue;
+        public static bool operator ==(ElementId a, ElementId b) => a?.IntegerValue == b?.IntegerValue;
+        public static bool operator !=(ElementId a, ElementId b) => !(a == b);
+        public override string ToString() => IntegerValue.ToString();
+    }
+
+    public class Reference
+    {
+        public Reference(Element element)
+        {
+            ElementId = element.Id;
+        }
+
+        public ElementId ElementId { get; }
+    }
+
+    public class Element
+    {
+        private readonly Dictionary<Guid, Entity> _entities = new Dictionary<Guid, Entity>();
+
+        public Element(Document document)
+        {
+            Document = document;
+            document?.Add(this);
+        }
+
+        public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
+        public Document Document { get; }
+        public virtual string Name { get; set; } = string.Empty;
+        public Category Category { get; set; }
+        public Location Location { get; set; }
+
+        /// <summary>The element's entity for the schema, or an invalid entity where it has none.</summary>
+        public Entity GetEntity(Schema schema)
+        {
+            if (schema == null)
+                throw new Exceptions.ArgumentException("schema is null");
+            return _entities.TryGetValue(schema.GUID, out Entity entity) ? entity.Copy() : new Entity();
+        }
+
+        public void SetEntity(Entity entity)
+        {
+            if (entity == null || !entity.IsValid())
+                throw new Exceptions.ArgumentException("The entity is not valid.");
+            _entities[entity.Schema.GUID] = entity.Copy();
+        }
+
+        public bool DeleteEntity(Schema schema)
+        {
+            if (schema == null)
+                throw new Exceptions.ArgumentException("schema is null");
+            return _entities.Remove(schema.GUID);
+        }
+
+        public IList<Guid> GetEntitySchemaGuids() => _entities.Keys.ToList();
+    }
+
+    public class Category
+    {
+        public string Name { get; set; }
+        public ElementId Id { get; set; } = ElementId.InvalidElementId;
+    }
+
+    public class Location
+    {
+    }
+
+    public class LocationCurve : Location
+    {
+        public Curve Curve { get; set; }
+    }
+
+    public class LocationPoint : Location
+    {
+        public XYZ Point { get; set; }
+        public double Rotation { get; set; }
+    }
+
+    public class Document
+    {
+        private readonly Dictionary<int, Element> _elements = new Dictionary<int, Element>();
+        private int _nextId = 1;
+
+        public string Title { get; set; } = "Project1";
+        public string PathName { get; set; } = string.Empty;
+        public bool IsFamilyDocument { get; set; }
+        public View ActiveView { get; set; }
+
+        internal void Add(Element element)
+        {
+            element.Id = new ElementId(_nextId++);
+            _elements[element.Id.IntegerValue] = element;
+        }
+
+        internal IEnumerable<Element> Elements => _elements.Values;
+
+        public Element GetElement(ElementId id) =>
+            id != null && _elements.TryGetValue(id.IntegerValue, out Element element) ? element : null;
+
+        public Element GetElement(Reference reference) => GetElement(reference?.ElementId);
+
+        public ICollection<ElementId> Delete(ElementId elementId) =>
+            _elements.Remove(elementId.IntegerValue) ? new List<ElementId> { elementId } : new List<ElementId>();
+    }
+
+    public class View : Element
+    {
+        public View(Document document) : base(document) { }
+
+        public XYZ Origin { get; set; } = XYZ.Zero;
+        public XYZ RightDirection { get; set; } = XYZ.BasisX;
+        public XYZ UpDirection { get; set; } = XYZ.BasisY;
+        public XYZ ViewDirection { get; set; } = XYZ.BasisZ;
+    }
+
+    /// <summary>Filters a document's elements; each call narrows the set.</summary>
+    public class FilteredElementCollector : IEnumerable<Element>
+    {
+        private IEnumerable<Element> _elements;
+
+        public FilteredElementCollector(Document document)
+        {
+            _elements = document.Elements;
+        }
+
+        public FilteredElementCollector OfClass(Type type)
+        {
+            _elements = _elements.Where(type.IsInstanceOfType);
+            return this;
+        }
+
+        public IList<Element> ToElements() => _elements.ToList();
+        public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
+        public Element FirstElement() => _elements.FirstOrDefault();
+
+        public IEnumerator<Element> GetEnumerator() => _elements.ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

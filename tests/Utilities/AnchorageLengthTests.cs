@@ -1,0 +1,33 @@
+using solraLor.XB.DB;
+using solraLor.XB.Utilities.CommonUtils;
+using Xunit;
+
+namespace XB.Tests.Utilities
+{
+    public class AnchorageLengthTests
+    {
+        [Fact]
+        public void LaTakesTheMultiplierByDiameterAndSteelName()
+        {
+            Assert.Equal(35 * 25, AnchorageLengthUtils.GetRebarOfLa("C30", "HRB400", 25));
+            Assert.Equal(39 * 28, AnchorageLengthUtils.GetRebarOfLa("C30", "HRB400", 28));
+            Assert.Equal(30 * 12, AnchorageLengthUtils.GetRebarOfLa("C30", "A", 12));
+        }
+
+        [Fact]
+        public void UnknownGradesGiveZero()
+        {
+            Assert.Equal(0, AnchorageLengthUtils.GetRebarOfLa("C99", "HRB400", 20));
+            Assert.Equal(0, AnchorageLengthUtils.GetRebarOfLab("C30", "Q235", 20));
+        }
+
+        [Fact]
+        public void SeismicLengthsSplitByGrade()
+        {
+            int gradeOne = AnchorageLengthUtils.GetRebarOfLabe(SeismicRating.SeismicGrade1.ToString(), "C30", "HRB400", 20);
+            int gradeThree = AnchorageLengthUtils.GetRebarOfLabe(SeismicRating.SeismicGrade3.ToString(), "C30", "HRB400", 20);
+            Assert.Equal(40 * 20, gradeOne);
+            Assert.Equal(37 * 20, gradeThree);
+        }
+    }
+}
