@@ -5,11 +5,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using solraLor.XB.App.Base;
-using solraLor.XB.Utility;
-using solraLor.XB.Utility.Linq;
-using solraLor.XB.Utility.Revit;
-using solraLor.XB.Utility.Sys;
-using static solraLor.XB.DB.Model.Default;
 namespace solraLor.XB.App.Help
 {
     /// <summary>

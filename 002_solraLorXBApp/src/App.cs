@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using System.Windows.Input;
+using Autodesk.Revit.UI;
+using Autodesk.Windows;
+using solraLor.XB.App.About;
+using solraLor.XB.App.Account;
+using solraLor.XB.App.Base;
+using solraLor.XB.App.Help;
+
+namespace solraLor.XB.App
+{
+    /// <summary>
+    /// 插件入口：注册功能区与更新器
+    /// </summary>
+    public class App : BaseApplication
+    {
+        protected override Result OnStartup(UIControlledApplication application)
+        {
+            RegisterRibbon();
+            return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 每个功能组一个选项卡，每个命令一个按钮
+        /// </summary>
+        private static void RegisterRibbon()
+        {
+            // 选项卡、按钮文字、命令
+            Tuple<string, string, ICommand>[] buttons =
+            {
+                Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
+                Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
+                Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),
+            };
+            var ribbon = new RibbonControl();
+            foreach (var group in new CheckUpdateCommand().functionControl.Split(','))
+            {
+                var source = new RibbonPanelSource { Title = group };
+                foreach (var button in buttons.Where(b => b.Item1 == group))
+                {
+                    source.Items.Add(new RibbonButton { Id = button.Item3.GetType().FullName, Text = button.Item2, ShowText = true, CommandHandler = button.Item3 });
+                }
+                var tab = new RibbonTab { Id = group, Title = group };
+                tab.Panels.Add(new RibbonPanel { Source = source });
+                ribbon.Tabs.Add(tab);
+            }
+            RibbonRegisterUtils.Register(ribbon);
+        }
+
+        protected override Result OnShutdown(UIControlledApplication application) => Result.Succeeded;
+
+        protected override void BeforeStartup(UIControlledApplication application)
+        {
+        }
+
+        protected override void AfterStartup(UIControlledApplication application)
+        {
+        }
+    }
+}
