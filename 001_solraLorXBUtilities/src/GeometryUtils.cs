@@ -8,7 +8,7 @@ using solraLor.XB.Utilities.Extension;
 
 namespace solraLor.XB.Utilities
 {
-    public class GeometryUtils
+    public static class GeometryUtils
     {
         public static List<T> GetFaces<T>(List<Solid> solids) where T : Face
         {
@@ -28,9 +28,17 @@ namespace solraLor.XB.Utilities
         }
 
         /// <summary>
+        /// 获取构件几何中的面
+        /// </summary>
+        public static List<T> GetFaces<T>(this Element element) where T : Face
+        {
+            return GetFaces<T>(element.get_Geometry(new Options()).OfType<Solid>().ToList());
+        }
+
+        /// <summary>
         /// 获取指定方向的面
         /// </summary>
-        public static PlanarFace GetFace(List<PlanarFace> planarFaces, XYZ direction)
+        public static PlanarFace GetFace(this List<PlanarFace> planarFaces, XYZ direction)
         {
             PlanarFace bottomFace = null;
 
@@ -67,7 +75,7 @@ namespace solraLor.XB.Utilities
         /// <summary>
         /// 获取面的边线
         /// </summary>
-        public static List<Curve> GetFaceEdges(PlanarFace planarFace)
+        public static List<Curve> GetFaceEdges(this PlanarFace planarFace)
         {
             var edgeCursers = new List<Curve>();
             foreach (var edgeentPtCollecton in planarFace.EdgeLoops)

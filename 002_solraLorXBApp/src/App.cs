@@ -7,6 +7,7 @@ using solraLor.XB.App.About;
 using solraLor.XB.App.Account;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
 {
@@ -32,6 +33,7 @@ namespace solraLor.XB.App
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),
+                Tuple.Create("工具", "测试", (ICommand)new TestCommand()),
             };
             var ribbon = new RibbonControl();
             foreach (var group in new CheckUpdateCommand().functionControl.Split(','))

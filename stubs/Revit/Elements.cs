@@ -15,6 +15,10 @@ namespace Autodesk.Revit.DB
             IntegerValue = id;
         }
 
+        public ElementId(BuiltInCategory category) : this((int)category) { }
+
+        public ElementId(BuiltInParameter parameter) : this((int)parameter) { }
+
         public int IntegerValue { get; }
 
         public static ElementId InvalidElementId => new ElementId(-1);
@@ -76,6 +80,63 @@ namespace Autodesk.Revit.DB
         }
 
         public IList<Guid> GetEntitySchemaGuids() => _entities.Keys.ToList();
+
+        private readonly Dictionary<string, Parameter> _parameters = new Dictionary<string, Parameter>();
+
+        /// <summary>The parameter of that name, or null where the element has none.</summary>
+        public Parameter LookupParameter(string name) => _parameters.TryGetValue(name, out Parameter p) ? p : null;
+
+        /// <summary>Gives the element a parameter, as its family or type defines it.</summary>
+        internal Parameter AddParameter(string name)
+        {
+            if (!_parameters.TryGetValue(name, out Parameter p))
+                _parameters[name] = p = new Parameter(name);
+            return p;
+        }
+
+        /// <summary>What the element was made of: its solids and curves.</summary>
+        internal List<GeometryObject> Geometry { get; } = new List<GeometryObject>();
+
+        public GeometryElement get_Geometry(Options options) => new GeometryElement(Geometry);
+    }
+
+    public class Parameter
+    {
+        private double _value;
+
+        internal Parameter(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public bool Set(double value)
+        {
+            _value = value;
+            return true;
+        }
+
+        public double AsDouble() => _value;
+    }
+
+    public class Options
+    {
+        public bool ComputeReferences { get; set; }
+        public bool IncludeNonVisibleObjects { get; set; }
+    }
+
+    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    {
+        private readonly List<GeometryObject> _objects;
+
+        internal GeometryElement(IEnumerable<GeometryObject> objects)
+        {
+            _objects = objects.ToList();
+        }
+
+        public IEnumerator<GeometryObject> GetEnumerator() => _objects.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class Category
@@ -104,6 +165,14 @@ namespace Autodesk.Revit.DB
         private readonly Dictionary<int, Element> _elements = new Dictionary<int, Element>();
         private int _nextId = 1;
 
+        public Document(ApplicationServices.Application application = null)
+        {
+            Application = application ?? new ApplicationServices.Application();
+            FamilyCreate = new Creation.FamilyItemFactory(this);
+        }
+
+        public ApplicationServices.Application Application { get; }
+        public Creation.FamilyItemFactory FamilyCreate { get; }
         public string Title { get; set; } = "Project1";
         public string PathName { get; set; } = string.Empty;
         public bool IsFamilyDocument { get; set; }
@@ -122,6 +191,20 @@ namespace Autodesk.Revit.DB
 
         public Element GetElement(Reference reference) => GetElement(reference?.ElementId);
 
+        /// <summary>
+        /// Loads the family file: a family named after the file, with one type. False where there
+        /// is no such file.
+        /// </summary>
+        public bool LoadFamily(string filename, out Family family)
+        {
+            family = null;
+            if (!System.IO.File.Exists(filename))
+                return false;
+            family = new Family(this) { Name = System.IO.Path.GetFileNameWithoutExtension(filename) };
+            new FamilySymbol(family) { Name = family.Name };
+            return true;
+        }
+
         public ICollection<ElementId> Delete(ElementId elementId) =>
             _elements.Remove(elementId.IntegerValue) ? new List<ElementId> { elementId } : new List<ElementId>();
     }
@@ -134,6 +217,30 @@ namespace Autodesk.Revit.DB
         public XYZ RightDirection { get; set; } = XYZ.BasisX;
         public XYZ UpDirection { get; set; } = XYZ.BasisY;
         public XYZ ViewDirection { get; set; } = XYZ.BasisZ;
+
+        private readonly Dictionary<ElementId, bool> _filters = new Dictionary<ElementId, bool>();
+        private readonly Dictionary<ElementId, OverrideGraphicSettings> _overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
+
+        public void AddFilter(ElementId filterElementId) => _filters[filterElementId] = true;
+
+        public void SetFilterVisibility(ElementId filterElementId, bool visibility)
+        {
+            if (!_filters.ContainsKey(filterElementId))
+                throw new Exceptions.ArgumentException("The filter is not applied to this view.");
+            _filters[filterElementId] = visibility;
+        }
+
+        public void SetFilterOverrides(ElementId filterElementId, OverrideGraphicSettings settings)
+        {
+            if (!_filters.ContainsKey(filterElementId))
+                throw new Exceptions.ArgumentException("The filter is not applied to this view.");
+            _overrides[filterElementId] = settings;
+        }
+    }
+
+    public class View3D : View
+    {
+        public View3D(Document document) : base(document) { }
     }
 
     /// <summary>Filters a document's elements; each call narrows the set.</summary>

@@ -2,6 +2,7 @@
 // when built; each element keeps one entity per schema (see Element).
 using System;
 using System.Collections.Generic;
+using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.DB.ExtensibleStorage
 {
@@ -36,6 +37,20 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         internal string FieldName { get; }
         internal Type ValueType { get; }
+        internal UnitType? UnitType { get; private set; }
+        internal string Documentation { get; private set; }
+
+        public FieldBuilder SetUnitType(UnitType unitType)
+        {
+            UnitType = unitType;
+            return this;
+        }
+
+        public FieldBuilder SetDocumentation(string documentation)
+        {
+            Documentation = documentation;
+            return this;
+        }
     }
 
     public class Schema
@@ -84,6 +99,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public void SetReadAccessLevel(AccessLevel level) { }
         public void SetWriteAccessLevel(AccessLevel level) { }
         public void SetSchemaName(string name) => _name = name;
+        public void SetVendorId(string vendorId) { }
 
         public FieldBuilder AddSimpleField(string name, Type type)
         {
@@ -124,6 +140,24 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             if (field == null || field.Schema != Schema)
                 throw new Exceptions.ArgumentException("The field does not belong to this entity's schema.");
             _values[field.FieldName] = value;
+        }
+
+        /// <summary>A value given in display units, kept in internal units (feet).</summary>
+        public void Set<FieldType>(Field field, FieldType value, DisplayUnitType unit) =>
+            Set(field, (XYZ)(object)value / PerFoot(unit));
+
+        public FieldType Get<FieldType>(Field field, DisplayUnitType unit) => (FieldType)(object)(Get<XYZ>(field) * PerFoot(unit));
+
+        /// <summary>How many of the unit make one foot.</summary>
+        private static double PerFoot(DisplayUnitType unit)
+        {
+            switch (unit)
+            {
+                case DisplayUnitType.DUT_METERS:
+                    return 0.3048;
+                default:
+                    throw new Exceptions.ArgumentException("Unsupported unit.");
+            }
         }
 
         public FieldType Get<FieldType>(Field field)

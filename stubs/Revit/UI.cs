@@ -91,9 +91,11 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document)
         {
             Document = document;
+            Selection = new Selection.Selection(this);
         }
 
         public Document Document { get; }
+        public Selection.Selection Selection { get; }
     }
 
     /// <summary>What Revit hands an add-in at start; its UIApplication is not public.</summary>
@@ -112,6 +114,21 @@ namespace Autodesk.Revit.UI
     public class ExternalCommandData
     {
         public UIApplication Application { get; set; }
+    }
+
+    public enum TaskDialogResult
+    {
+        Ok = 1
+    }
+
+    /// <summary>The host's message box; this stand-in writes the message to the console.</summary>
+    public static class TaskDialog
+    {
+        public static TaskDialogResult Show(string title, string mainInstruction)
+        {
+            Console.WriteLine($"[{title}] {mainInstruction}");
+            return TaskDialogResult.Ok;
+        }
     }
 
     public enum ExternalEventRequest

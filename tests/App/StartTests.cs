@@ -10,7 +10,6 @@ using Xunit;
 
 namespace XB.Tests.App
 {
-    [Collection("update server")]
     public class StartTests
     {
         private static readonly List<string> Log = new List<string>();

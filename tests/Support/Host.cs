@@ -2,6 +2,9 @@ using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
+// The host, its command queue and the update server setting are shared: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace XB.Tests.Support
 {
     /// <summary>

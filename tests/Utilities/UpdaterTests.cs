@@ -4,7 +4,6 @@ using Xunit;
 
 namespace XB.Tests.Utilities
 {
-    [Collection("update server")]
     public class UpdaterTests
     {
         /// <returns>What the check threw, or null.</returns>

@@ -429,7 +429,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// </summary>
         /// <param name="lines"></param>
         /// <returns></returns>
-        public static List<XYZ> GetRectangleVertexPoints(List<Line> lines)
+        public static List<XYZ> GetRectangleVertexPoints(this List<Line> lines)
         {
             var xyzList = new List<XYZ>();
             // int.MinValue stands for "no candidate yet". The first bounding rectangle found is
@@ -494,7 +494,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// </summary>
         /// <param name="xyzList">点集合</param>
         /// <returns></returns>
-        public static List<Line> GetPoints2Lines(List<XYZ> xyzList)
+        public static List<Line> GetPoints2Lines(this List<XYZ> xyzList)
         {
             var lines = new List<Line>();
             for (var i = 0; i < xyzList.Count; i++)

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
@@ -14,7 +13,6 @@ using Autodesk.Revit.UI.Selection;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.PCB;
 using solraLor.XB.Utilities;
-using solraLor.XB.Utilities.ApiChange;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.CommonUtils;
 using solraLor.XB.Utilities.FamilyUtils;
@@ -198,7 +196,7 @@ namespace solraLor.XB.App.Test
             CurveArray profile2 = new CurveArray();
 
             var normal = XYZ.BasisZ;
-            var plane = ApiChange.Application.NewPlane(normal, XYZ.Zero);
+            var plane = ApiChange.MultiVersionApi.NewPlane(normal, XYZ.Zero);
             SketchPlane sketchPlane = SketchPlane.Create(familyDoc, plane);
             // Two half arcs, 0 to PI and PI to 2PI, together close a full circle of radius 10 at z
             // = 0.
@@ -208,7 +206,7 @@ namespace solraLor.XB.App.Test
             profile2.Append(arc);
             profile2.Append(arc2);
 
-            plane = ApiChange.Application.NewPlane(normal, new XYZ(0, 0, 10));
+            plane = ApiChange.MultiVersionApi.NewPlane(normal, new XYZ(0, 0, 10));
             // The second circle has radius 5 at z = 10, so the blend narrows from 10 to 5 over 10
             // units of height.
             arc = Arc.Create(plane, 5, 0, Math.PI);
@@ -459,7 +457,7 @@ namespace solraLor.XB.App.Test
 
             // The plane normal is the line direction, so the sketch plane is perpendicular to the
             // line at its start point.
-            plane = ApiChange.Application.NewPlane(line.Direction, line.GetEndPoint(0));
+            plane = ApiChange.MultiVersionApi.NewPlane(line.Direction, line.GetEndPoint(0));
             sketch = SketchPlane.Create(doc, plane);
             return sketch;
         }

@@ -1,0 +1,358 @@
+// Stand-in for the Revit host (not Revit): the element kinds XB creates and reads, transactions,
+// family creation and view filters. Creation methods make the element asked for and add it to
+// the document; there is no regeneration and no solid modelling.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public enum BuiltInCategory
+    {
+        OST_Walls = -2000011
+    }
+
+    public enum BuiltInParameter
+    {
+        WALL_ATTR_WIDTH_PARAM = -1001000,
+        STRUCTURAL_SECTION_SHAPE = -1154614
+    }
+
+    public enum UnitType
+    {
+        UT_Length = 0
+    }
+
+    public enum DisplayUnitType
+    {
+        DUT_METERS = 0
+    }
+
+    public enum TransactionStatus
+    {
+        Uninitialized = 0,
+        Started = 1,
+        RolledBack = 2,
+        Committed = 3
+    }
+
+    /// <summary>Changes to a document are made inside a started transaction.</summary>
+    public class Transaction : IDisposable
+    {
+        private TransactionStatus _status;
+
+        public Transaction(Document document, string name)
+        {
+            Document = document;
+            Name = name;
+        }
+
+        public Document Document { get; }
+        public string Name { get; }
+
+        public TransactionStatus Start()
+        {
+            if (_status == TransactionStatus.Started)
+                throw new Exceptions.InvalidOperationException("The transaction has already been started.");
+            return _status = TransactionStatus.Started;
+        }
+
+        public TransactionStatus Commit()
+        {
+            if (_status != TransactionStatus.Started)
+                throw new Exceptions.InvalidOperationException("The transaction has not been started.");
+            return _status = TransactionStatus.Committed;
+        }
+
+        public TransactionStatus RollBack() => _status = TransactionStatus.RolledBack;
+
+        public TransactionStatus GetStatus() => _status;
+
+        public void Dispose()
+        {
+            if (_status == TransactionStatus.Started)
+                RollBack();
+        }
+    }
+
+    public class Color
+    {
+        public Color(byte red, byte green, byte blue)
+        {
+            Red = red;
+            Green = green;
+            Blue = blue;
+        }
+
+        public byte Red { get; }
+        public byte Green { get; }
+        public byte Blue { get; }
+    }
+
+    public class Material : Element
+    {
+        public Material(Document document) : base(document) { }
+
+        public Color Color { get; set; }
+        public Color SurfacePatternColor { get; set; }
+        public Color CutPatternColor { get; set; }
+
+        /// <summary>A copy of this material under a new name.</summary>
+        public Material Duplicate(string name) => new Material(Document)
+        {
+            Name = name,
+            Color = Color,
+            SurfacePatternColor = SurfacePatternColor,
+            CutPatternColor = CutPatternColor
+        };
+    }
+
+    public class Wall : Element
+    {
+        public Wall(Document document) : base(document) { }
+    }
+
+    public class Floor : Element
+    {
+        public Floor(Document document) : base(document) { }
+    }
+
+    public class ElementType : Element
+    {
+        public ElementType(Document document) : base(document) { }
+    }
+
+    public class Family : Element
+    {
+        public Family(Document document) : base(document) { }
+
+        internal List<ElementId> SymbolIds { get; } = new List<ElementId>();
+
+        public ISet<ElementId> GetFamilySymbolIds() => new HashSet<ElementId>(SymbolIds);
+
+        /// <summary>The parameters the family defines for its instances.</summary>
+        public IList<string> ParameterNames { get; } = new List<string>();
+    }
+
+    public class FamilySymbol : ElementType
+    {
+        public FamilySymbol(Family family) : base(family.Document)
+        {
+            Family = family;
+            family.SymbolIds.Add(Id);
+        }
+
+        public Family Family { get; }
+        public bool IsActive { get; private set; }
+        public void Activate() => IsActive = true;
+    }
+
+    public class FamilyInstance : Element
+    {
+        public FamilyInstance(FamilySymbol symbol) : base(symbol.Document)
+        {
+            Symbol = symbol;
+        }
+
+        public FamilySymbol Symbol { get; }
+        public Reference HostFace { get; internal set; }
+    }
+
+    public class SketchPlane : Element
+    {
+        private SketchPlane(Document document, Plane plane) : base(document)
+        {
+            Plane = plane;
+        }
+
+        public Plane Plane { get; }
+
+        public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document, plane);
+    }
+
+    public class ModelCurve : Element
+    {
+        internal ModelCurve(Document document, Curve curve, SketchPlane sketchPlane) : base(document)
+        {
+            GeometryCurve = curve.Clone();
+            GeometryCurve.Reference = new Reference(this);
+            SketchPlane = sketchPlane;
+            Geometry.Add(GeometryCurve);
+        }
+
+        public Curve GeometryCurve { get; }
+        public SketchPlane SketchPlane { get; }
+        public bool IsReferenceLine { get; private set; }
+
+        public void ChangeToReferenceLine() => IsReferenceLine = true;
+    }
+
+    /// <summary>A form: the profiles it was made from.</summary>
+    public class Form : Element
+    {
+        internal Form(Document document) : base(document) { }
+        public IList<Reference> Profiles { get; } = new List<Reference>();
+    }
+
+    public class Blend : Element
+    {
+        internal Blend(Document document, CurveArray top, CurveArray bottom) : base(document)
+        {
+            TopProfile = top;
+            BottomProfile = bottom;
+        }
+
+        public CurveArray TopProfile { get; }
+        public CurveArray BottomProfile { get; }
+    }
+
+    public class ElementArray<T> : IEnumerable<T>
+    {
+        private readonly List<T> _items = new List<T>();
+        public void Append(T item) => _items.Add(item);
+        public int Size => _items.Count;
+        public T get_Item(int index) => _items[index];
+        public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CurveArray : ElementArray<Curve> { }
+
+    public class ReferenceArray : ElementArray<Reference> { }
+
+    public class FormArray : ElementArray<Form> { }
+
+    public class FillPatternElement : Element
+    {
+        public FillPatternElement(Document document) : base(document) { }
+    }
+
+    public abstract class FilterRule
+    {
+        internal FilterRule(ElementId parameter)
+        {
+            Parameter = parameter;
+        }
+
+        public ElementId Parameter { get; }
+
+        /// <summary>Whether a parameter value passes the rule.</summary>
+        internal abstract bool Passes(double value);
+    }
+
+    public static class ParameterFilterRuleFactory
+    {
+        private class Rule : FilterRule
+        {
+            private readonly Func<double, bool> _test;
+
+            public Rule(ElementId parameter, Func<double, bool> test) : base(parameter)
+            {
+                _test = test;
+            }
+
+            internal override bool Passes(double value) => _test(value);
+        }
+
+        public static FilterRule CreateEqualsRule(ElementId parameter, int value) => new Rule(parameter, v => (int)v == value);
+
+        public static FilterRule CreateGreaterOrEqualRule(ElementId parameter, double value, double epsilon) =>
+            new Rule(parameter, v => v > value - epsilon);
+    }
+
+    public class ParameterFilterElement : Element
+    {
+        private IList<FilterRule> _rules = new List<FilterRule>();
+
+        private ParameterFilterElement(Document document, string name, ICollection<ElementId> categories) : base(document)
+        {
+            Name = name;
+            Categories = categories.ToList();
+        }
+
+        public IList<ElementId> Categories { get; }
+
+        public static ParameterFilterElement Create(Document document, string name, ICollection<ElementId> categories)
+        {
+            if (new FilteredElementCollector(document).OfClass(typeof(ParameterFilterElement)).Any(e => e.Name == name))
+                throw new Exceptions.ArgumentException("The name is already in use by another filter.");
+            return new ParameterFilterElement(document, name, categories);
+        }
+
+        public bool SetRules(IList<FilterRule> rules)
+        {
+            _rules = rules.ToList();
+            return true;
+        }
+
+        public IList<FilterRule> GetRules() => _rules;
+    }
+
+    public class OverrideGraphicSettings
+    {
+        public Color CutFillColor { get; private set; }
+        public Color ProjectionFillColor { get; private set; }
+        public ElementId ProjectionFillPatternId { get; private set; }
+        public ElementId CutFillPatternId { get; private set; }
+
+        public OverrideGraphicSettings SetCutFillColor(Color color) { CutFillColor = color; return this; }
+        public OverrideGraphicSettings SetProjectionFillColor(Color color) { ProjectionFillColor = color; return this; }
+        public OverrideGraphicSettings SetProjectionFillPatternId(ElementId id) { ProjectionFillPatternId = id; return this; }
+        public OverrideGraphicSettings SetCutFillPatternId(ElementId id) { CutFillPatternId = id; return this; }
+    }
+}
+
+namespace Autodesk.Revit.Creation
+{
+    using Autodesk.Revit.DB;
+
+    /// <summary>Document.FamilyCreate: creation of family elements.</summary>
+    public class FamilyItemFactory
+    {
+        private readonly Document _document;
+
+        internal FamilyItemFactory(Document document)
+        {
+            _document = document;
+        }
+
+        private void CheckFamilyDocument()
+        {
+            if (!_document.IsFamilyDocument)
+                throw new Exceptions.InvalidOperationException("This document is not a family document.");
+        }
+
+        public ModelCurve NewModelCurve(Curve curve, SketchPlane sketchPlane)
+        {
+            CheckFamilyDocument();
+            return new ModelCurve(_document, curve, sketchPlane);
+        }
+
+        public FormArray NewRevolveForms(bool isSolid, ReferenceArray profile, Reference axis, double startAngle, double endAngle)
+        {
+            CheckFamilyDocument();
+            var form = new Form(_document);
+            foreach (Reference r in profile)
+                form.Profiles.Add(r);
+            var forms = new FormArray();
+            forms.Append(form);
+            return forms;
+        }
+
+        public Blend NewBlend(bool isSolid, CurveArray topProfile, CurveArray baseProfile, SketchPlane sketchPlane)
+        {
+            CheckFamilyDocument();
+            return new Blend(_document, topProfile, baseProfile);
+        }
+
+        /// <summary>An instance of the symbol hosted on the face, with the family's parameters.</summary>
+        public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol)
+        {
+            var instance = new FamilyInstance(symbol) { Location = new LocationPoint { Point = location } };
+            foreach (string name in symbol.Family.ParameterNames)
+                instance.AddParameter(name);
+            return instance;
+        }
+    }
+}
