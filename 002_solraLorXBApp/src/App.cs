@@ -6,6 +6,7 @@ using Autodesk.Windows;
 using solraLor.XB.App.About;
 using solraLor.XB.App.Account;
 using solraLor.XB.App.Base;
+using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Help;
 using solraLor.XB.App.Test;
 
@@ -30,6 +31,8 @@ namespace solraLor.XB.App
             // 选项卡、按钮文字、命令
             Tuple<string, string, ICommand>[] buttons =
             {
+                Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
+                Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

@@ -120,6 +120,11 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
+    public class Point : GeometryObject
+    {
+        public XYZ Coord { get; set; }
+    }
+
     public class Solid : GeometryObject
     {
         public Solid(IEnumerable<Face> faces)

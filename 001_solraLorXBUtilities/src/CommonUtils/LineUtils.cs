@@ -33,7 +33,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// <param name="curve1"></param>
         /// <param name="curve2"></param>
         /// <returns></returns>
-        public static XYZ GetIntersectPoint(Curve curve1, Curve curve2)
+        public static XYZ GetIntersectPoint(this Curve curve1, Curve curve2)
         {
             IntersectionResultArray iResultArray;
 

@@ -8,8 +8,6 @@ using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.Filters;
-using solraLor.XB.Utilities.XBLogUtil;
-using solraLor.XB.Utilities.XBLogUtil.Log4Net;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
@@ -520,8 +518,8 @@ namespace solraLor.XB.App.Drawing
                         string textString = $"{str}-{str}断面图";
                         // The title is centred over the slab length, 250 below the section's start
                         // point.
-                        var text = DrawEx.Addtext(textString, new Point2D(pcFloor.Length / 2d, -250), textHeight: 105,
-                            layer: modelBase.GetLayer(XBConfig.PCText), style: modelBase.TitleStyle);
+                        var text = DrawEx.Addtext(textString, new Point2D(pcFloor.Length / 2d, -250), height: 105,
+                            layer: modelBase.GetLayer(XBConfig.PCText), txtStyle: modelBase.TitleStyle);
                         modelBase.AddEntity(horizonSectionTitleStartPoint, text);
                         var line = new DxfLwPolyline(text.GetUnderline())
                         { Layer = modelBase.GetLayer(XBConfig.PCText), ConstantWidth = 20 };
@@ -555,8 +553,8 @@ namespace solraLor.XB.App.Drawing
                         string textString = $"{str}-{str}断面图";
                         // A vertical section is centred on the slab thickness, because that view
                         // is only as wide as the slab is thick.
-                        var text = DrawEx.Addtext(textString, new Point2D(pcFloor.Thickness / 2d, -500), textHeight: 105,
-                            layer: modelBase.GetLayer(XBConfig.PCText), style: modelBase.TitleStyle);
+                        var text = DrawEx.Addtext(textString, new Point2D(pcFloor.Thickness / 2d, -500), height: 105,
+                            layer: modelBase.GetLayer(XBConfig.PCText), txtStyle: modelBase.TitleStyle);
                         modelBase.AddEntity(verticalSectionTitleStartPoint, text);
                         var line = new DxfLwPolyline(text.GetUnderline())
                         { Layer = modelBase.GetLayer(XBConfig.PCText), ConstantWidth = 20 };
@@ -593,7 +591,7 @@ namespace solraLor.XB.App.Drawing
                     //图签文字
                     modelBase.AddEntity(point + new Vector2D(32940 / 2, 2400 / 2),
                         DrawEx.Addtext(floor.Name ?? "", point: default,
-                            textHeight: 105, layer: modelBase.GetLayer(XBConfig.PCText), style: modelBase.TitleStyle));
+                            height: 105, layer: modelBase.GetLayer(XBConfig.PCText), txtStyle: modelBase.TitleStyle));
                 }
                 catch (Exception)
                 {

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Linq;

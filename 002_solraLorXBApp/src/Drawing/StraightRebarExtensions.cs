@@ -9,7 +9,6 @@ using WW.Cad.Drawing.GDI;
 using WW.Cad.Drawing.Data;
 using WW.Cad.Drawing.Exporting;
 using solraLor.XB.DB;
-using InfoPoint = solraLor.XB.DB.Point;
 
 namespace solraLor.XB.App.Drawing
 {

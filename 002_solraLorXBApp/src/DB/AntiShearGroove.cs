@@ -1,0 +1,33 @@
+namespace solraLor.XB.DB
+{
+    /// <summary>
+    /// 抗剪槽/防滑槽（尺寸单位mm）
+    /// </summary>
+    public class AntiShearGroove
+    {
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 外宽
+        /// </summary>
+        public int ExternalWidth { get; set; }
+
+        /// <summary>
+        /// 外高
+        /// </summary>
+        public int ExternalHeight { get; set; }
+
+        /// <summary>
+        /// 挖深
+        /// </summary>
+        public int Depth { get; set; }
+
+        /// <summary>
+        /// 斜宽
+        /// </summary>
+        public int SlopeWidth { get; set; }
+    }
+}

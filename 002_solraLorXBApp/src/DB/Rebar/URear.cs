@@ -1,0 +1,48 @@
+namespace solraLor.XB.DB.Rebar
+{
+    /// <summary>
+    /// U型钢筋（尺寸单位mm）
+    /// </summary>
+    public class URear
+    {
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 直径
+        /// </summary>
+        public int Diameter { get; set; }
+
+        /// <summary>
+        /// 长度
+        /// </summary>
+        public int Length { get; set; }
+
+        /// <summary>
+        /// 左肢长度
+        /// </summary>
+        public int LeftLength { get; set; }
+
+        /// <summary>
+        /// 右肢长度
+        /// </summary>
+        public int RightLength { get; set; }
+
+        /// <summary>
+        /// 底边长度
+        /// </summary>
+        public int BottomLength { get; set; }
+
+        /// <summary>
+        /// 起点弯钩，可为空
+        /// </summary>
+        public Hook StartHook { get; set; }
+
+        /// <summary>
+        /// 终点弯钩，可为空
+        /// </summary>
+        public Hook EndHook { get; set; }
+    }
+}

@@ -1,0 +1,48 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
+namespace solraLor.XB.DB
+{
+    /// <summary>
+    /// 直钢筋
+    /// </summary>
+    public class StraightRebar
+    {
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 直径（mm）
+        /// </summary>
+        public int Diameter { get; set; }
+
+        /// <summary>
+        /// 长度（mm），不含弯钩
+        /// </summary>
+        public int Length { get; set; }
+
+        /// <summary>
+        /// 中点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Center { get; set; }
+
+        /// <summary>
+        /// 钢筋方向（单位向量）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
+
+        /// <summary>
+        /// 起点弯钩
+        /// </summary>
+        public Hook StartHook { get; set; }
+
+        /// <summary>
+        /// 终点弯钩
+        /// </summary>
+        public Hook EndHook { get; set; }
+    }
+}

@@ -1,0 +1,69 @@
+// Small stand-in replacement for CadLib written for XB, not the library: the drawing model with its
+// tables, blocks and entities, and the context that copies references between models.
+using System;
+using System.Collections.Generic;
+using WW.Cad.Model.Entities;
+using WW.Cad.Model.Tables;
+
+namespace WW.Cad.Model
+{
+    public class DxfModel
+    {
+        internal DxfModel()
+        {
+        }
+
+        public List<DxfEntity> Entities { get; } = new List<DxfEntity>();
+        public List<DxfLayer> Layers { get; } = new List<DxfLayer>();
+        public List<DxfLineType> LineTypes { get; } = new List<DxfLineType>();
+        public List<DxfTextStyle> TextStyles { get; } = new List<DxfTextStyle>();
+        public List<DxfDimensionStyle> DimensionStyles { get; } = new List<DxfDimensionStyle>();
+        public List<DxfBlock> Blocks { get; } = new List<DxfBlock>();
+    }
+
+    public enum ReferenceResolutionType
+    {
+        /// <summary>
+        /// Copies keep pointing at the same table entries and blocks.
+        /// </summary>
+        AsIs,
+        /// <summary>
+        /// Copies point at the target model's entry of the same name; a missing one is cloned into
+        /// the target first.
+        /// </summary>
+        CloneMissing
+    }
+
+    public class CloneContext
+    {
+        private readonly DxfModel targetModel;
+        private readonly ReferenceResolutionType resolution;
+
+        public CloneContext(DxfModel sourceModel, DxfModel targetModel, ReferenceResolutionType referenceResolutionType)
+        {
+            this.targetModel = targetModel;
+            resolution = referenceResolutionType;
+        }
+
+        internal DxfLayer Resolve(DxfLayer layer) => Resolve(layer, targetModel?.Layers, x => x.Name, x => x.Clone(this));
+        internal DxfLineType Resolve(DxfLineType lineType) => Resolve(lineType, targetModel?.LineTypes, x => x.Name, x => x.Clone());
+        internal DxfTextStyle Resolve(DxfTextStyle style) => Resolve(style, targetModel?.TextStyles, x => x.Name, x => x.Clone());
+        internal DxfDimensionStyle Resolve(DxfDimensionStyle style) => Resolve(style, targetModel?.DimensionStyles, x => x.Name, x => x.Clone(this));
+
+        private T Resolve<T>(T item, List<T> table, Func<T, string> name, Func<T, T> clone) where T : class
+        {
+            if (item == null || resolution == ReferenceResolutionType.AsIs || table == null)
+            {
+                return item;
+            }
+            T found = table.Find(x => string.Equals(name(x), name(item), StringComparison.OrdinalIgnoreCase));
+            if (found != null)
+            {
+                return found;
+            }
+            T copy = clone(item);
+            table.Add(copy);
+            return copy;
+        }
+    }
+}
