@@ -174,7 +174,6 @@ namespace Autodesk.Revit.DB
         public ApplicationServices.Application Application { get; }
         public Creation.FamilyItemFactory FamilyCreate { get; }
         public string Title { get; set; } = "Project1";
-        public string PathName { get; set; } = string.Empty;
         public bool IsFamilyDocument { get; set; }
         public View ActiveView { get; set; }
 
@@ -204,9 +203,6 @@ namespace Autodesk.Revit.DB
             new FamilySymbol(family) { Name = family.Name };
             return true;
         }
-
-        public ICollection<ElementId> Delete(ElementId elementId) =>
-            _elements.Remove(elementId.IntegerValue) ? new List<ElementId> { elementId } : new List<ElementId>();
     }
 
     public class View : Element
@@ -259,9 +255,6 @@ namespace Autodesk.Revit.DB
             return this;
         }
 
-        public IList<Element> ToElements() => _elements.ToList();
-        public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
-        public Element FirstElement() => _elements.FirstOrDefault();
 
         public IEnumerator<Element> GetEnumerator() => _elements.ToList().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -125,7 +125,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Schema Schema { get; }
 
-        public bool IsValid() => Schema != null;
+        internal bool IsValid() => Schema != null;
 
         internal Entity Copy()
         {

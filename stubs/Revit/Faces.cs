@@ -122,7 +122,6 @@ namespace Autodesk.Revit.DB
 
     public class Point : GeometryObject
     {
-        public XYZ Coord { get; set; }
     }
 
     public class Solid : GeometryObject

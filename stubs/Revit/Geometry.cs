@@ -45,7 +45,6 @@ namespace Autodesk.Revit.DB
 
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
         public bool IsZeroLength() => GetLength() < Tolerance;
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < Tolerance;
 
         public XYZ Normalize()
         {
@@ -58,21 +57,12 @@ namespace Autodesk.Revit.DB
         public XYZ CrossProduct(XYZ source) =>
             new XYZ(Y * source.Z - Z * source.Y, Z * source.X - X * source.Z, X * source.Y - Y * source.X);
 
-        public double TripleProduct(XYZ middle, XYZ right) => DotProduct(middle.CrossProduct(right));
-
         public double DistanceTo(XYZ source) => (this - source).GetLength();
 
         public double AngleTo(XYZ source)
         {
             double cos = DotProduct(source) / (GetLength() * source.GetLength());
             return Math.Acos(Math.Max(-1, Math.Min(1, cos)));
-        }
-
-        /// <summary>Angle from this vector to source, counter-clockwise about normal, in [0, 2π).</summary>
-        public double AngleOnPlaneTo(XYZ source, XYZ normal)
-        {
-            double angle = Math.Atan2(normal.Normalize().DotProduct(CrossProduct(source)), DotProduct(source));
-            return angle < 0 ? angle + 2 * Math.PI : angle;
         }
 
         public bool IsAlmostEqualTo(XYZ source) => IsAlmostEqualTo(source, 1e-9);
@@ -118,15 +108,6 @@ namespace Autodesk.Revit.DB
         public UV Max { get; set; }
     }
 
-    public class BoundingBoxXYZ
-    {
-        public BoundingBoxXYZ() { }
-        public XYZ Min { get; set; } = XYZ.Zero;
-        public XYZ Max { get; set; } = XYZ.Zero;
-        public Transform Transform { get; set; } = Transform.Identity;
-        public bool Enabled { get; set; } = true;
-    }
-
     public class Transform
     {
         public Transform(Transform source)
@@ -146,9 +127,6 @@ namespace Autodesk.Revit.DB
 
         public static Transform Identity => new Transform();
 
-        public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX)
-            && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
-
         public static Transform CreateTranslation(XYZ vector) => new Transform { Origin = vector };
 
         public static Transform CreateRotation(XYZ axis, double angle) => CreateRotationAtPoint(axis, angle, XYZ.Zero);
@@ -159,15 +137,6 @@ namespace Autodesk.Revit.DB
             Func<XYZ, XYZ> rotate = v => v * Math.Cos(angle) + k.CrossProduct(v) * Math.Sin(angle) + k * (k.DotProduct(v) * (1 - Math.Cos(angle)));
             var t = new Transform { BasisX = rotate(XYZ.BasisX), BasisY = rotate(XYZ.BasisY), BasisZ = rotate(XYZ.BasisZ) };
             t.Origin = origin - t.OfVector(origin);
-            return t;
-        }
-
-        public static Transform CreateReflection(Plane plane)
-        {
-            XYZ n = plane.Normal.Normalize();
-            Func<XYZ, XYZ> reflect = v => v - n * (2 * v.DotProduct(n));
-            var t = new Transform { BasisX = reflect(XYZ.BasisX), BasisY = reflect(XYZ.BasisY), BasisZ = reflect(XYZ.BasisZ) };
-            t.Origin = n * (2 * plane.Origin.DotProduct(n));
             return t;
         }
 
@@ -185,7 +154,7 @@ namespace Autodesk.Revit.DB
 
         public static Transform operator *(Transform left, Transform right) => left.Multiply(right);
 
-        public double Determinant => BasisX.TripleProduct(BasisY, BasisZ);
+        public double Determinant => BasisX.DotProduct(BasisY.CrossProduct(BasisZ));
 
         public Transform Inverse
         {
@@ -231,23 +200,6 @@ namespace Autodesk.Revit.DB
             return new Plane(origin, x, n.CrossProduct(x), n);
         }
 
-        public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY) =>
-            new Plane(origin, basisX.Normalize(), basisY.Normalize(), basisX.CrossProduct(basisY).Normalize());
-
-        public static Plane CreateByThreePoints(XYZ point1, XYZ point2, XYZ point3)
-        {
-            XYZ x = (point2 - point1).Normalize();
-            XYZ n = x.CrossProduct(point3 - point1).Normalize();
-            return new Plane(point1, x, n.CrossProduct(x), n);
-        }
-
-        /// <summary>UV of the point's projection in the plane's own axes, and its distance to the plane.</summary>
-        public void Project(XYZ point, out UV uv, out double distance)
-        {
-            XYZ v = point - Origin;
-            uv = new UV(v.DotProduct(XVec), v.DotProduct(YVec));
-            distance = Math.Abs(v.DotProduct(Normal));
-        }
     }
 
     public enum SetComparisonResult
@@ -265,10 +217,8 @@ namespace Autodesk.Revit.DB
     public class IntersectionResult
     {
         public XYZ XYZPoint { get; set; }
-        public UV UVPoint { get; set; }
         public double Parameter { get; set; }
         public double Distance { get; set; }
-        public double EdgeParameter { get; set; }
     }
 
     public class IntersectionResultArray : IEnumerable<IntersectionResult>
@@ -284,8 +234,6 @@ namespace Autodesk.Revit.DB
 
     public class GeometryObject
     {
-        public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
-        public bool Visibility { get; set; } = true;
     }
 
     /// <summary>A bounded or unbounded curve parameterised from GetEndParameter(0) to GetEndParameter(1).</summary>
@@ -314,12 +262,6 @@ namespace Autodesk.Revit.DB
             return PointAt(t);
         }
 
-        public double ComputeNormalizedParameter(double rawParameter) =>
-            (rawParameter - GetEndParameter(0)) / (GetEndParameter(1) - GetEndParameter(0));
-
-        public double ComputeRawParameter(double normalizedParameter) =>
-            GetEndParameter(0) + normalizedParameter * (GetEndParameter(1) - GetEndParameter(0));
-
         /// <summary>Raw parameter of the point on the curve nearest to point (clamped on a bound curve).</summary>
         protected abstract double ClosestParameter(XYZ point);
 
@@ -343,19 +285,7 @@ namespace Autodesk.Revit.DB
 
         protected abstract Curve CreateOffsetCore(double offsetDist, XYZ referenceVector);
 
-        public abstract void MakeBound(double startParameter, double endParameter);
-
-        public void MakeUnbound() => IsBound = false;
-
         public abstract Curve Clone();
-
-        public IList<XYZ> Tessellate()
-        {
-            if (this is Line)
-                return new List<XYZ> { GetEndPoint(0), GetEndPoint(1) };
-            int n = Math.Max(2, (int)Math.Ceiling(Math.Abs(GetEndParameter(1) - GetEndParameter(0)) / (Math.PI / 36)));
-            return Enumerable.Range(0, n + 1).Select(i => Evaluate((double)i / n, true)).ToList();
-        }
 
         public SetComparisonResult Intersect(Curve curve) => Intersect(curve, out _);
 
@@ -455,9 +385,6 @@ namespace Autodesk.Revit.DB
             return new Line(endpoint1, (endpoint2 - endpoint1) / length, 0, length, true);
         }
 
-        public static Line CreateUnbound(XYZ origin, XYZ direction) =>
-            new Line(origin, direction.Normalize(), 0, 0, false);
-
         public override double Length => IsBound ? _t1 - _t0 : double.PositiveInfinity;
 
         public override double GetEndParameter(int index) => index == 0 ? _t0 : _t1;
@@ -479,13 +406,6 @@ namespace Autodesk.Revit.DB
         {
             XYZ shift = referenceVector.CrossProduct(Direction).Normalize() * offsetDist;
             return new Line(Origin + shift, Direction, _t0, _t1, IsBound);
-        }
-
-        public override void MakeBound(double startParameter, double endParameter)
-        {
-            _t0 = startParameter;
-            _t1 = endParameter;
-            IsBound = true;
         }
 
         public override Curve Clone() => new Line(Origin, Direction, _t0, _t1, IsBound);
@@ -614,13 +534,6 @@ namespace Autodesk.Revit.DB
             return new Arc(Center, Radius + sign * offsetDist, XDirection, YDirection, _a0, _a1);
         }
 
-        public override void MakeBound(double startParameter, double endParameter)
-        {
-            _a0 = startParameter;
-            _a1 = endParameter;
-            IsBound = true;
-        }
-
         public override Curve Clone() => new Arc(Center, Radius, XDirection, YDirection, _a0, _a1);
     }
 
@@ -630,11 +543,7 @@ namespace Autodesk.Revit.DB
 
         public void Append(Curve curve) => _curves.Add(curve);
 
-        public int NumberOfCurves() => _curves.Count;
-
         public bool IsOpen() => _curves.Count == 0 || !_curves.Last().GetEndPoint(1).IsAlmostEqualTo(_curves[0].GetEndPoint(0), 1e-6);
-
-        public double GetExactLength() => _curves.Sum(c => c.Length);
 
         public static CurveLoop Create(IList<Curve> curves)
         {
@@ -643,9 +552,6 @@ namespace Autodesk.Revit.DB
                 loop.Append(c);
             return loop;
         }
-
-        public static CurveLoop CreateViaTransform(CurveLoop loop, Transform transform) =>
-            Create(loop.Select(c => c.CreateTransformed(transform)).ToList());
 
         /// <summary>
         /// Each line moves by offsetDist to the side normal × direction gives; neighbours are cut or

@@ -161,12 +161,7 @@ namespace Autodesk.Revit.DB
 
     public class SketchPlane : Element
     {
-        private SketchPlane(Document document, Plane plane) : base(document)
-        {
-            Plane = plane;
-        }
-
-        public Plane Plane { get; }
+        private SketchPlane(Document document, Plane plane) : base(document) { }
 
         public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document, plane);
     }
@@ -197,14 +192,7 @@ namespace Autodesk.Revit.DB
 
     public class Blend : Element
     {
-        internal Blend(Document document, CurveArray top, CurveArray bottom) : base(document)
-        {
-            TopProfile = top;
-            BottomProfile = bottom;
-        }
-
-        public CurveArray TopProfile { get; }
-        public CurveArray BottomProfile { get; }
+        internal Blend(Document document) : base(document) { }
     }
 
     public class ElementArray<T> : IEnumerable<T>
@@ -268,10 +256,7 @@ namespace Autodesk.Revit.DB
         private ParameterFilterElement(Document document, string name, ICollection<ElementId> categories) : base(document)
         {
             Name = name;
-            Categories = categories.ToList();
         }
-
-        public IList<ElementId> Categories { get; }
 
         public static ParameterFilterElement Create(Document document, string name, ICollection<ElementId> categories)
         {
@@ -286,7 +271,6 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public IList<FilterRule> GetRules() => _rules;
     }
 
     public class OverrideGraphicSettings
@@ -343,7 +327,7 @@ namespace Autodesk.Revit.Creation
         public Blend NewBlend(bool isSolid, CurveArray topProfile, CurveArray baseProfile, SketchPlane sketchPlane)
         {
             CheckFamilyDocument();
-            return new Blend(_document, topProfile, baseProfile);
+            return new Blend(_document);
         }
 
         /// <summary>An instance of the symbol hosted on the face, with the family's parameters.</summary>

@@ -28,8 +28,6 @@ namespace Autodesk.Revit.UI.Selection
             _document = document;
         }
 
-        public ICollection<ElementId> GetElementIds() => _selected.ToList();
-
         public void SetElementIds(ICollection<ElementId> elementIds) => _selected = elementIds.ToList();
 
         private IEnumerable<Element> Allowed(ISelectionFilter filter) =>

@@ -47,16 +47,13 @@ namespace Autodesk.Revit.DB.Structure
 
         private Rebar(Document document) : base(document) { }
 
-        public Element Host { get; private set; }
-        public RebarShape Shape { get; private set; }
-        public RebarBarType BarType { get; private set; }
-        public IList<Curve> Curves { get; private set; }
+        private IList<Curve> Curves { get; set; }
 
         public static Rebar CreateFromCurvesAndShape(Document doc, RebarShape rebarShape, RebarBarType barType,
             RebarHookType startHook, RebarHookType endHook, Element host, XYZ norm, IList<Curve> curves,
             RebarHookOrientation startHookOrient, RebarHookOrientation endHookOrient)
         {
-            var rebar = new Rebar(doc) { Host = host, Shape = rebarShape, BarType = barType, Curves = curves.Select(c => c.Clone()).ToList() };
+            var rebar = new Rebar(doc) { Curves = curves.Select(c => c.Clone()).ToList() };
             rebar._hooks[0] = startHook?.Id ?? ElementId.InvalidElementId;
             rebar._hooks[1] = endHook?.Id ?? ElementId.InvalidElementId;
             foreach (string name in rebarShape.ParameterNames)
@@ -66,13 +63,11 @@ namespace Autodesk.Revit.DB.Structure
 
         public void SetHookTypeId(int end, ElementId hookTypeId) => _hooks[end] = hookTypeId;
 
-        public ElementId GetHookTypeId(int end) => _hooks[end];
-
         /// <summary>Moves and stretches the bar's curves into the box at origin spanned by xVec and yVec.</summary>
         public void ScaleToBox(XYZ origin, XYZ xVec, XYZ yVec)
         {
             XYZ start = Curves.First().GetEndPoint(0);
-            XYZ end = Curves.Last().GetEndPoint(Curves.Count == 1 ? 1 : 1);
+            XYZ end = Curves.Last().GetEndPoint(1);
             double scale = xVec.GetLength() / start.DistanceTo(end);
             var transform = Transform.CreateTranslation(origin - start);
             Curves = Curves.Select(c => (Curve)Line.CreateBound(transform.OfPoint(c.GetEndPoint(0)),

@@ -17,12 +17,7 @@ namespace Autodesk.Revit.Attributes
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode)
-        {
-            Mode = mode;
-        }
-
-        public TransactionMode Mode { get; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 }
 
@@ -39,8 +34,6 @@ namespace Autodesk.Revit.DB
     public class ElementSet : IEnumerable<Element>
     {
         private readonly List<Element> _elements = new List<Element>();
-        public void Insert(Element element) => _elements.Add(element);
-        public int Size => _elements.Count;
         public IEnumerator<Element> GetEnumerator() => _elements.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -51,8 +44,7 @@ namespace Autodesk.Revit.UI
     public enum Result
     {
         Failed = -1,
-        Succeeded = 0,
-        Cancelled = 1
+        Succeeded = 0
     }
 
     public interface IExternalApplication
@@ -134,9 +126,7 @@ namespace Autodesk.Revit.UI
     public enum ExternalEventRequest
     {
         Accepted = 0,
-        Pending = 1,
-        Denied = 2,
-        TimedOut = 3
+        Denied = 2
     }
 
     public class ExternalEvent
