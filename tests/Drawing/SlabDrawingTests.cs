@@ -72,8 +72,8 @@ namespace XB.Tests.Drawing
         private static DxfModel DrawAndRead(ICommand command)
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
-            SaveDialog.AnswerWith("楼板出图", path);
-            command.Execute(null);
+            using (SaveDialog.AnswerWith("楼板出图", path))
+                command.Execute(null);
             Assert.True(File.Exists(path), "no drawing was written");
             using (var file = File.OpenRead(path))
                 return new DwgReader(file).Read();

@@ -10,7 +10,8 @@ namespace XB.Tests.Support
     /// </summary>
     public static class SaveDialog
     {
-        public static void AnswerWith(string title, string path)
+        /// <returns>The watch for the dialog; dispose it once the command has run.</returns>
+        public static System.IDisposable AnswerWith(string title, string path)
         {
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
@@ -23,6 +24,7 @@ namespace XB.Tests.Support
                 All<Button>(dialog).Single(b => b.Text == "Save").PerformClick();
             };
             timer.Start();
+            return timer;
         }
 
         private static IEnumerable<T> All<T>(Control parent) where T : Control =>
