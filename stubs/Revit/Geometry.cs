@@ -241,8 +241,6 @@ namespace Autodesk.Revit.DB
     {
         protected const double Tolerance = 1e-9;
 
-        public bool IsBound { get; protected set; } = true;
-
         public Reference Reference { get; internal set; }
 
         public abstract double Length { get; }
@@ -262,7 +260,7 @@ namespace Autodesk.Revit.DB
             return PointAt(t);
         }
 
-        /// <summary>Raw parameter of the point on the curve nearest to point (clamped on a bound curve).</summary>
+        /// <summary>Raw parameter of the point on the curve nearest to point, within its ends.</summary>
         protected abstract double ClosestParameter(XYZ point);
 
         public IntersectionResult Project(XYZ point)
@@ -275,7 +273,7 @@ namespace Autodesk.Revit.DB
         public double Distance(XYZ point) => Project(point).Distance;
 
         public bool IsInside(double parameter) =>
-            !IsBound || parameter >= GetEndParameter(0) - Tolerance && parameter <= GetEndParameter(1) + Tolerance;
+            parameter >= GetEndParameter(0) - Tolerance && parameter <= GetEndParameter(1) + Tolerance;
 
         public abstract Curve CreateTransformed(Transform transform);
 
@@ -334,10 +332,10 @@ namespace Autodesk.Revit.DB
         private static SetComparisonResult CompareCollinear(Line l1, Line l2, ref IntersectionResultArray resultArray)
         {
             XYZ d = l1.Direction;
-            double a0 = l1.IsBound ? l1.GetEndPoint(0).DotProduct(d) : double.NegativeInfinity;
-            double a1 = l1.IsBound ? l1.GetEndPoint(1).DotProduct(d) : double.PositiveInfinity;
-            double b0 = l2.IsBound ? l2.GetEndPoint(0).DotProduct(d) : double.NegativeInfinity;
-            double b1 = l2.IsBound ? l2.GetEndPoint(1).DotProduct(d) : double.PositiveInfinity;
+            double a0 = l1.GetEndPoint(0).DotProduct(d);
+            double a1 = l1.GetEndPoint(1).DotProduct(d);
+            double b0 = l2.GetEndPoint(0).DotProduct(d);
+            double b1 = l2.GetEndPoint(1).DotProduct(d);
             if (b0 > b1) { double t = b0; b0 = b1; b1 = t; }
             double tol = 1e-9;
             if (b0 > a1 + tol || a0 > b1 + tol)
@@ -363,15 +361,14 @@ namespace Autodesk.Revit.DB
 
     public class Line : Curve
     {
-        private double _t0, _t1;
+        private readonly double _t0, _t1;
 
-        private Line(XYZ origin, XYZ direction, double t0, double t1, bool bound)
+        private Line(XYZ origin, XYZ direction, double t0, double t1)
         {
             Origin = origin;
             Direction = direction;
             _t0 = t0;
             _t1 = t1;
-            IsBound = bound;
         }
 
         public XYZ Origin { get; }
@@ -382,10 +379,10 @@ namespace Autodesk.Revit.DB
             double length = endpoint1.DistanceTo(endpoint2);
             if (length < 1e-6)
                 throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for Revit's tolerance.");
-            return new Line(endpoint1, (endpoint2 - endpoint1) / length, 0, length, true);
+            return new Line(endpoint1, (endpoint2 - endpoint1) / length, 0, length);
         }
 
-        public override double Length => IsBound ? _t1 - _t0 : double.PositiveInfinity;
+        public override double Length => _t1 - _t0;
 
         public override double GetEndParameter(int index) => index == 0 ? _t0 : _t1;
 
@@ -394,26 +391,26 @@ namespace Autodesk.Revit.DB
         protected override double ClosestParameter(XYZ point)
         {
             double t = (point - Origin).DotProduct(Direction);
-            return IsBound ? Math.Max(_t0, Math.Min(_t1, t)) : t;
+            return Math.Max(_t0, Math.Min(_t1, t));
         }
 
         public override Curve CreateTransformed(Transform transform) =>
-            new Line(transform.OfPoint(Origin), transform.OfVector(Direction).Normalize(), _t0, _t1, IsBound);
+            new Line(transform.OfPoint(Origin), transform.OfVector(Direction).Normalize(), _t0, _t1);
 
         public override Curve CreateReversed() => CreateBound(GetEndPoint(1), GetEndPoint(0));
 
         protected override Curve CreateOffsetCore(double offsetDist, XYZ referenceVector)
         {
             XYZ shift = referenceVector.CrossProduct(Direction).Normalize() * offsetDist;
-            return new Line(Origin + shift, Direction, _t0, _t1, IsBound);
+            return new Line(Origin + shift, Direction, _t0, _t1);
         }
 
-        public override Curve Clone() => new Line(Origin, Direction, _t0, _t1, IsBound);
+        public override Curve Clone() => new Line(Origin, Direction, _t0, _t1);
     }
 
     public class Arc : Curve
     {
-        private double _a0, _a1;
+        private readonly double _a0, _a1;
 
         private Arc(XYZ center, double radius, XYZ xDirection, XYZ yDirection, double a0, double a1)
         {
