@@ -7,7 +7,7 @@ using System.Windows.Media;
 
 namespace Autodesk.Windows
 {
-    public static class ComponentManager
+    public static partial class ComponentManager
     {
         private static RibbonControl _ribbon;
 
@@ -15,30 +15,30 @@ namespace Autodesk.Windows
         public static RibbonControl Ribbon => _ribbon ?? (_ribbon = new RibbonControl());
     }
 
-    public class RibbonControl : Control
+    public partial class RibbonControl : Control
     {
         public List<RibbonTab> Tabs { get; } = new List<RibbonTab>();
     }
 
-    public class RibbonTab
+    public partial class RibbonTab
     {
         public string Id { get; set; }
         public string Title { get; set; }
         public List<RibbonPanel> Panels { get; } = new List<RibbonPanel>();
     }
 
-    public class RibbonPanel
+    public partial class RibbonPanel
     {
         public RibbonPanelSource Source { get; set; }
     }
 
-    public class RibbonPanelSource
+    public partial class RibbonPanelSource
     {
         public string Title { get; set; }
         public List<RibbonItem> Items { get; } = new List<RibbonItem>();
     }
 
-    public class RibbonItem
+    public partial class RibbonItem
     {
         public string Id { get; set; }
         public string Text { get; set; }
@@ -47,7 +47,7 @@ namespace Autodesk.Windows
         public bool ShowText { get; set; }
     }
 
-    public class RibbonButton : RibbonItem
+    public partial class RibbonButton : RibbonItem
     {
         public ImageSource Image { get; set; }
         public ImageSource LargeImage { get; set; }

@@ -8,7 +8,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    public class ElementId : IComparable<ElementId>
+    public partial class ElementId : IComparable<ElementId>
     {
         public ElementId(int id)
         {
@@ -31,7 +31,7 @@ namespace Autodesk.Revit.DB
         public override string ToString() => IntegerValue.ToString();
     }
 
-    public class Reference
+    public partial class Reference
     {
         public Reference(Element element)
         {
@@ -41,7 +41,7 @@ namespace Autodesk.Revit.DB
         public ElementId ElementId { get; }
     }
 
-    public class Element
+    public partial class Element
     {
         private readonly Dictionary<Guid, Entity> _entities = new Dictionary<Guid, Entity>();
 
@@ -100,7 +100,7 @@ namespace Autodesk.Revit.DB
         public GeometryElement get_Geometry(Options options) => new GeometryElement(Geometry);
     }
 
-    public class Parameter
+    public partial class Parameter
     {
         private double _value;
 
@@ -120,13 +120,13 @@ namespace Autodesk.Revit.DB
         public double AsDouble() => _value;
     }
 
-    public class Options
+    public partial class Options
     {
         public bool ComputeReferences { get; set; }
         public bool IncludeNonVisibleObjects { get; set; }
     }
 
-    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    public partial class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
     {
         private readonly List<GeometryObject> _objects;
 
@@ -139,28 +139,28 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Category
+    public partial class Category
     {
         public string Name { get; set; }
         public ElementId Id { get; set; } = ElementId.InvalidElementId;
     }
 
-    public class Location
+    public partial class Location
     {
     }
 
-    public class LocationCurve : Location
+    public partial class LocationCurve : Location
     {
         public Curve Curve { get; set; }
     }
 
-    public class LocationPoint : Location
+    public partial class LocationPoint : Location
     {
         public XYZ Point { get; set; }
         public double Rotation { get; set; }
     }
 
-    public class Document
+    public partial class Document
     {
         private readonly Dictionary<int, Element> _elements = new Dictionary<int, Element>();
         private int _nextId = 1;
@@ -205,7 +205,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class View : Element
+    public partial class View : Element
     {
         public View(Document document) : base(document) { }
 
@@ -234,13 +234,13 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class View3D : View
+    public partial class View3D : View
     {
         public View3D(Document document) : base(document) { }
     }
 
     /// <summary>Filters a document's elements; each call narrows the set.</summary>
-    public class FilteredElementCollector : IEnumerable<Element>
+    public partial class FilteredElementCollector : IEnumerable<Element>
     {
         private IEnumerable<Element> _elements;
 

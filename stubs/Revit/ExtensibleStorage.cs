@@ -13,7 +13,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         Application = 3
     }
 
-    public class Field
+    public partial class Field
     {
         internal Field(Schema schema, string name, Type valueType)
         {
@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Type ValueType { get; }
     }
 
-    public class FieldBuilder
+    public partial class FieldBuilder
     {
         internal FieldBuilder(string name, Type valueType)
         {
@@ -53,7 +53,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         }
     }
 
-    public class Schema
+    public partial class Schema
     {
         private static readonly Dictionary<Guid, Schema> Registry = new Dictionary<Guid, Schema>();
         private readonly Dictionary<string, Field> _fields = new Dictionary<string, Field>();
@@ -85,7 +85,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Field GetField(string name) => _fields.TryGetValue(name, out Field field) ? field : null;
     }
 
-    public class SchemaBuilder
+    public partial class SchemaBuilder
     {
         private readonly Guid _guid;
         private readonly List<FieldBuilder> _fields = new List<FieldBuilder>();
@@ -111,7 +111,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Schema Finish() => Schema.Register(new Schema(_guid, _name, _fields));
     }
 
-    public class Entity
+    public partial class Entity
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Edge : GeometryObject
+    public partial class Edge : GeometryObject
     {
         private readonly Curve _curve;
 
@@ -18,7 +18,7 @@ namespace Autodesk.Revit.DB
         public Curve AsCurve() => _curve;
     }
 
-    public class EdgeArray : IEnumerable<Edge>
+    public partial class EdgeArray : IEnumerable<Edge>
     {
         private readonly List<Edge> _edges = new List<Edge>();
         public void Append(Edge edge) => _edges.Add(edge);
@@ -27,7 +27,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class EdgeArrayArray : IEnumerable<EdgeArray>
+    public partial class EdgeArrayArray : IEnumerable<EdgeArray>
     {
         private readonly List<EdgeArray> _loops = new List<EdgeArray>();
         public void Append(EdgeArray loop) => _loops.Add(loop);
@@ -36,7 +36,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public abstract class Face : GeometryObject
+    public abstract partial class Face : GeometryObject
     {
         public EdgeArrayArray EdgeLoops { get; } = new EdgeArrayArray();
 
@@ -53,7 +53,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A planar face: UV are lengths along XVector and YVector from Origin.</summary>
-    public class PlanarFace : Face
+    public partial class PlanarFace : Face
     {
         /// <summary>A face bounded by the loops; the first is the outer boundary, the rest holes.</summary>
         public PlanarFace(XYZ origin, XYZ xVector, XYZ yVector, IEnumerable<IEnumerable<Curve>> loops)
@@ -111,7 +111,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class FaceArray : IEnumerable<Face>
+    public partial class FaceArray : IEnumerable<Face>
     {
         private readonly List<Face> _faces = new List<Face>();
         public void Append(Face face) => _faces.Add(face);
@@ -120,11 +120,11 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Point : GeometryObject
+    public partial class Point : GeometryObject
     {
     }
 
-    public class Solid : GeometryObject
+    public partial class Solid : GeometryObject
     {
         public Solid(IEnumerable<Face> faces)
         {

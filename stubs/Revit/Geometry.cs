@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class XYZ
+    public partial class XYZ
     {
         private const double Tolerance = 1e-9;
 
@@ -73,7 +73,7 @@ namespace Autodesk.Revit.DB
         public override string ToString() => $"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})";
     }
 
-    public class UV
+    public partial class UV
     {
         public UV() : this(0, 0) { }
 
@@ -96,7 +96,7 @@ namespace Autodesk.Revit.DB
         public override string ToString() => $"({U}, {V})";
     }
 
-    public class BoundingBoxUV
+    public partial class BoundingBoxUV
     {
         public BoundingBoxUV() { }
         public BoundingBoxUV(double minU, double minV, double maxU, double maxV)
@@ -108,7 +108,7 @@ namespace Autodesk.Revit.DB
         public UV Max { get; set; }
     }
 
-    public class Transform
+    public partial class Transform
     {
         public Transform(Transform source)
         {
@@ -177,7 +177,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Plane
+    public partial class Plane
     {
         private Plane(XYZ origin, XYZ xVec, XYZ yVec, XYZ normal)
         {
@@ -214,14 +214,14 @@ namespace Autodesk.Revit.DB
         RightEmpty = 128
     }
 
-    public class IntersectionResult
+    public partial class IntersectionResult
     {
         public XYZ XYZPoint { get; set; }
         public double Parameter { get; set; }
         public double Distance { get; set; }
     }
 
-    public class IntersectionResultArray : IEnumerable<IntersectionResult>
+    public partial class IntersectionResultArray : IEnumerable<IntersectionResult>
     {
         private readonly List<IntersectionResult> _items = new List<IntersectionResult>();
         public int Size => _items.Count;
@@ -232,12 +232,12 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class GeometryObject
+    public partial class GeometryObject
     {
     }
 
     /// <summary>A bounded or unbounded curve parameterised from GetEndParameter(0) to GetEndParameter(1).</summary>
-    public abstract class Curve : GeometryObject
+    public abstract partial class Curve : GeometryObject
     {
         protected const double Tolerance = 1e-9;
 
@@ -359,7 +359,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Line : Curve
+    public partial class Line : Curve
     {
         private readonly double _t0, _t1;
 
@@ -408,7 +408,7 @@ namespace Autodesk.Revit.DB
         public override Curve Clone() => new Line(Origin, Direction, _t0, _t1);
     }
 
-    public class Arc : Curve
+    public partial class Arc : Curve
     {
         private readonly double _a0, _a1;
 
@@ -534,7 +534,7 @@ namespace Autodesk.Revit.DB
         public override Curve Clone() => new Arc(Center, Radius, XDirection, YDirection, _a0, _a1);
     }
 
-    public class CurveLoop : IEnumerable<Curve>
+    public partial class CurveLoop : IEnumerable<Curve>
     {
         private readonly List<Curve> _curves = new List<Curve>();
 
@@ -594,27 +594,27 @@ namespace Autodesk.Revit.DB
 
 namespace Autodesk.Revit.Exceptions
 {
-    public class ApplicationException : System.Exception
+    public partial class ApplicationException : System.Exception
     {
         public ApplicationException(string message) : base(message) { }
     }
 
-    public class ArgumentException : ApplicationException
+    public partial class ArgumentException : ApplicationException
     {
         public ArgumentException(string message) : base(message) { }
     }
 
-    public class ArgumentsInconsistentException : ArgumentException
+    public partial class ArgumentsInconsistentException : ArgumentException
     {
         public ArgumentsInconsistentException(string message) : base(message) { }
     }
 
-    public class InvalidOperationException : ApplicationException
+    public partial class InvalidOperationException : ApplicationException
     {
         public InvalidOperationException(string message) : base(message) { }
     }
 
-    public class OperationCanceledException : ApplicationException
+    public partial class OperationCanceledException : ApplicationException
     {
         public OperationCanceledException(string message) : base(message) { }
     }

@@ -38,7 +38,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>Changes to a document are made inside a started transaction.</summary>
-    public class Transaction : IDisposable
+    public partial class Transaction : IDisposable
     {
         private TransactionStatus _status;
 
@@ -76,7 +76,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Color
+    public partial class Color
     {
         public Color(byte red, byte green, byte blue)
         {
@@ -90,7 +90,7 @@ namespace Autodesk.Revit.DB
         public byte Blue { get; }
     }
 
-    public class Material : Element
+    public partial class Material : Element
     {
         public Material(Document document) : base(document) { }
 
@@ -108,22 +108,22 @@ namespace Autodesk.Revit.DB
         };
     }
 
-    public class Wall : Element
+    public partial class Wall : Element
     {
         public Wall(Document document) : base(document) { }
     }
 
-    public class Floor : Element
+    public partial class Floor : Element
     {
         public Floor(Document document) : base(document) { }
     }
 
-    public class ElementType : Element
+    public partial class ElementType : Element
     {
         public ElementType(Document document) : base(document) { }
     }
 
-    public class Family : Element
+    public partial class Family : Element
     {
         public Family(Document document) : base(document) { }
 
@@ -135,7 +135,7 @@ namespace Autodesk.Revit.DB
         public IList<string> ParameterNames { get; } = new List<string>();
     }
 
-    public class FamilySymbol : ElementType
+    public partial class FamilySymbol : ElementType
     {
         public FamilySymbol(Family family) : base(family.Document)
         {
@@ -148,7 +148,7 @@ namespace Autodesk.Revit.DB
         public void Activate() => IsActive = true;
     }
 
-    public class FamilyInstance : Element
+    public partial class FamilyInstance : Element
     {
         public FamilyInstance(FamilySymbol symbol) : base(symbol.Document)
         {
@@ -159,14 +159,14 @@ namespace Autodesk.Revit.DB
         public Reference HostFace { get; internal set; }
     }
 
-    public class SketchPlane : Element
+    public partial class SketchPlane : Element
     {
         private SketchPlane(Document document, Plane plane) : base(document) { }
 
         public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document, plane);
     }
 
-    public class ModelCurve : Element
+    public partial class ModelCurve : Element
     {
         internal ModelCurve(Document document, Curve curve, SketchPlane sketchPlane) : base(document)
         {
@@ -184,18 +184,18 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A form: the profiles it was made from.</summary>
-    public class Form : Element
+    public partial class Form : Element
     {
         internal Form(Document document) : base(document) { }
         public IList<Reference> Profiles { get; } = new List<Reference>();
     }
 
-    public class Blend : Element
+    public partial class Blend : Element
     {
         internal Blend(Document document) : base(document) { }
     }
 
-    public class ElementArray<T> : IEnumerable<T>
+    public partial class ElementArray<T> : IEnumerable<T>
     {
         private readonly List<T> _items = new List<T>();
         public void Append(T item) => _items.Add(item);
@@ -205,18 +205,18 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class CurveArray : ElementArray<Curve> { }
+    public partial class CurveArray : ElementArray<Curve> { }
 
-    public class ReferenceArray : ElementArray<Reference> { }
+    public partial class ReferenceArray : ElementArray<Reference> { }
 
-    public class FormArray : ElementArray<Form> { }
+    public partial class FormArray : ElementArray<Form> { }
 
-    public class FillPatternElement : Element
+    public partial class FillPatternElement : Element
     {
         public FillPatternElement(Document document) : base(document) { }
     }
 
-    public abstract class FilterRule
+    public abstract partial class FilterRule
     {
         internal FilterRule(ElementId parameter)
         {
@@ -229,7 +229,7 @@ namespace Autodesk.Revit.DB
         internal abstract bool Passes(double value);
     }
 
-    public static class ParameterFilterRuleFactory
+    public static partial class ParameterFilterRuleFactory
     {
         private class Rule : FilterRule
         {
@@ -249,7 +249,7 @@ namespace Autodesk.Revit.DB
             new Rule(parameter, v => v > value - epsilon);
     }
 
-    public class ParameterFilterElement : Element
+    public partial class ParameterFilterElement : Element
     {
         private IList<FilterRule> _rules = new List<FilterRule>();
 
@@ -273,7 +273,7 @@ namespace Autodesk.Revit.DB
 
     }
 
-    public class OverrideGraphicSettings
+    public partial class OverrideGraphicSettings
     {
         public Color CutFillColor { get; private set; }
         public Color ProjectionFillColor { get; private set; }
@@ -292,7 +292,7 @@ namespace Autodesk.Revit.Creation
     using Autodesk.Revit.DB;
 
     /// <summary>Document.FamilyCreate: creation of family elements.</summary>
-    public class FamilyItemFactory
+    public partial class FamilyItemFactory
     {
         private readonly Document _document;
 

@@ -18,7 +18,7 @@ namespace Autodesk.Revit.UI.Selection
         bool AllowReference(Reference reference, XYZ position);
     }
 
-    public class Selection
+    public partial class Selection
     {
         private readonly UIDocument _document;
         private List<ElementId> _selected = new List<ElementId>();

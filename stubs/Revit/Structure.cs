@@ -11,7 +11,7 @@ namespace Autodesk.Revit.DB.Structure
         Left = 1
     }
 
-    public class RebarShape : ElementType
+    public partial class RebarShape : ElementType
     {
         public RebarShape(Document document) : base(document) { }
 
@@ -19,12 +19,12 @@ namespace Autodesk.Revit.DB.Structure
         public IList<string> ParameterNames { get; } = new List<string>();
     }
 
-    public class RebarBarType : ElementType
+    public partial class RebarBarType : ElementType
     {
         public RebarBarType(Document document) : base(document) { }
     }
 
-    public class RebarHookType : ElementType
+    public partial class RebarHookType : ElementType
     {
         private RebarHookType(Document document, double angle, double multiplier) : base(document)
         {
@@ -39,7 +39,7 @@ namespace Autodesk.Revit.DB.Structure
             new RebarHookType(document, angle, multiplier);
     }
 
-    public class Rebar : Element
+    public partial class Rebar : Element
     {
         private readonly ElementId[] _hooks = { ElementId.InvalidElementId, ElementId.InvalidElementId };
         private readonly HashSet<ElementId> _solidIn = new HashSet<ElementId>();

@@ -15,7 +15,7 @@ namespace Autodesk.Revit.Attributes
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public class TransactionAttribute : Attribute
+    public partial class TransactionAttribute : Attribute
     {
         public TransactionAttribute(TransactionMode mode) { }
     }
@@ -23,7 +23,7 @@ namespace Autodesk.Revit.Attributes
 
 namespace Autodesk.Revit.ApplicationServices
 {
-    public class Application
+    public partial class Application
     {
         public string VersionNumber { get; set; } = "2020";
     }
@@ -31,7 +31,7 @@ namespace Autodesk.Revit.ApplicationServices
 
 namespace Autodesk.Revit.DB
 {
-    public class ElementSet : IEnumerable<Element>
+    public partial class ElementSet : IEnumerable<Element>
     {
         private readonly List<Element> _elements = new List<Element>();
         public IEnumerator<Element> GetEnumerator() => _elements.GetEnumerator();
@@ -64,7 +64,7 @@ namespace Autodesk.Revit.UI
         string GetName();
     }
 
-    public class UIApplication
+    public partial class UIApplication
     {
         internal static UIApplication Current { get; private set; }
 
@@ -78,7 +78,7 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument { get; set; }
     }
 
-    public class UIDocument
+    public partial class UIDocument
     {
         public UIDocument(Document document)
         {
@@ -91,7 +91,7 @@ namespace Autodesk.Revit.UI
     }
 
     /// <summary>What Revit hands an add-in at start; its UIApplication is not public.</summary>
-    public class UIControlledApplication
+    public partial class UIControlledApplication
     {
         private readonly UIApplication _application;
 
@@ -103,7 +103,7 @@ namespace Autodesk.Revit.UI
         private UIApplication getUIApplication() => _application;
     }
 
-    public class ExternalCommandData
+    public partial class ExternalCommandData
     {
         public UIApplication Application { get; set; }
     }
@@ -114,7 +114,7 @@ namespace Autodesk.Revit.UI
     }
 
     /// <summary>The host's message box; this stand-in writes the message to the console.</summary>
-    public static class TaskDialog
+    public static partial class TaskDialog
     {
         public static TaskDialogResult Show(string title, string mainInstruction)
         {
@@ -129,7 +129,7 @@ namespace Autodesk.Revit.UI
         Denied = 2
     }
 
-    public class ExternalEvent
+    public partial class ExternalEvent
     {
         private readonly IExternalEventHandler _handler;
 
