@@ -9,6 +9,11 @@ namespace solraLor.XB.DB
         /// 洞口定位点（英尺）
         /// </summary>
         public DbXYZ Location { get; set; }
+
+        /// <summary>
+        /// 洞口拉伸的元素Id
+        /// </summary>
+        public string ID { get; set; }
     }
 
     /// <summary>

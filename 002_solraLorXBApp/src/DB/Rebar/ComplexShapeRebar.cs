@@ -45,5 +45,15 @@ namespace solraLor.XB.DB.Rebar
         /// 终点弯钩，可为空
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 族实例的元素Id
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 钢筋类型
+        /// </summary>
+        public RebarType RebarType { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB.Rebar
 {
     /// <summary>
@@ -44,5 +47,27 @@ namespace solraLor.XB.DB.Rebar
         /// 终点弯钩，可为空
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 族实例的元素Id
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 钢筋类型
+        /// </summary>
+        public RebarType RebarType { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
     }
 }

@@ -6,7 +6,6 @@ using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
-using solraLor.XB.Utilities.ApiChange;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
 
@@ -165,7 +164,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             // length.
             XYZ normal = XYZ.BasisX;
             //绘制平面的起点
-            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero.Add(XYZ.BasisX*(pcqtcWall.LeftSideLength).MmToFeet()));
+            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero.Add(XYZ.BasisX*(pcqtcWall.LeftSideLength).MmToFeet()));
 
             foreach (Line curvef in profiles)
             {
@@ -194,7 +193,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             CurveArray curve = new CurveArray();
             XYZ normal = XYZ.BasisZ;
             //绘制平面的起点
-            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             var insertPoint = XYZ.Zero;
             XYZ first = insertPoint;
@@ -260,7 +259,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             CurveArray curve = new CurveArray();
             XYZ normal = XYZ.BasisZ;
             //绘制平面的起点
-            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             var insertPoint =  XYZ.Zero.Add(XYZ.BasisX* (_pcqtcDataModel.LeftSideLength+pcqtcWall.Length).MmToFeet());
             XYZ first = insertPoint;
@@ -317,7 +316,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 
             XYZ normal = XYZ.BasisZ;
             //绘制平面的起点
-            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             // The window top lies WindowDistanceToBeamBottom below the beam underside, and the
             // bottom is WindowHeight lower still. For example, with LevelHeight 3000, BeamHeight
@@ -408,7 +407,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             curveArrArray.Append(curveArray);
             // A plane normal to X through the profile, so the void runs along the wall length like
             // the main body.
-            Plane refPlane = solraLor.XB.Utilities.ApiChange.Application.NewPlane(XYZ.BasisX, pointTopRight);
+            Plane refPlane = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisX, pointTopRight);
             SketchPlane skpt = SketchPlane.Create(familyDoc, refPlane);
             Extrusion ex = familyDoc.FamilyCreate.NewExtrusion(false, curveArrArray, skpt, ((pcqtcWall.Length)).MmToFeet());
 

@@ -6,20 +6,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.Command;
-using solraLor.XB.App.Helper;
-using solraLor.XB.App.PCQTC.PCQTCWallFamily.Geo;
-using solraLor.XB.App.PCQTC.PCQTCWallFamily.Styles;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.Views;
-using solraLor.XB.App.PCQTDialogs;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
-using solraLor.XB.Setting;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.Utilities.Geo;
 
 namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 {
@@ -50,7 +43,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 
             // Sketch plane faces +X through the start point. The profile therefore lies in the YZ
             // plane and is extruded along the wall length.
-            Plane geomPlane1 = ApiChange.Application.NewPlane(XYZ.BasisX, startPoint);
+            Plane geomPlane1 = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisX, startPoint);
             SketchPlane sketch = SketchPlane.Create(familyDoc, geomPlane1);
 
             // A void extrusion (solid = false) of the whole wall length. It cuts the rabbet along

@@ -12,17 +12,11 @@ using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using Path = System.IO.Path;
-using solraLor.XB.DB.Utility;
-using solraLor.XB.App.SolidSuits;
 
 namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 {
-    [Transaction(TransactionMode.Manual)]
-    public class PCQTCWallCommand : BaseCommand
+    public partial class PCQTCWallCommand : BaseCommand
     {
-        PCQTCWallModel _pcqtcDataModel;
-        PCQTCWallViewModel _pcqtcViewModel;
-
         /// <summary>
         /// 创建节点钢筋
         /// </summary>

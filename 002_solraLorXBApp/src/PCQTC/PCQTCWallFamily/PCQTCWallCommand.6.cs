@@ -5,13 +5,11 @@ using Autodesk.Revit.DB;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using System.Linq;
-using solraLor.XB.Utilities.Base;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.Views;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities;
-using solraLor.XB.Utilities.Geometry;
 using solraLor.XB.DB.Rebar;
 
 namespace solraLor.XB.App.PCQTC.PCQTCWallFamily

@@ -6,11 +6,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Attributes;
-using PC.Core;
 using Autodesk.Revit.ApplicationServices;
-using PC.Core.Utils;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.Core;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 
 namespace solraLor.XB.App.PCQTC.PCQTCWallFamily {

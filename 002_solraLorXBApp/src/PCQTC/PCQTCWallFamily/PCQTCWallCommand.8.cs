@@ -6,7 +6,6 @@ using System.Linq;
 using solraLor.XB.App.Base;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
-using solraLor.XB.Utilities.ApiChange;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
 
@@ -14,11 +13,8 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 {
     using DB = Autodesk.Revit.DB;
 
-    [TransactionAttribute(TransactionMode.Manual)]
-    public class PCQTCWallCommand : BaseCommand
+    public partial class PCQTCWallCommand : BaseCommand
     {
-        private ViewModels.PCQTCWallModel _pcqtcDataModel;
-
         /// <summary>
         /// Adds one bent corner bar below and one above each opening corner point; points outside
         /// the wall's clear span are skipped, and an empty point list adds nothing.
@@ -61,7 +57,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 
                 // Sweep profile loop: a full circle of radius 3 mm, centred at the origin in the
                 // XY plane.
-                var arc = Arc.Create(Application.NewPlane(XYZ.BasisZ, XYZ.Zero), 6 / 2 / 304.8, 0, Math.PI * 2);
+                var arc = Arc.Create(ApiChange.MultiVersionApi.NewPlane(XYZ.BasisZ, XYZ.Zero), 6 / 2 / 304.8, 0, Math.PI * 2);
                 var ccrarrIn = new CurveArrArray();
                 var caIn = new CurveArray();
                 caIn.Append(arc);
@@ -205,7 +201,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
                     {
                         // Sweeps take the path as model-curve references, so temporary model
                         // curves are created first and deleted once the sweep exists.
-                        var candidate = FamilyTools.CreateModelCurve(familyDoc, line);
+                        var candidate = Utils.FamilyModelCurveUtils.CreateModelCurve(familyDoc, line);
                         referenceArray.Append(candidate.GeometryCurve.Reference);
                     }
 

@@ -10,7 +10,6 @@ using solraLor.XB.App.PCQTC.PCQTCWallFamily.Views;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
-using solraLor.XB.Utilities.Excel;
 using solraLor.XB.Utilities.Extension;
 using Color = Autodesk.Revit.DB.Color;
 

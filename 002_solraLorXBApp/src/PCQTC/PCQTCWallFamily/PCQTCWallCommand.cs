@@ -18,7 +18,6 @@ using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities.CommonUtils;
-using static solraLor.XB.DB.PC.SideLeftRebarData;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.Views;
 using System.Windows.Media.Media3D;
@@ -39,9 +38,6 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 
         /// <summary>  墙体中线 - 距离凹槽底边250 - 竖向待生成箍筋的Z轴位置列表  </summary>
         private List<XYZ> _vertical_U_Rebar_Positions;
-
-        /// <summary> 记录PC有窗剪力墙类型标识 </summary>
-        private readonly string strGuid = Resources.PCQTCWallGuid;
 
         /// <summary>
         /// 打开这个功能的条件

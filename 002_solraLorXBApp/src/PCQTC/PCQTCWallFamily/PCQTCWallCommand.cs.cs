@@ -10,7 +10,6 @@ using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.DB.PC;
-using SelectionMode = Autodesk.Revit.UI.Selection.SelectionMode;
 
 using ClipperLib;
 using solraLor.XB.DB;

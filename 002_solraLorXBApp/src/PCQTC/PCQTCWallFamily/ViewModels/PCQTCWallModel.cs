@@ -38,7 +38,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             // them hidden at start, while the groove dimensions above keep their defaults.
             RabbetCategory = RabbetCategory.None;
 
-            SeismicRating = SeismicRating.Grade3;
+            SeismicRating = SeismicRating.SeismicGrade3;
             RebarGrade = RebarType.HRB400;
             ConcreteGrade = ConcreteGrade.C30;
 
