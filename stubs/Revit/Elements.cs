@@ -55,7 +55,17 @@ namespace Autodesk.Revit.DB
         public Document Document { get; }
         public virtual string Name { get; set; } = string.Empty;
         public Category Category { get; set; }
-        public Location Location { get; set; }
+        private Location _location;
+
+        public Location Location
+        {
+            get => _location;
+            set
+            {
+                _location = value;
+                Document?.Modified(this);
+            }
+        }
 
         /// <summary>The element's entity for the schema, or an invalid entity where it has none.</summary>
         public Entity GetEntity(Schema schema)
@@ -70,6 +80,7 @@ namespace Autodesk.Revit.DB
             if (entity == null || !entity.IsValid())
                 throw new Exceptions.ArgumentException("The entity is not valid.");
             _entities[entity.Schema.GUID] = entity.Copy();
+            Document?.Modified(this);
         }
 
         public bool DeleteEntity(Schema schema)
@@ -181,6 +192,7 @@ namespace Autodesk.Revit.DB
         {
             element.Id = new ElementId(_nextId++);
             _elements[element.Id.IntegerValue] = element;
+            Added(element);
         }
 
         internal IEnumerable<Element> Elements => _elements.Values;
@@ -191,8 +203,8 @@ namespace Autodesk.Revit.DB
         public Element GetElement(Reference reference) => GetElement(reference?.ElementId);
 
         /// <summary>
-        /// Loads the family file: a family named after the file, with one type. False where there
-        /// is no such file.
+        /// Loads the family file: a family named after the file, with one type, and the parameters
+        /// the file names, one a line ('#' starts a comment). False where there is no such file.
         /// </summary>
         public bool LoadFamily(string filename, out Family family)
         {
@@ -200,6 +212,8 @@ namespace Autodesk.Revit.DB
             if (!System.IO.File.Exists(filename))
                 return false;
             family = new Family(this) { Name = System.IO.Path.GetFileNameWithoutExtension(filename) };
+            foreach (string line in System.IO.File.ReadAllLines(filename).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+                family.ParameterNames.Add(line);
             new FamilySymbol(family) { Name = family.Name };
             return true;
         }

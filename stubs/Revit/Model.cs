@@ -62,7 +62,9 @@ namespace Autodesk.Revit.DB
         {
             if (_status != TransactionStatus.Started)
                 throw new Exceptions.InvalidOperationException("The transaction has not been started.");
-            return _status = TransactionStatus.Committed;
+            _status = TransactionStatus.Committed;
+            Document.CommitChanges();
+            return _status;
         }
 
         public TransactionStatus RollBack() => _status = TransactionStatus.RolledBack;
@@ -157,13 +159,21 @@ namespace Autodesk.Revit.DB
 
         public FamilySymbol Symbol { get; }
         public Reference HostFace { get; internal set; }
+        public XYZ FacingOrientation { get; internal set; } = XYZ.BasisY;
     }
 
     public partial class SketchPlane : Element
     {
-        private SketchPlane(Document document, Plane plane) : base(document) { }
+        private SketchPlane(Document document, Plane plane) : base(document)
+        {
+            _plane = plane;
+        }
+
+        private readonly Plane _plane;
 
         public static SketchPlane Create(Document document, Plane plane) => new SketchPlane(document, plane);
+
+        public Plane GetPlane() => _plane;
     }
 
     public partial class ModelCurve : Element
@@ -294,9 +304,9 @@ namespace Autodesk.Revit.Creation
     /// <summary>Document.FamilyCreate: creation of family elements.</summary>
     public partial class FamilyItemFactory
     {
-        private readonly Document _document;
+        private readonly DB.Document _document;
 
-        internal FamilyItemFactory(Document document)
+        internal FamilyItemFactory(DB.Document document)
         {
             _document = document;
         }
@@ -331,12 +341,7 @@ namespace Autodesk.Revit.Creation
         }
 
         /// <summary>An instance of the symbol hosted on the face, with the family's parameters.</summary>
-        public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol)
-        {
-            var instance = new FamilyInstance(symbol) { Location = new LocationPoint { Point = location } };
-            foreach (string name in symbol.Family.ParameterNames)
-                instance.AddParameter(name);
-            return instance;
-        }
+        public FamilyInstance NewFamilyInstance(Face face, XYZ location, XYZ referenceDirection, FamilySymbol symbol) =>
+            FamilyInstance.Place(symbol, new LocationPoint { Point = location }, referenceDirection, face.Reference);
     }
 }

@@ -21,5 +21,13 @@ namespace solraLor.XB.Utilities.FamilyUtils
             }
             return family;
         }
+
+        /// <summary>
+        /// 以法向与原点创建草图平面
+        /// </summary>
+        public static SketchPlane CreateSketchPlane(this Document doc, XYZ normal, XYZ origin)
+        {
+            return SketchPlane.Create(doc, Plane.CreateByNormalAndOrigin(normal, origin));
+        }
     }
 }

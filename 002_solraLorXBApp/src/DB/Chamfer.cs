@@ -46,5 +46,20 @@ namespace solraLor.XB.DB
         /// </summary>
         [JsonConverter(typeof(LineJsonConverter))]
         public Line LocationLine { get; set; }
+
+        /// <summary>
+        /// 对应拉伸体的元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 倒角长度（毫米）
+        /// </summary>
+        public int Length { get; set; }
+
+        /// <summary>
+        /// 倒角宽度（毫米）
+        /// </summary>
+        public int Width { get; set; }
     }
 }

@@ -1,15 +1,10 @@
-using solraLor.XB.UI.Base;
 using DevExpress.Mvvm;
 using System.ComponentModel.DataAnnotations;
 using Autodesk.Revit.DB;
-using solraLor.XB.Utility.Revit;
-using solraLor.XB.Utility;
 using solraLor.XB.DB;
-using solraLor.XB.Utility.XData;
 using System.Windows;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
-using static solraLor.XB.DB.Model.Default;
 
 namespace solraLor.XB.App.Models
 {

@@ -1,8 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using DevExpress.Mvvm;
-using solraLor.XB.UI.Base;
-using static solraLor.XB.DB.Model.Default;
 
 namespace solraLor.XB.App.Models
 {
