@@ -16,7 +16,11 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameter
     {
         WALL_ATTR_WIDTH_PARAM = -1001000,
-        STRUCTURAL_SECTION_SHAPE = -1154614
+        STRUCTURAL_SECTION_SHAPE = -1154614,
+        EXTRUSION_START_PARAM = -1002301,
+        EXTRUSION_END_PARAM = -1002300,
+        STRUCTURAL_BEND_DIR_ANGLE = -1001556,
+        FAMILY_WORK_PLANE_ROTATION = -1001376
     }
 
     public enum UnitType

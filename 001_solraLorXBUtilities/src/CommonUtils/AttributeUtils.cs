@@ -36,8 +36,9 @@ namespace solraLor.XB.Utilities.CommonUtils
             Type typeDesc = typeof(BrowsableAttribute);
             AttributeCollection attributes = TypeDescriptor.GetProperties(typeof(T))[propertyName].Attributes;
             // The same shared-instance effect applies to BrowsableAttribute through its private
-            // "Browsable" field.
-            FieldInfo fieldToChange = typeDesc.GetField("Browsable", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.IgnoreCase);
+            // "Browsable" field (under Mono, the Browsable property's backing field).
+            FieldInfo fieldToChange = typeDesc.GetField("Browsable", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.IgnoreCase)
+                ?? typeDesc.GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic);
             fieldToChange.SetValue(attributes[typeDesc], visible);
         }
 

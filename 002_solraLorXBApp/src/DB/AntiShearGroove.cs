@@ -9,6 +9,11 @@ namespace solraLor.XB.DB
     public class AntiShearGroove
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -34,24 +39,19 @@ namespace solraLor.XB.DB
         public int SlopeWidth { get; set; }
 
         /// <summary>
-        /// 族实例的元素Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
         /// 定位点（英尺）
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Location { get; set; }
 
         /// <summary>
-        /// 宿主面法向
+        /// 主体面法向
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ HostfaceNormal { get; set; }
 
         /// <summary>
-        /// 法向
+        /// 朝向（单位向量）
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Normal { get; set; }

@@ -1,18 +1,17 @@
 namespace solraLor.XB.DB
 {
     /// <summary>
-    /// 钢筋类型：钢筋牌号或钢筋用途
+    /// 钢筋等级
     /// </summary>
     public enum RebarType
     {
-        /// <summary>
-        /// HRB400钢筋
-        /// </summary>
+        HPB300,
         HRB400,
+        HRB500,
 
         /// <summary>
         /// 竖向分布筋
         /// </summary>
-        Distribtue_BarsVertical
+        Distribtue_BarsVertical,
     }
 }

@@ -9,6 +9,11 @@ namespace solraLor.XB.DB
     public class Sleeve
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称（族类型名）
         /// </summary>
         public string Name { get; set; }
@@ -44,18 +49,13 @@ namespace solraLor.XB.DB
         public int L3 { get; set; }
 
         /// <summary>
-        /// 族实例的元素Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
         /// 定位点（英尺）
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Location { get; set; }
 
         /// <summary>
-        /// 宿主面法向
+        /// 主体面法向
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ HostfaceNormal { get; set; }

@@ -9,6 +9,11 @@ namespace solraLor.XB.DB
     public class StraightRebar
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -46,12 +51,7 @@ namespace solraLor.XB.DB
         public Hook EndHook { get; set; }
 
         /// <summary>
-        /// 族实例的元素Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 钢筋类型
+        /// 钢筋等级
         /// </summary>
         public RebarType RebarType { get; set; }
     }

@@ -21,7 +21,7 @@ namespace solraLor.XB.DB.PC
         public string Prefix { get; set; }
 
         /// <summary>
-        /// 墙长（不含两侧现浇段）
+        /// 墙长
         /// </summary>
         public int Length { get; set; }
 
@@ -31,7 +31,7 @@ namespace solraLor.XB.DB.PC
         public int Width { get; set; }
 
         /// <summary>
-        /// 预制墙总高
+        /// 墙总高
         /// </summary>
         public int TotalHeight { get; set; }
 
@@ -76,7 +76,7 @@ namespace solraLor.XB.DB.PC
         public int BeamHeight { get; set; }
 
         /// <summary>
-        /// 梁顶超出层高的高度
+        /// 梁顶高出层高的值
         /// </summary>
         public int BeamOverLevelHeight { get; set; }
 
@@ -91,20 +91,15 @@ namespace solraLor.XB.DB.PC
         public int RightSideLength { get; set; }
 
         /// <summary>
-        /// 墙体截面轮廓线（英尺）
+        /// 主体截面轮廓（英尺，YZ平面），按首尾相接的闭合顺序存放
         /// </summary>
         [JsonProperty(ItemConverterType = typeof(LineJsonConverter))]
         public List<Line> Profiles { get; set; } = new List<Line>();
 
         /// <summary>
-        /// 墙顶的槽，无槽时为空
+        /// 顶部凹槽/企口，无槽时为空
         /// </summary>
         public WallRabbet WallRabbet { get; set; }
-
-        /// <summary>
-        /// 抗剪槽
-        /// </summary>
-        public List<AntiShearGroove> AntiShearGrooves { get; set; } = new List<AntiShearGroove>();
 
         /// <summary>
         /// 直钢筋
@@ -112,9 +107,9 @@ namespace solraLor.XB.DB.PC
         public List<StraightRebar> StraightRebars { get; set; } = new List<StraightRebar>();
 
         /// <summary>
-        /// 箍筋
+        /// 多段折线钢筋
         /// </summary>
-        public List<HoopRebar> HoopRebars { get; set; } = new List<HoopRebar>();
+        public List<ComplexShapeRebar> ComplexShapeRebars { get; set; } = new List<ComplexShapeRebar>();
 
         /// <summary>
         /// U型钢筋
@@ -122,14 +117,19 @@ namespace solraLor.XB.DB.PC
         public List<URear> URears { get; set; } = new List<URear>();
 
         /// <summary>
-        /// 多段折线钢筋
+        /// 箍筋
         /// </summary>
-        public List<ComplexShapeRebar> ComplexShapeRebars { get; set; } = new List<ComplexShapeRebar>();
+        public List<HoopRebar> HoopRebars { get; set; } = new List<HoopRebar>();
 
         /// <summary>
-        /// 预埋套筒（螺纹盲孔）
+        /// 预埋套筒
         /// </summary>
         public List<Sleeve> Sleeves { get; set; } = new List<Sleeve>();
+
+        /// <summary>
+        /// 钢筋直螺纹套筒
+        /// </summary>
+        public List<RebarSleeve> RebarSleeves { get; set; } = new List<RebarSleeve>();
 
         /// <summary>
         /// 锚固板
@@ -137,7 +137,17 @@ namespace solraLor.XB.DB.PC
         public List<AnchorSlab> AnchorSlabs { get; set; } = new List<AnchorSlab>();
 
         /// <summary>
-        /// 次梁洞口
+        /// 抗剪槽/柔性材料槽
+        /// </summary>
+        public List<AntiShearGroove> AntiShearGrooves { get; set; } = new List<AntiShearGroove>();
+
+        /// <summary>
+        /// 预埋线盒
+        /// </summary>
+        public List<ElectricalBox> ElectricalBoxes { get; set; } = new List<ElectricalBox>();
+
+        /// <summary>
+        /// 梁上洞口（次梁）
         /// </summary>
         public List<RectangleOpening> BeamOpenings { get; set; } = new List<RectangleOpening>();
     }

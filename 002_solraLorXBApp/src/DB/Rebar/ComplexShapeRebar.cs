@@ -10,6 +10,11 @@ namespace solraLor.XB.DB.Rebar
     public class ComplexShapeRebar
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -47,12 +52,7 @@ namespace solraLor.XB.DB.Rebar
         public Hook EndHook { get; set; }
 
         /// <summary>
-        /// 族实例的元素Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 钢筋类型
+        /// 钢筋等级
         /// </summary>
         public RebarType RebarType { get; set; }
     }

@@ -9,6 +9,11 @@ namespace solraLor.XB.DB.Rebar
     public class URear
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -49,12 +54,7 @@ namespace solraLor.XB.DB.Rebar
         public Hook EndHook { get; set; }
 
         /// <summary>
-        /// 族实例的元素Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 钢筋类型
+        /// 钢筋等级
         /// </summary>
         public RebarType RebarType { get; set; }
 
@@ -65,7 +65,7 @@ namespace solraLor.XB.DB.Rebar
         public XYZ Location { get; set; }
 
         /// <summary>
-        /// 法向
+        /// 朝向（单位向量）
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Normal { get; set; }

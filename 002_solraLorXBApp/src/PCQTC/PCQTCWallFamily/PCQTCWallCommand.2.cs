@@ -164,7 +164,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             // length.
             XYZ normal = XYZ.BasisX;
             //绘制平面的起点
-            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero.Add(XYZ.BasisX*(pcqtcWall.LeftSideLength).MmToFeet()));
+            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero.Add(XYZ.BasisX*(pcqtcWall.LeftSideLength).MmToFeet()));
 
             foreach (Line curvef in profiles)
             {
@@ -193,7 +193,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             CurveArray curve = new CurveArray();
             XYZ normal = XYZ.BasisZ;
             //绘制平面的起点
-            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             var insertPoint = XYZ.Zero;
             XYZ first = insertPoint;
@@ -259,7 +259,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             CurveArray curve = new CurveArray();
             XYZ normal = XYZ.BasisZ;
             //绘制平面的起点
-            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             var insertPoint =  XYZ.Zero.Add(XYZ.BasisX* (_pcqtcDataModel.LeftSideLength+pcqtcWall.Length).MmToFeet());
             XYZ first = insertPoint;
@@ -316,7 +316,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
 
             XYZ normal = XYZ.BasisZ;
             //绘制平面的起点
-            SketchPlane sketchPlane = Utils.CommonUtils.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             // The window top lies WindowDistanceToBeamBottom below the beam underside, and the
             // bottom is WindowHeight lower still. For example, with LevelHeight 3000, BeamHeight

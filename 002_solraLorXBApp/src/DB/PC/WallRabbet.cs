@@ -2,28 +2,28 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
 
-namespace solraLor.XB.DB
+namespace solraLor.XB.DB.PC
 {
     /// <summary>
-    /// 墙顶的槽（凹槽或企口，尺寸单位mm）
+    /// 墙顶凹槽/企口（尺寸单位mm）
     /// </summary>
     public class WallRabbet
     {
         /// <summary>
-        /// 槽拉伸的元素Id，槽随墙体轮廓一同拉伸时为空
+        /// 元素ID
         /// </summary>
         public string ID { get; set; }
 
         /// <summary>
-        /// 名称（凹槽/企口）
+        /// 名称（"企口"或"顶部凹槽"）
         /// </summary>
         public string Name { get; set; }
 
         /// <summary>
-        /// 槽截面轮廓线（英尺）
+        /// 截面轮廓线（英尺）
         /// </summary>
         [JsonProperty(ItemConverterType = typeof(LineJsonConverter))]
-        public List<Line> ProfileLines { get; set; } = new List<Line>();
+        public List<Line> ProfileLines { get; set; }
 
         /// <summary>
         /// 槽深
