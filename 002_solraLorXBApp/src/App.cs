@@ -8,6 +8,7 @@ using solraLor.XB.App.Account;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -19,6 +20,10 @@ namespace solraLor.XB.App
     {
         protected override Result OnStartup(UIControlledApplication application)
         {
+            // 更新器先于功能区注册
+            var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
+            columnUpdater.RegisterUpdater();
+            columnUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }

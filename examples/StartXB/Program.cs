@@ -23,7 +23,7 @@ namespace StartXB
             var host = new UIApplication(new Autodesk.Revit.ApplicationServices.Application()) { ActiveUIDocument = new UIDocument(new Document()) };
             try
             {
-                Console.WriteLine("OnStartup: " + app.OnStartup(new UIControlledApplication(host)));
+                Console.WriteLine("OnStartup: " + app.OnStartup(new UIControlledApplication(host) { ActiveAddInId = new AddInId(new Guid(addIn.Element("AddInId").Value)) }));
             }
             catch (Exception e)
             {

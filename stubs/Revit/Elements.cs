@@ -109,6 +109,9 @@ namespace Autodesk.Revit.DB
         internal List<GeometryObject> Geometry { get; } = new List<GeometryObject>();
 
         public GeometryElement get_Geometry(Options options) => new GeometryElement(Geometry);
+
+        /// <summary>The face a reference to this element's geometry points at.</summary>
+        public GeometryObject GetGeometryObjectFromReference(Reference reference) => reference.Face;
     }
 
     public partial class Parameter
@@ -129,6 +132,20 @@ namespace Autodesk.Revit.DB
         }
 
         public double AsDouble() => _value;
+
+        public bool Set(int value) => Set((double)value);
+
+        public int AsInteger() => (int)_value;
+
+        private string _string;
+
+        public bool Set(string value)
+        {
+            _string = value;
+            return true;
+        }
+
+        public string AsString() => _string;
     }
 
     public partial class Options

@@ -170,3 +170,19 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         }
     }
 }
+
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    /// <summary>Passes the elements that hold an entity of the schema.</summary>
+    public partial class ExtensibleStorageFilter : ElementFilter
+    {
+        private readonly System.Guid _schemaGuid;
+
+        public ExtensibleStorageFilter(System.Guid schemaGuid)
+        {
+            _schemaGuid = schemaGuid;
+        }
+
+        public override bool PassesElement(Element element) => element.GetEntitySchemaGuids().Contains(_schemaGuid);
+    }
+}

@@ -143,9 +143,13 @@ namespace Autodesk.Revit.DB
         {
             Family = family;
             family.SymbolIds.Add(Id);
+            // the placeholder families don't tell type from instance parameters: the type has them all too
+            foreach (string name in family.ParameterNames)
+                AddParameter(name);
         }
 
         public Family Family { get; }
+        public string FamilyName => Family.Name;
         public bool IsActive { get; private set; }
         public void Activate() => IsActive = true;
     }
@@ -159,7 +163,8 @@ namespace Autodesk.Revit.DB
 
         public FamilySymbol Symbol { get; }
         public Reference HostFace { get; internal set; }
-        public XYZ FacingOrientation { get; internal set; } = XYZ.BasisY;
+        public XYZ HandOrientation { get; internal set; } = XYZ.BasisX;
+        public XYZ FacingOrientation => XYZ.BasisZ.CrossProduct(HandOrientation);
     }
 
     public partial class SketchPlane : Element

@@ -101,6 +101,9 @@ namespace Autodesk.Revit.UI
         }
 
         private UIApplication getUIApplication() => _application;
+
+        /// <summary>The add-in's id, as its manifest gives it.</summary>
+        public AddInId ActiveAddInId { get; set; } = new AddInId(Guid.Empty);
     }
 
     public partial class ExternalCommandData

@@ -9,6 +9,16 @@ namespace solraLor.XB.DB
     public class StraightRebar
     {
         /// <summary>
+        /// 对应族实例的元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 钢筋类别
+        /// </summary>
+        public RebarType RebarType { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
