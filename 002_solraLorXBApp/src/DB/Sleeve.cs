@@ -9,9 +9,21 @@ namespace solraLor.XB.DB
     public class Sleeve
     {
         /// <summary>
-        /// 元素ID
+        /// 对应族实例的元素ID
         /// </summary>
         public string ID { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 所在主体面的法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
 
         /// <summary>
         /// 名称（族类型名）
@@ -47,17 +59,5 @@ namespace solraLor.XB.DB
         /// L3：上段长度
         /// </summary>
         public int L3 { get; set; }
-
-        /// <summary>
-        /// 定位点（英尺）
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ Location { get; set; }
-
-        /// <summary>
-        /// 主体面法向
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ HostfaceNormal { get; set; }
     }
 }

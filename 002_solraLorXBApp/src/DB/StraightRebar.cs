@@ -9,9 +9,14 @@ namespace solraLor.XB.DB
     public class StraightRebar
     {
         /// <summary>
-        /// 元素ID
+        /// 对应族实例的元素ID
         /// </summary>
         public string ID { get; set; }
+
+        /// <summary>
+        /// 钢筋类别
+        /// </summary>
+        public RebarType RebarType { get; set; }
 
         /// <summary>
         /// 名称
@@ -49,10 +54,5 @@ namespace solraLor.XB.DB
         /// 终点弯钩
         /// </summary>
         public Hook EndHook { get; set; }
-
-        /// <summary>
-        /// 钢筋等级
-        /// </summary>
-        public RebarType RebarType { get; set; }
     }
 }
