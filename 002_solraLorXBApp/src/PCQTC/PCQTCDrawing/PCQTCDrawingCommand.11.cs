@@ -10,7 +10,6 @@ using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.Utilities.Geometry;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;

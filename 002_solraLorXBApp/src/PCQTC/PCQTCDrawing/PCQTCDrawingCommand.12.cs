@@ -2,13 +2,11 @@ using System.Linq;
 using solraLor.XB.App.Base;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
-using solraLor.XB.DB.XBUI;
 using solraLor.XB.Utilities;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using ExternalCommandData = Autodesk.Revit.UI.ExternalCommandData;
-using PushButtonData = Autodesk.Revit.UI.PushButtonData;
 using TransactionStatus = Autodesk.Revit.DB.TransactionStatus;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
@@ -20,12 +18,12 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
     {
         #region 画施工详图
 
-        void DrawDetailPart(PCQTCWall pcqtcWall, App.Drawing.ModelBase modelBase, Point2D pointSchedule)
+        void DrawDetailPart(PCQTCWall pcqtcWall, Drawing.ModelBase modelBase, Point2D pointSchedule)
         {
             var point = pointSchedule;
             modelBase.AddEntity(point, new DxfInsert(modelBase.GetBlock("SYVENIA-Common_details"))
             {
-                Layer = modelBase.GetLayer(App.Drawing.XBConfig.PCText),
+                Layer = modelBase.GetLayer(Drawing.XBConfig.PCText),
             });
 
             var h = 1015;

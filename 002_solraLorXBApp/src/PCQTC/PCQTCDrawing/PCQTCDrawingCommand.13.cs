@@ -12,7 +12,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
         /// <summary>
         /// 绘制材料需求数量
         /// </summary>
-        private WW.Math.Point2D DrawMaterials(solraLor.XB.DB.PC.PCQTCWall pcqtcWall, App.Drawing.ModelBase modelBase, WW.Math.Vector2D vectorDown, WW.Math.Point2D pointMaterial)
+        private WW.Math.Point2D DrawMaterials(solraLor.XB.DB.PC.PCQTCWall pcqtcWall, Drawing.ModelBase modelBase, WW.Math.Vector2D vectorDown, WW.Math.Point2D pointMaterial)
         {
             // Rows are matched by exact Name, so a part whose name differs in case or spelling is
             // neither listed nor counted.

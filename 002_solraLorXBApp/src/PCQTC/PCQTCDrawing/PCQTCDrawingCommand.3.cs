@@ -14,8 +14,7 @@ using WW.Math;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
-    [Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
-    public class PCQTCDrawingCommand : BaseCommand
+    public partial class PCQTCDrawingCommand : BaseCommand
     {
         /// <summary>
         /// Draws the back elevation one panel to the left of the right view: the origin is shifted

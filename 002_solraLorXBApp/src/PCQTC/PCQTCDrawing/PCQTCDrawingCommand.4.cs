@@ -1,26 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
-using PC.Core.Extension;
-using PC.Service.Drawing.DrawingExtensions;
-using PC.Service.Drawing.Drawing.Entities;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.CommonCmd.Extension;
-using solraLor.XB.App.Base.Extension;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.PCQTC.PCQTCExtension;
 using solraLor.XB.DB.PC;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using Autodesk.Revit.Attributes;
-using solraLor.XB.App.PCQTC.PCQTCSymbol;
 using solraLor.XB.DB.Rebar;
 using solraLor.XB.Utilities.Extension;
 using Transformation4D = WW.Math.Transformation4D;
 using Vector3D = WW.Math.Vector3D;
 using Point3D = WW.Math.Point3D;
 using Point2D = WW.Math.Point2D;
-using MatrixEx = PC.Service.Drawing.DrawingExtensions.MatrixEx;
 using XBConfig = solraLor.XB.App.Drawing.XBConfig;
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Autodesk.Revit.DB.Structure;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.WallPanelMark;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;

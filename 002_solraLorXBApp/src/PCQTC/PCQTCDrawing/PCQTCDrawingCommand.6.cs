@@ -7,14 +7,9 @@ using Autodesk.Revit.UI;
 
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.PC;
-using solraLor.XB.Base.UI;
-using solraLor.XB.Base.Utils;
 using solraLor.XB.DB;
-using solraLor.XB.DB.Extension;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
-using solraLor.XB.DB.Structure;
 using solraLor.XB.License;
 using WW;
 using WW.Cad.Drawing;
@@ -22,7 +17,6 @@ using WW.Cad.IO;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
-using WW.Drawing;
 using WW.Math;
 using WW.Math.Geometry;
 
@@ -30,7 +24,6 @@ using Wall = Autodesk.Revit.DB.Wall;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
-    [Transaction(TransactionMode.ReadOnly)]
     public partial class PCQTCDrawingCommand : BaseCommand
     {
         private void DrawFrontView(PCQTCWall pcqtcWall, ModelBase modelBase)

@@ -5,7 +5,6 @@ using solraLor.XB.App.Base;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities;
 using solraLor.XB.DB.PC;
-using solraLor.XB.DB.PC.Layout;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using solraLor.XB.App.Drawing;

@@ -11,17 +11,13 @@ using System;
 using WW.Math;
 using Autodesk.Revit.DB;
 using solraLor.XB.DB;
-using solraLor.XB.App.Drawing.PC;
 using WW.Math.Geometry;
 using solraLor.XB.App.Base;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
-    [Transaction(TransactionMode.ReadOnly)]
     public partial class PCQTCDrawingCommand : BaseCommand
     {
-        private WW.Math.Point2D _dcutViewOrigin;
-        private WW.Math.Point2D _ecutViewOrigin;
 
         /// <summary>
         /// Draws the E section: outline, bar symbols grouped by coordinate, then the underlined

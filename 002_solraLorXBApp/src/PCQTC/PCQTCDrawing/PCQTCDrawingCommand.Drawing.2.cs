@@ -11,7 +11,6 @@ using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using WW.Math.Geometry;
-using static solraLor.XB.App.Drawing.DimUtilsEx;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
