@@ -153,6 +153,27 @@ namespace WW.Math
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
+        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
+    }
+
+    /// <summary>
+    /// 3x3 matrix given by its three columns (the images of X, Y and Z), acting on column vectors.
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D _x, _y, _z;
+
+        public Matrix3D(Vector3D xColumn, Vector3D yColumn, Vector3D zColumn)
+        {
+            _x = xColumn;
+            _y = yColumn;
+            _z = zColumn;
+        }
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
+            m._x.X * p.X + m._y.X * p.Y + m._z.X * p.Z,
+            m._x.Y * p.X + m._y.Y * p.Y + m._z.Y * p.Z,
+            m._x.Z * p.X + m._y.Z * p.Y + m._z.Z * p.Z);
     }
 
     /// <summary>

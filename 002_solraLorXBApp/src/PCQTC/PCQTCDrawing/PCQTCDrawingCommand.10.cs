@@ -11,6 +11,7 @@ using Point3D = WW.Math.Point3D;
 using Autodesk.Revit.DB;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
@@ -183,7 +184,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     // The hoop is lowered by half its diameter so the block is placed on the bar
                     // centreline instead of the stored centre.
                     DxfInsert insert = new DxfInsert(block, 
-                        x.Center.Add(- XYZ.BasisZ * ((PCRebar)x).Diameter.MmToFeet() / 2).TransformToLeft())
+                        x.Center.Add(- XYZ.BasisZ * x.Diameter.MmToFeet() / 2).TransformToLeft())
                     {
                         Layer = modelBase.GetLayer("PC 梁主筋"),
                         Rotation = XYZ.BasisX.GetRotation()
@@ -202,7 +203,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     string blockName = x.GetBlockName() + "-Side";
                     DxfBlock block = modelBase.GetBlock(blockName);
                     DxfInsert insert = new DxfInsert(block,
-                        x.Location.Add(-XYZ.BasisZ * ((PCRebar)x).Diameter.MmToFeet() / 2).TransformToLeft())
+                        x.Location.Add(-XYZ.BasisZ * x.Diameter.MmToFeet() / 2).TransformToLeft())
                     {
                         Layer = modelBase.GetLayer("PC 梁主筋"),
                         Rotation = XYZ.BasisX.GetRotation()
@@ -236,7 +237,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     string blockName = x.GetBlockName() + "-Side";
                     DxfBlock block = modelBase.GetBlock(blockName);
                     DxfInsert insert = new DxfInsert(block,
-                        x.Location.Add(-XYZ.BasisZ * ((PCRebar)x).Diameter.MmToFeet() / 2).TransformToLeft())
+                        x.Location.Add(-XYZ.BasisZ * x.Diameter.MmToFeet() / 2).TransformToLeft())
                     {
                         Layer = modelBase.GetLayer("PC 梁主筋"),
                         Rotation = XYZ.BasisX.GetRotation()
@@ -247,7 +248,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
             }
 
             foreach (var foo in pcqtcWall.ComplexShapeRebars
-                             .Where(x => ((PCRebar)x).Name == "填充墙梁底筋").GroupBy(a => a.Location.Z))
+                             .Where(x => x.Name == "填充墙梁底筋").GroupBy(a => a.Location.Z))
             {
                 modelBase.AddEntity(insertion, foo
                     .Select(x =>
@@ -282,7 +283,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
             }
 
             foreach (var foo in pcqtcWall.ComplexShapeRebars
-                     .Where(x => ((PCRebar)x).Name == "填充墙梁腰筋").GroupBy(a => a.Location.Z))
+                     .Where(x => x.Name == "填充墙梁腰筋").GroupBy(a => a.Location.Z))
             {
                 modelBase.AddEntity(insertion, foo
                     .Select(x =>
@@ -306,7 +307,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     string blockName = x.GetBlockName() + "-Side";
                     DxfBlock block = modelBase.GetBlock(blockName);
                     DxfInsert insert = new DxfInsert(block, 
-                            x.Location.Add(- XYZ.BasisZ * ((PCRebar)x).Diameter.MmToFeet()).TransformToLeft())
+                            x.Location.Add(- XYZ.BasisZ * x.Diameter.MmToFeet()).TransformToLeft())
                     {
                         Layer = modelBase.GetLayer("PC 墙 柱主筋"),
                         Rotation = XYZ.BasisX.GetRotation()

@@ -16,6 +16,7 @@ using WW.Cad.Model.Tables;
 using WW.Math;
 using WW.Math.Geometry;
 using XYZ = Autodesk.Revit.DB.XYZ;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

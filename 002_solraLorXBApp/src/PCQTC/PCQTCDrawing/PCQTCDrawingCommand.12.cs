@@ -8,6 +8,7 @@ using WW.Cad.Model.Entities;
 using WW.Math;
 using ExternalCommandData = Autodesk.Revit.UI.ExternalCommandData;
 using TransactionStatus = Autodesk.Revit.DB.TransactionStatus;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -11,6 +11,7 @@ using solraLor.XB.DB.Rebar;
 using solraLor.XB.Utilities.Extension;
 using WW.Cad.Model.Entities;
 using WW.Math;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -14,6 +14,8 @@ using Vector3D = WW.Math.Vector3D;
 using Point3D = WW.Math.Point3D;
 using Point2D = WW.Math.Point2D;
 using XBConfig = solraLor.XB.App.Drawing.XBConfig;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
+
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
     public partial class PCQTCDrawingCommand : BaseCommand

@@ -13,6 +13,7 @@ using WW.Cad.Model.Tables;
 using WW.Math;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using solraLor.XB.Utilities.Extension;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

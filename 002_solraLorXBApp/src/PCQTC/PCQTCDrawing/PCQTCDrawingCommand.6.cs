@@ -21,6 +21,8 @@ using WW.Math;
 using WW.Math.Geometry;
 
 using Wall = Autodesk.Revit.DB.Wall;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

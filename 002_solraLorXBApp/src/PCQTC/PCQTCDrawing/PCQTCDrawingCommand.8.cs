@@ -18,6 +18,7 @@ using DialogResult = System.Windows.Forms.DialogResult;
 using Line = Autodesk.Revit.DB.Line;
 using Math = System.Math;
 using Point = Autodesk.Revit.DB.Point;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

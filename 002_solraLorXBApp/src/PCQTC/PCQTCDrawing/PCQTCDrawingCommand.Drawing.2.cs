@@ -11,6 +11,8 @@ using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using WW.Math.Geometry;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -13,6 +13,8 @@ using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
 using WW.Math;
 using Line = WW.Cad.Model.Entities.DxfLine;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -11,6 +11,7 @@ using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.Filters;
+using solraLor.XB.App.PCQTC.PCQTCExtension;
 using System.Windows.Forms;
 using WW.Math;
 
