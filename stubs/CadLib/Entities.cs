@@ -148,6 +148,8 @@ namespace WW.Cad.Model.Entities
             }
 
             public Point2D Position { get; }
+            public double X => Position.X;
+            public double Y => Position.Y;
             /// <summary>
             /// Shape of the segment that starts at this vertex: 0 straight, else tan(sweep / 4).
             /// </summary>
@@ -269,6 +271,14 @@ namespace WW.Cad.Model.Entities
 
         public double Rotation { get; set; }
         public Vector3D ScaleFactor { get; set; } = new Vector3D(1, 1, 1);
+        /// <summary>
+        /// The normal of the plane the block is inserted in; -Z mirrors it (kept, not written).
+        /// </summary>
+        public Vector3D ZAxis { get; set; } = Vector3D.ZAxis;
+        /// <summary>
+        /// The insert's attribute values (kept, not written).
+        /// </summary>
+        public List<DxfAttribute> Attributes { get; } = new List<DxfAttribute>();
 
         internal override void Transform(Matrix4D m)
         {
@@ -276,6 +286,43 @@ namespace WW.Cad.Model.Entities
             Rotation += m.RotationAngle;
             ScaleFactor = ScaleFactor * m.Scale;
         }
+    }
+
+    /// <summary>
+    /// The definition of a block attribute: its tag, where its text goes and how high.
+    /// </summary>
+    public class DxfAttributeDefinition : DxfEntity
+    {
+        public DxfAttributeDefinition(string tag, Point3D position, double height)
+        {
+            Tag = tag;
+            Position = position;
+            Height = height;
+        }
+
+        public string Tag { get; }
+        public Point3D Position { get; private set; }
+        public double Height { get; }
+
+        internal override void Transform(Matrix4D m)
+        {
+            Position = m.Transform(Position);
+        }
+    }
+
+    /// <summary>
+    /// An attribute's value on an insert.
+    /// </summary>
+    public class DxfAttribute
+    {
+        public DxfAttribute(DxfAttributeDefinition definition, string value)
+        {
+            Definition = definition;
+            Value = value;
+        }
+
+        public DxfAttributeDefinition Definition { get; }
+        public string Value { get; }
     }
 
     /// <summary>
@@ -309,7 +356,7 @@ namespace WW.Cad.Model.Entities
         }
 
         public Point2D Origin { get; set; }
-        public List<Point2D> Vertices { get; } = new List<Point2D>();
+        public List<Point3D> Vertices { get; } = new List<Point3D>();
         public DxfDimensionStyleOverrides DimensionStyleOverrides { get; } = new DxfDimensionStyleOverrides();
 
         internal override void Transform(Matrix4D m)

@@ -420,10 +420,10 @@ namespace WW.Cad.IO
                     return ReadDimension(record);
                 case "LEADER":
                     var leader = new DxfLeader(FindDimensionStyle(record.S(3)));
-                    leader.Vertices.AddRange(Points(record, 10, 20));
+                    leader.Vertices.AddRange(Points(record, 10, 20).Select(p => (Point3D)p));
                     if (leader.Vertices.Count > 0)
                     {
-                        leader.Origin = leader.Vertices[0];
+                        leader.Origin = (Point2D)leader.Vertices[0];
                     }
                     ReadOverrides(record, leader.DimensionStyleOverrides);
                     return leader;

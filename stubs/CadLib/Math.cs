@@ -48,6 +48,9 @@ namespace WW.Math
 
         // Dropping z projects the point onto the XY plane.
         public static explicit operator Point2D(Point3D p) => new Point2D(p.X, p.Y);
+
+        // A vector from the origin names the point it reaches.
+        public static implicit operator Point3D(Vector3D v) => new Point3D(v.X, v.Y, v.Z);
     }
 
     public struct Vector2D
@@ -234,6 +237,16 @@ namespace WW.Math
             m.M14 = x;
             m.M24 = y;
             m.M34 = z;
+            return m;
+        }
+
+        public static Matrix4D RotateY(double angle)
+        {
+            Matrix4D m = Matrix4D.Identity;
+            m.M11 = System.Math.Cos(angle);
+            m.M13 = System.Math.Sin(angle);
+            m.M31 = -System.Math.Sin(angle);
+            m.M33 = System.Math.Cos(angle);
             return m;
         }
     }

@@ -31,7 +31,11 @@ namespace WW.Cad.Model
         /// Copies point at the target model's entry of the same name; a missing one is cloned into
         /// the target first.
         /// </summary>
-        CloneMissing
+        CloneMissing,
+        /// <summary>
+        /// As CloneMissing.
+        /// </summary>
+        CloneUnits
     }
 
     public class CloneContext

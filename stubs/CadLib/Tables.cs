@@ -145,6 +145,6 @@ namespace WW.Cad.Model.Tables
 
         public string Name { get; }
         public List<DxfEntity> Entities { get; } = new List<DxfEntity>();
-        internal Point3D BasePoint;
+        public Point3D BasePoint;
     }
 }

@@ -602,9 +602,9 @@ namespace WW.Cad.Drawing.Exporting
                     Pair(75, 0);
                     Pair(40, 0.0);
                     Pair(41, 0.0);
-                    var points = leader.Vertices.Count > 0 ? leader.Vertices : new List<Point2D> { leader.Origin };
+                    var points = leader.Vertices.Count > 0 ? leader.Vertices : new List<Point3D> { leader.Origin };
                     Pair(76, points.Count);
-                    points.ForEach(x => Point(10, (Point3D)x));
+                    points.ForEach(x => Point(10, x));
                     WriteOverrides(leader.DimensionStyleOverrides);
                     break;
                 case DxfHatch hatch:

@@ -15,5 +15,13 @@ namespace solraLor.XB.Utilities.Extension
             action(obj);
             return obj;
         }
+
+        /// <summary>
+        /// 文本转为数值，空或无法转换时为0
+        /// </summary>
+        public static double ToDouble(this string value)
+        {
+            return double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double result) ? result : 0;
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace solraLor.XB.App.Drawing
         public static readonly string HoneyHatchBlock = "HoneyHatchBlock";
         public static readonly string InsulationHatchBlock = "InsulationHatchBlock";
         public static readonly string SectionMark = "SectionMark";
+        public static readonly string LevelSign = "LevelSign";
 
         
         /// <summary>

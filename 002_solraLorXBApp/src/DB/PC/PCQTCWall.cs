@@ -9,5 +9,15 @@ namespace solraLor.XB.DB.PC
         /// 窗洞口
         /// </summary>
         public RectangleOpening WindowOpening { get; set; }
+
+        /// <summary>
+        /// 所在楼层编号
+        /// </summary>
+        public int LevelId { get; set; }
+
+        /// <summary>
+        /// 输入的层高（mm，文本）
+        /// </summary>
+        public string Input_Height { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.DB.PC;
 using WW.Cad.Model.Entities;
+using WW.Cad.Model.Tables;
 using WW.Math;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using Autodesk.Revit.Attributes;

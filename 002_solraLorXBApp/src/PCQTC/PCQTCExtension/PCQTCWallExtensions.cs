@@ -1579,23 +1579,6 @@ namespace solraLor.XB.App.PCQTC.PCQTCExtension
         #endregion
 
         /// <summary>
-        /// 获取梁闭口箍筋的重量
-        /// </summary>
-        /// <param name="rebar"></param>
-        /// <returns></returns>
-        public static double GetQuality(this HoopRebar rebar)
-        {
-            // @单位   HPB300 Φ8 0.395
-            double kg_mValue = XBConfig.RebarQuality[rebar.Diameter] / 1000d; //Kg/m
-
-            // The table value is divided by 1000, so Length must be in millimetres to give
-            // kilograms. For example, a table value of 0.395 and a length of 2000 give 0.79.
-            double kgValue = kg_mValue * rebar.Length;
-
-            return kgValue;
-        }
-
-        /// <summary>
         /// 获取窗洞口轮廓（正视图，mark = -1 时为背视图中左右镜像、自墙另一端量起）
         /// </summary>
         /// <param name="pcqtWall"></param>
