@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using solraLor.XB.DB;
+using Point = System.Windows.Point;
 
 namespace solraLor.XB.App.PCB.FloorAddedRebar.Shapes
 {

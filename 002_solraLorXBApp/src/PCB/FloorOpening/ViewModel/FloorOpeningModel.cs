@@ -28,7 +28,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
         [Description("洞口设置 - 矩形尺寸")]
         [ReadOnly(false)]
         [TypeConverter(typeof(ExpandableObjectConverter))]
-        public RectangleSize RectangleSize { get; set; } = new RectangleSize();
+        public RectangleOpeningSize RectangleSize { get; set; } = new RectangleOpeningSize();
 
         /// <summary>
         /// 洞口设置 - 圆形尺寸
@@ -39,7 +39,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
         [Description("洞口设置 - 圆形尺寸")]
         [ReadOnly(false)]
         [TypeConverter(typeof(ExpandableObjectConverter))]
-        public CircleSize CircleSize { get; set; } = new CircleSize();
+        public CircleOpeningSize CircleSize { get; set; } = new CircleOpeningSize();
 
         /// <summary>
         /// 钢筋设置 - 是否切断钢筋
@@ -66,7 +66,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
     /// <summary>
     /// 矩形洞口尺寸
     /// </summary>
-    public class RectangleSize
+    public class RectangleOpeningSize
     {
         [Browsable(true)]
         [DisplayName("长度")]
@@ -88,7 +88,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
     /// <summary>
     /// 圆形洞口尺寸
     /// </summary>
-    public class CircleSize
+    public class CircleOpeningSize
     {
         [Browsable(true)]
         [DisplayName("半径")]
