@@ -34,7 +34,8 @@ namespace Autodesk.Revit.DB
         Uninitialized = 0,
         Started = 1,
         RolledBack = 2,
-        Committed = 3
+        Committed = 3,
+        Pending = 4
     }
 
     /// <summary>Changes to a document are made inside a started transaction.</summary>

@@ -13,7 +13,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// </summary>
         /// <param name="curve"></param>
         /// <returns></returns>
-        public static XYZ GetCurveCenter(Curve curve)
+        public static XYZ GetCurveCenter(this Curve curve)
         {
             // For an Arc this returns the arc's centre, which is not a point on the arc; any other
             // curve gets the average of its two end points.
@@ -147,7 +147,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// </summary>
         /// <param name="lines"></param>
         /// <returns></returns>
-        public static List<XYZ> GetLinePoints(List<Line> lines)
+        public static List<XYZ> GetLinePoints(this List<Line> lines)
         {
             var xyzList = new List<XYZ>();
 
@@ -519,7 +519,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// <param name="curve"></param>
         /// <param name="profileCurves"></param>
         /// <returns></returns>
-        public static XYZ GetIntersectionPoint(Curve curve, List<Line> profileCurves)
+        public static XYZ GetIntersectionPoint(this Curve curve, List<Line> profileCurves)
         {
             // Among all hits, the one nearest the curve's centre wins. For an Arc, that centre is
             // the arc's centre point.

@@ -6,6 +6,11 @@ namespace solraLor.XB.DB
     public class Opening
     {
         /// <summary>
+        /// 对应拉伸体的元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 洞口定位点（英尺）
         /// </summary>
         public DbXYZ Location { get; set; }
@@ -35,6 +40,11 @@ namespace solraLor.XB.DB
         /// 沿Y方向的宽度（mm）
         /// </summary>
         public int Width { get; set; }
+
+        /// <summary>
+        /// 板角缺口所在的角，None为板内洞口
+        /// </summary>
+        public OpeningPosition Position { get; set; }
     }
 
     /// <summary>

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
 
 namespace solraLor.XB.DB
 {
@@ -67,5 +69,36 @@ namespace solraLor.XB.DB
         /// 预埋线盒
         /// </summary>
         public List<ElectricalBox> ElectricalBoxs { get; set; } = new List<ElectricalBox>();
+
+        /// <summary>
+        /// 板的轮廓线（英尺）：底面（Z为0）与顶面的边
+        /// </summary>
+        [JsonProperty(ItemConverterType = typeof(LineJsonConverter))]
+        public List<Line> Profiles { get; set; } = new List<Line>();
+
+        /// <summary>
+        /// 保护层厚度（mm）
+        /// </summary>
+        public int ProtectiveLayerThickness { get; set; }
+
+        /// <summary>
+        /// 左侧伸出筋长度（mm）
+        /// </summary>
+        public int LeftRebarExtendLength { get; set; }
+
+        /// <summary>
+        /// 右侧伸出筋长度（mm）
+        /// </summary>
+        public int RightRebarExtendLength { get; set; }
+
+        /// <summary>
+        /// 上侧伸出筋长度（mm）
+        /// </summary>
+        public int TopRebarExtendLength { get; set; }
+
+        /// <summary>
+        /// 下侧伸出筋长度（mm）
+        /// </summary>
+        public int BottomRebarExtendLength { get; set; }
     }
 }

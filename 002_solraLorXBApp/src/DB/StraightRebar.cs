@@ -6,7 +6,7 @@ namespace solraLor.XB.DB
     /// <summary>
     /// 直钢筋
     /// </summary>
-    public class StraightRebar
+    public class StraightRebar : PCRebar
     {
         /// <summary>
         /// 对应族实例的元素ID
@@ -22,16 +22,6 @@ namespace solraLor.XB.DB
         /// 名称
         /// </summary>
         public string Name { get; set; }
-
-        /// <summary>
-        /// 直径（mm）
-        /// </summary>
-        public int Diameter { get; set; }
-
-        /// <summary>
-        /// 长度（mm），不含弯钩
-        /// </summary>
-        public int Length { get; set; }
 
         /// <summary>
         /// 中点（英尺）

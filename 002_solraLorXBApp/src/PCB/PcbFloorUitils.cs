@@ -131,7 +131,7 @@ namespace solraLor.XB.App.PCB
             return retLines;
         }
 
-        public static IList<PlanarFace> GetFaces(Element elem)
+        public static IList<PlanarFace> GetFaces(this Element elem)
         {
             var solids = GetSolids(elem);
             IList<PlanarFace> retFaces = new List<PlanarFace>();
@@ -231,7 +231,7 @@ namespace solraLor.XB.App.PCB
         /// <summary>
         /// 获取拉伸体轮廓
         /// </summary>
-        public static List<Curve> GetExtrusionProfiles(Extrusion extrusion)
+        public static List<Curve> GetExtrusionProfiles(this Extrusion extrusion)
         {
             List<Curve> retLines = new List<Curve>();
             CurveArrArray curveArrArray = null;
@@ -252,7 +252,7 @@ namespace solraLor.XB.App.PCB
         /// <summary>
         /// 求相交点
         /// </summary>
-        public static List<Autodesk.Revit.DB.XYZ> GetIntersectionPoints(Curve curve, List<Curve> curves)
+        public static List<Autodesk.Revit.DB.XYZ> GetIntersectionPoints(this Curve curve, List<Curve> curves)
         {
             List<XYZ> retList = new List<XYZ>();
             foreach (var element in curves)
@@ -272,7 +272,7 @@ namespace solraLor.XB.App.PCB
             return retList;
         }
 
-        public static List<XYZ> GetIntersectionPoints(Curve curve, List<Line> lines)
+        public static List<XYZ> GetIntersectionPoints(this Curve curve, List<Line> lines)
         {
             List<XYZ> retList = new List<XYZ>();
             foreach (var element in lines)
@@ -293,7 +293,7 @@ namespace solraLor.XB.App.PCB
         /// <summary>
         /// 获取线段端点
         /// </summary>
-        public static List<XYZ> LineToPoints(List<Curve> lines)
+        public static List<XYZ> LineToPoints(this List<Curve> lines)
         {
             List<XYZ> retPoints = new List<XYZ>();
             foreach (var line in lines)
@@ -319,7 +319,7 @@ namespace solraLor.XB.App.PCB
         /// Even-odd ray-casting test in the XY plane only; Z is ignored. The points must be in
         /// boundary order, and a point lying exactly on an edge may be reported either way.
         /// </summary>
-        public static bool IsInPolygon(XYZ checkPoint, List<XYZ> polygonPoints)
+        public static bool IsInPolygon(this XYZ checkPoint, List<XYZ> polygonPoints)
         {
             bool inside = false;
             int pointCount = polygonPoints.Count;

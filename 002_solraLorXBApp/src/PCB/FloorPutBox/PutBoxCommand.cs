@@ -13,6 +13,7 @@ using solraLor.XB.App.PCB.FloorPutBox.ViewModel;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities;
+using CommonUtils = solraLor.XB.Utilities.CommonUtils;
 using Color = System.Windows.Media.Color;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using Line = Autodesk.Revit.DB.Line;
