@@ -7,10 +7,10 @@ using WW.Math;
 
 namespace WW.Cad.Model.Entities
 {
-    public abstract class DxfDimension : DxfEntity
+    public abstract partial class DxfDimension : DxfEntity
     {
-        internal DxfDimensionStyle DimensionStyle;
-        internal DxfBlock Block;
+        public DxfDimensionStyle DimensionStyle;
+        public DxfBlock Block;
         // Block and style names read from a file, looked up once all blocks are read.
         internal string BlockName;
         internal Point3D TextPosition;
@@ -36,7 +36,7 @@ namespace WW.Cad.Model.Entities
         /// Text shown instead of the measurement; "&lt;&gt;" in it stands for the measurement.
         /// </summary>
         public string Text { get; set; }
-        public DxfDimensionStyleOverrides DimensionStyleOverrides { get; } = new DxfDimensionStyleOverrides();
+        public DxfDimensionStyleOverrides DimensionStyleOverrides { get; private set; } = new DxfDimensionStyleOverrides();
 
         /// <summary>
         /// Direction along which the distance is measured.

@@ -11,7 +11,7 @@ namespace WW.Cad.Drawing
     /// <summary>
     /// Settings for DxfEntity.TransformMe; the defaults are all there is.
     /// </summary>
-    public class TransformConfig
+    public partial class TransformConfig
     {
     }
 }

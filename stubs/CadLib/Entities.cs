@@ -10,7 +10,7 @@ using WW.Math;
 
 namespace WW.Cad.Model.Entities
 {
-    public struct EntityColor
+    public partial struct EntityColor
     {
         // Null means "by layer" (ACI 256), so a default EntityColor follows its layer.
         private readonly short? index;
@@ -28,7 +28,7 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public abstract class DxfEntity
+    public abstract partial class DxfEntity
     {
         public DxfLayer Layer { get; set; }
         public EntityColor Color { get; set; }
@@ -55,7 +55,7 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public class DxfLine : DxfEntity
+    public partial class DxfLine : DxfEntity
     {
         public DxfLine()
         {
@@ -77,10 +77,10 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public class DxfCircle : DxfEntity
+    public partial class DxfCircle : DxfEntity
     {
-        internal Point3D Center;
-        internal double Radius;
+        public Point3D Center;
+        public double Radius;
 
         public DxfCircle(Point3D center, double radius)
         {
@@ -95,12 +95,12 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public class DxfArc : DxfEntity
+    public partial class DxfArc : DxfEntity
     {
-        internal Point3D Center;
-        internal double Radius;
-        internal double StartAngle;
-        internal double EndAngle;
+        public Point3D Center;
+        public double Radius;
+        public double StartAngle;
+        public double EndAngle;
 
         public DxfArc(Point3D center, double radius, double startAngle, double endAngle)
         {
@@ -131,9 +131,9 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public class DxfLwPolyline : DxfEntity
+    public partial class DxfLwPolyline : DxfEntity
     {
-        public struct Vertex
+        public class Vertex
         {
             public Vertex(Point2D position)
             {
@@ -148,10 +148,12 @@ namespace WW.Cad.Model.Entities
             }
 
             public Point2D Position { get; }
+            public double X => Position.X;
+            public double Y => Position.Y;
             /// <summary>
             /// Shape of the segment that starts at this vertex: 0 straight, else tan(sweep / 4).
             /// </summary>
-            public double Bulge { get; }
+            public double Bulge { get; set; }
         }
 
         public class VertexCollection : List<Vertex>
@@ -176,7 +178,7 @@ namespace WW.Cad.Model.Entities
             Vertices.AddRange(vertices);
         }
 
-        public VertexCollection Vertices { get; } = new VertexCollection();
+        public VertexCollection Vertices { get; private set; } = new VertexCollection();
         public bool Closed { get; set; }
         public double ConstantWidth { get; set; }
         internal double Elevation;
@@ -204,7 +206,7 @@ namespace WW.Cad.Model.Entities
         Middle = 2
     }
 
-    public class DxfText : DxfEntity
+    public partial class DxfText : DxfEntity
     {
         internal Point3D Position;
 
@@ -249,10 +251,10 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public class DxfInsert : DxfEntity
+    public partial class DxfInsert : DxfEntity
     {
-        internal DxfBlock Block;
-        internal Point3D InsertionPoint;
+        public DxfBlock Block;
+        public Point3D InsertionPoint;
         // Block name read from a file, looked up once all blocks are read.
         internal string BlockName;
 
@@ -281,7 +283,7 @@ namespace WW.Cad.Model.Entities
     /// <summary>
     /// A polygon that masks what lies beneath it.
     /// </summary>
-    public class DxfWipeout : DxfEntity
+    public partial class DxfWipeout : DxfEntity
     {
         internal List<Point2D> Polygon = new List<Point2D>();
 
@@ -299,7 +301,7 @@ namespace WW.Cad.Model.Entities
     /// <summary>
     /// An arrow at Origin and a line through the vertices.
     /// </summary>
-    public class DxfLeader : DxfEntity
+    public partial class DxfLeader : DxfEntity
     {
         internal DxfDimensionStyle DimensionStyle;
 
@@ -309,8 +311,8 @@ namespace WW.Cad.Model.Entities
         }
 
         public Point2D Origin { get; set; }
-        public List<Point2D> Vertices { get; } = new List<Point2D>();
-        public DxfDimensionStyleOverrides DimensionStyleOverrides { get; } = new DxfDimensionStyleOverrides();
+        public List<Point2D> Vertices { get; private set; } = new List<Point2D>();
+        public DxfDimensionStyleOverrides DimensionStyleOverrides { get; private set; } = new DxfDimensionStyleOverrides();
 
         internal override void Transform(Matrix4D m)
         {

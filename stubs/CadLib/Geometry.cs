@@ -2,10 +2,10 @@
 // the plane and where they cross.
 namespace WW.Math.Geometry
 {
-    public struct Segment2D
+    public partial struct Segment2D
     {
-        internal Point2D Start;
-        internal Point2D End;
+        public Point2D Start;
+        public Point2D End;
 
         public Segment2D(Point2D start, Point2D end)
         {

@@ -71,9 +71,9 @@ namespace WW.Cad.Model.Entities
         }
     }
 
-    public class DxfHatch : DxfEntity
+    public partial class DxfHatch : DxfEntity
     {
-        public class BoundaryPath
+        public partial class BoundaryPath
         {
             public abstract class Edge
             {
@@ -162,7 +162,7 @@ namespace WW.Cad.Model.Entities
         public DxfPattern Pattern { get; set; }
         public double Scale { get; set; } = 1;
         public double PixelSize { get; set; }
-        public List<BoundaryPath> BoundaryPaths { get; } = new List<BoundaryPath>();
+        public List<BoundaryPath> BoundaryPaths { get; private set; } = new List<BoundaryPath>();
         internal double PatternAngle;
 
         /// <summary>

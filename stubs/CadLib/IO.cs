@@ -11,6 +11,7 @@ using WW.Cad.Base;
 using WW.Cad.Drawing.Exporting;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
+using WW.Cad.Model.Objects;
 using WW.Cad.Model.Tables;
 using WW.Math;
 
@@ -146,6 +147,7 @@ namespace WW.Cad.IO
         private readonly Dictionary<string, DxfBlock> blocks = new Dictionary<string, DxfBlock>(StringComparer.OrdinalIgnoreCase);
         private readonly List<DxfInsert> inserts = new List<DxfInsert>();
         private readonly List<DxfDimension> dimensions = new List<DxfDimension>();
+        private readonly Dictionary<string, DrawingUnits> blockUnits = new Dictionary<string, DrawingUnits>(StringComparer.OrdinalIgnoreCase);
 
         internal DxfTextReader(string text)
         {
@@ -248,8 +250,9 @@ namespace WW.Cad.IO
                     case "LAYER":
                         var layer = new DxfLayer(record.S(2, "0"))
                         {
-                            Color = EntityColor.CreateFromColorIndex((short)System.Math.Abs(record.I(62, 7))),
-                            LineType = FindLineType(record.S(6))
+                            Color = Color.CreateFromColorIndex((short)System.Math.Abs(record.I(62, 7))),
+                            LineType = FindLineType(record.S(6)),
+                            LineWeight = (short)record.I(370, -3)
                         };
                         model.Layers.Add(layer);
                         break;
@@ -279,13 +282,17 @@ namespace WW.Cad.IO
                             TextGap = record.D(147, 0.625),
                             LinearScaleFactor = record.D(144, 1),
                             TextInsideHorizontal = record.I(73) != 0,
-                            DecimalPlaces = record.I(271)
+                            DecimalPlaces = record.I(271),
+                            TextMovement = (TextMovement)record.I(279)
                         };
                         model.DimensionStyles.Add(dimensionStyle);
                         if (record.Has(340))
                         {
                             dimensionStyleTextStyles.Add(new KeyValuePair<DxfDimensionStyle, string>(dimensionStyle, record.S(340)));
                         }
+                        break;
+                    case "BLOCK_RECORD":
+                        blockUnits[record.S(2, "")] = (DrawingUnits)record.I(70);
                         break;
                 }
             }
@@ -346,9 +353,24 @@ namespace WW.Cad.IO
                 }
                 string name = record.S(2, "");
                 var block = new DxfBlock(name) { BasePoint = record.P(10) };
+                block.BlockBegin.Layer = FindLayer(record.S(8, "0"));
+                blockUnits.TryGetValue(name, out DrawingUnits units);
+                block.BlockUnits = units;
                 ReadEntities(block.Entities, "ENDBLK");
-                if (name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase) || name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase))
+                if (name.StartsWith("*Model_Space", StringComparison.OrdinalIgnoreCase))
                 {
+                    continue;
+                }
+                if (name.StartsWith("*Paper_Space", StringComparison.OrdinalIgnoreCase))
+                {
+                    // Each paper space block with content is a layout: its viewports and the rest.
+                    if (block.Entities.Count > 0)
+                    {
+                        var layout = new DxfLayout();
+                        layout.Viewports.AddRange(block.Entities.OfType<DxfViewport>());
+                        layout.Entities.AddRange(block.Entities.Where(x => !(x is DxfViewport)));
+                        model.Layouts.Add(layout);
+                    }
                     continue;
                 }
                 blocks[name] = block;
@@ -357,6 +379,10 @@ namespace WW.Cad.IO
                 if (!name.StartsWith("*"))
                 {
                     model.Blocks.Add(block);
+                }
+                else
+                {
+                    model.AnonymousBlocks.Add(block);
                 }
             }
         }
@@ -380,6 +406,8 @@ namespace WW.Cad.IO
                         entity.Color = EntityColor.CreateFromColorIndex((short)record.I(62));
                     }
                     entity.LineTypeScale = record.D(48, 1);
+                    entity.LineWeight = (short)record.I(370, -1);
+                    ReadExtendedData(record, entity.ExtendedDataCollection);
                     entities.Add(entity);
                 }
             }
@@ -414,8 +442,41 @@ namespace WW.Cad.IO
                         ScaleFactor = new Vector3D(record.D(41, 1), record.D(42, 1), record.D(43, 1)),
                         Rotation = Radians(record.D(50))
                     };
+                    if (record.Has(210))
+                    {
+                        insert.ZAxis = new Vector3D(record.D(210), record.D(220), record.D(230));
+                    }
                     inserts.Add(insert);
                     return insert;
+                case "MTEXT":
+                    return new DxfMText
+                    {
+                        InsertionPoint = record.P(10),
+                        Height = record.D(40, 1),
+                        Text = string.Concat(record.Pairs.Where(x => x.Code == 3).Select(x => DxfCodec.Decode(x.Value))) + record.S(1, ""),
+                        Style = FindTextStyle(record.S(7)),
+                        XAxis = record.Has(11) ? new Vector3D(record.D(11), record.D(21), record.D(31)) : Vector3D.XAxis,
+                        BoxWidth = record.D(42),
+                        BoxHeight = record.D(43)
+                    };
+                case "ELLIPSE":
+                    return new DxfEllipse
+                    {
+                        Center = record.P(10),
+                        MajorAxisEndPoint = new Vector3D(record.D(11), record.D(21), record.D(31)),
+                        MinorToMajorRatio = record.D(40, 1),
+                        StartParameter = record.D(41),
+                        EndParameter = record.D(42, 2 * System.Math.PI)
+                    };
+                case "VIEWPORT":
+                    return new DxfViewport
+                    {
+                        Center = record.P(10),
+                        Size = new Vector2D(record.D(40), record.D(41)),
+                        ViewCenter = new Point2D(record.D(12), record.D(22)),
+                        ViewHeight = record.D(45, 1),
+                        ModelSpaceVisible = record.I(68) != 0
+                    };
                 case "DIMENSION":
                     return ReadDimension(record);
                 case "LEADER":
@@ -491,6 +552,51 @@ namespace WW.Cad.IO
         }
 
         /// <summary>
+        /// Each application's extended data (1001 and the values after it, "{ }" groups nested),
+        /// but for the ACAD DSTYLE overrides, which the dimension or leader keeps.
+        /// </summary>
+        private static void ReadExtendedData(DxfRecord record, DxfExtendedDataCollection collection)
+        {
+            DxfExtendedData data = null;
+            var groups = new Stack<DxfExtendedData.ValueCollection>();
+            for (int i = 0; i < record.ExtendedData.Count; i++)
+            {
+                DxfPair pair = record.ExtendedData[i];
+                if (pair.Code == 1001)
+                {
+                    bool overrides = pair.Value.Trim() == "ACAD" && i + 1 < record.ExtendedData.Count && record.ExtendedData[i + 1].Value.Trim() == "DSTYLE";
+                    data = overrides ? null : new DxfExtendedData(DxfCodec.Decode(pair.Value.Trim()));
+                    if (data != null)
+                    {
+                        collection.Add(data);
+                    }
+                    groups.Clear();
+                }
+                else if (data == null)
+                {
+                    continue;
+                }
+                else if (pair.Code == 1002 && pair.Value.Trim() == "{")
+                {
+                    var group = new DxfExtendedData.ValueCollection();
+                    (groups.Count > 0 ? groups.Peek() : data.Values).Add(group);
+                    groups.Push(group);
+                }
+                else if (pair.Code == 1002)
+                {
+                    if (groups.Count > 0)
+                    {
+                        groups.Pop();
+                    }
+                }
+                else
+                {
+                    (groups.Count > 0 ? groups.Peek() : data.Values).Add(new DxfExtendedData.Value(pair.Code, DxfCodec.Decode(pair.Value)));
+                }
+            }
+        }
+
+        /// <summary>
         /// DSTYLE overrides in the ACAD extended data: pairs of a 1070 variable code and its value.
         /// </summary>
         private static void ReadOverrides(DxfRecord record, DxfDimensionStyleOverrides overrides)
@@ -558,9 +664,18 @@ namespace WW.Cad.IO
                     for (int e = 0; e < edges && cursor.At(72); e++)
                     {
                         int type = cursor.I(72);
+                        if (type == 1)
+                        {
+                            path.Edges.Add(new DxfHatch.BoundaryPath.LineEdge
+                            {
+                                Start = new Point2D(cursor.D(10), cursor.D(20)),
+                                End = new Point2D(cursor.D(11), cursor.D(21))
+                            });
+                            continue;
+                        }
                         if (type != 2)
                         {
-                            // Only circular arc edges are kept; others are passed over.
+                            // Only line and circular arc edges are kept; others are passed over.
                             cursor.SkipTo(72);
                             continue;
                         }

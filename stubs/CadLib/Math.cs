@@ -114,7 +114,7 @@ namespace WW.Math
         public static explicit operator Vector2D(Vector3D v) => new Vector2D(v.X, v.Y);
     }
 
-    public struct Vector3D
+    public partial struct Vector3D
     {
         public double X;
         public double Y;
@@ -158,13 +158,13 @@ namespace WW.Math
     /// <summary>
     /// Affine 4x4 matrix acting on column vectors: p' = M·p.
     /// </summary>
-    public struct Matrix4D
+    public partial struct Matrix4D
     {
         internal double M11, M12, M13, M14;
         internal double M21, M22, M23, M24;
         internal double M31, M32, M33, M34;
 
-        internal static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
+        public static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
 
         internal Point3D Transform(Point3D p)
         {
@@ -205,7 +205,7 @@ namespace WW.Math
         internal double Scale => Transform(Vector3D.XAxis).GetLength();
     }
 
-    public static class Transformation4D
+    public static partial class Transformation4D
     {
         public static Matrix4D Translation(double x, double y, double z)
         {

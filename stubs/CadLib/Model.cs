@@ -7,18 +7,19 @@ using WW.Cad.Model.Tables;
 
 namespace WW.Cad.Model
 {
-    public class DxfModel
+    public partial class DxfModel
     {
         internal DxfModel()
         {
+            Blocks = new DxfBlockCollection(this);
         }
 
-        public List<DxfEntity> Entities { get; } = new List<DxfEntity>();
+        public DxfEntityCollection Entities { get; } = new DxfEntityCollection();
         public List<DxfLayer> Layers { get; } = new List<DxfLayer>();
         public List<DxfLineType> LineTypes { get; } = new List<DxfLineType>();
         public List<DxfTextStyle> TextStyles { get; } = new List<DxfTextStyle>();
         public List<DxfDimensionStyle> DimensionStyles { get; } = new List<DxfDimensionStyle>();
-        public List<DxfBlock> Blocks { get; } = new List<DxfBlock>();
+        public DxfBlockCollection Blocks { get; }
     }
 
     public enum ReferenceResolutionType
@@ -31,10 +32,15 @@ namespace WW.Cad.Model
         /// Copies point at the target model's entry of the same name; a missing one is cloned into
         /// the target first.
         /// </summary>
-        CloneMissing
+        CloneMissing,
+        /// <summary>
+        /// Copies point at the target model's entry of the same name, or at nothing where it has
+        /// none.
+        /// </summary>
+        IgnoreMissing
     }
 
-    public class CloneContext
+    public partial class CloneContext
     {
         private readonly DxfModel targetModel;
         private readonly ReferenceResolutionType resolution;
@@ -57,7 +63,7 @@ namespace WW.Cad.Model
                 return item;
             }
             T found = table.Find(x => string.Equals(name(x), name(item), StringComparison.OrdinalIgnoreCase));
-            if (found != null)
+            if (found != null || resolution == ReferenceResolutionType.IgnoreMissing)
             {
                 return found;
             }

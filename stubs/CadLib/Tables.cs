@@ -8,18 +8,22 @@ namespace WW.Cad.Model.Tables
 {
     public class DxfLayer
     {
-        internal DxfLayer(string name)
+        public DxfLayer(string name)
         {
             Name = name;
         }
 
         public string Name { get; }
-        internal EntityColor Color = EntityColor.CreateFromColorIndex(7);
+        public Color Color { get; set; } = Color.CreateFromColorIndex(7);
         internal DxfLineType LineType;
+        /// <summary>
+        /// In hundredths of a millimetre; -3 is the default weight.
+        /// </summary>
+        public short LineWeight { get; set; } = -3;
 
         internal DxfLayer Clone(CloneContext context)
         {
-            return new DxfLayer(Name) { Color = Color, LineType = context.Resolve(LineType) };
+            return new DxfLayer(Name) { Color = Color, LineType = context.Resolve(LineType), LineWeight = LineWeight };
         }
     }
 
@@ -43,18 +47,18 @@ namespace WW.Cad.Model.Tables
         }
     }
 
-    public class DxfTextStyle
+    public partial class DxfTextStyle
     {
         internal DxfTextStyle(string name)
         {
             Name = name;
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
         internal string FontFile = "txt";
         internal string BigFontFile = "";
         internal double FixedHeight;
-        internal double WidthFactor = 1;
+        public double WidthFactor = 1;
 
         internal DxfTextStyle Clone()
         {
@@ -66,7 +70,7 @@ namespace WW.Cad.Model.Tables
     /// The dimension variables the dimension graphics are built from; lengths are multiplied by
     /// Scale (DIMSCALE).
     /// </summary>
-    public class DxfDimensionStyle
+    public partial class DxfDimensionStyle
     {
         internal DxfDimensionStyle(string name)
         {
@@ -136,7 +140,7 @@ namespace WW.Cad.Model.Tables
         internal double LinearScaleFactorFor(DxfDimensionStyle style) => OverrideLinearScaleFactor ? LinearScaleFactor : (style?.LinearScaleFactor ?? 1);
     }
 
-    public class DxfBlock
+    public partial class DxfBlock
     {
         public DxfBlock(string name)
         {
@@ -144,7 +148,7 @@ namespace WW.Cad.Model.Tables
         }
 
         public string Name { get; }
-        public List<DxfEntity> Entities { get; } = new List<DxfEntity>();
+        public DxfEntityCollection Entities { get; } = new DxfEntityCollection();
         internal Point3D BasePoint;
     }
 }

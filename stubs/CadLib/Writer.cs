@@ -154,6 +154,8 @@ namespace WW.Cad.Drawing.Exporting
         private readonly List<DxfDimensionStyle> dimensionStyles = new List<DxfDimensionStyle>();
         private readonly List<DxfBlock> blocks = new List<DxfBlock>();
         private readonly Dictionary<DxfBlock, string> blockNames = new Dictionary<DxfBlock, string>();
+        // Paper spaces: the first layout's block is *Paper_Space, the others *Paper_Space0, 1…
+        private readonly List<DxfLayout> layouts = new List<DxfLayout>();
 
         internal static string Write(DxfModel model)
         {
@@ -238,6 +240,13 @@ namespace WW.Cad.Drawing.Exporting
             foreach (var block in model.Blocks.Where(x => x != null))
             {
                 AddBlock(block, entities);
+            }
+            model.AnonymousBlocks.ForEach(x => AddBlock(x, entities));
+            layouts.AddRange(model.Layouts);
+            foreach (var layout in layouts)
+            {
+                entities.AddRange(layout.Viewports);
+                entities.AddRange(layout.Entities);
             }
             int anonymous = 0;
             // Entities grow while blocks referenced by inserts are found.
@@ -368,9 +377,10 @@ namespace WW.Cad.Drawing.Exporting
             {
                 TableRecord("LAYER", layer, "AcDbLayerTableRecord", layer.Name);
                 Pair(70, 0);
-                short color = layer.Color.Index;
+                short color = layer.Color.ColorIndex;
                 Pair(62, color <= 0 || color >= 256 ? 7 : (int)color);
                 Pair(6, layer.LineType?.Name ?? "Continuous");
+                Pair(370, (int)layer.LineWeight);
             }
             Pair(0, "ENDTAB");
 
@@ -417,17 +427,23 @@ namespace WW.Cad.Drawing.Exporting
                 Pair(144, style.LinearScaleFactor);
                 Pair(73, style.TextInsideHorizontal ? 1 : 0);
                 Pair(271, style.DecimalPlaces);
+                Pair(279, (int)style.TextMovement);
                 DxfTextStyle textStyle = FindByName(textStyles, style.TextStyle?.Name ?? "Standard", x => x.Name);
                 Handle(340, HandleOf(textStyle));
             }
             Pair(0, "ENDTAB");
 
-            WriteTable("BLOCK_RECORD", blocks.Count + 2);
+            int paperSpaces = System.Math.Max(1, layouts.Count);
+            WriteTable("BLOCK_RECORD", blocks.Count + 1 + paperSpaces);
             TableRecord("BLOCK_RECORD", "*Model_Space", "AcDbBlockTableRecord", "*Model_Space");
-            TableRecord("BLOCK_RECORD", "*Paper_Space", "AcDbBlockTableRecord", "*Paper_Space");
+            for (int i = 0; i < paperSpaces; i++)
+            {
+                TableRecord("BLOCK_RECORD", PaperSpace(i), "AcDbBlockTableRecord", PaperSpace(i));
+            }
             foreach (var block in blocks)
             {
                 TableRecord("BLOCK_RECORD", block, "AcDbBlockTableRecord", blockNames[block]);
+                Pair(70, (int)block.BlockUnits);
             }
             Pair(0, "ENDTAB");
             Pair(0, "ENDSEC");
@@ -462,7 +478,16 @@ namespace WW.Cad.Drawing.Exporting
             Pair(0, "SECTION");
             Pair(2, "BLOCKS");
             WriteBlock("*Model_Space", "*Model_Space", Point3D.Zero, new List<DxfEntity>(), 0);
-            WriteBlock("*Paper_Space", "*Paper_Space", Point3D.Zero, new List<DxfEntity>(), 0);
+            for (int i = 0; i < System.Math.Max(1, layouts.Count); i++)
+            {
+                var entities = new List<DxfEntity>();
+                if (i < layouts.Count)
+                {
+                    entities.AddRange(layouts[i].Viewports);
+                    entities.AddRange(layouts[i].Entities);
+                }
+                WriteBlock(PaperSpace(i), PaperSpace(i), Point3D.Zero, entities, 0);
+            }
             foreach (var block in blocks)
             {
                 string name = blockNames[block];
@@ -478,7 +503,7 @@ namespace WW.Cad.Drawing.Exporting
             Handle(5, NewHandle());
             Handle(330, record);
             Pair(100, "AcDbEntity");
-            Pair(8, "0");
+            Pair(8, (key as DxfBlock)?.BlockBegin.Layer?.Name ?? "0");
             Pair(100, "AcDbBlockBegin");
             Pair(2, name);
             Pair(70, flags);
@@ -496,6 +521,8 @@ namespace WW.Cad.Drawing.Exporting
             Pair(8, "0");
             Pair(100, "AcDbBlockEnd");
         }
+
+        private static string PaperSpace(int index) => index == 0 ? "*Paper_Space" : "*Paper_Space" + (index - 1);
 
         private void WriteEntities(DxfModel model)
         {
@@ -587,6 +614,46 @@ namespace WW.Cad.Drawing.Exporting
                     Pair(42, insert.ScaleFactor.Y == 0 ? 1 : insert.ScaleFactor.Y);
                     Pair(43, insert.ScaleFactor.Z == 0 ? 1 : insert.ScaleFactor.Z);
                     Pair(50, Degrees(insert.Rotation));
+                    if (insert.ZAxis.X != 0 || insert.ZAxis.Y != 0 || insert.ZAxis.Z != 1)
+                    {
+                        Pair(210, insert.ZAxis.X);
+                        Pair(220, insert.ZAxis.Y);
+                        Pair(230, insert.ZAxis.Z);
+                    }
+                    break;
+                case DxfMText text:
+                    Common("MTEXT", text, owner);
+                    Pair(100, "AcDbMText");
+                    Point(10, text.InsertionPoint);
+                    Pair(40, text.Height);
+                    Pair(1, text.Text ?? "");
+                    Pair(7, text.Style?.Name ?? "Standard");
+                    Pair(11, text.XAxis.X);
+                    Pair(21, text.XAxis.Y);
+                    Pair(31, text.XAxis.Z);
+                    Pair(42, text.BoxWidth);
+                    Pair(43, text.BoxHeight);
+                    break;
+                case DxfEllipse ellipse:
+                    Common("ELLIPSE", ellipse, owner);
+                    Pair(100, "AcDbEllipse");
+                    Point(10, ellipse.Center);
+                    Pair(11, ellipse.MajorAxisEndPoint.X);
+                    Pair(21, ellipse.MajorAxisEndPoint.Y);
+                    Pair(31, ellipse.MajorAxisEndPoint.Z);
+                    Pair(40, ellipse.MinorToMajorRatio);
+                    Pair(41, ellipse.StartParameter);
+                    Pair(42, ellipse.EndParameter);
+                    break;
+                case DxfViewport viewport:
+                    Common("VIEWPORT", viewport, owner);
+                    Pair(100, "AcDbViewport");
+                    Point(10, viewport.Center);
+                    Pair(40, viewport.Size.X);
+                    Pair(41, viewport.Size.Y);
+                    Point(12, viewport.ViewCenter);
+                    Pair(45, viewport.ViewHeight);
+                    Pair(68, viewport.ModelSpaceVisible ? 1 : 0);
                     break;
                 case DxfDimension dimension:
                     WriteDimension(dimension, owner);
@@ -613,6 +680,30 @@ namespace WW.Cad.Drawing.Exporting
                 case DxfWipeout wipeout:
                     WriteWipeout(wipeout, owner);
                     break;
+                default:
+                    return;
+            }
+            foreach (var data in entity.ExtendedDataCollection)
+            {
+                Pair(1001, data.AppId);
+                WriteValues(data.Values);
+            }
+        }
+
+        private void WriteValues(DxfExtendedData.ValueCollection values)
+        {
+            foreach (var value in values)
+            {
+                if (value is DxfExtendedData.ValueCollection group)
+                {
+                    Pair(1002, "{");
+                    WriteValues(group);
+                    Pair(1002, "}");
+                }
+                else if (value is DxfExtendedData.Value item)
+                {
+                    Pair(item.Code, item.Text);
+                }
             }
         }
 
@@ -634,6 +725,10 @@ namespace WW.Cad.Drawing.Exporting
             if (entity.LineTypeScale != 1)
             {
                 Pair(48, entity.LineTypeScale);
+            }
+            if (entity.LineWeight != -1)
+            {
+                Pair(370, (int)entity.LineWeight);
             }
         }
 
@@ -718,10 +813,18 @@ namespace WW.Cad.Drawing.Exporting
                 }
                 else
                 {
-                    var arcs = path.Edges.OfType<DxfHatch.BoundaryPath.ArcEdge>().ToList();
-                    Pair(93, arcs.Count);
-                    foreach (var arc in arcs)
+                    var edges = path.Edges.Where(x => x is DxfHatch.BoundaryPath.ArcEdge || x is DxfHatch.BoundaryPath.LineEdge).ToList();
+                    Pair(93, edges.Count);
+                    foreach (var edge in edges)
                     {
+                        if (edge is DxfHatch.BoundaryPath.LineEdge line)
+                        {
+                            Pair(72, 1);
+                            Point(10, line.Start);
+                            Point(11, line.End);
+                            continue;
+                        }
+                        var arc = (DxfHatch.BoundaryPath.ArcEdge)edge;
                         Pair(72, 2);
                         Point(10, arc.Center);
                         Pair(40, arc.Radius);

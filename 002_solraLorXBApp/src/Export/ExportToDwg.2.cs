@@ -5,7 +5,6 @@ using System.Linq;
 #endregion
 
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using solraLor.XB.App.Base;
@@ -15,12 +14,10 @@ using WW.Cad.Model.Tables;
 using WW.Math;
 using WW.Math.Geometry;
 using DB = Autodesk.Revit.DB;
-using Import = System.Collections.Generic.Dictionary<solraLor.XB.App.Base.EntItem, string>;
 using View = Autodesk.Revit.DB.View;
 using WW.Cad.Drawing;
 using System.Windows.Media;
 using System.Windows.Controls;
-using solraLor.XB.App.Report;
 using WW.Cad.IO;
 
 namespace solraLor.XB.App.Export
@@ -387,7 +384,7 @@ namespace solraLor.XB.App.Export
         ents = ents.Union(opln.ExplodeIntoLinesAndArcs()).ToList();
 
       //比较直线
-      var lnes = blockMembers.FindAll(m => m.EntityType == "LINE").ConvertAll(m => m as DxfLine).OrderBy(method_40).ToList();
+      var lnes = blockMembers.FindAll(m => m.EntityType == "LINE").ConvertAll(m => m as DxfLine).OrderBy(GetLineLength).ToList();
       var olines = ents.FindAll(m => m.EntityType == "LINE").
           ConvertAll(m => m as DxfLine).OrderBy(GetLineLength).ToList();
       if (lnes.Count != olines.Count) return false;
@@ -511,10 +508,6 @@ namespace solraLor.XB.App.Export
           return false;
       }
       return true;
-    }
-    private double GetLineLength(DxfLine line)
-    {
-      return GetDistance(line.Start, line.End);
     }
     #endregion
   }

@@ -16,7 +16,6 @@ using WW.Cad.Model.Tables;
 using WW.Math;
 using WW.Math.Geometry;
 using Autodesk.Revit.UI.Selection;
-using solraLor.XB.Utilities.viewModels;
 using Color = WW.Cad.Model.Color;
 
 namespace solraLor.XB.App.Export
