@@ -10,13 +10,17 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory
     {
-        OST_Walls = -2000011
+        OST_Walls = -2000011,
+        OST_StructuralColumns = -2001330,
+        OST_StructuralFraming = -2001320,
+        OST_DuctSystem = -2008015
     }
 
     public enum BuiltInParameter
     {
         WALL_ATTR_WIDTH_PARAM = -1001000,
-        STRUCTURAL_SECTION_SHAPE = -1154614
+        STRUCTURAL_SECTION_SHAPE = -1154614,
+        WINDOW_TYPE_ID = -1002050
     }
 
     public enum UnitType

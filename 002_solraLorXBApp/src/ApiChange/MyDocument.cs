@@ -21,7 +21,7 @@ namespace solraLor.XB.App.ApiChange
                 .ToElementIds()
                 .First();
             // The duct goes on the active view's level, so the active view must have one.
-            return Duct.Create(document, ductType.Id, systemTypeId, document.ActiveView.LevelId, point1, point2);
+            return Duct.Create(document, systemTypeId, ductType.Id, document.ActiveView.LevelId, point1, point2);
         }
         public static Duct NewDuct(Document document, Connector connector, XYZ point, DuctType ductType)
         {

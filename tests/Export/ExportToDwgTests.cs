@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Input;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using solraLor.XB.App.Export;
+using solraLor.XB.App.PCLevel;
+using solraLor.XB.Utilities.Extension;
+using WW.Cad.Drawing;
+using WW.Cad.IO;
+using WW.Cad.Model;
+using WW.Cad.Model.Entities;
+using WW.Cad.Model.Tables;
+using WW.Math;
+using XB.Tests.Support;
+using Xunit;
+
+namespace XB.Tests.Export
+{
+    public class ExportToDwgTests
+    {
+        private static XYZ Mm(double x, double y) => new XYZ(x.MmToFeet(), y.MmToFeet(), 0);
+
+        private static ModelCurve Curve(Curve curve, string category, Level level)
+        {
+            var plane = Plane.CreateByNormalAndOrigin(XYZ.BasisZ, XYZ.Zero);
+            ModelCurve line = Host.Document.Create.NewModelCurve(curve, SketchPlane.Create(Host.Document, plane));
+            line.Category = new Category { Name = category };
+            line.LevelId = level.Id;
+            return line;
+        }
+
+        /// <summary>
+        /// Clicks the command as the ribbon does; under Mono it stops at the level window (WPF), so
+        /// the work after the window is run with the level chosen there, the save dialog answered.
+        /// </summary>
+        private static Result Export(Level level, string path)
+        {
+            Host.Start();
+            var command = new ExportToDwg();
+            ((ICommand)command).Execute(null);
+            command.viewModel = new LevelViewModel { SelectedLevelId = level.Id.IntegerValue, IsConfirm = true };
+            MethodInfo work = typeof(ExportToDwg).GetMethod("ExportLevelViews", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (SaveDialog.AnswerWith("DWG导出", path))
+                return (Result)work.Invoke(command, null);
+        }
+
+        [Fact]
+        public void ExportsTheLevelsViewsAndCleansTheDrawingUp()
+        {
+            Host.Start();
+            var level = new Level(Host.Document) { Name = "F1" };
+            new View(Host.Document) { Name = "F1 平面", LevelId = level.Id };
+            // two grid lines in a row, two half circles of furniture, a door
+            Curve(Line.CreateBound(Mm(0, 0), Mm(1000, 0)), "轴网", level);
+            Curve(Line.CreateBound(Mm(1000, 0), Mm(3000, 0)), "轴网", level);
+            var plane = Plane.CreateByNormalAndOrigin(XYZ.BasisZ, Mm(5000, 0));
+            Curve(Arc.Create(plane, 500.0.MmToFeet(), 0, Math.PI), "家具", level);
+            Curve(Arc.Create(plane, 500.0.MmToFeet(), Math.PI, 2 * Math.PI), "家具", level);
+            var doors = new Category { Name = "门" };
+            var family = new Family(Host.Document) { Name = "单扇门", FamilyCategory = doors };
+            FamilyInstance door = Host.Document.Create.NewFamilyInstance(Mm(2000, 1000), new FamilySymbol(family) { Name = "M1" }, level, StructuralType.NonStructural);
+            door.Category = doors;
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
+
+            Assert.Equal(Result.Succeeded, Export(level, path));
+
+            DxfModel model;
+            using (var file = File.OpenRead(path))
+                model = new DwgReader(file).Read();
+            // each category's layer is mapped by the settings (通用 takes no prefix, 建筑 "A-"), the old ones purged
+            Assert.Equal(new[] { "0", "A-家具", "A-门", "DOTE" }, model.Layers.Select(l => l.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(1, model.GetLayerWithName("DOTE").Color.ColorIndex);
+            // the grid lines merged into one, drawn as a polyline
+            DxfLwPolyline grid = Assert.Single(model.Entities.OfType<DxfLwPolyline>());
+            Assert.Equal("DOTE", grid.Layer.Name);
+            Assert.Equal(new[] { 0.0, 3000.0 }, grid.Vertices.Select(v => Math.Round(v.X, 6)).OrderBy(x => x));
+            // the half circles made one circle
+            Assert.Empty(model.Entities.OfType<DxfArc>());
+            DxfCircle circle = Assert.Single(model.Entities.OfType<DxfCircle>());
+            Assert.Equal("A-家具", circle.Layer.Name);
+            Assert.Equal(500, circle.Radius, 6);
+            DxfInsert insert = Assert.Single(model.Entities.OfType<DxfInsert>());
+            Assert.Equal("A-门", insert.Layer.Name);
+            Assert.Equal("单扇门-M1", insert.Block.Name);
+        }
+
+        [Fact]
+        public void ALevelWithoutViewsExportsNothing()
+        {
+            Host.Start();
+            var level = new Level(Host.Document) { Name = "F2" };
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
+
+            Assert.Equal(Result.Cancelled, Export(level, path));
+            Assert.False(File.Exists(path));
+        }
+
+        [Fact]
+        public void RegularNameMakesNamesSafeOneWay()
+        {
+            var command = new ExportToDwg();
+
+            Assert.Equal("A_B_-C_", command.RegularName("A.B(/C)"));
+            Assert.Equal(command.RegularName("楼_1_"), command.RegularName("楼（1）"));
+        }
+
+        [Fact]
+        public void TheMirrorMatricesReflectAcrossTheLineAndThePlane()
+        {
+            var line = new DxfLine(new Point3D(3, 4, 5), new Point3D(1, 1, 0));
+
+            // across the Y axis (given as its direction), then across the XY plane (given as its normal)
+            line.TransformMe(new TransformConfig(), ExportToDwg.GetMirrorMatrix(new Vector2D(0, 1)));
+            line.TransformMe(new TransformConfig(), ExportToDwg.GetMirrorMatrix(new Vector3D(0, 0, 1)));
+
+            Assert.Equal(new[] { -3.0, 4, -5 }, new[] { line.Start.X, line.Start.Y, line.Start.Z }.Select(v => Math.Round(v, 9)));
+            Assert.Equal(new[] { -1.0, 1, 0 }, new[] { line.End.X, line.End.Y, line.End.Z }.Select(v => Math.Round(v, 9)));
+        }
+
+        [Fact]
+        public void CompareDwgBlockMatchesTheSameShapeWhicheverWayItsLinesRun()
+        {
+            var command = new ExportToDwg();
+            var block = new DxfBlock("B");
+            block.Entities.Add(new DxfLine(new Point3D(0, 0, 0), new Point3D(100, 0, 0)));
+            block.Entities.Add(new DxfArc(new Point3D(50, 0, 0), 50, 0, Math.PI));
+            DxfArc arc() => new DxfArc(new Point3D(50, 0, 0), 50, 0, Math.PI);
+
+            Assert.True(command.CompareDwgBlock(new List<DxfEntity> { new DxfLine(new Point3D(100, 0, 0), new Point3D(0, 0, 0)), arc() }, block));
+            Assert.False(command.CompareDwgBlock(new List<DxfEntity> { new DxfLine(new Point3D(0, 5, 0), new Point3D(100, 5, 0)), arc() }, block));
+            Assert.False(command.CompareDwgBlock(new List<DxfEntity> { arc() }, block));
+            Assert.False(command.CompareDwgBlock(new List<DxfEntity>(), new DxfBlock("empty")));
+        }
+    }
+}
