@@ -88,9 +88,6 @@ namespace Autodesk.Revit.DB
 
     public partial class View
     {
-        /// <summary>The level a plan view shows.</summary>
-        public Level GenLevel => Document.GetElement(LevelId) as Level;
-
         /// <summary>The view's scale: 100 is 1:100.</summary>
         public int Scale { get; set; } = 100;
     }
