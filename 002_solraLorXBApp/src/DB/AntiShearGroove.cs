@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB
 {
     /// <summary>
@@ -5,6 +8,11 @@ namespace solraLor.XB.DB
     /// </summary>
     public class AntiShearGroove
     {
+        /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
         /// <summary>
         /// 名称
         /// </summary>
@@ -29,5 +37,23 @@ namespace solraLor.XB.DB
         /// 斜宽
         /// </summary>
         public int SlopeWidth { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 主体面法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
+
+        /// <summary>
+        /// 朝向（单位向量）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB
 {
     /// <summary>
@@ -5,6 +8,11 @@ namespace solraLor.XB.DB
     /// </summary>
     public class Sleeve
     {
+        /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
         /// <summary>
         /// 名称（族类型名）
         /// </summary>
@@ -39,5 +47,17 @@ namespace solraLor.XB.DB
         /// L3：上段长度
         /// </summary>
         public int L3 { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 主体面法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
     }
 }

@@ -9,6 +9,11 @@ namespace solraLor.XB.DB
     public class StraightRebar
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -44,5 +49,10 @@ namespace solraLor.XB.DB
         /// 终点弯钩
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 钢筋等级
+        /// </summary>
+        public RebarType RebarType { get; set; }
     }
 }

@@ -10,6 +10,11 @@ namespace solraLor.XB.DB.Rebar
     public class ComplexShapeRebar
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -45,5 +50,10 @@ namespace solraLor.XB.DB.Rebar
         /// 终点弯钩，可为空
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 钢筋等级
+        /// </summary>
+        public RebarType RebarType { get; set; }
     }
 }

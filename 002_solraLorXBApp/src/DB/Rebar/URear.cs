@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB.Rebar
 {
     /// <summary>
@@ -5,6 +8,11 @@ namespace solraLor.XB.DB.Rebar
     /// </summary>
     public class URear
     {
+        /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
         /// <summary>
         /// 名称
         /// </summary>
@@ -44,5 +52,22 @@ namespace solraLor.XB.DB.Rebar
         /// 终点弯钩，可为空
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 钢筋等级
+        /// </summary>
+        public RebarType RebarType { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 朝向（单位向量）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
     }
 }

@@ -16,7 +16,6 @@ using solraLor.XB.DB.Rebar;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
-using solraLor.XB.Utilities.ApiChange;
 
 namespace solraLor.XB.App.PCQT.PCQTWallFamily
 {
@@ -428,7 +427,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
             curveArrArray.Append(curveArray);
 
 
-            Plane plane = ApiChange.Application.NewPlane(XYZ.BasisX, point2);
+            Plane plane = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisX, point2);
             SketchPlane sketchPlane = SketchPlane.Create(familyDoc, plane);
             Extrusion extruction = familyDoc.FamilyCreate.NewExtrusion(false, curveArrArray, sketchPlane, pcqtWall.Length.MmToFeet());
             List<Line> profiles = new List<Line> { line1, line2, line3, line4 };
@@ -582,7 +581,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
 
             curveArrArray.Append(curveArray);
 
-            Plane plane = ApiChange.Application.NewPlane(XYZ.BasisX, point1);
+            Plane plane = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisX, point1);
             SketchPlane sketchPlane = SketchPlane.Create(familyDoc, plane);
 
             Extrusion extruction = familyDoc.FamilyCreate.NewExtrusion(false, curveArrArray, sketchPlane, pcqtWall.Length.MmToFeet());
@@ -1928,13 +1927,13 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
             int topDistance = 8;
             //上下部箍筋搭接长度
             int halfIntersection = 2 * _pcqtDataModel.BeamHeight;
-            // The lap length is 2 × beam height for Rating7 and 1.5 × otherwise, with at least 500
+            // The lap length is 2 × beam height for grade 1 and 1.5 × otherwise, with at least 500
             // mm.
-            if (pcqtWall.SeismicRating != Rating.Rating7)
+            if (pcqtWall.SeismicRating != SeismicRating.SeismicGrade1)
             {
                 halfIntersection = Convert.ToInt32(1.5 * _pcqtDataModel.BeamHeight);
             }
-            // Example: beam 400 at Rating7 gives 800 mm; at another rating it gives 600 mm.
+            // Example: beam 400 at grade 1 gives 800 mm; at another grade it gives 600 mm.
             halfIntersection = Math.Max(halfIntersection, 500);
             //箍筋总长
             int maxIntersection = pcqtWall.Length - 2 * halfIntersection;

@@ -6,6 +6,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Windows;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities.UI;
+using DelegateCommand = DevExpress.Mvvm.DelegateCommand;
 
 namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
 {
@@ -148,15 +149,15 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
                 {
                     switch (Settings.SeismicRating)
                     {
-                        case SeismicRating.一级抗震等级:
-                        case SeismicRating.二级抗震等级:
+                        case SeismicRating.SeismicGrade1:
+                        case SeismicRating.SeismicGrade2:
                             Settings.BeamStirrupType = BeamStirrupTypes.Close;
                             // Also pushes the value into the grid row so the shown value matches
                             // the model.
                             propertyGridControl.SetRowValueByRowPath(nameof(Settings.BeamStirrupType), BeamStirrupTypes.Close);
                             break;
-                        case SeismicRating.三级抗震等级:
-                        case SeismicRating.四级抗震等级:
+                        case SeismicRating.SeismicGrade3:
+                        case SeismicRating.SeismicGrade4:
                             Settings.BeamStirrupType = BeamStirrupTypes.Open;
                             propertyGridControl.SetRowValueByRowPath(nameof(Settings.BeamStirrupType), BeamStirrupTypes.Open);
                             break;

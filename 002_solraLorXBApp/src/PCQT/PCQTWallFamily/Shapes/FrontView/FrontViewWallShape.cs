@@ -1,0 +1,20 @@
+using System.Windows.Media;
+
+namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.FrontView
+{
+    /// <summary>
+    /// Elevation of the precast wall: WallLength wide, from BottomOffset up TotalHeight.
+    /// </summary>
+    public class FrontViewWallShape : PCQTWallShape
+    {
+        protected override Geometry DefiningGeometry
+        {
+            get
+            {
+                GeometryGroup gg = new GeometryGroup();
+                gg.Children.Add(Rectangle(leftOffset + LeftSideLength, Y(BottomOffset + TotalHeight), WallLength, TotalHeight));
+                return gg;
+            }
+        }
+    }
+}
