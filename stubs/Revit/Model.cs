@@ -16,7 +16,10 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameter
     {
         WALL_ATTR_WIDTH_PARAM = -1001000,
-        STRUCTURAL_SECTION_SHAPE = -1154614
+        STRUCTURAL_SECTION_SHAPE = -1154614,
+        EXTRUSION_START_PLANE,
+        EXTRUSION_END_PLANE,
+        STRUCTURAL_FRAME_ROTATION_PARAM
     }
 
     public enum UnitType

@@ -131,7 +131,7 @@ namespace solraLor.XB.App.PCB
             return retLines;
         }
 
-        public static IList<PlanarFace> GetFaces(Element elem)
+        public static IList<PlanarFace> GetFaces(this Element elem)
         {
             var solids = GetSolids(elem);
             IList<PlanarFace> retFaces = new List<PlanarFace>();
