@@ -8,6 +8,7 @@ using solraLor.XB.App.Account;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.Test;
 
@@ -35,6 +36,7 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
+                Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

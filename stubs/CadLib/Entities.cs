@@ -148,6 +148,8 @@ namespace WW.Cad.Model.Entities
             }
 
             public Point2D Position { get; }
+            public double X => Position.X;
+            public double Y => Position.Y;
             /// <summary>
             /// Shape of the segment that starts at this vertex: 0 straight, else tan(sweep / 4).
             /// </summary>
@@ -269,13 +271,47 @@ namespace WW.Cad.Model.Entities
 
         public double Rotation { get; set; }
         public Vector3D ScaleFactor { get; set; } = new Vector3D(1, 1, 1);
+        /// <summary>
+        /// Normal of the insert's plane; -Z mirrors the block across the drawing's Y axis.
+        /// </summary>
+        public Vector3D ZAxis { get; set; } = Vector3D.ZAxis;
+        public List<DxfAttribute> Attributes { get; } = new List<DxfAttribute>();
 
         internal override void Transform(Matrix4D m)
         {
             InsertionPoint = m.Transform(InsertionPoint);
             Rotation += m.RotationAngle;
             ScaleFactor = ScaleFactor * m.Scale;
+            Attributes.ForEach(x => x.Transform(m));
         }
+    }
+
+    /// <summary>
+    /// The tag, place and height of a block attribute's text.
+    /// </summary>
+    public class DxfAttributeDefinition : DxfText
+    {
+        public DxfAttributeDefinition(string tagString, Point3D position, double height) : base("", position, height)
+        {
+            TagString = tagString;
+        }
+
+        public string TagString { get; set; }
+    }
+
+    /// <summary>
+    /// An insert's attribute: the definition's text with its own value.
+    /// </summary>
+    public class DxfAttribute : DxfText
+    {
+        public DxfAttribute(DxfAttributeDefinition definition, string value) : base(value, definition.Position, definition.Height)
+        {
+            TagString = definition.TagString;
+            Layer = definition.Layer;
+            Style = definition.Style;
+        }
+
+        public string TagString { get; set; }
     }
 
     /// <summary>

@@ -412,7 +412,8 @@ namespace WW.Cad.IO
                     {
                         BlockName = record.S(2),
                         ScaleFactor = new Vector3D(record.D(41, 1), record.D(42, 1), record.D(43, 1)),
-                        Rotation = Radians(record.D(50))
+                        Rotation = Radians(record.D(50)),
+                        ZAxis = new Vector3D(record.D(210), record.D(220), record.D(230, 1))
                     };
                     inserts.Add(insert);
                     return insert;

@@ -153,6 +153,27 @@ namespace WW.Math
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
+        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
+    }
+
+    /// <summary>
+    /// Linear 3x3 matrix given by the images of the X, Y and Z axes (its columns).
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D x, y, z;
+
+        public Matrix3D(Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
+        {
+            x = xAxis;
+            y = yAxis;
+            z = zAxis;
+        }
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
+            m.x.X * p.X + m.y.X * p.Y + m.z.X * p.Z,
+            m.x.Y * p.X + m.y.Y * p.Y + m.z.Y * p.Z,
+            m.x.Z * p.X + m.y.Z * p.Y + m.z.Z * p.Z);
     }
 
     /// <summary>
@@ -213,6 +234,18 @@ namespace WW.Math
             m.M14 = x;
             m.M24 = y;
             m.M34 = z;
+            return m;
+        }
+
+        /// <summary>
+        /// Rotation about the Y axis by the angle (radians).
+        /// </summary>
+        public static Matrix4D RotateY(double angle)
+        {
+            Matrix4D m = Matrix4D.Identity;
+            m.M11 = m.M33 = System.Math.Cos(angle);
+            m.M13 = System.Math.Sin(angle);
+            m.M31 = -m.M13;
             return m;
         }
     }

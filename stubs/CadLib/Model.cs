@@ -31,7 +31,16 @@ namespace WW.Cad.Model
         /// Copies point at the target model's entry of the same name; a missing one is cloned into
         /// the target first.
         /// </summary>
-        CloneMissing
+        CloneMissing,
+        /// <summary>
+        /// Copies point at their own clones of the entries; a clone joins the target where it has
+        /// no entry of that name.
+        /// </summary>
+        CloneAll,
+        /// <summary>
+        /// Copies point at no table entry or block.
+        /// </summary>
+        ClearAndDetach
     }
 
     public class CloneContext
@@ -55,6 +64,19 @@ namespace WW.Cad.Model
             if (item == null || resolution == ReferenceResolutionType.AsIs || table == null)
             {
                 return item;
+            }
+            if (resolution == ReferenceResolutionType.ClearAndDetach)
+            {
+                return null;
+            }
+            if (resolution == ReferenceResolutionType.CloneAll)
+            {
+                T own = clone(item);
+                if (!table.Exists(x => string.Equals(name(x), name(item), StringComparison.OrdinalIgnoreCase)))
+                {
+                    table.Add(own);
+                }
+                return own;
             }
             T found = table.Find(x => string.Equals(name(x), name(item), StringComparison.OrdinalIgnoreCase));
             if (found != null)

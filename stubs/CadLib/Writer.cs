@@ -256,6 +256,7 @@ namespace WW.Cad.Drawing.Exporting
                 switch (entity)
                 {
                     case DxfInsert insert when insert.Block != null:
+                        insert.Attributes.ForEach(x => AddLayer(x.Layer));
                         AddBlock(insert.Block, entities);
                         break;
                     case DxfText text when text.Style != null:
@@ -580,6 +581,10 @@ namespace WW.Cad.Drawing.Exporting
                     }
                     Common("INSERT", insert, owner);
                     Pair(100, "AcDbBlockReference");
+                    if (insert.Attributes.Count > 0)
+                    {
+                        Pair(66, 1);
+                    }
                     Pair(2, blockNames[insert.Block]);
                     Point(10, insert.InsertionPoint);
                     // A zero scale would make the insert invalid; a flat (2D) insert keeps 1.
@@ -587,6 +592,22 @@ namespace WW.Cad.Drawing.Exporting
                     Pair(42, insert.ScaleFactor.Y == 0 ? 1 : insert.ScaleFactor.Y);
                     Pair(43, insert.ScaleFactor.Z == 0 ? 1 : insert.ScaleFactor.Z);
                     Pair(50, Degrees(insert.Rotation));
+                    Point(210, new Point3D(insert.ZAxis.X, insert.ZAxis.Y, insert.ZAxis.Z));
+                    if (insert.Attributes.Count > 0)
+                    {
+                        foreach (var attribute in insert.Attributes)
+                        {
+                            Common("ATTRIB", attribute, owner);
+                            Pair(100, "AcDbText");
+                            Point(10, attribute.Position);
+                            Pair(40, attribute.Height);
+                            Pair(1, attribute.Text ?? "");
+                            Pair(100, "AcDbAttribute");
+                            Pair(2, attribute.TagString ?? "");
+                            Pair(70, 0);
+                        }
+                        Common("SEQEND", insert, owner);
+                    }
                     break;
                 case DxfDimension dimension:
                     WriteDimension(dimension, owner);

@@ -1,6 +1,7 @@
 // Stand-in for the Revit host (not Revit): what the PCQT wall commands call beyond the rest.
-// Transaction groups, built-in parameters kept by name like the others, element-id parameter
-// values, project information, symbol copies, work-plane flips, and family placement, which needs a user to click.
+// Transaction groups, built-in parameters kept by name like the others, element-id and text
+// parameter values, project information, symbol copies, work-plane flips, and family placement,
+// which needs a user to click.
 using System;
 using System.Collections.Generic;
 
@@ -68,6 +69,16 @@ namespace Autodesk.Revit.DB
         }
 
         public ElementId AsElementId() => _elementId;
+
+        private string _string;
+
+        public bool Set(string value)
+        {
+            _string = value;
+            return true;
+        }
+
+        public string AsString() => _string;
     }
 
     public partial class FamilySymbol

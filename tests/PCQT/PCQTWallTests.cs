@@ -28,7 +28,7 @@ namespace XB.Tests.PCQT
         /// are left out: they read the window's view model, whose type can't load under Mono (it
         /// holds WPF fields).
         /// </summary>
-        private static (Document familyDoc, PCQTWall wall) Model(PCQTWallModel settings)
+        internal static (Document familyDoc, PCQTWall wall) Model(PCQTWallModel settings)
         {
             Host.Start();
             var command = new PCQTWallCommand { RevitVersion = "2020" };

@@ -6,6 +6,11 @@ namespace solraLor.XB.DB
     public class AnchorSlab
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -14,5 +19,10 @@ namespace solraLor.XB.DB
         /// 外径（mm）
         /// </summary>
         public int OutDiameter { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        public DbXYZ Location { get; set; }
     }
 }

@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB
 {
     /// <summary>
@@ -6,8 +9,24 @@ namespace solraLor.XB.DB
     public class ElectricalBox
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 名称（族类型名）
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
         /// 定位点（英尺）
         /// </summary>
         public DbXYZ Location { get; set; }
+
+        /// <summary>
+        /// 主体面法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
     }
 }

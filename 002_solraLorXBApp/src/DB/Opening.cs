@@ -6,6 +6,11 @@ namespace solraLor.XB.DB
     public class Opening
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 洞口定位点（英尺）
         /// </summary>
         public DbXYZ Location { get; set; }

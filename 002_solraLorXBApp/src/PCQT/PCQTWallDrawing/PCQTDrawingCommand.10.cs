@@ -14,7 +14,6 @@ using WW.Math;
 
 namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 {
-    [Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
     public partial class PCQTDrawingCommand:BaseCommand
     {
         

@@ -8,7 +8,6 @@ using solraLor.XB.App.Base;
 using System.Xml.Linq;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.DB;
-using solraLor.XB.App.Drawing.PCSmartRebar;
 using solraLor.XB.App.Drawing;
 
 using solraLor.XB.Utilities;
@@ -20,7 +19,6 @@ using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
 
-using solraLor.XB.DB.PN;
 using solraLor.XB.DB.Rebar;
 using Autodesk.Revit.DB.Structure;
 

@@ -5,9 +5,6 @@ using WW.Cad.Model.Entities;
 using WW.Math;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.PCQT.PCQTWallDrawing.ViewModels;
-using solraLor.XB.App.PCQT.PCQTWallDrawing.Views;
-using solraLor.XB.App.PCQTCommon.IViews;
 using solraLor.XB.DB.PC;
 
 namespace solraLor.XB.App.PCQT.PCQTWallDrawing

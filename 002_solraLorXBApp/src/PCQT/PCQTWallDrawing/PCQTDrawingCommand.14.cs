@@ -3,18 +3,10 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
-using DevExpress.Utils.Extensions;
-using PC;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.PC;
-using solraLor.XB.App.PCQTModelCorrectCommand.PCQTPolymericMaterialAttachments;
-using solraLor.XB.App.PCQTWallLayoutCommand.PCQTViewModels;
-using solraLor.XB.App.PCQTWallLayoutCommand.PCRebarWindows;
 using solraLor.XB.DB;
-using solraLor.XB.DB.Allocation;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
-using solraLor.XB.DB.XMLModel;
 using solraLor.XB.Utilities.Extension;
 
 using WW.Cad.Model.Entities;

@@ -7,14 +7,11 @@ using System.Linq;
 using solraLor.XB.App.Base;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
-using solraLor.XB.App.Resource;
 using System.Windows.Forms;
 using DevExpress.Xpf.Core;
 using solraLor.XB.App.Drawing;
 using WW.Cad.Model.Entities;
-using solraLor.XB.App.Annotation;
 using WW.Math;
-using solraLor.XB.DB.Extension;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.DB.Rebar;
 

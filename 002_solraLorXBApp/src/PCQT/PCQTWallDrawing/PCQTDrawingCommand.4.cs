@@ -7,11 +7,9 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.View;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
-using solraLor.XB.Utilities.CAD;
 using solraLor.XB.Utilities.Extension;
 using WW.Cad.Drawing;
 using WW.Cad.IO;
@@ -23,12 +21,8 @@ using Point = Autodesk.Revit.DB.Point;
 
 namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 {
-    [Transaction(TransactionMode.Manual)]
-    public class PCQTDrawingCommand : BaseCommand
+    public partial class PCQTDrawingCommand : BaseCommand
     {
-        Point2D _backViewOrigin;
-        Point2D _leftViewOrigin;
-
         /// <summary>
         /// Sign gives direction: 0 is the left beam, positive steps right along X, negative steps
         /// left. Placement below compares only Math.Abs(_offsetX).
@@ -369,7 +363,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
             var hatch = new DxfHatch
             {
                 Layer = modelBase.GetLayer(XBConfig.PCHatch),
-                HatchPatternType = HatchPatternType.PreDefined,
+                HatchPatternType = HatchPatternType.Predefined,
                 HatchStyle = HatchStyle.Outer,
                 Pattern = new DxfPattern("ANSI31"),
                 Scale = 30,

@@ -5,7 +5,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.Utilities;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities.Extension;
@@ -15,7 +14,6 @@ using WW.Math;
 
 namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 {
-    [Transaction(TransactionMode.Manual)]
     public partial class PCQTDrawingCommand : BaseCommand
     {
         private void DrawBackTopView(PCQTWall pcqtWall, ModelBase modelBase)

@@ -34,7 +34,6 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
         private Point2D _ecutViewOrigin;
         private Point2D _pointMaterial;
         private Point2D _pointSchedule;
-        private int _offsetX;
 
         protected override bool CanExecute(Autodesk.Windows.RibbonItem parameter)
         {

@@ -421,7 +421,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
                         // Openings are placed from their Left value relative to the panel start
                         // and span the full beam width.
-                        var start = new Point2D(displacement + ((Opening)opening).Left - pcqtWall.LeftSideLength, 0);
+                        var start = new Point2D(displacement + opening.Left - pcqtWall.LeftSideLength, 0);
                         var vertex2 = start + new Vector2D(opening.Width, 0);
                         var vertex3 = vertex2 + new Vector2D(0, pcqtWall.BeamWidth);
                         var vertex4 = start + new Vector2D(0, pcqtWall.BeamWidth);
