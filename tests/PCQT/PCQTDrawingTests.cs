@@ -7,6 +7,7 @@ using solraLor.XB.App.Drawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels;
 using solraLor.XB.App.Properties;
+using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
@@ -21,9 +22,10 @@ namespace XB.Tests.PCQT
     public class PCQTDrawingTests
     {
         /// <summary>The wall modelled as PCQTWallCommand models it, loaded, stored and placed as a precast infill wall.</summary>
-        private static PCQTWall PlaceAndPick(PCQTWallModel settings, string name)
+        private static void PlaceAndPick(PCQTWallModel settings, string name, params Sleeve[] sleeves)
         {
             var (familyDoc, wall) = PCQTWallTests.Model(settings);
+            wall.Sleeves.AddRange(sleeves);
             familyDoc.Title = name;
             Family family = familyDoc.LoadFamily(Host.Document, new FamilyLoadOptions());
             family.SetData(Resources.PCQTWallGuid, "PCQTWallData", wall);
@@ -33,7 +35,6 @@ namespace XB.Tests.PCQT
             instance.Name = name;
             instance.LookupParameter("承载预制构件").Set("预制填充墙");
             Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { instance.Id });
-            return wall;
         }
 
         private static DxfModel DrawAndRead()
@@ -59,6 +60,49 @@ namespace XB.Tests.PCQT
             var texts = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).Select(t => t.Text).ToList();
             Assert.Contains("内侧视图", texts);
             Assert.Contains("A-断面图", texts);
+            Assert.DoesNotContain("螺纹盲孔", texts);
+        }
+
+        [Fact]
+        public void TheLeftViewStandsLeftOfTheRightViewByTwoGapsTheLengthAndTheWidth()
+        {
+            PlaceAndPick(new PCQTWallModel { WallWidth = 250 }, "PCQT-2");
+
+            DxfModel model = DrawAndRead();
+
+            // right view, back view 1200 + width to its left, left view 1200 + length + width further
+            double Title(string text) => model.Entities.OfType<DxfText>().Single(t => t.Text == text).Position.X;
+            Assert.Equal(-(1200 + 250 + 1200 + 3000 + 250) + 250, Title("左视图") - Title("右视图"));
+        }
+
+        [Fact]
+        public void RebarGroupsAreMarkedInOrderFromOne()
+        {
+            PlaceAndPick(new PCQTWallModel(), "PCQT-3");
+
+            DxfModel model = DrawAndRead();
+
+            var marks = model.Entities.OfType<DxfInsert>().Select(i => i.Block.Name).Where(n => n.StartsWith("NumHeader-"))
+                .Select(n => int.Parse(n.Substring("NumHeader-".Length))).Distinct().OrderBy(n => n).ToList();
+            Assert.True(marks.Count > 2, string.Join(",", marks));
+            Assert.Equal(Enumerable.Range(1, marks.Count), marks);
+        }
+
+        [Fact]
+        public void TheMaterialListHasARowForTheSleeves()
+        {
+            XYZ At(double x) => new XYZ(x.MmToFeet(), 0.1, 0.1);
+            PlaceAndPick(new PCQTWallModel(), "PCQT-4",
+                new Sleeve { Name = "螺纹盲孔", Location = At(300), HostfaceNormal = -XYZ.BasisY, L1 = 50, OuterDiameter = 50, InnerDiameter = 50, L3 = 245, Height = 260, D2 = 50 },
+                new Sleeve { Name = "螺纹盲孔", Location = At(2700), HostfaceNormal = -XYZ.BasisY, L1 = 50, OuterDiameter = 50, InnerDiameter = 50, L3 = 245, Height = 260, D2 = 50 });
+
+            DxfModel model = DrawAndRead();
+
+            // the description and the code (the first sleeve's name), and the count on the same row
+            var row = model.Entities.OfType<DxfText>().Where(t => t.Text == "螺纹盲孔" && t.Layer.Name == XBConfig.PCText).ToList();
+            Assert.Equal(2, row.Count);
+            Assert.Equal(row[0].Position.Y, row[1].Position.Y);
+            Assert.Contains(model.Entities.OfType<DxfText>(), t => t.Text == "2" && t.Position.Y == row[0].Position.Y);
         }
     }
 }
