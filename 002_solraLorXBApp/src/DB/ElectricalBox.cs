@@ -9,7 +9,7 @@ namespace solraLor.XB.DB
     public class ElectricalBox
     {
         /// <summary>
-        /// 元素ID
+        /// 对应族实例的元素ID
         /// </summary>
         public string ID { get; set; }
 
@@ -19,14 +19,24 @@ namespace solraLor.XB.DB
         public string Name { get; set; }
 
         /// <summary>
-        /// 定位点（英尺）
+        /// 距左边距离（mm）
         /// </summary>
-        public DbXYZ Location { get; set; }
+        public int Left { get; set; }
 
         /// <summary>
-        /// 主体面法向
+        /// 距底边距离（mm）
+        /// </summary>
+        public int Bottom { get; set; }
+
+        /// <summary>
+        /// 所在主体面的法向
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ HostfaceNormal { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        public DbXYZ Location { get; set; }
     }
 }
