@@ -6,14 +6,14 @@ namespace solraLor.XB.DB
     public class Opening
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 洞口定位点（英尺）
         /// </summary>
         public DbXYZ Location { get; set; }
-
-        /// <summary>
-        /// 洞口拉伸的元素Id
-        /// </summary>
-        public string ID { get; set; }
     }
 
     /// <summary>
