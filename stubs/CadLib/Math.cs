@@ -114,7 +114,7 @@ namespace WW.Math
         public static explicit operator Vector2D(Vector3D v) => new Vector2D(v.X, v.Y);
     }
 
-    public struct Vector3D
+    public partial struct Vector3D
     {
         public double X;
         public double Y;
@@ -153,18 +153,39 @@ namespace WW.Math
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
+        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
+    }
+
+    /// <summary>
+    /// Linear 3x3 matrix given by the images of the X, Y and Z axes (its columns).
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D x, y, z;
+
+        public Matrix3D(Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
+        {
+            x = xAxis;
+            y = yAxis;
+            z = zAxis;
+        }
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
+            m.x.X * p.X + m.y.X * p.Y + m.z.X * p.Z,
+            m.x.Y * p.X + m.y.Y * p.Y + m.z.Y * p.Z,
+            m.x.Z * p.X + m.y.Z * p.Y + m.z.Z * p.Z);
     }
 
     /// <summary>
     /// Affine 4x4 matrix acting on column vectors: p' = M·p.
     /// </summary>
-    public struct Matrix4D
+    public partial struct Matrix4D
     {
         internal double M11, M12, M13, M14;
         internal double M21, M22, M23, M24;
         internal double M31, M32, M33, M34;
 
-        internal static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
+        public static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
 
         internal Point3D Transform(Point3D p)
         {
@@ -205,7 +226,7 @@ namespace WW.Math
         internal double Scale => Transform(Vector3D.XAxis).GetLength();
     }
 
-    public static class Transformation4D
+    public static partial class Transformation4D
     {
         public static Matrix4D Translation(double x, double y, double z)
         {
@@ -213,6 +234,18 @@ namespace WW.Math
             m.M14 = x;
             m.M24 = y;
             m.M34 = z;
+            return m;
+        }
+
+        /// <summary>
+        /// Rotation about the Y axis by the angle (radians).
+        /// </summary>
+        public static Matrix4D RotateY(double angle)
+        {
+            Matrix4D m = Matrix4D.Identity;
+            m.M11 = m.M33 = System.Math.Cos(angle);
+            m.M13 = System.Math.Sin(angle);
+            m.M31 = -m.M13;
             return m;
         }
     }

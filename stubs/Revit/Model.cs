@@ -10,13 +10,24 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory
     {
-        OST_Walls = -2000011
+        OST_Walls = -2000011,
+        OST_StructuralColumns = -2001330,
+        OST_StructuralFraming = -2001320,
+        OST_DuctSystem = -2008015
     }
 
     public enum BuiltInParameter
     {
         WALL_ATTR_WIDTH_PARAM = -1001000,
-        STRUCTURAL_SECTION_SHAPE = -1154614
+        STRUCTURAL_SECTION_SHAPE = -1154614,
+        WINDOW_TYPE_ID = -1002050,
+        EXTRUSION_START_PARAM = -1002301,
+        EXTRUSION_END_PARAM = -1002300,
+        STRUCTURAL_BEND_DIR_ANGLE = -1001556,
+        FAMILY_WORK_PLANE_ROTATION = -1001376,
+        EXTRUSION_START_PLANE,
+        EXTRUSION_END_PLANE,
+        STRUCTURAL_FRAME_ROTATION_PARAM
     }
 
     public enum UnitType

@@ -6,7 +6,7 @@ namespace solraLor.XB.DB
     public class Opening
     {
         /// <summary>
-        /// 对应拉伸体的元素ID
+        /// 元素ID
         /// </summary>
         public string ID { get; set; }
 
