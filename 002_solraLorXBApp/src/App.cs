@@ -9,6 +9,10 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCB.FloorAddedRebar;
+using solraLor.XB.App.PCB.FloorCutChip;
+using solraLor.XB.App.PCB.FloorOpening;
+using solraLor.XB.App.PCB.FloorPutBox;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
@@ -42,6 +46,10 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("叠合板", "楼板开洞", (ICommand)new FloorOpeningCommand()),
+                Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
+                Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
+                Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),

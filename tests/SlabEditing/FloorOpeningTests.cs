@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+using solraLor.XB.App.PCB;
+using solraLor.XB.App.PCB.FloorOpening;
+using solraLor.XB.App.PCB.FloorOpening.ViewModel;
+using solraLor.XB.App.Properties;
+using solraLor.XB.DB;
+using solraLor.XB.Utilities;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.Utilities.FamilyUtils;
+using XB.Tests.Support;
+using Xunit;
+using static XB.Tests.SlabEditing.Slab;
+
+namespace XB.Tests.SlabEditing
+{
+    public class FloorOpeningTests
+    {
+        /// <summary>
+        /// What FloorOpeningCommand does once its window hands back the view model, in its order: the
+        /// opening's void extrusion on the slab's bottom edges, then the bars and the truss it
+        /// crosses cut. Returns the extrusion, or null where none was made.
+        /// </summary>
+        private static Extrusion Open(Slab slab, FloorOpeningModel settings, double left, double bottom)
+        {
+            var command = Command<FloorOpeningCommand>(slab);
+            var vm = new FloorOpeningViewModel { PcSlab = slab.Data, Settings = settings, LeftDistance = left, BottomDistance = bottom };
+            var edges = slab.Body.GetFaces().ToList().GetFace(-XYZ.BasisZ).GetFaceEdges().OfType<Line>().ToList();
+            using (var t = new Transaction(slab.FamilyDoc, "开洞"))
+            {
+                t.Start();
+                var opening = (Extrusion)Call(command, "CreateExtrusion", slab.FamilyDoc, vm, edges);
+                if (opening != null)
+                {
+                    List<Curve> hole = opening.GetExtrusionProfiles();
+                    var cutEdges = Call(command, "GetCutedExtrusionProfiles", slab.Body.GetExtrusionProfiles().OfType<Line>().ToList(), hole.OfType<Line>().ToList());
+                    Call(command, "CutBottomRebars", slab.FamilyDoc, hole, cutEdges);
+                    Call(command, "CutTrussRebars", slab.FamilyDoc, hole, cutEdges);
+                }
+                t.Commit();
+                return opening;
+            }
+        }
+
+        private static List<Line> Lines(Slab slab, string family) => slab.Bars(family).Select(b =>
+        {
+            if (b.Location is LocationCurve c) return (Line)c.Curve;
+            XYZ p = ((LocationPoint)b.Location).Point;
+            return Line.CreateBound(p - b.HandOrientation * b.LookupParameter("左侧长度").AsDouble(), p + b.HandOrientation * b.LookupParameter("右侧长度").AsDouble());
+        }).ToList();
+
+        [Fact]
+        public void ARectangularOpeningCutsTheBarsAndTheTrussItCrossesAndIsKeptInTheSlabData()
+        {
+            Slab slab = Make("DBS-O1");
+
+            // 300 × 300 from (1300, 400): the X bar at Y 600, the Y bar at X 1500 and the truss at Y 450 cross it
+            Extrusion opening = Open(slab, new FloorOpeningModel { RectangleSize = { Length = 300, Width = 300 } }, 1300, 400);
+
+            Assert.False(opening.IsSolid);
+            RectangleOpening kept = Assert.Single(slab.Data.RectangleOpenings);
+            Assert.Equal((opening.Id.ToString(), 1300, 400, 300, 300), (kept.ID, kept.Left, kept.Bottom, kept.Length, kept.Width));
+            Assert.Equal(kept.ID, opening.GetData<RectangleOpening>(Resources.OpeningGuid, "OpeningData").ID);
+            // each crossed bar becomes two, ending the cover short of the hole; none passes through it
+            List<Line> bars = Lines(slab, "叠合板底筋钢筋族");
+            Assert.Equal(10, bars.Count);
+            Assert.Equal(bars.Count, slab.Data.Rebars.Count);
+            Assert.DoesNotContain(bars, b => PcbFloorUitils.IsInPolygon(b.CenterPoint(), opening.GetExtrusionProfiles().LineToPoints()));
+            Assert.Contains(bars, b => b.GetEndPoint(1).IsAlmostEqualTo(Mm(1300 - 15, 600, 20)));
+            // the truss is cut in two at the hole, each piece a whole number of 100 mm
+            List<Line> trusses = Lines(slab, "参数化桁架筋");
+            Assert.Equal(2, trusses.Count);
+            Assert.All(trusses, t => Assert.Equal(0, t.Length.FeetToMm() % 100));
+            Assert.Equal(2, slab.Data.TrussRebars.Count);
+        }
+
+        [Fact]
+        public void ACircularOpeningIsKeptWithItsCentreOneRadiusInAndCutsTheBarThroughIt()
+        {
+            Slab slab = Make("DBS-O2");
+
+            Extrusion opening = Open(slab, new FloorOpeningModel { OpeningType = ShapeType.Circle, CircleSize = { Radius = 100 } }, 1150, 500);
+
+            CircleOpening kept = Assert.Single(slab.Data.CircleOpenings);
+            Assert.Empty(slab.Data.RectangleOpenings);
+            Assert.True(new XYZ(kept.Location.X, kept.Location.Y, kept.Location.Z).IsAlmostEqualTo(Mm(1250, 600)));
+            Arc edge = Assert.IsType<Arc>(Assert.Single(opening.GetExtrusionProfiles()));
+            Assert.Equal(100, edge.Radius.FeetToMm());
+            // only the X bar at Y 600 meets the circle
+            Assert.Equal(9, slab.Bars().Count);
+            Assert.Single(slab.Bars(), b => b.HandOrientation.IsAlmostEqualTo(XYZ.BasisX) && ((LocationPoint)b.Location).Point.X < 1150.0.MmToFeet());
+        }
+
+        [Fact]
+        public void AnOpeningOffTheSlabMakesNothing()
+        {
+            Slab slab = Make("DBS-O3");
+
+            Assert.Null(Open(slab, new FloorOpeningModel(), 3100, 400));
+
+            Assert.Empty(slab.Data.RectangleOpenings);
+            Assert.Equal(8, slab.Bars().Count);
+        }
+
+        [Fact]
+        public void TheLastSettingsComeBackFromTheDocumentUnderTheCommandsName()
+        {
+            Host.Start();
+            var kept = new FloorOpeningModel { OpeningType = ShapeType.Circle, CircleSize = { Radius = 75 }, IsCutRebar = false };
+
+            Host.Document.SetData(Resources.FloorOpeningGuid, nameof(FloorOpeningCommand), kept);
+            var read = Host.Document.GetData<FloorOpeningModel>(Resources.FloorOpeningGuid, nameof(FloorOpeningCommand));
+
+            Assert.Equal(JsonConvert.SerializeObject(kept), JsonConvert.SerializeObject(read));
+        }
+
+        [Fact]
+        public void OnlyAnInstanceOfAFamilyHoldingSlabDataCanBePicked()
+        {
+            Slab slab = Make("DBS-O4");
+            // the pick's filter, a lambda of the command's
+            var filter = typeof(FloorOpeningCommand).GetNestedTypes(System.Reflection.BindingFlags.NonPublic)
+                .SelectMany(t => t.GetMethods(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+                .Single(m => m.ReturnType == typeof(bool) && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(Element) }));
+            object lambdas = filter.DeclaringType.GetField("<>9").GetValue(null);
+            bool Allows(Element e) => (bool)filter.Invoke(lambdas, new object[] { e });
+
+            Assert.True(Allows(slab.Instance));
+            Assert.False(Allows(new FamilyInstance(new FamilySymbol(new Family(Host.Document) { Name = "柱" }))));
+            Assert.False(Allows(new Wall(Host.Document)));
+            // a family document that is not a slab's is refused as well
+            Assert.True(slab.FamilyDoc.IsPcFloorFamily());
+            Assert.False(Host.Application.Application.NewFamilyDocument(System.IO.Path.Combine(new FloorOpeningCommand().FamilyPath + "2020", "公制常规模型.rft")).IsPcFloorFamily());
+        }
+    }
+}

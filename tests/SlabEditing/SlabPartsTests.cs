@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Linq;
+using Point = System.Windows.Point;
+using Autodesk.Revit.DB;
+using solraLor.XB.App.PCB;
+using solraLor.XB.App.PCB.FloorAddedRebar;
+using solraLor.XB.App.PCB.FloorAddedRebar.Shapes;
+using solraLor.XB.App.PCB.FloorAddedRebar.ViewModels;
+using solraLor.XB.App.PCB.FloorCutChip;
+using solraLor.XB.App.PCB.FloorCutChip.ViewModel;
+using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCB.FloorPutBox.ViewModel;
+using solraLor.XB.DB;
+using solraLor.XB.Utilities;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.Utilities.FamilyUtils;
+using Xunit;
+using static XB.Tests.SlabEditing.Slab;
+using Line = Autodesk.Revit.DB.Line;
+
+namespace XB.Tests.SlabEditing
+{
+    /// <summary>The corner notch, the 86 box and the added bars, each through its command's work after its window.</summary>
+    public class SlabPartsTests
+    {
+        private static XYZ Start(FamilyInstance bar) => ((LocationPoint)bar.Location).Point - bar.HandOrientation * bar.LookupParameter("左侧长度").AsDouble();
+        private static XYZ End(FamilyInstance bar) => ((LocationPoint)bar.Location).Point + bar.HandOrientation * bar.LookupParameter("右侧长度").AsDouble();
+
+        [Fact]
+        public void ACornerNotchIsCutThroughTheSlabAndTheBarsItCrossesStopTheCoverShortOfIt()
+        {
+            Slab slab = Make("DBS-C1");
+            var command = Command<FloorCutChipCommand>(slab);
+            // the right corner at Y 0, 600 × 400, as the command fills it from the window's settings
+            var chip = new CutChipData { MarkPosition = "RightTop", DistanceToLeft = 3000 - 600, Length = 600, Width = 400, ChipMode = CutChipMode.Truncation };
+            var edges = slab.Body.GetFaces().ToList().GetFace(-XYZ.BasisZ).GetFaceEdges().OfType<Line>().ToList();
+
+            using (var t = new Transaction(slab.FamilyDoc, "楼板缺口"))
+            {
+                t.Start();
+                var notch = (Extrusion)Call(command, "CreateExtrusion", slab.FamilyDoc, chip, edges, 60);
+                chip.NeedCurves = notch.GetExtrusionProfiles();
+                var cutEdges = PcbFloorUitils.GetCutedExtrusionProfiles(slab.Body.GetExtrusionProfiles().OfType<Line>().ToList(), chip.NeedCurves.OfType<Line>().ToList());
+                Call(command, "DealBottomRebars", slab.FamilyDoc, chip.NeedCurves, cutEdges, chip.ChipMode, chip.ExtendLength, slab.Data.ProtectiveLayerThickness);
+                t.Commit();
+
+                Assert.False(notch.IsSolid);
+                Assert.Equal(60, notch.EndOffset.FeetToMm());
+                Assert.Equal(new[] { 2400, 3000 }, notch.GetExtrusionProfiles().Select(c => c.GetEndPoint(0).X.FeetToMm()).Distinct().OrderBy(x => x));
+            }
+
+            // the X bar at Y 300 and the Y bar at X 2500 are shortened; the six others stand as they were
+            List<FamilyInstance> bars = slab.Bars();
+            Assert.Equal(8, bars.Count);
+            Assert.Equal(8, slab.Data.Rebars.Count);
+            Assert.Contains(bars, b => Start(b).IsAlmostEqualTo(Mm(15, 300, 20)) && End(b).IsAlmostEqualTo(Mm(2400 - 15, 300, 20)));
+            Assert.Contains(bars, b => Start(b).IsAlmostEqualTo(Mm(2500, 400 + 15, 28)) && End(b).IsAlmostEqualTo(Mm(2500, 1185, 28)));
+            Assert.Equal(6, bars.Count(b => new[] { 1485, 585 }.Contains(b.LookupParameter("左侧长度").AsDouble().FeetToMm())));
+        }
+
+        [Fact]
+        public void The86BoxIsPlacedOnTheSlabAtItsDistancesAndKeptInTheSlabData()
+        {
+            Slab slab = Make("DBS-B1");
+            var command = Command<PutBoxCommand>(slab);
+
+            var box = (FamilyInstance)Call(command, "PutBox", slab.FamilyDoc, new PutBoxViewModel { PcSlab = slab.Data, LeftDistance = 500, BottomDistance = 300 });
+
+            Assert.Equal(("86Box", "楼板86线盒"), (box.Symbol.FamilyName, box.Symbol.Name));
+            Assert.Equal(60, box.Symbol.LookupParameter("楼板厚度").AsDouble().FeetToMm());
+            Assert.True(box.Symbol.IsActive);
+            Assert.True(((LocationPoint)box.Location).Point.IsAlmostEqualTo(Mm(500, 300)));
+            ElectricalBox kept = Assert.Single(slab.Data.ElectricalBoxs);
+            Assert.Equal((box.Id.IntegerValue.ToString(), "86线盒", 500, 300), (kept.ID, kept.Name, kept.Left, kept.Bottom));
+        }
+
+        /// <summary>FloorAddedRebarCommand's work on the lines its window's AddRebarShape drew, in canvas millimetres.</summary>
+        private static List<FamilyInstance> AddBars(Slab slab, EnumRebarDirection direction, params MyLine[] lines)
+        {
+            var command = Command<FloorAddedRebarCommand>(slab);
+            var vm = new AddedRebarViewModel { PcSlab = slab.Data, MaxBottomLength = 100, Settings = new AddedRebarModel { RebarDirection = direction, Diameter = 12 } };
+            var before = slab.Bars().Select(b => b.Id).ToList();
+            using (var t = new Transaction(slab.FamilyDoc, "楼板辅强筋"))
+            {
+                t.Start();
+                Family family = slab.FamilyDoc.GetFamily("叠合板底筋钢筋族", command.FamilyPath + "2020");
+                Call(command, "CreateRebars", family, vm, slab.Data, lines.ToList());
+                t.Commit();
+            }
+            return slab.Bars().Where(b => !before.Contains(b.Id)).ToList();
+        }
+
+        [Fact]
+        public void AddedBarsLieOnTheDrawnLinesFlushWithTheLayerOfTheirDirection()
+        {
+            Slab slab = Make("DBS-R1");
+
+            // canvas Y is the slab's plus the 100 the canvas keeps below it
+            var added = AddBars(slab, EnumRebarDirection.X, new MyLine(new Point(300, 450), new Point(2700, 450)), new MyLine(new Point(300, 550), new Point(2700, 550)));
+
+            Assert.Equal(2, added.Count);
+            FamilyInstance first = added.OrderBy(b => Start(b).Y).First();
+            // the X layer lies below the Y layer, so the 12 mm bar's centre drops by (12 - 8) / 2 to keep its underside
+            Assert.True(Start(first).IsAlmostEqualTo(Mm(300, 350, 18)) && End(first).IsAlmostEqualTo(Mm(2700, 350, 18)));
+            Assert.Equal(6, first.LookupParameter("钢筋半径").AsDouble().FeetToMm());
+            Assert.Equal("BottomRebarMaterial", slab.FamilyDoc.GetElement(first.LookupParameter("材质").AsElementId()).Name);
+            Assert.Equal(2, slab.Data.Rebars.Count(r => r.Diameter == 12 && r.ID != null && r.Normal.IsAlmostEqualTo(XYZ.BasisX)));
+        }
+
+        [Fact]
+        public void NoBarIsAddedToASlabWithoutBarsBothWays()
+        {
+            Slab slab = Make("DBS-R2");
+            slab.Data.Rebars.RemoveAll(r => r.Normal.IsAlmostEqualTo(XYZ.BasisY));
+
+            Assert.Empty(AddBars(slab, EnumRebarDirection.X, new MyLine(new Point(300, 450), new Point(2700, 450))));
+        }
+    }
+}
