@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB.Rebar
 {
     /// <summary>
@@ -34,5 +37,11 @@ namespace solraLor.XB.DB.Rebar
         /// 角部弯弧直径
         /// </summary>
         public int HoopCornerDiameter { get; set; }
+
+        /// <summary>
+        /// 中心点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Center { get; set; }
     }
 }

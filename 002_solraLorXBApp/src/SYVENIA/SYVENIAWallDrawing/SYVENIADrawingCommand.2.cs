@@ -2,13 +2,8 @@ using Autodesk.Revit.UI;
 using System;
 using System.Linq;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.Commands;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.Operation;
 using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
-using solraLor.XB.App.Slab;
-using solraLor.XB.App.UI;
-using solraLor.XB.App.Wall;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities;
@@ -16,14 +11,11 @@ using WW.Cad.Base;
 using WW.Cad.Drawing;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
-using WW.Drawing;
-using WW.Drawing.Printing;
 using WW.Math;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.Attributes;
-using solraLor.XB.DB.Benchmark;
 
 namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
 {

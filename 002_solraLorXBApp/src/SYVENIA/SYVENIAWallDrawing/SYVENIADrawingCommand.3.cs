@@ -12,7 +12,6 @@ using WW.Math;
 
 namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
 {
-    [Transaction(TransactionMode.Manual)]
     public partial class SYVENIADrawingCommand:BaseCommand
     {
 

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities;
-using solraLor.XB.Utilities.ProjectFile;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities.UI;
 using solraLor.XB.DB;

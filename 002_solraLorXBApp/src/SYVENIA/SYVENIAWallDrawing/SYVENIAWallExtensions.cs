@@ -1,16 +1,13 @@
 using ClipperLib;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.DB;
-using solraLor.XB.DB.Extension;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using solraLor.XB.Utilities.Extension;
-using WW.Cad.Polylines;
 using WW.Cad.Model.Entities;
 using WW.Math;
-using solraLor.XB.App.Drawing.PC;
 using WW.Cad.Model.Tables;
 
 namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
