@@ -36,6 +36,14 @@ namespace solraLor.XB.Utilities
         }
 
         /// <summary>
+        /// 获取构件几何中的平面
+        /// </summary>
+        public static List<PlanarFace> GetFaces(this Element element)
+        {
+            return element.GetFaces<PlanarFace>();
+        }
+
+        /// <summary>
         /// 获取指定方向的面
         /// </summary>
         public static PlanarFace GetFace(this List<PlanarFace> planarFaces, XYZ direction)

@@ -270,6 +270,32 @@ namespace WW.Cad.Model.Entities
         public double Rotation { get; set; }
         public Vector3D ScaleFactor { get; set; } = new Vector3D(1, 1, 1);
 
+        /// <summary>
+        /// The attributes the insert carries; their positions are in the block's coordinates, so
+        /// they move with the insert.
+        /// </summary>
+        public List<DxfAttribute> Attributes { get; } = new List<DxfAttribute>();
+
+        /// <summary>
+        /// Block coordinates to world coordinates: scaled, turned and moved to the insertion point.
+        /// </summary>
+        internal Point3D ToWorld(Point3D p)
+        {
+            double cos = System.Math.Cos(Rotation), sin = System.Math.Sin(Rotation);
+            double x = p.X * ScaleFactor.X, y = p.Y * ScaleFactor.Y;
+            return new Point3D(InsertionPoint.X + x * cos - y * sin, InsertionPoint.Y + x * sin + y * cos, InsertionPoint.Z + p.Z * ScaleFactor.Z);
+        }
+
+        /// <summary>
+        /// World coordinates back to block coordinates.
+        /// </summary>
+        internal Point3D ToBlock(Point3D p)
+        {
+            double cos = System.Math.Cos(Rotation), sin = System.Math.Sin(Rotation);
+            double x = p.X - InsertionPoint.X, y = p.Y - InsertionPoint.Y;
+            return new Point3D((x * cos + y * sin) / ScaleFactor.X, (-x * sin + y * cos) / ScaleFactor.Y, (p.Z - InsertionPoint.Z) / ScaleFactor.Z);
+        }
+
         internal override void Transform(Matrix4D m)
         {
             InsertionPoint = m.Transform(InsertionPoint);

@@ -416,6 +416,19 @@ namespace WW.Cad.IO
                     };
                     inserts.Add(insert);
                     return insert;
+                case "ATTRIB":
+                    // An attribute belongs to the insert read just before it, in that insert's
+                    // block coordinates.
+                    var owner = inserts.LastOrDefault();
+                    if (owner != null)
+                    {
+                        var definition = new DxfAttributeDefinition(record.S(2, ""), owner.ToBlock(record.P(10)), record.D(40) / owner.ScaleFactor.Y)
+                        {
+                            Layer = FindLayer(record.S(8, "0"))
+                        };
+                        owner.Attributes.Add(new DxfAttribute(definition, record.S(1, "")));
+                    }
+                    return null;
                 case "DIMENSION":
                     return ReadDimension(record);
                 case "LEADER":

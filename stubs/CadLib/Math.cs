@@ -20,6 +20,14 @@ namespace WW.Math
             return new Point2D((a.X + b.X) / 2, (a.Y + b.Y) / 2);
         }
 
+        /// <summary>
+        /// Whether the two points lie within 1e-6 of each other on both axes.
+        /// </summary>
+        public static bool AreApproxEqual(Point2D a, Point2D b)
+        {
+            return System.Math.Abs(a.X - b.X) < 1e-6 && System.Math.Abs(a.Y - b.Y) < 1e-6;
+        }
+
         public static Point2D operator +(Point2D p, Vector2D v) => new Point2D(p.X + v.X, p.Y + v.Y);
         public static Point2D operator -(Point2D p, Vector2D v) => new Point2D(p.X - v.X, p.Y - v.Y);
         public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
@@ -48,6 +56,9 @@ namespace WW.Math
 
         // Dropping z projects the point onto the XY plane.
         public static explicit operator Point2D(Point3D p) => new Point2D(p.X, p.Y);
+
+        // The vector from the origin to the point.
+        public static explicit operator Vector3D(Point3D p) => new Vector3D(p.X, p.Y, p.Z);
     }
 
     public struct Vector2D
@@ -121,6 +132,7 @@ namespace WW.Math
         public double Z;
 
         public static readonly Vector3D XAxis = new Vector3D(1, 0, 0);
+        public static readonly Vector3D YAxis = new Vector3D(0, 1, 0);
         public static readonly Vector3D ZAxis = new Vector3D(0, 0, 1);
 
         public Vector3D(double x, double y, double z)
@@ -149,8 +161,23 @@ namespace WW.Math
             return System.Math.Atan2(CrossProduct(a, b).GetLength(), dot);
         }
 
+        public static double DotProduct(Vector3D a, Vector3D b)
+        {
+            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+        }
+
+        /// <summary>
+        /// Angle in radians turning a onto b counter-clockwise about the axis, 0 to 2π.
+        /// </summary>
+        public static double GetAngleAroundAxis(Vector3D a, Vector3D b, Vector3D axis)
+        {
+            double angle = System.Math.Atan2(DotProduct(axis, CrossProduct(a, b)) / axis.GetLength(), DotProduct(a, b));
+            return angle < 0 ? angle + 2 * System.Math.PI : angle;
+        }
+
         public static Vector3D Multiply(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
 
+        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
     }
@@ -203,6 +230,26 @@ namespace WW.Math
         /// Scale of lengths in the XY plane, taken from the image of +X.
         /// </summary>
         internal double Scale => Transform(Vector3D.XAxis).GetLength();
+    }
+
+    /// <summary>
+    /// 3x3 matrix given by its three columns, acting on column vectors: p' = M·p.
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D _c0, _c1, _c2;
+
+        public Matrix3D(Vector3D column0, Vector3D column1, Vector3D column2)
+        {
+            _c0 = column0;
+            _c1 = column1;
+            _c2 = column2;
+        }
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
+            m._c0.X * p.X + m._c1.X * p.Y + m._c2.X * p.Z,
+            m._c0.Y * p.X + m._c1.Y * p.Y + m._c2.Y * p.Z,
+            m._c0.Z * p.X + m._c1.Z * p.Y + m._c2.Z * p.Z);
     }
 
     public static class Transformation4D

@@ -257,6 +257,7 @@ namespace WW.Cad.Drawing.Exporting
                 {
                     case DxfInsert insert when insert.Block != null:
                         AddBlock(insert.Block, entities);
+                        insert.Attributes.ForEach(x => AddLayer(x.Layer));
                         break;
                     case DxfText text when text.Style != null:
                         AddByName(textStyles, text.Style, x => x.Name);
@@ -579,7 +580,12 @@ namespace WW.Cad.Drawing.Exporting
                         return;
                     }
                     Common("INSERT", insert, owner);
+                    int insertHandle = lastHandle;
                     Pair(100, "AcDbBlockReference");
+                    if (insert.Attributes.Count > 0)
+                    {
+                        Pair(66, 1);
+                    }
                     Pair(2, blockNames[insert.Block]);
                     Point(10, insert.InsertionPoint);
                     // A zero scale would make the insert invalid; a flat (2D) insert keeps 1.
@@ -587,6 +593,27 @@ namespace WW.Cad.Drawing.Exporting
                     Pair(42, insert.ScaleFactor.Y == 0 ? 1 : insert.ScaleFactor.Y);
                     Pair(43, insert.ScaleFactor.Z == 0 ? 1 : insert.ScaleFactor.Z);
                     Pair(50, Degrees(insert.Rotation));
+                    if (insert.Attributes.Count > 0)
+                    {
+                        // The attributes follow their insert, in world coordinates, closed by SEQEND.
+                        foreach (var attribute in insert.Attributes)
+                        {
+                            Common("ATTRIB", attribute, insertHandle);
+                            Pair(100, "AcDbText");
+                            Point(10, insert.ToWorld(attribute.Position));
+                            Pair(40, attribute.Height * insert.ScaleFactor.Y);
+                            Pair(1, attribute.Text);
+                            Pair(50, Degrees(insert.Rotation));
+                            Pair(100, "AcDbAttribute");
+                            Pair(2, attribute.TagString);
+                            Pair(70, 0);
+                        }
+                        Pair(0, "SEQEND");
+                        Handle(5, NewHandle());
+                        Handle(330, insertHandle);
+                        Pair(100, "AcDbEntity");
+                        Pair(8, insert.Layer?.Name ?? "0");
+                    }
                     break;
                 case DxfDimension dimension:
                     WriteDimension(dimension, owner);

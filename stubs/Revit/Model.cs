@@ -16,7 +16,9 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameter
     {
         WALL_ATTR_WIDTH_PARAM = -1001000,
-        STRUCTURAL_SECTION_SHAPE = -1154614
+        STRUCTURAL_SECTION_SHAPE = -1154614,
+        EXTRUSION_START_PARAM = -1002021,
+        EXTRUSION_END_PARAM = -1002022
     }
 
     public enum UnitType

@@ -231,7 +231,7 @@ namespace solraLor.XB.App.PCB
         /// <summary>
         /// 获取拉伸体轮廓
         /// </summary>
-        public static List<Curve> GetExtrusionProfiles(Extrusion extrusion)
+        public static List<Curve> GetExtrusionProfiles(this Extrusion extrusion)
         {
             List<Curve> retLines = new List<Curve>();
             CurveArrArray curveArrArray = null;
