@@ -9,6 +9,23 @@ namespace solraLor.XB.DB
     public class Sleeve
     {
         /// <summary>
+        /// 对应族实例的元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 所在主体面的法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
+
+        /// <summary>
         /// 名称（族类型名）
         /// </summary>
         public string Name { get; set; }
