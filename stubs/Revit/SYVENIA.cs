@@ -168,10 +168,6 @@ namespace Autodesk.Revit.DB
     {
         /// <summary>The built-in parameter, kept by its name like the others.</summary>
         public Parameter get_Parameter(BuiltInParameter parameterId) => LookupParameter(parameterId.ToString()) ?? AddParameter(parameterId.ToString());
-
-        /// <summary>The face a reference to this element points at, where it points at one.</summary>
-        public GeometryObject GetGeometryObjectFromReference(Reference reference) =>
-            reference != null && reference.ElementId == Id ? reference.Face : null;
     }
 
     public partial class Parameter
@@ -182,38 +178,12 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public int AsInteger() => (int)_value;
-
         public ElementId AsElementId() => new ElementId((int)_value);
     }
 
     public partial class FamilySymbol
     {
-        public string FamilyName => Family.Name;
-
         /// <summary>A new type of the same family under the name.</summary>
         public ElementType Duplicate(string name) => new FamilySymbol(Family) { Name = name };
-    }
-
-    public partial class FamilyInstance
-    {
-        /// <summary>The instance's own X direction: the reference direction it was placed with, which Place keeps as FacingOrientation.</summary>
-        public XYZ HandOrientation => FacingOrientation;
-    }
-}
-
-namespace Autodesk.Revit.DB.ExtensibleStorage
-{
-    /// <summary>Passes elements that hold an entity of the schema.</summary>
-    public partial class ExtensibleStorageFilter : ElementFilter
-    {
-        private readonly Guid _schemaGuid;
-
-        public ExtensibleStorageFilter(Guid schemaGuid)
-        {
-            _schemaGuid = schemaGuid;
-        }
-
-        public override bool PassesElement(Element element) => element.GetEntitySchemaGuids().Contains(_schemaGuid);
     }
 }

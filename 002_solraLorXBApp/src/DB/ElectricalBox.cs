@@ -38,31 +38,5 @@ namespace solraLor.XB.DB
         /// 定位点（英尺）
         /// </summary>
         public DbXYZ Location { get; set; }
-
-        /// <summary>
-        /// 实例Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 名称（族类型名）
-        /// </summary>
-        public string Name { get; set; }
-
-        /// <summary>
-        /// 距左边距离（mm）
-        /// </summary>
-        public int Left { get; set; }
-
-        /// <summary>
-        /// 距底边距离（mm）
-        /// </summary>
-        public int Bottom { get; set; }
-
-        /// <summary>
-        /// 所在面的法向
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ HostfaceNormal { get; set; }
     }
 }

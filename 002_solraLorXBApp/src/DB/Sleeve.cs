@@ -59,22 +59,5 @@ namespace solraLor.XB.DB
         /// L3：上段长度
         /// </summary>
         public int L3 { get; set; }
-
-        /// <summary>
-        /// 实例Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 定位点（英尺）
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ Location { get; set; }
-
-        /// <summary>
-        /// 所在面的法向
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ HostfaceNormal { get; set; }
     }
 }

@@ -4,22 +4,6 @@ using Newtonsoft.Json;
 namespace solraLor.XB.DB
 {
     /// <summary>
-    /// 钢筋类别
-    /// </summary>
-    public enum RebarType
-    {
-        /// <summary>
-        /// 普通钢筋
-        /// </summary>
-        Ordinary,
-
-        /// <summary>
-        /// 其他（如夹心保温外叶板分布筋）
-        /// </summary>
-        Other,
-    }
-
-    /// <summary>
     /// 直钢筋
     /// </summary>
     public class StraightRebar
@@ -70,16 +54,6 @@ namespace solraLor.XB.DB
         /// 终点弯钩
         /// </summary>
         public Hook EndHook { get; set; }
-
-        /// <summary>
-        /// 实例Id
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 钢筋类别
-        /// </summary>
-        public RebarType RebarType { get; set; }
 
         /// <summary>
         /// 绕钢筋方向的倾角（弧度）
