@@ -9,6 +9,9 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Help;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
+using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
+using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
+using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -24,6 +27,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
+            syveniaUpdater.RegisterUpdater();
+            syveniaUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }
@@ -38,6 +44,9 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
+                Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
+                Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

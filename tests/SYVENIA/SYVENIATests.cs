@@ -1,0 +1,290 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Input;
+using Autodesk.Revit.DB;
+using solraLor.XB.App.Drawing;
+using solraLor.XB.App.Properties;
+using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
+using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall.ViewModels;
+using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
+using solraLor.XB.App.SYVENIA.SYVENIAPutBox.ViewModels;
+using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
+using solraLor.XB.DB;
+using solraLor.XB.DB.PC;
+using solraLor.XB.Utilities;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.Utilities.FamilyUtils;
+using WW.Cad.IO;
+using WW.Cad.Model;
+using WW.Cad.Model.Entities;
+using XB.Tests.Support;
+using Xunit;
+
+namespace XB.Tests.SYVENIA
+{
+    /// <summary>
+    /// The SYVENIA shear-wall jobs on a wall family made in the host stand-in. Placing embedded items
+    /// and the insulation layer stop at their WPF windows under Mono: the tests run the work after
+    /// the window through the commands' own methods with the view model the window hands back.
+    /// </summary>
+    public class SYVENIATests
+    {
+        private static XYZ Mm(double x, double y, double z) => new XYZ(x.MmToFeet(), y.MmToFeet(), z.MmToFeet());
+
+        private static StraightRebar Bar(string name, XYZ center, XYZ normal, int length) => new StraightRebar
+        {
+            Name = name, Diameter = 12, Length = length, Center = center, Normal = normal, StartHook = new Hook(), EndHook = new Hook()
+        };
+
+        /// <summary>A 3000 × 200 × 2800 wall, 20 above its level, with a vertical and a horizontal bar and an 86 box on its inner face.</summary>
+        private static SYVENIAWall Wall()
+        {
+            var wall = new SYVENIAWall
+            {
+                Length = 3000, Width = 200, Height = 2800, BottomOffset = 20, LevelHeight = 3000, ProtectiveLayerThickness = 20,
+                HRebar_LeftExtendedLength = 200, HRebar_RightExtendedLength = 200
+            };
+            wall.StraightRebars.Add(Bar("1#竖向钢筋", Mm(300, 50, 1420), XYZ.BasisZ, 2800));
+            wall.StraightRebars.Add(Bar("1#水平钢筋", Mm(1500, 50, 200), XYZ.BasisX, 3400));
+            wall.ElectricalBoxs.Add(new ElectricalBox { Name = "86Box", Location = new DbXYZ(1000, 0, 1200), HostfaceNormal = -XYZ.BasisY });
+            return wall;
+        }
+
+        /// <summary>Places an instance of a wall family holding the wall's data and picks it.</summary>
+        private static Family PlaceAndPick(SYVENIAWall wall, string name)
+        {
+            Host.Start();
+            var family = new Family(Host.Document) { Name = name };
+            family.SetData(Resources.PcqWallGuid, "pcWallData", wall);
+            var instance = new FamilyInstance(new FamilySymbol(family)) { Name = name };
+            Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { instance.Id });
+            return family;
+        }
+
+        /// <summary>
+        /// The wall family's own document: a material, the wall body tagged as its main extrusion and
+        /// an instance of the rebar family for each stored bar, its type named as the updater reads it.
+        /// </summary>
+        private static Document EditWall(Family family, SYVENIAWall wall)
+        {
+            Document familyDoc = Host.Document.EditFamily(family);
+            using (var t = new Transaction(familyDoc, "墙体"))
+            {
+                t.Start();
+                new Material(familyDoc) { Name = "混凝土" };
+                XYZ[] corners = { Mm(0, 0, 20), Mm(3000, 0, 20), Mm(3000, 200, 20), Mm(0, 200, 20) };
+                var profile = new CurveArray();
+                for (int i = 0; i < 4; i++)
+                    profile.Append(Line.CreateBound(corners[i], corners[(i + 1) % 4]));
+                var loops = new CurveArrArray();
+                loops.Append(profile);
+                Extrusion body = familyDoc.FamilyCreate.NewExtrusion(true, loops, familyDoc.CreateSketchPlane(XYZ.BasisZ, corners[0]), wall.Height.MmToFeet());
+                body.SetData(Resources.SYVENIAMianExtrusion, "SYVENIAMianExtrusion", body.Id.ToString());
+                foreach (StraightRebar bar in wall.StraightRebars)
+                    PlaceBar(familyDoc, bar.Name == "1#水平钢筋" ? "SYVENIA_HRebar" : "SYVENIA_VRebar1", bar.Center, bar.Normal, bar.Length / 2.0, bar.Length / 2.0);
+                t.Commit();
+            }
+            return familyDoc;
+        }
+
+        private static FamilyInstance PlaceBar(Document familyDoc, string type, XYZ center, XYZ direction, double left, double right)
+        {
+            Family rebarFamily = familyDoc.GetFamily("PC筋族", new SYVENIAPutBoxCommand().FamilyPath + "2020");
+            var symbols = rebarFamily.GetFamilySymbolIds().Select(familyDoc.GetElement).Cast<FamilySymbol>();
+            FamilySymbol symbol = symbols.FirstOrDefault(a => a.Name == type) ?? (FamilySymbol)symbols.First().Duplicate(type);
+            FamilyInstance bar = familyDoc.FamilyCreate.NewFamilyInstance(center, symbol, direction, null, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+            bar.LookupParameter("左侧长度").Set(left.MmToFeet());
+            bar.LookupParameter("右侧长度").Set(right.MmToFeet());
+            bar.LookupParameter("钢筋半径").Set(6.0.MmToFeet());
+            return bar;
+        }
+
+        private static object Call(object command, string method, params object[] args) =>
+            command.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(command, args);
+
+        /// <summary>Places the family's first type as PutBoxCommand does after its window.</summary>
+        private static List<FamilyInstance> Put(Document familyDoc, string familyName, PutBoxViewModel viewModel)
+        {
+            var command = new SYVENIAPutBoxCommand();
+            using (var t = new Transaction(familyDoc, "放置预埋件实例"))
+            {
+                t.Start();
+                FamilySymbol symbol = familyDoc.GetElement(familyDoc.GetFamily(familyName, command.FamilyPath + "2020").GetFamilySymbolIds().First()) as FamilySymbol;
+                symbol.Activate();
+                var placed = (List<FamilyInstance>)Call(command, viewModel.Settings.FamilyCategory == FamilyCategory.HangNail ? "PutHangNail" : "PutBox",
+                    familyDoc, symbol, viewModel, viewModel.SyveniaWall);
+                t.Commit();
+                return placed;
+            }
+        }
+
+        private static XYZ HostNormal(FamilyInstance instance) =>
+            ((PlanarFace)instance.Document.GetElement(instance.HostFace).GetGeometryObjectFromReference(instance.HostFace)).FaceNormal;
+
+        private static double[] Mms(IEnumerable<FamilyInstance> instances, System.Func<XYZ, double> axis) =>
+            instances.Select(i => (double)axis(((LocationPoint)i.Location).Point).FeetToMm(2)).ToArray();
+
+        [Fact]
+        public void PutBoxPlacesTheItemsOnTheInnerFaceAtTheSpacingsAndKeepsThemWithTheWall()
+        {
+            SYVENIAWall wall = Wall();
+            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-1"), wall);
+            var viewModel = new PutBoxViewModel
+            {
+                SyveniaWall = wall, LeftDistance = 500, BottomDistance = 300,
+                Settings = new PutBoxModel { FamilyCategory = FamilyCategory.Box86, PutCount = 4, PutSpacing = "400,300", PutDirection = PutDirection.Right }
+            };
+
+            List<FamilyInstance> placed = Put(familyDoc, "86Box", viewModel);
+
+            // the last spacing repeats once the list runs out; heights count from the wall's bottom
+            Assert.Equal(new double[] { 500, 900, 1200, 1500 }, Mms(placed, p => p.X));
+            Assert.All(Mms(placed, p => p.Z), z => Assert.Equal(320, z));
+            Assert.All(placed, i => Assert.True(HostNormal(i).IsAlmostEqualTo(-XYZ.BasisY)));
+            var stored = wall.ElectricalBoxs.Where(b => b.ID != null).ToList();
+            Assert.Equal(placed.Select(i => i.Id.IntegerValue.ToString()), stored.Select(b => b.ID));
+            Assert.All(stored, b => Assert.Equal("86Box", b.Name));
+            Assert.Equal(new double[] { 500, 900, 1200, 1500 }, stored.Select(b => b.Location.X));
+        }
+
+        [Fact]
+        public void HangNailsSitOnTheWallTopAtMidThicknessWhateverTheBottomDistance()
+        {
+            SYVENIAWall wall = Wall();
+            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-2"), wall);
+            var viewModel = new PutBoxViewModel
+            {
+                SyveniaWall = wall, LeftDistance = 600, BottomDistance = 300,
+                Settings = new PutBoxModel { FamilyCategory = FamilyCategory.HangNail, PutCount = 2, PutSpacing = "1800" }
+            };
+
+            List<FamilyInstance> placed = Put(familyDoc, "pcqj吊钉", viewModel);
+
+            // PutDirection.Up is the default: the second nail goes 1800 up from the first
+            Assert.Equal(new double[] { 600, 600 }, Mms(placed, p => p.X));
+            Assert.Equal(new double[] { 100, 100 }, Mms(placed, p => p.Y));
+            Assert.Equal(new double[] { 2820, 4620 }, Mms(placed, p => p.Z));
+            Assert.All(placed, i => Assert.True(HostNormal(i).IsAlmostEqualTo(XYZ.BasisZ)));
+        }
+
+        [Fact]
+        public void InsulationWallBuildsTheLayerTheOuterLeafItsBarsAndGroovesAndRecordsThem()
+        {
+            SYVENIAWall wall = Wall();
+            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-3"), wall);
+            var command = new SYVENIAInsulationWallCommand();
+            // the view model as Invoke fills it before the window and the window hands it back
+            var viewModel = new InsulationWallViewModel { SyveniaWall = wall };
+            viewModel.Settings.OutSlabBottomOffset = wall.BottomOffset;
+            viewModel.Settings.OutSlabHeight = wall.LevelHeight - wall.BottomOffset;
+            viewModel.Settings.OutSlabLength = wall.Length + 200;
+            typeof(SYVENIAInsulationWallCommand).GetField("_viewModel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, viewModel);
+            var points = (List<XYZ>)Call(command, "GetOutSlabPoints", wall);
+            wall.OutSlab = new SYVENIAOutSlab { OutSalbLength = 3200, OutSlabHeight = 2980, DisToInnerSlabLeft = 100, OutSlabBottomOffset = 20, OutSlabThickness = 60, InsulationLayerThickness = 70 };
+
+            using (var t = new Transaction(familyDoc, "设置夹心保温"))
+            {
+                t.Start();
+                Family rebarFamily = familyDoc.GetFamily("PC筋族", command.FamilyPath + "2020");
+                Extrusion layer = command.CreateInsulationLayerWall(familyDoc, wall);
+                Extrusion leaf = command.CreateOutSlab(familyDoc, wall, points).Last();
+                List<PlanarFace> faces = leaf.GetFaces();
+                command.CreateHorizontalRebars(rebarFamily, faces.GetFace(XYZ.BasisZ), wall);
+                command.CreateVerticalRebars(rebarFamily, faces.GetFace(XYZ.BasisY), wall, points);
+                Call(command, "CreateSideGrooves", familyDoc, wall, leaf);
+                t.Commit();
+
+                // the layer: 70 thick behind the 200 wall, in its purple material with the insulation pattern
+                Assert.NotNull(layer.GetData<string>(Resources.SYVENIAInsulationLayerExtrusion, "SYVENIAInsulationLayerExtrusion"));
+                var ys = layer.Sketch.Profile.SelectMany(l => l).Select(c => c.GetEndPoint(0).Y.FeetToMm(2)).Distinct().OrderBy(y => y);
+                Assert.Equal(new[] { 200, 270 }, ys);
+                var material = (Material)familyDoc.GetElement(layer.LookupParameter("材质").AsElementId());
+                Assert.Equal("夹心保温层", material.Name);
+                Assert.Equal(3, ((FillPatternElement)familyDoc.GetElement(material.SurfacePatternId)).GetFillPattern().GetFillGrids().Count);
+                Assert.NotNull(leaf.GetData<string>(Resources.SYVENIAOutSlabExtrusion, "SYVENIAOutSlabExtrusion"));
+                // the leaf's section, recorded with the wall: 60 thick behind the layer, its empty edges left out
+                Assert.Equal(4, wall.OutSlab.Profiles.Count);
+                Assert.Equal(new[] { 270, 330 }, wall.OutSlab.Profiles.Select(l => l.GetEndPoint(0).Y.FeetToMm(2)).Distinct().OrderBy(y => y));
+            }
+            // 2980 high less 35 at each end is 19 spacings of 150 and a last gap of 60: 21 bars
+            var horizontal = wall.StraightRebars.Where(b => b.Name == "夹心保温水平分布筋").Select(b => b.Center.Z.FeetToMm(2)).OrderBy(z => z).ToList();
+            Assert.Equal(21, horizontal.Count);
+            Assert.Equal(new[] { 55, 115 }, horizontal.Take(2));
+            Assert.Equal(2965, horizontal.Last());
+            Assert.NotEmpty(wall.StraightRebars.Where(b => b.Name == "夹心保温竖直分布筋"));
+            Assert.Equal(new[] { "左侧边小口", "右侧边小口" }, wall.AntiShearGrooves.Select(g => g.Name));
+        }
+
+        private static DxfModel DrawAndRead(string path)
+        {
+            using (SaveDialog.AnswerWith("剪力墙出图", path))
+                ((ICommand)new SYVENIADrawingCommand()).Execute(null);
+            Assert.True(File.Exists(path), "no drawing was written");
+            using (var file = File.OpenRead(path))
+                return new DwgReader(file).Read();
+        }
+
+        [Fact]
+        public void SYVENIADrawingDrawsTheWallsShopDrawingToAFile()
+        {
+            PlaceAndPick(Wall(), "SYQ-4");
+
+            DxfModel model = DrawAndRead(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg"));
+
+            var outlines = model.Entities.OfType<DxfLwPolyline>().Where(p => p.Layer.Name == XBConfig.PCBoundary && p.Vertices.Count == 4).ToList();
+            Assert.Contains(outlines, p => p.Vertices.Max(v => v.Position.X) - p.Vertices.Min(v => v.Position.X) == 3000
+                                           && p.Vertices.Min(v => v.Position.Y) == 20 && p.Vertices.Max(v => v.Position.Y) == 2820);
+            var inserts = model.Entities.OfType<DxfInsert>().ToList();
+            Assert.Contains(inserts, i => i.Layer.Name == "PC 墙 柱主筋" && i.Block.Name.StartsWith("1#竖向钢筋"));
+            Assert.Contains(inserts, i => i.Layer.Name == XBConfig.PCRebarX && i.Block.Name.StartsWith("1#水平钢筋"));
+            // the box in the view and in the material table
+            Assert.Equal(2, inserts.Count(i => i.Layer.Name == XBConfig.PCElectricalBox && i.Block.Name == XBConfig.PC86));
+            Assert.Contains(inserts, i => i.Block.Name == "LevelSign" && i.Attributes.Single().Text == "结构标高");
+            Assert.Contains(model.Entities.OfType<DxfDimension>(), d => d.Layer.Name == XBConfig.PCDim);
+            var texts = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).Select(t => t.Text).ToList();
+            Assert.Contains("内视图", texts);
+            Assert.Contains("左视图", texts);
+            Assert.Contains("俯视图", texts);
+            Assert.Contains("SYQ-4", texts);
+        }
+
+        [Fact]
+        public void SYVENIADrawingPassesOverAnInstanceThatIsNotASYVENIAWall()
+        {
+            Family family = PlaceAndPick(Wall(), "SYQ-6");
+            FamilyInstance wall = new FilteredElementCollector(Host.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Family == family);
+            var stair = new FamilyInstance(new FamilySymbol(new Family(Host.Document) { Name = "楼梯" })) { Name = "楼梯" };
+            Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { stair.Id, wall.Id });
+
+            DxfModel model = DrawAndRead(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg"));
+
+            Assert.Contains("SYQ-6", model.Entities.OfType<DxfText>().Select(t => t.Text));
+        }
+
+        [Fact]
+        public void TheUpdaterRebuildsTheStoredBarsFromTheFamilysRebarInstances()
+        {
+            SYVENIAWall wall = Wall();
+            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-5"), wall);
+
+            using (var t = new Transaction(familyDoc, "竖向钢筋"))
+            {
+                t.Start();
+                PlaceBar(familyDoc, "SYVENIA_VRebar1", Mm(800, 150, 1000), XYZ.BasisZ, 900, 1900).LookupParameter("右侧弯钩").Set(1);
+                t.Commit();
+            }
+
+            // the 1# bars are rebuilt from the family's instances, the new one with its hook
+            SYVENIAWall stored = familyDoc.OwnerFamily.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData");
+            Assert.Equal(2, stored.StraightRebars.Count(b => b.Name == "1#竖向钢筋"));
+            StraightRebar rebuilt = stored.StraightRebars.Single(b => b.Name == "1#竖向钢筋" && b.EndHook.Angle != 0);
+            Assert.Equal(2800, rebuilt.Length);
+            Assert.Equal(12, rebuilt.Diameter);
+            Assert.True(rebuilt.Center.IsAlmostEqualTo(Mm(800, 150, 1500), 1e-6));
+            Assert.Equal(new double[] { 0, 135 }, new[] { rebuilt.StartHook.Angle, rebuilt.EndHook.Angle });
+            Assert.Single(stored.StraightRebars, b => b.Name == "1#水平钢筋");
+        }
+    }
+}
