@@ -87,7 +87,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         }
 
         /// <summary>
-        /// 内视图：墙体轮廓、钢筋、套筒、内侧预埋件、尺寸与标高
+        /// 内视图：墙体轮廓、钢筋、套筒、预埋件（外侧面上的除外）、尺寸与标高
         /// </summary>
         private void DrawFrontView(SYVENIAWall syveniaWall, ModelBase modelBase, Point2D origin)
         {
