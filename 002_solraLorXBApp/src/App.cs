@@ -7,6 +7,7 @@ using solraLor.XB.App.About;
 using solraLor.XB.App.Account;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
+using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
@@ -47,6 +48,7 @@ namespace solraLor.XB.App
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
+                Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

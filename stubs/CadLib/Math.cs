@@ -125,7 +125,7 @@ namespace WW.Math
         public static explicit operator Vector2D(Vector3D v) => new Vector2D(v.X, v.Y);
     }
 
-    public struct Vector3D
+    public partial struct Vector3D
     {
         public double X;
         public double Y;
@@ -177,7 +177,6 @@ namespace WW.Math
 
         public static Vector3D Multiply(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
 
-        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
     }
@@ -185,13 +184,13 @@ namespace WW.Math
     /// <summary>
     /// Affine 4x4 matrix acting on column vectors: p' = M·p.
     /// </summary>
-    public struct Matrix4D
+    public partial struct Matrix4D
     {
         internal double M11, M12, M13, M14;
         internal double M21, M22, M23, M24;
         internal double M31, M32, M33, M34;
 
-        internal static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
+        public static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
 
         internal Point3D Transform(Point3D p)
         {
@@ -252,7 +251,7 @@ namespace WW.Math
             m._c0.Z * p.X + m._c1.Z * p.Y + m._c2.Z * p.Z);
     }
 
-    public static class Transformation4D
+    public static partial class Transformation4D
     {
         public static Matrix4D Translation(double x, double y, double z)
         {

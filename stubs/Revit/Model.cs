@@ -10,7 +10,10 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInCategory
     {
-        OST_Walls = -2000011
+        OST_Walls = -2000011,
+        OST_StructuralColumns = -2001330,
+        OST_StructuralFraming = -2001320,
+        OST_DuctSystem = -2008015
     }
 
     public enum BuiltInParameter
@@ -18,7 +21,8 @@ namespace Autodesk.Revit.DB
         WALL_ATTR_WIDTH_PARAM = -1001000,
         STRUCTURAL_SECTION_SHAPE = -1154614,
         EXTRUSION_START_PARAM = -1002021,
-        EXTRUSION_END_PARAM = -1002022
+        EXTRUSION_END_PARAM = -1002022,
+        WINDOW_TYPE_ID = -1002050
     }
 
     public enum UnitType

@@ -164,12 +164,6 @@ namespace Autodesk.Revit.DB
         public CombinableElementArray AllMembers { get; } = new CombinableElementArray();
     }
 
-    public partial class Element
-    {
-        /// <summary>The built-in parameter, kept by its name like the others.</summary>
-        public Parameter get_Parameter(BuiltInParameter parameterId) => LookupParameter(parameterId.ToString()) ?? AddParameter(parameterId.ToString());
-    }
-
     public partial class Parameter
     {
         public bool Set(ElementId value)
