@@ -75,9 +75,6 @@ namespace Autodesk.Revit.DB
 
         /// <summary>The element's type: a family instance's symbol; the others the stand-in makes have none.</summary>
         public ElementId GetTypeId() => (this as FamilyInstance)?.Symbol.Id ?? ElementId.InvalidElementId;
-
-        /// <summary>The stand-in's elements keep their built-in parameters under the id's name; null where the element has none.</summary>
-        public Parameter get_Parameter(BuiltInParameter parameterId) => LookupParameter(parameterId.ToString());
     }
 
     public partial class Family

@@ -9,6 +9,11 @@ namespace solraLor.XB.DB.Rebar
     public class HoopRebar
     {
         /// <summary>
+        /// 元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }
@@ -39,9 +44,20 @@ namespace solraLor.XB.DB.Rebar
         public int HoopCornerDiameter { get; set; }
 
         /// <summary>
+        /// 钢筋等级
+        /// </summary>
+        public RebarType RebarType { get; set; }
+
+        /// <summary>
         /// 中心点（英尺）
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Center { get; set; }
+
+        /// <summary>
+        /// 朝向（单位向量）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
     }
 }
