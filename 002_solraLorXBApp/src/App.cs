@@ -13,6 +13,8 @@ using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
 using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
 using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
+using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
 using solraLor.XB.App.Test;
 
@@ -49,8 +51,10 @@ namespace solraLor.XB.App
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
-                Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
+                Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
+                Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

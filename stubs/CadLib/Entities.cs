@@ -271,39 +271,47 @@ namespace WW.Cad.Model.Entities
 
         public double Rotation { get; set; }
         public Vector3D ScaleFactor { get; set; } = new Vector3D(1, 1, 1);
-
         /// <summary>
-        /// The attributes the insert carries; their positions are in the block's coordinates, so
-        /// they move with the insert.
+        /// Normal of the insert's plane; -Z mirrors the block across the drawing's Y axis.
         /// </summary>
+        public Vector3D ZAxis { get; set; } = Vector3D.ZAxis;
         public List<DxfAttribute> Attributes { get; } = new List<DxfAttribute>();
-
-        /// <summary>
-        /// Block coordinates to world coordinates: scaled, turned and moved to the insertion point.
-        /// </summary>
-        internal Point3D ToWorld(Point3D p)
-        {
-            double cos = System.Math.Cos(Rotation), sin = System.Math.Sin(Rotation);
-            double x = p.X * ScaleFactor.X, y = p.Y * ScaleFactor.Y;
-            return new Point3D(InsertionPoint.X + x * cos - y * sin, InsertionPoint.Y + x * sin + y * cos, InsertionPoint.Z + p.Z * ScaleFactor.Z);
-        }
-
-        /// <summary>
-        /// World coordinates back to block coordinates.
-        /// </summary>
-        internal Point3D ToBlock(Point3D p)
-        {
-            double cos = System.Math.Cos(Rotation), sin = System.Math.Sin(Rotation);
-            double x = p.X - InsertionPoint.X, y = p.Y - InsertionPoint.Y;
-            return new Point3D((x * cos + y * sin) / ScaleFactor.X, (-x * sin + y * cos) / ScaleFactor.Y, (p.Z - InsertionPoint.Z) / ScaleFactor.Z);
-        }
 
         internal override void Transform(Matrix4D m)
         {
             InsertionPoint = m.Transform(InsertionPoint);
             Rotation += m.RotationAngle;
             ScaleFactor = ScaleFactor * m.Scale;
+            Attributes.ForEach(x => x.Transform(m));
         }
+    }
+
+    /// <summary>
+    /// The tag, place and height of a block attribute's text.
+    /// </summary>
+    public class DxfAttributeDefinition : DxfText
+    {
+        public DxfAttributeDefinition(string tagString, Point3D position, double height) : base("", position, height)
+        {
+            TagString = tagString;
+        }
+
+        public string TagString { get; set; }
+    }
+
+    /// <summary>
+    /// An insert's attribute: the definition's text with its own value.
+    /// </summary>
+    public class DxfAttribute : DxfText
+    {
+        public DxfAttribute(DxfAttributeDefinition definition, string value) : base(value, definition.Position, definition.Height)
+        {
+            TagString = definition.TagString;
+            Layer = definition.Layer;
+            Style = definition.Style;
+        }
+
+        public string TagString { get; set; }
     }
 
     /// <summary>

@@ -440,27 +440,11 @@ namespace WW.Cad.IO
                     {
                         BlockName = record.S(2),
                         ScaleFactor = new Vector3D(record.D(41, 1), record.D(42, 1), record.D(43, 1)),
-                        Rotation = Radians(record.D(50))
+                        Rotation = Radians(record.D(50)),
+                        ZAxis = new Vector3D(record.D(210), record.D(220), record.D(230, 1))
                     };
-                    if (record.Has(210))
-                    {
-                        insert.ZAxis = new Vector3D(record.D(210), record.D(220), record.D(230));
-                    }
                     inserts.Add(insert);
                     return insert;
-                case "ATTRIB":
-                    // An attribute belongs to the insert read just before it, in that insert's
-                    // block coordinates.
-                    var owner = inserts.LastOrDefault();
-                    if (owner != null)
-                    {
-                        var definition = new DxfAttributeDefinition(record.S(2, ""), owner.ToBlock(record.P(10)), record.D(40) / owner.ScaleFactor.Y)
-                        {
-                            Layer = FindLayer(record.S(8, "0"))
-                        };
-                        owner.Attributes.Add(new DxfAttribute(definition, record.S(1, "")));
-                    }
-                    return null;
                 case "MTEXT":
                     return new DxfMText
                     {

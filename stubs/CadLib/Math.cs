@@ -179,6 +179,27 @@ namespace WW.Math
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
+        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
+    }
+
+    /// <summary>
+    /// Linear 3x3 matrix given by the images of the X, Y and Z axes (its columns).
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D x, y, z;
+
+        public Matrix3D(Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
+        {
+            x = xAxis;
+            y = yAxis;
+            z = zAxis;
+        }
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
+            m.x.X * p.X + m.y.X * p.Y + m.z.X * p.Z,
+            m.x.Y * p.X + m.y.Y * p.Y + m.z.Y * p.Z,
+            m.x.Z * p.X + m.y.Z * p.Y + m.z.Z * p.Z);
     }
 
     /// <summary>
@@ -231,26 +252,6 @@ namespace WW.Math
         internal double Scale => Transform(Vector3D.XAxis).GetLength();
     }
 
-    /// <summary>
-    /// 3x3 matrix given by its three columns, acting on column vectors: p' = M·p.
-    /// </summary>
-    public struct Matrix3D
-    {
-        private readonly Vector3D _c0, _c1, _c2;
-
-        public Matrix3D(Vector3D column0, Vector3D column1, Vector3D column2)
-        {
-            _c0 = column0;
-            _c1 = column1;
-            _c2 = column2;
-        }
-
-        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
-            m._c0.X * p.X + m._c1.X * p.Y + m._c2.X * p.Z,
-            m._c0.Y * p.X + m._c1.Y * p.Y + m._c2.Y * p.Z,
-            m._c0.Z * p.X + m._c1.Z * p.Y + m._c2.Z * p.Z);
-    }
-
     public static partial class Transformation4D
     {
         public static Matrix4D Translation(double x, double y, double z)
@@ -259,6 +260,18 @@ namespace WW.Math
             m.M14 = x;
             m.M24 = y;
             m.M34 = z;
+            return m;
+        }
+
+        /// <summary>
+        /// Rotation about the Y axis by the angle (radians).
+        /// </summary>
+        public static Matrix4D RotateY(double angle)
+        {
+            Matrix4D m = Matrix4D.Identity;
+            m.M11 = m.M33 = System.Math.Cos(angle);
+            m.M13 = System.Math.Sin(angle);
+            m.M31 = -m.M13;
             return m;
         }
     }

@@ -265,8 +265,8 @@ namespace WW.Cad.Drawing.Exporting
                 switch (entity)
                 {
                     case DxfInsert insert when insert.Block != null:
-                        AddBlock(insert.Block, entities);
                         insert.Attributes.ForEach(x => AddLayer(x.Layer));
+                        AddBlock(insert.Block, entities);
                         break;
                     case DxfText text when text.Style != null:
                         AddByName(textStyles, text.Style, x => x.Name);
@@ -607,7 +607,6 @@ namespace WW.Cad.Drawing.Exporting
                         return;
                     }
                     Common("INSERT", insert, owner);
-                    int insertHandle = lastHandle;
                     Pair(100, "AcDbBlockReference");
                     if (insert.Attributes.Count > 0)
                     {
@@ -628,24 +627,18 @@ namespace WW.Cad.Drawing.Exporting
                     }
                     if (insert.Attributes.Count > 0)
                     {
-                        // The attributes follow their insert, in world coordinates, closed by SEQEND.
                         foreach (var attribute in insert.Attributes)
                         {
-                            Common("ATTRIB", attribute, insertHandle);
+                            Common("ATTRIB", attribute, owner);
                             Pair(100, "AcDbText");
-                            Point(10, insert.ToWorld(attribute.Position));
-                            Pair(40, attribute.Height * insert.ScaleFactor.Y);
-                            Pair(1, attribute.Text);
-                            Pair(50, Degrees(insert.Rotation));
+                            Point(10, attribute.Position);
+                            Pair(40, attribute.Height);
+                            Pair(1, attribute.Text ?? "");
                             Pair(100, "AcDbAttribute");
-                            Pair(2, attribute.TagString);
+                            Pair(2, attribute.TagString ?? "");
                             Pair(70, 0);
                         }
-                        Pair(0, "SEQEND");
-                        Handle(5, NewHandle());
-                        Handle(330, insertHandle);
-                        Pair(100, "AcDbEntity");
-                        Pair(8, insert.Layer?.Name ?? "0");
+                        Common("SEQEND", insert, owner);
                     }
                     break;
                 case DxfMText text:

@@ -190,7 +190,7 @@ namespace XB.Tests.SYVENIA
                 Family rebarFamily = familyDoc.GetFamily("PC筋族", command.FamilyPath + "2020");
                 Extrusion layer = command.CreateInsulationLayerWall(familyDoc, wall);
                 Extrusion leaf = command.CreateOutSlab(familyDoc, wall, points).Last();
-                List<PlanarFace> faces = leaf.GetFaces();
+                List<PlanarFace> faces = leaf.GetFaces<PlanarFace>();
                 command.CreateHorizontalRebars(rebarFamily, faces.GetFace(XYZ.BasisZ), wall);
                 command.CreateVerticalRebars(rebarFamily, faces.GetFace(XYZ.BasisY), wall, points);
                 Call(command, "CreateSideGrooves", familyDoc, wall, leaf);
@@ -241,7 +241,9 @@ namespace XB.Tests.SYVENIA
             Assert.Contains(inserts, i => i.Layer.Name == XBConfig.PCRebarX && i.Block.Name.StartsWith("1#水平钢筋"));
             // the box in the view and in the material table
             Assert.Equal(2, inserts.Count(i => i.Layer.Name == XBConfig.PCElectricalBox && i.Block.Name == XBConfig.PC86));
-            Assert.Contains(inserts, i => i.Block.Name == "LevelSign" && i.Attributes.Single().Text == "结构标高");
+            // the level and the one above, each marked
+            Assert.Equal(2, inserts.Count(i => i.Block.Name == "LevelSign"));
+            Assert.Equal(new double[] { 0, 3000 }, model.Entities.OfType<DxfLine>().Where(l => l.Layer.Name == "PC 轴线").Select(l => l.Start.Y).OrderBy(y => y));
             Assert.Contains(model.Entities.OfType<DxfDimension>(), d => d.Layer.Name == XBConfig.PCDim);
             var texts = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).Select(t => t.Text).ToList();
             Assert.Contains("内视图", texts);
