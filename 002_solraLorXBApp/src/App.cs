@@ -14,6 +14,9 @@ using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
+using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
+using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
+using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
@@ -32,6 +35,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
+            syveniaUpdater.RegisterUpdater();
+            syveniaUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }
@@ -50,6 +56,9 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
                 Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
+                Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
+                Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
+                Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),

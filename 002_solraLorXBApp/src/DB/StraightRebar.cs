@@ -44,5 +44,10 @@ namespace solraLor.XB.DB
         /// 终点弯钩
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 绕钢筋方向的倾角（弧度）
+        /// </summary>
+        public double Rotation { get; set; }
     }
 }
