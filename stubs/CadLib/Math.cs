@@ -20,6 +20,14 @@ namespace WW.Math
             return new Point2D((a.X + b.X) / 2, (a.Y + b.Y) / 2);
         }
 
+        /// <summary>
+        /// Whether the two points lie within 1e-6 of each other on both axes.
+        /// </summary>
+        public static bool AreApproxEqual(Point2D a, Point2D b)
+        {
+            return System.Math.Abs(a.X - b.X) < 1e-6 && System.Math.Abs(a.Y - b.Y) < 1e-6;
+        }
+
         public static Point2D operator +(Point2D p, Vector2D v) => new Point2D(p.X + v.X, p.Y + v.Y);
         public static Point2D operator -(Point2D p, Vector2D v) => new Point2D(p.X - v.X, p.Y - v.Y);
         public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
@@ -48,6 +56,9 @@ namespace WW.Math
 
         // Dropping z projects the point onto the XY plane.
         public static explicit operator Point2D(Point3D p) => new Point2D(p.X, p.Y);
+
+        // The vector from the origin to the point.
+        public static explicit operator Vector3D(Point3D p) => new Vector3D(p.X, p.Y, p.Z);
 
         // A vector from the origin names the point it reaches.
         public static implicit operator Point3D(Vector3D v) => new Point3D(v.X, v.Y, v.Z);
@@ -117,13 +128,14 @@ namespace WW.Math
         public static explicit operator Vector2D(Vector3D v) => new Vector2D(v.X, v.Y);
     }
 
-    public struct Vector3D
+    public partial struct Vector3D
     {
         public double X;
         public double Y;
         public double Z;
 
         public static readonly Vector3D XAxis = new Vector3D(1, 0, 0);
+        public static readonly Vector3D YAxis = new Vector3D(0, 1, 0);
         public static readonly Vector3D ZAxis = new Vector3D(0, 0, 1);
 
         public Vector3D(double x, double y, double z)
@@ -152,6 +164,20 @@ namespace WW.Math
             return System.Math.Atan2(CrossProduct(a, b).GetLength(), dot);
         }
 
+        public static double DotProduct(Vector3D a, Vector3D b)
+        {
+            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+        }
+
+        /// <summary>
+        /// Angle in radians turning a onto b counter-clockwise about the axis, 0 to 2π.
+        /// </summary>
+        public static double GetAngleAroundAxis(Vector3D a, Vector3D b, Vector3D axis)
+        {
+            double angle = System.Math.Atan2(DotProduct(axis, CrossProduct(a, b)) / axis.GetLength(), DotProduct(a, b));
+            return angle < 0 ? angle + 2 * System.Math.PI : angle;
+        }
+
         public static Vector3D Multiply(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
@@ -160,35 +186,35 @@ namespace WW.Math
     }
 
     /// <summary>
-    /// 3x3 matrix given by its three columns (the images of X, Y and Z), acting on column vectors.
+    /// Linear 3x3 matrix given by the images of the X, Y and Z axes (its columns).
     /// </summary>
     public struct Matrix3D
     {
-        private readonly Vector3D _x, _y, _z;
+        private readonly Vector3D x, y, z;
 
-        public Matrix3D(Vector3D xColumn, Vector3D yColumn, Vector3D zColumn)
+        public Matrix3D(Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
         {
-            _x = xColumn;
-            _y = yColumn;
-            _z = zColumn;
+            x = xAxis;
+            y = yAxis;
+            z = zAxis;
         }
 
         public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
-            m._x.X * p.X + m._y.X * p.Y + m._z.X * p.Z,
-            m._x.Y * p.X + m._y.Y * p.Y + m._z.Y * p.Z,
-            m._x.Z * p.X + m._y.Z * p.Y + m._z.Z * p.Z);
+            m.x.X * p.X + m.y.X * p.Y + m.z.X * p.Z,
+            m.x.Y * p.X + m.y.Y * p.Y + m.z.Y * p.Z,
+            m.x.Z * p.X + m.y.Z * p.Y + m.z.Z * p.Z);
     }
 
     /// <summary>
     /// Affine 4x4 matrix acting on column vectors: p' = M·p.
     /// </summary>
-    public struct Matrix4D
+    public partial struct Matrix4D
     {
         internal double M11, M12, M13, M14;
         internal double M21, M22, M23, M24;
         internal double M31, M32, M33, M34;
 
-        internal static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
+        public static Matrix4D Identity => new Matrix4D { M11 = 1, M22 = 1, M33 = 1 };
 
         internal Point3D Transform(Point3D p)
         {
@@ -229,7 +255,7 @@ namespace WW.Math
         internal double Scale => Transform(Vector3D.XAxis).GetLength();
     }
 
-    public static class Transformation4D
+    public static partial class Transformation4D
     {
         public static Matrix4D Translation(double x, double y, double z)
         {
@@ -240,13 +266,15 @@ namespace WW.Math
             return m;
         }
 
+        /// <summary>
+        /// Rotation about the Y axis by the angle (radians).
+        /// </summary>
         public static Matrix4D RotateY(double angle)
         {
             Matrix4D m = Matrix4D.Identity;
-            m.M11 = System.Math.Cos(angle);
+            m.M11 = m.M33 = System.Math.Cos(angle);
             m.M13 = System.Math.Sin(angle);
-            m.M31 = -System.Math.Sin(angle);
-            m.M33 = System.Math.Cos(angle);
+            m.M31 = -m.M13;
             return m;
         }
     }
