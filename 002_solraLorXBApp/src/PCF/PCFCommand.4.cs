@@ -12,15 +12,8 @@ using solraLor.XB.Utilities.Helper;
 
 namespace solraLor.XB.App.PCF
 {
-    [Transaction(TransactionMode.Manual)]
-    public class PCFCommand : BaseCommand
+    public partial class PCFCommand : BaseCommand
     {
-        #region 字段
-
-        private PCFViewModel _viewModel;
-
-        #endregion 字段
-
         #region 顶部企口
 
         /// <summary>

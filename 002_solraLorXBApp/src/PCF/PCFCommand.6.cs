@@ -12,8 +12,6 @@ namespace solraLor.XB.App.PCF
 {
     public partial class PCFCommand : BaseCommand
     {
-        private readonly string strGuid = "721180CB-DA99-40DC-9405-E53F280AA727";
-
         /// <summary>
         /// 组装钢筋桁架筋
         /// </summary>

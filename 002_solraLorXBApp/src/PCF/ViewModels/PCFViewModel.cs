@@ -1,0 +1,23 @@
+using System.ComponentModel;
+using System.Windows;
+using DevExpress.Mvvm;
+using solraLor.XB.App.PCWall;
+using solraLor.XB.Utilities.UI;
+
+namespace solraLor.XB.App.PCF.ViewModels
+{
+    /// <summary>
+    /// PCF板窗口的视图模型：参数与墙体数据
+    /// </summary>
+    public class PCFViewModel : PropertyChangedNotify
+    {
+        [Browsable(false)]
+        public PCFModel Settings { get; set; } = new PCFModel();/**< @brief 参数 */
+
+        [Browsable(false)]
+        public PcWall PcWall { get; set; }/**< @brief 墙体数据 */
+
+        /// <summary> 确定：以窗口为参数，关闭窗口并返回 true </summary>
+        public DelegateCommand<Window> SubmitCmd { get; } = new DelegateCommand<Window>(w => w.DialogResult = true);
+    }
+}
