@@ -1,22 +1,16 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
-using Autodesk.Revit.DB.Structure.StructuralSections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using solraLor.XB.App.Base;
-using Autodesk.Revit.DB.Architecture;
 using System.Windows;
 using solraLor.XB.Utilities.Extension;
-using DigitalUtil.Revit.Drawing;
 using solraLor.XB.App.PCWall;
 using solraLor.XB.DB;
 using solraLor.XB.App.PCF.ViewModels;
-using solraLor.XB.App.PCShaft;
 using System.Windows.Forms;
-using DigitalUtil.RevitProcessBar;
-using solraLor.XB.App.PC.Base;
 
 namespace solraLor.XB.App.PCF
 {

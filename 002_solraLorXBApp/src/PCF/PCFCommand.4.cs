@@ -8,7 +8,6 @@ using solraLor.XB.App.PCF.ViewModels;
 using solraLor.XB.App.PCWall;
 using solraLor.XB.App.Utils;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.Utilities.Helper;
 
 namespace solraLor.XB.App.PCF
 {

@@ -11,7 +11,6 @@ using solraLor.XB.App.Properties;
 using solraLor.XB.App.Utils;
 using solraLor.XB.DB.PC;
 using solraLor.XB.Utilities;
-using solraLor.XB.Utilities.Entities;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
 using System;

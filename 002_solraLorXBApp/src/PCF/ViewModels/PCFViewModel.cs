@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using System.Windows;
-using DevExpress.Mvvm;
 using solraLor.XB.App.PCWall;
 using solraLor.XB.Utilities.UI;
 
@@ -16,8 +14,5 @@ namespace solraLor.XB.App.PCF.ViewModels
 
         [Browsable(false)]
         public PcWall PcWall { get; set; }/**< @brief 墙体数据 */
-
-        /// <summary> 确定：以窗口为参数，关闭窗口并返回 true </summary>
-        public DelegateCommand<Window> SubmitCmd { get; } = new DelegateCommand<Window>(w => w.DialogResult = true);
     }
 }

@@ -27,5 +27,11 @@ namespace solraLor.XB.App.PCF.Views
         {
             DataContext = _viewModel ?? new PCFViewModel();
         }
+
+        /// <summary> 确定：关闭窗口并返回 true；取消按钮关闭时返回 false </summary>
+        private void Ok_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }
