@@ -9,6 +9,7 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Help;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
+using solraLor.XB.App.PCF;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -38,6 +39,7 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

@@ -43,6 +43,7 @@ namespace Autodesk.Revit.UI
 {
     public enum Result
     {
+        Cancelled = 1,
         Failed = -1,
         Succeeded = 0
     }

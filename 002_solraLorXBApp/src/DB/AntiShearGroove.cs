@@ -1,3 +1,6 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB
 {
     /// <summary>
@@ -29,5 +32,28 @@ namespace solraLor.XB.DB
         /// 斜宽
         /// </summary>
         public int SlopeWidth { get; set; }
+
+        /// <summary>
+        /// 实例Id
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺），槽口中心
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 所在面的法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
+
+        /// <summary>
+        /// 槽口朝向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
     }
 }

@@ -21,5 +21,7 @@ namespace solraLor.XB.DB
         New,
         /// <summary>其他</summary>
         Other,
+        /// <summary>国标钢筋</summary>
+        国标,
     }
 }
