@@ -7,9 +7,11 @@ using solraLor.XB.App.About;
 using solraLor.XB.App.Account;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
+using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCF;
+using solraLor.XB.App.PCQTC.PCQTCWallFamily;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -40,6 +42,8 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
                 Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
+                Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
+                Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

@@ -43,9 +43,9 @@ namespace Autodesk.Revit.UI
 {
     public enum Result
     {
-        Cancelled = 1,
         Failed = -1,
-        Succeeded = 0
+        Succeeded = 0,
+        Cancelled = 1
     }
 
     public interface IExternalApplication

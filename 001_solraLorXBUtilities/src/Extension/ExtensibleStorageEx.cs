@@ -69,7 +69,7 @@ namespace solraLor.XB.Utilities.Extension
         }
 
         /// <summary>
-        /// 存储文档数据扩展（存于项目信息）
+        /// 存储项目数据扩展（存于项目信息）
         /// </summary>
         public static bool SetData<T>(this Autodesk.Revit.DB.Document document, string guid, string name, T data)
         {
@@ -77,7 +77,7 @@ namespace solraLor.XB.Utilities.Extension
         }
 
         /// <summary>
-        /// 读取文档数据扩展（存于项目信息）
+        /// 读取项目数据扩展（存于项目信息）
         /// </summary>
         public static T GetData<T>(this Autodesk.Revit.DB.Document document, string guid, string name) where T : class
         {
