@@ -146,185 +146,7 @@ namespace solraLor.XB.App.PCF
                         return Result.Cancelled;
                     }
 
-                    // The chosen settings are written back to the project before the family is
-                    // built, so the next run opens with them even if building fails later.
-                    var transaction = new Transaction(ActiveDocument, "保存配置");
-                    try
-                    {
-                        transaction.Start();
-                        ActiveDocument.SetData<PCFModel>(strGuid, GetType().Name, _viewModel.Settings);
-                        transaction.Commit();
-                    }
-                    catch (Exception)
-                    {
-                        if (transaction.HasStarted())
-                        {
-                            transaction.RollBack();
-                        }
-                    }
-
-                    _pcfDataModel = _viewModel.Settings;
-                    // The protective layer thickness is copied onto the wall model before any
-                    // rebar is placed, because the placement steps read it from pcWall.
-                    pcWall.ProtectiveLayerThickness = _pcfDataModel.ProtectiveLayerThickness;
-                    using (var docTrans = new Transaction(doc, "创建PCF"))
-                    {
-                        docTrans.Start();
-                        Family reinforceBarFamily = FamilyTools.GetFamily(doc, "PC筋族", FamilyPath + RevitVersion);
-                        Family rebarFamily = FamilyTools.GetFamily(doc, "U42", FamilyPath + RevitVersion);
-                        Family tieBarFamily = FamilyTools.GetFamily(doc, "参数化桁架筋", FamilyPath + RevitVersion);
-                        Extrusion cExtrusion = null;
-                        Extrusion tEdgeExtrusion = null;
-                        Extrusion bEdgeExtrusion = null;
-                        Extrusion lEdgeExtrusion = null;
-                        Extrusion rEdgeExtrusion = null;
-                        if (_viewModel.Settings.IsSetInsulationLayer)
-                        {
-                            // 获取保温层区域轮廓坐标
-                            List<XYZ> myCPoints = GetInsulationLayerPoints(pcWall);
-
-                            // 拉伸夹心保温层
-                            cExtrusion = CreateInsulationLayerWall(doc, pcWall, myCPoints);
-                            tEdgeExtrusion = CreateTopEdgeExtrusion(doc, pcWall, myCPoints);
-                            bEdgeExtrusion = CreateBottomEdgeExtrusion(doc, pcWall, myCPoints);
-                            lEdgeExtrusion = CreateLeftEdgeExtrusion(doc, pcWall, myCPoints);
-                            rEdgeExtrusion = CreateRightEdgeExtrusion(doc, pcWall, myCPoints);
-                        }
-
-                        // 获取PCF板坐标
-                        List<XYZ> myPoints = GetOutSlabPoints(pcWall);
-
-                        // 拉伸PCF板
-                        Extrusion extrusion = CreateOutSlab(doc, pcWall, myPoints);
-                        // Regeneration is needed here so the slab's faces exist before they are
-                        // queried. The horizontal-bar face has a Z normal and the vertical-bar
-                        // face has a Y normal.
-                        doc.Regenerate();
-                        var planarFaces = PcbFloorUitils.GetFaces(extrusion).ToList();
-                        var faceU = GeometryUtils.GetFace(planarFaces, XYZ.BasisZ);
-                        var faceV = GeometryUtils.GetFace(planarFaces, XYZ.BasisY);
-
-                        // 布置桁架筋
-                        PutTrussRebar(doc, pcWall, tieBarFamily, planarFaces);
-
-                        // 布置水平筋
-                        CreateHorizontalRebars(reinforceBarFamily, faceU, pcWall);
-
-                        // 布置垂直筋
-                        CreateVerticalRebars(reinforceBarFamily, faceV, pcWall);
-                        // Regenerating after the rebars are placed brings the slab faces up to
-                        // date before the U42 bars and grooves are added.
-                        doc.Regenerate();
-
-                        List<Extrusion> eRebarU42 = new List<Extrusion>();
-
-                        // 布置U型防侧移筋
-                        var u42 = PutU42(doc, rebarFamily, planarFaces, pcWall, myPoints, out eRebarU42);
-
-                        // 创建侧面防水槽	拉伸	 15*10*10  
-                        // 创建防水槽凹槽	拉伸	3*5*4
-                        List<Extrusion> sideGroove = CreateSideGrooves(doc, pcWall, extrusion);
-
-                        // 合并板、 u42、 侧面防水槽  顶部、 底部展开
-                        CombinableElementArray array = new CombinableElementArray();
-                        array.Append(extrusion);
-
-                        Sweep topRabbetSweep = CreateTopRabbet(doc, pcWall);
-                        Sweep bottomRabbetSweep = CreateBottomRabbet(doc, pcWall);
-                        foreach (var item in eRebarU42)
-                        {
-                            // Only the solid U42 extrusions are joined to the slab. The non-solid
-                            // ones are joined to the insulation core further down.
-                            if (!item.IsSolid)
-                            {
-                                continue;
-                            }
-
-                            array.Append(item);
-                        }
-
-                        foreach (var item in sideGroove)
-                        {
-                            array.Append(item);
-                        }
-
-                        if (topRabbetSweep != null)
-                        {
-                            array.Append(topRabbetSweep);
-                        }
-
-                        if (bottomRabbetSweep != null)
-                        {
-                            array.Append(bottomRabbetSweep);
-                        }
-
-                        if (tEdgeExtrusion != null)
-                        {
-                            array.Append(tEdgeExtrusion);
-                        }
-
-                        if (bEdgeExtrusion != null)
-                        {
-                            array.Append(bEdgeExtrusion);
-                        }
-
-                        if (lEdgeExtrusion != null)
-                        {
-                            array.Append(lEdgeExtrusion);
-                        }
-
-                        if (rEdgeExtrusion != null)
-                        {
-                            array.Append(rEdgeExtrusion);
-                        }
-
-                        doc.CombineElements(array);
-                        // 保温层
-                        if (cExtrusion != null)
-                        {
-                            CombinableElementArray cExtrusionArray = new CombinableElementArray();
-                            cExtrusionArray.Append(cExtrusion);
-                            foreach (var item in eRebarU42)
-                            {
-                                if (item.IsSolid)
-                                {
-                                    continue;
-                                }
-
-                                cExtrusionArray.Append(item);
-                            }
-
-                            // The insulation core is combined only if at least one non-solid U42
-                            // extrusion was added alongside it, since a single element cannot be
-                            // combined.
-                            if (cExtrusionArray.Size > 1)
-                            {
-                                doc.CombineElements(cExtrusionArray);
-                            }
-                        }
-
-                        // 布置明细表族实例配置标高为参照标高
-                        FilteredElementCollector levelCollector = new FilteredElementCollector(doc);
-                        List<Level> levels = levelCollector.OfClass(typeof(Level)).Cast<Level>().ToList();
-
-                        // Every U42 instance takes the "参照标高" level as its schedule level. This
-                        // assumes the template provides that level, otherwise levelP is null.
-                        var levelP = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
-                        foreach (var item in u42)
-                        {
-                            item.LookupParameter("明细表标高").Set(levelP.Id);
-                            doc.Regenerate();
-                        }
-
-                        docTrans.Commit();
-                    }
-
-                    // The finished family is loaded into the project before the family document is
-                    // closed without saving. Closing first would leave nothing to load.
-                    Family fullFamily = doc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-
-                    // 关闭文档 不保存
-                    doc.Close(false);
+                    CreatePcfFamily(doc, pcWall);
                     // Assimilate merges the read, save and load steps into one undo entry named
                     // "PCF板".
                     transactionGroup.Assimilate();
@@ -335,6 +157,192 @@ namespace solraLor.XB.App.PCF
                     throw;
                 }
             }
+        }
+
+        /// <summary>
+        /// 按窗口返回的参数保存配置、在族文档中创建PCF板并载入项目
+        /// </summary>
+        private void CreatePcfFamily(Document doc, PcWall pcWall)
+        {
+            // The chosen settings are written back to the project before the family is
+            // built, so the next run opens with them even if building fails later.
+            var transaction = new Transaction(ActiveDocument, "保存配置");
+            try
+            {
+                transaction.Start();
+                ActiveDocument.SetData<PCFModel>(strGuid, GetType().Name, _viewModel.Settings);
+                transaction.Commit();
+            }
+            catch (Exception)
+            {
+                if (transaction.HasStarted())
+                {
+                    transaction.RollBack();
+                }
+            }
+
+            _pcfDataModel = _viewModel.Settings;
+            // The protective layer thickness is copied onto the wall model before any
+            // rebar is placed, because the placement steps read it from pcWall.
+            pcWall.ProtectiveLayerThickness = _pcfDataModel.ProtectiveLayerThickness;
+            using (var docTrans = new Transaction(doc, "创建PCF"))
+            {
+                docTrans.Start();
+                Family reinforceBarFamily = FamilyTools.GetFamily(doc, "PC筋族", FamilyPath + RevitVersion);
+                Family rebarFamily = FamilyTools.GetFamily(doc, "U42", FamilyPath + RevitVersion);
+                Family tieBarFamily = FamilyTools.GetFamily(doc, "参数化桁架筋", FamilyPath + RevitVersion);
+                Extrusion cExtrusion = null;
+                Extrusion tEdgeExtrusion = null;
+                Extrusion bEdgeExtrusion = null;
+                Extrusion lEdgeExtrusion = null;
+                Extrusion rEdgeExtrusion = null;
+                if (_viewModel.Settings.IsSetInsulationLayer)
+                {
+                    // 获取保温层区域轮廓坐标
+                    List<XYZ> myCPoints = GetInsulationLayerPoints(pcWall);
+
+                    // 拉伸夹心保温层
+                    cExtrusion = CreateInsulationLayerWall(doc, pcWall, myCPoints);
+                    tEdgeExtrusion = CreateTopEdgeExtrusion(doc, pcWall, myCPoints);
+                    bEdgeExtrusion = CreateBottomEdgeExtrusion(doc, pcWall, myCPoints);
+                    lEdgeExtrusion = CreateLeftEdgeExtrusion(doc, pcWall, myCPoints);
+                    rEdgeExtrusion = CreateRightEdgeExtrusion(doc, pcWall, myCPoints);
+                }
+
+                // 获取PCF板坐标
+                List<XYZ> myPoints = GetOutSlabPoints(pcWall);
+
+                // 拉伸PCF板
+                Extrusion extrusion = CreateOutSlab(doc, pcWall, myPoints);
+                // Regeneration is needed here so the slab's faces exist before they are
+                // queried. The horizontal-bar face has a Z normal and the vertical-bar
+                // face has a Y normal.
+                doc.Regenerate();
+                var planarFaces = PcbFloorUitils.GetFaces(extrusion).ToList();
+                var faceU = GeometryUtils.GetFace(planarFaces, XYZ.BasisZ);
+                var faceV = GeometryUtils.GetFace(planarFaces, XYZ.BasisY);
+
+                // 布置桁架筋
+                PutTrussRebar(doc, pcWall, tieBarFamily, planarFaces);
+
+                // 布置水平筋
+                CreateHorizontalRebars(reinforceBarFamily, faceU, pcWall);
+
+                // 布置垂直筋
+                CreateVerticalRebars(reinforceBarFamily, faceV, pcWall);
+                // Regenerating after the rebars are placed brings the slab faces up to
+                // date before the U42 bars and grooves are added.
+                doc.Regenerate();
+
+                List<Extrusion> eRebarU42 = new List<Extrusion>();
+
+                // 布置U型防侧移筋
+                var u42 = PutU42(doc, rebarFamily, planarFaces, pcWall, myPoints, out eRebarU42);
+
+                // 创建侧面防水槽	拉伸	 15*10*10  
+                // 创建防水槽凹槽	拉伸	3*5*4
+                List<Extrusion> sideGroove = CreateSideGrooves(doc, pcWall, extrusion);
+
+                // 合并板、 u42、 侧面防水槽  顶部、 底部展开
+                CombinableElementArray array = new CombinableElementArray();
+                array.Append(extrusion);
+
+                Sweep topRabbetSweep = CreateTopRabbet(doc, pcWall);
+                Sweep bottomRabbetSweep = CreateBottomRabbet(doc, pcWall);
+                foreach (var item in eRebarU42)
+                {
+                    // Only the solid U42 extrusions are joined to the slab. The non-solid
+                    // ones are joined to the insulation core further down.
+                    if (!item.IsSolid)
+                    {
+                        continue;
+                    }
+
+                    array.Append(item);
+                }
+
+                foreach (var item in sideGroove)
+                {
+                    array.Append(item);
+                }
+
+                if (topRabbetSweep != null)
+                {
+                    array.Append(topRabbetSweep);
+                }
+
+                if (bottomRabbetSweep != null)
+                {
+                    array.Append(bottomRabbetSweep);
+                }
+
+                if (tEdgeExtrusion != null)
+                {
+                    array.Append(tEdgeExtrusion);
+                }
+
+                if (bEdgeExtrusion != null)
+                {
+                    array.Append(bEdgeExtrusion);
+                }
+
+                if (lEdgeExtrusion != null)
+                {
+                    array.Append(lEdgeExtrusion);
+                }
+
+                if (rEdgeExtrusion != null)
+                {
+                    array.Append(rEdgeExtrusion);
+                }
+
+                doc.CombineElements(array);
+                // 保温层
+                if (cExtrusion != null)
+                {
+                    CombinableElementArray cExtrusionArray = new CombinableElementArray();
+                    cExtrusionArray.Append(cExtrusion);
+                    foreach (var item in eRebarU42)
+                    {
+                        if (item.IsSolid)
+                        {
+                            continue;
+                        }
+
+                        cExtrusionArray.Append(item);
+                    }
+
+                    // The insulation core is combined only if at least one non-solid U42
+                    // extrusion was added alongside it, since a single element cannot be
+                    // combined.
+                    if (cExtrusionArray.Size > 1)
+                    {
+                        doc.CombineElements(cExtrusionArray);
+                    }
+                }
+
+                // 布置明细表族实例配置标高为参照标高
+                FilteredElementCollector levelCollector = new FilteredElementCollector(doc);
+                List<Level> levels = levelCollector.OfClass(typeof(Level)).Cast<Level>().ToList();
+
+                // Every U42 instance takes the "参照标高" level as its schedule level. This
+                // assumes the template provides that level, otherwise levelP is null.
+                var levelP = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
+                foreach (var item in u42)
+                {
+                    item.LookupParameter("明细表标高").Set(levelP.Id);
+                    doc.Regenerate();
+                }
+
+                docTrans.Commit();
+            }
+
+            // The finished family is loaded into the project before the family document is
+            // closed without saving. Closing first would leave nothing to load.
+            Family fullFamily = doc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+
+            // 关闭文档 不保存
+            doc.Close(false);
         }
 
         #region 拉伸墙体 保温层
