@@ -11,6 +11,11 @@ using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCF;
+using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
+using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
+using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
+using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
 using solraLor.XB.App.Test;
 
@@ -27,6 +32,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
+            syveniaUpdater.RegisterUpdater();
+            syveniaUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }
@@ -41,9 +49,14 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
-                Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
-                Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
+                Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
+                Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
+                Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
+                Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
+                Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
+                Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

@@ -265,6 +265,7 @@ namespace WW.Cad.Drawing.Exporting
                 switch (entity)
                 {
                     case DxfInsert insert when insert.Block != null:
+                        insert.Attributes.ForEach(x => AddLayer(x.Layer));
                         AddBlock(insert.Block, entities);
                         break;
                     case DxfText text when text.Style != null:
@@ -607,6 +608,10 @@ namespace WW.Cad.Drawing.Exporting
                     }
                     Common("INSERT", insert, owner);
                     Pair(100, "AcDbBlockReference");
+                    if (insert.Attributes.Count > 0)
+                    {
+                        Pair(66, 1);
+                    }
                     Pair(2, blockNames[insert.Block]);
                     Point(10, insert.InsertionPoint);
                     // A zero scale would make the insert invalid; a flat (2D) insert keeps 1.
@@ -619,6 +624,21 @@ namespace WW.Cad.Drawing.Exporting
                         Pair(210, insert.ZAxis.X);
                         Pair(220, insert.ZAxis.Y);
                         Pair(230, insert.ZAxis.Z);
+                    }
+                    if (insert.Attributes.Count > 0)
+                    {
+                        foreach (var attribute in insert.Attributes)
+                        {
+                            Common("ATTRIB", attribute, owner);
+                            Pair(100, "AcDbText");
+                            Point(10, attribute.Position);
+                            Pair(40, attribute.Height);
+                            Pair(1, attribute.Text ?? "");
+                            Pair(100, "AcDbAttribute");
+                            Pair(2, attribute.TagString ?? "");
+                            Pair(70, 0);
+                        }
+                        Common("SEQEND", insert, owner);
                     }
                     break;
                 case DxfMText text:
