@@ -14,6 +14,7 @@ using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
+using solraLor.XB.App.PCF;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
 using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
 using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
@@ -63,6 +64,7 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
+                Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),

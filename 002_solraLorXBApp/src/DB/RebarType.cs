@@ -27,5 +27,7 @@ namespace solraLor.XB.DB
         HRB400,
         /// <summary>HRB500钢筋</summary>
         HRB500,
+        /// <summary>国标钢筋</summary>
+        国标,
     }
 }
