@@ -13,6 +13,7 @@ using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCF;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
@@ -57,6 +58,7 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
                 Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
+                Tuple.Create("叠合板", "改重合高度", (ICommand)new ChangeCoincidedHeightCommand()),
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),

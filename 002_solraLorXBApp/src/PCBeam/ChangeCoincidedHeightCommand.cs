@@ -96,42 +96,7 @@ namespace solraLor.XB.App.PCBeam
 
                         var _ = window.DataContext as PutBoxViewModel;
 
-                        // Family edits need their own transaction on the family document; the
-                        // outer transaction group covers only the active document.
-                        using (var trans1 = new Transaction(familyDocument, "放置86线盒"))
-                        {
-                            trans1.Start();
-                            PutBox(familyDocument);
-                            trans1.Commit();
-                        }
-
-                        var collector = new FilteredElementCollector(familyDocument);
-
-                        var levelCollection = collector.OfClass(typeof(Level)).Cast<Level>().ToList();
-
-                        Level baseLevel = levelCollection.Where(a => a.Name == "参照标高").FirstOrDefault();
-
-                        // Only when the family was opened with EditFamily does it need to be
-                        // loaded back into the project and closed; in family mode the edits are
-                        // already in the active document.
-                        if (!this.ActiveDocument.IsFamilyDocument)
-                        {
-                            // LoadFamily returns the project's family, so the slab data is written
-                            // to that element rather than to the family that was edited.
-                            family = familyDocument.LoadFamily(this.ActiveDocument, new FamilyLoadOptions());
-
-                            // 关闭临时族文档（无须保存）
-                            familyDocument.Close(false);
-                        }
-
-                        // The slab data read before the dialog is written back onto the family
-                        // after the reload, in its own transaction inside the group.
-                        using (Transaction t2 = new Transaction(this.ActiveDocument, "保存数据"))
-                        {
-                            t2.Start();
-                            family.SetData(Properties.Resources.ExternalGuid, "pcFloorData", _pcSlab);
-                            t2.Commit();
-                        }
+                        family = SaveSlabFamily(family, familyDocument);
 
                         // Assimilate merges the inner transactions into one undo step named for
                         // the group.
@@ -148,6 +113,51 @@ namespace solraLor.XB.App.PCBeam
             }
 
             return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 在族文档中放置线盒，载入项目后写回叠合板数据
+        /// </summary>
+        private Family SaveSlabFamily(Family family, Document familyDocument)
+        {
+            // Family edits need their own transaction on the family document; the
+            // outer transaction group covers only the active document.
+            using (var trans1 = new Transaction(familyDocument, "放置86线盒"))
+            {
+                trans1.Start();
+                PutBox(familyDocument);
+                trans1.Commit();
+            }
+
+            var collector = new FilteredElementCollector(familyDocument);
+
+            var levelCollection = collector.OfClass(typeof(Level)).Cast<Level>().ToList();
+
+            Level baseLevel = levelCollection.Where(a => a.Name == "参照标高").FirstOrDefault();
+
+            // Only when the family was opened with EditFamily does it need to be
+            // loaded back into the project and closed; in family mode the edits are
+            // already in the active document.
+            if (!this.ActiveDocument.IsFamilyDocument)
+            {
+                // LoadFamily returns the project's family, so the slab data is written
+                // to that element rather than to the family that was edited.
+                family = familyDocument.LoadFamily(this.ActiveDocument, new FamilyLoadOptions());
+
+                // 关闭临时族文档（无须保存）
+                familyDocument.Close(false);
+            }
+
+            // The slab data read before the dialog is written back onto the family
+            // after the reload, in its own transaction inside the group.
+            using (Transaction t2 = new Transaction(this.ActiveDocument, "保存数据"))
+            {
+                t2.Start();
+                family.SetData(Properties.Resources.ExternalGuid, "pcFloorData", _pcSlab);
+                t2.Commit();
+            }
+
+            return family;
         }
 
         private void PutBox(Document familyDoc)
