@@ -13,7 +13,9 @@ using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
+using solraLor.XB.App.PCF;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
 using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
 using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
@@ -56,6 +58,7 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
                 Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
+                Tuple.Create("叠合板", "改重合高度", (ICommand)new ChangeCoincidedHeightCommand()),
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
@@ -63,6 +66,7 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
+                Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
                 Tuple.Create("工具", "帮助", (ICommand)new HelpCommand()),
