@@ -23,7 +23,7 @@ namespace XB.Tests.PCQTC
         /// own catch takes), then the work after the window with the view model the window hands
         /// back, on a new family document made from the template as the command makes it.
         /// </summary>
-        private static Family MakeWall(PCQTCWallModel settings, out Document familyDoc)
+        internal static Family MakeWall(PCQTCWallModel settings, out Document familyDoc)
         {
             Host.Start();
             var command = new PCQTCWallCommand();

@@ -36,6 +36,15 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
         /// <param name="pointMaterial"></param>
         private void DrawRebarTable(PCQTWall pcqtWall, ModelBase modelBase, Point2D pointMaterial)
         {
+            this._pointSchedule = DrawRebarTable(pcqtWall, modelBase, pointMaterial, this._rebarViewOrigin, this._ecutViewOrigin, this._ccutViewOrigin, this._dcutViewOrigin);
+        }
+
+        /// <summary>
+        /// 绘制钢筋表格（有窗填充墙出图共用）：引线标注在各视图原点处，返回钢筋表格插入点
+        /// </summary>
+        internal static Point2D DrawRebarTable(PCQTWall pcqtWall, ModelBase modelBase, Point2D pointMaterial,
+            Point2D rebarViewOrigin, Point2D ecutViewOrigin, Point2D ccutViewOrigin, Point2D dcutViewOrigin)
+        {
             //绘制表头
             modelBase.AddEntity(pointMaterial,
                 new DxfInsert(modelBase.GetBlock(XBConfig.PCRebarSchedule))
@@ -158,7 +167,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                         leader.Vertices.Add(leader.Origin);
 
                         leader.Vertices.Add(new Point2D(originX, originY));
-                        modelBase.AddEntity(this._rebarViewOrigin, leader);
+                        modelBase.AddEntity(rebarViewOrigin, leader);
                         leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                     }
 
@@ -166,7 +175,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     // group meet. One balloon therefore labels every bar of the row.
                     var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(originX, originY + 50, 0))
                     { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                    modelBase.AddEntity(this._rebarViewOrigin, num);
+                    modelBase.AddEntity(rebarViewOrigin, num);
                 }
 
                 #endregion
@@ -229,13 +238,13 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.Origin = new Point2D(rebar.Center.X.Feet2Mm() - pcqtWall.LeftSideLength, originY);
                     leader.Vertices.Add(leader.Origin);
                     leader.Vertices.Add(new Point2D(originX, originY));
-                    modelBase.AddEntity(this._rebarViewOrigin, leader);
+                    modelBase.AddEntity(rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
                 // The balloon is drawn 50 further left than the shared end point of the leaders.
                 var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(this._rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, num);
 
                 #endregion
                 quality += (closedHoopRebars.First().GetQuality() * closedHoopRebars.Count()).Round(2);
@@ -292,12 +301,12 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.Origin = new Point2D(rebar.Location.X.Feet2Mm() - pcqtWall.LeftSideLength, originY);
                     leader.Vertices.Add(leader.Origin);
                     leader.Vertices.Add(new Point2D(originX, originY));
-                    modelBase.AddEntity(this._rebarViewOrigin, leader);
+                    modelBase.AddEntity(rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
                 var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(this._rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, num);
 
                 #endregion
 
@@ -352,12 +361,12 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.Origin = new Point2D(rebar.Location.X.Feet2Mm() - pcqtWall.LeftSideLength - rebar.Diameter * 0.5, originY);
                     leader.Vertices.Add(leader.Origin);
                     leader.Vertices.Add(new Point2D(originX, originY));
-                    modelBase.AddEntity(this._rebarViewOrigin, leader);
+                    modelBase.AddEntity(rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
                 var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(this._rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, num);
 
                 quality += (zzjb.First().GetQuality() * zzjb.Count()).Round(2);
                 count += zzjb.Count();
@@ -406,7 +415,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.Origin = new Point2D(rebar.Center.X.Feet2Mm() - pcqtWall.LeftSideLength - rebar.Diameter * 0.5, originY);
                     leader.Vertices.Add(leader.Origin);
                     leader.Vertices.Add(new Point2D(originX, originY));
-                    modelBase.AddEntity(this._rebarViewOrigin, leader);
+                    modelBase.AddEntity(rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
 
@@ -414,7 +423,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 {
                     Layer = modelBase.GetLayer(XBConfig.PCText)
                 };
-                modelBase.AddEntity(this._rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, num);
                 #endregion
 
 
@@ -477,7 +486,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 modelBase.AddEntity(_schedulePoint, DrawEx.Addtext(string.Format("{0}", (uRebarGroups.ElementAt(i).First().GetQuality() * uRebarGroups.ElementAt(i).Count()).Round(2)), new Point2D(-segments[0] / 2, -(i + index) * tableHight + tableHight / 2), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
 
                 #region 视图最左端绘制引线和标注
-                var _ecutViewOrigin = this._ecutViewOrigin;
+                var _ecutViewOrigin = ecutViewOrigin;
 
                 //绘制引线和标注
                 var originX = pcqtWall.URears.Where(x => x.Name == @"填充墙U型钢筋").Select(x => x.Location.X.Feet2Mm()).OrderBy(a => a).Last() - pcqtWall.LeftSideLength;
@@ -500,7 +509,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 #endregion
 
                 #region 底部视图绘制编号和逗留
-                var _ccutViewOrigin = this._ccutViewOrigin;
+                var _ccutViewOrigin = ccutViewOrigin;
 
                 //绘制引线和标注
                 var originXX = pcqtWall.URears.Where(x => x.Name == @"填充墙U型钢筋")
@@ -703,7 +712,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
 
                 #region 绘制引线和标注
-                var _rebarViewOrigin = this._rebarViewOrigin;
+                var _rebarViewOrigin = rebarViewOrigin;
                 // The heights of the group's bars, sorted ascending and converted to mm. The group
                 // is never empty, so Last() in the next line is always valid.
                 var offsetY = hrqzbd.ElementAt(i).OrderBy(x => x.Location.Z).Select(x => x.Location.Z.Feet2Mm()).ToList();
@@ -813,7 +822,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
 
                     #region 绘制引线和标注
-                    var _rebarViewOrigin = this._rebarViewOrigin;
+                    var _rebarViewOrigin = rebarViewOrigin;
                     // The hanger's location is converted from feet to mm with FeetToMm(2), and its
                     // X is shifted by LeftSideLength into this view.
                     var h = ecjJJ2.ElementAt(i).First().Location.Z.FeetToMm(2);
@@ -912,7 +921,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 modelBase.AddEntity(_schedulePoint, DrawEx.Addtext(string.Format("{0}", (waistRebars.ElementAt(i).First().GetQuality() * waistRebars.ElementAt(i).Count()).Round(2)), new Point2D(-segments[0] / 2, -(i + index) * tableHight + tableHight / 2), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
 
                 #region 绘制引线和标注
-                var _rebarViewOrigin = this._rebarViewOrigin;
+                var _rebarViewOrigin = rebarViewOrigin;
                 // Waist bar heights in mm, in ascending order. One leader is drawn for each bar.
                 var offsetY = waistRebars.ElementAt(i).Select(x => x.Center.Z.Feet2Mm()).OrderBy(a => a).ToList();
                 var originX = offsetY.Last() * i * 100.0;
@@ -1104,7 +1113,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 modelBase.AddEntity(_schedulePoint, DrawEx.Addtext(string.Format("{0}", (hrqzyj.ElementAt(i).First().GetQuality() * hrqzyj.ElementAt(i).Count()).Round(2)), new Point2D(-segments[0] / 2, -(i + index) * tableHight + tableHight / 2), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
 
                 #region 绘制引线和标注
-                var _rebarViewOrigin = this._rebarViewOrigin;
+                var _rebarViewOrigin = rebarViewOrigin;
                 var offsetY = hrqzyj.ElementAt(i).OrderBy(x => x.Location.Z).Select(x => x.Location.Z.Feet2Mm()).ToList();
                 var originX = offsetY.Last() + i * 100;
                 var originY = pcqtWall.Length + pcqtWall.LeftSideLength;
@@ -1189,7 +1198,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
 
                 #region 视图最左端绘制引线和标注
-                var _ecutViewOrigin = this._ecutViewOrigin;
+                var _ecutViewOrigin = ecutViewOrigin;
                 // This position is the smallest X among all tie bars of the wall, not only this
                 // group. Every tie bar row starts its leader from the same point.
                 var originX = pcqtWall.StraightRebars.Where(x => x.Name == @"填充墙拉筋").Select(x => x.Center.X.Feet2Mm()).OrderBy(a => a).First();
@@ -1280,7 +1289,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 modelBase.AddEntity(_schedulePoint, DrawEx.Addtext(string.Format("{0}", (ecjL.ElementAt(i).First().GetQuality() * ecjL.ElementAt(i).Count()).Round(2)), new Point2D(-segments[0] / 2, -(i + index) * tableHight + tableHight / 2), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
 
                 #region 截面视图绘制引线和标注
-                var _ccutViewOrigin = this._ccutViewOrigin;
+                var _ccutViewOrigin = ccutViewOrigin;
                 // One leader and balloon per layer of bars. Bars belong to the same layer only
                 // when their centre Z values are exactly equal.
                 foreach (var layerRebars in ecjL.ElementAt(i).GroupBy(a => a.Center.Z))
@@ -1305,7 +1314,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 #endregion
 
                 #region 剖面视图绘制引线和标注
-                var _dcutViewOrigin = this._dcutViewOrigin;
+                var _dcutViewOrigin = dcutViewOrigin;
                 var originX = -pcqtWall.LeftSideLength - 100;
                 // All leaders of this view share a height of half the first bar's Y in mm, minus
                 // 30.
@@ -1388,7 +1397,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 }
             }
             //获取钢筋表格插入点
-            this._pointSchedule = _schedulePoint;
+            return _schedulePoint;
         }
         #endregion
     }

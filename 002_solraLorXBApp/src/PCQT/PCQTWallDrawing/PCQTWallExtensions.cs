@@ -914,8 +914,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
         /// </summary>
         /// <param name="pcqtWall"></param>
         /// <param name="modelBase"></param>
+        /// <param name="verticalRebarName">标注位置的竖向筋（有窗填充墙为窗边竖向筋）</param>
         /// <returns></returns>
-        public static List<DxfEntity> GetDcutViewDims(this PCQTWall pcqtWall, ModelBase modelBase)
+        public static List<DxfEntity> GetDcutViewDims(this PCQTWall pcqtWall, ModelBase modelBase, string verticalRebarName = "竖直分布筋")
         {
             var beamBottomRebar = pcqtWall.ComplexShapeRebars.Where(x => x.Name == "填充墙梁底筋").FirstOrDefault();
 
@@ -955,9 +956,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
             // Vertical bar X positions are made relative to the panel start by subtracting
             // LeftSideLength, then deduplicated and sorted.
-            list1 = pcqtWall.ComplexShapeRebars.Where(x => x.Name == "竖直分布筋").Select(x => x.Location.X.FeetToMm() - pcqtWall.LeftSideLength).Distinct().OrderBy(x => x).ToList();
+            list1 = pcqtWall.ComplexShapeRebars.Where(x => x.Name == verticalRebarName).Select(x => x.Location.X.FeetToMm() - pcqtWall.LeftSideLength).Distinct().OrderBy(x => x).ToList();
 
-            // list1[0] throws when no 竖直分布筋 bar exists, so the D section needs at least one
+            // list1[0] throws when no bar of that name exists, so the D section needs at least one
             // vertical distribution bar. That first bar is added to the chain right after 0.
             list.Add(list1[0]);
 

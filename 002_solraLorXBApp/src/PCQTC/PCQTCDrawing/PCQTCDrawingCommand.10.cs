@@ -11,7 +11,7 @@ using Point3D = WW.Math.Point3D;
 using Autodesk.Revit.DB;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
-using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

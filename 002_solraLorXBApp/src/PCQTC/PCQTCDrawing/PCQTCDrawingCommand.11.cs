@@ -17,6 +17,7 @@ using WW.Math;
 using WW.Math.Geometry;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -15,7 +15,7 @@ using WW.Math;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using Polyline = WW.Cad.Model.Entities.DxfLwPolyline;
 using Line = Autodesk.Revit.DB.Line;
-using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -12,6 +12,7 @@ using solraLor.XB.Utilities.Extension;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

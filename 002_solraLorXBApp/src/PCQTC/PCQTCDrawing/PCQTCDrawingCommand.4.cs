@@ -16,6 +16,7 @@ using Point3D = WW.Math.Point3D;
 using Point2D = WW.Math.Point2D;
 using XBConfig = solraLor.XB.App.Drawing.XBConfig;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

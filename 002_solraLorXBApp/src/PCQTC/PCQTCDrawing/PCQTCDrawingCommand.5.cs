@@ -14,6 +14,7 @@ using WW.Math;
 using XYZ = Autodesk.Revit.DB.XYZ;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

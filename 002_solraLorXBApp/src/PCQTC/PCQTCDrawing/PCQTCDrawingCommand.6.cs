@@ -23,6 +23,7 @@ using WW.Math.Geometry;
 using Wall = Autodesk.Revit.DB.Wall;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

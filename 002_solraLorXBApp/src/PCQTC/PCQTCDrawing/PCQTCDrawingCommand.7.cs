@@ -8,7 +8,7 @@ using solraLor.XB.DB.PC;
 using WW.Cad.Model.Entities;
 using WW.Math;
 using solraLor.XB.App.Drawing;
-using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

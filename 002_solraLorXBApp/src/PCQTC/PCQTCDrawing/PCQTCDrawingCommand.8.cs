@@ -19,6 +19,7 @@ using Line = Autodesk.Revit.DB.Line;
 using Math = System.Math;
 using Point = Autodesk.Revit.DB.Point;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -13,7 +13,7 @@ using Autodesk.Revit.DB;
 using solraLor.XB.DB;
 using WW.Math.Geometry;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -13,6 +13,7 @@ using WW.Math;
 using WW.Math.Geometry;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {

@@ -14,7 +14,7 @@ using WW.Cad.Model.Tables;
 using WW.Math;
 using Line = WW.Cad.Model.Entities.DxfLine;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.App.PCQTC.PCQTCExtension;
+using solraLor.XB.App.PCQT.PCQTWallDrawing;
 
 namespace solraLor.XB.App.PCQTC.PCQTCDrawing
 {
