@@ -13,6 +13,9 @@ using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
+using solraLor.XB.App.PCQTCommon.SecondaryBeam;
+using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar;
+using solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -45,6 +48,9 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("填充墙", "添加次梁", (ICommand)new SecondaryBeamCommand()),
+                Tuple.Create("填充墙", "添加次梁主筋", (ICommand)new SecondaryBeamRebarCommand()),
+                Tuple.Create("填充墙", "PCQT填充墙梁底筋", (ICommand)new BeamBottomRebarCommand()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),

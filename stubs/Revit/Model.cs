@@ -18,6 +18,8 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInParameter
     {
+        SWEEP_PROFILE_SYMBOL_PARAM,
+        PROFILE_FAMILY_NAME_PARAM,
         WALL_ATTR_WIDTH_PARAM = -1001000,
         STRUCTURAL_SECTION_SHAPE = -1154614,
         WINDOW_TYPE_ID = -1002050,

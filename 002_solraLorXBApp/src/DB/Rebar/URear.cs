@@ -6,7 +6,7 @@ namespace solraLor.XB.DB.Rebar
     /// <summary>
     /// U型钢筋（尺寸单位mm）
     /// </summary>
-    public class URear
+    public class URear : PCRebar
     {
         /// <summary>
         /// 元素ID
@@ -17,16 +17,6 @@ namespace solraLor.XB.DB.Rebar
         /// 名称
         /// </summary>
         public string Name { get; set; }
-
-        /// <summary>
-        /// 直径
-        /// </summary>
-        public int Diameter { get; set; }
-
-        /// <summary>
-        /// 长度
-        /// </summary>
-        public int Length { get; set; }
 
         /// <summary>
         /// 左肢长度

@@ -15,11 +15,10 @@ using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
 using solraLor.XB.Utilities;
-using solraLor.XB.Utilities.ApiChange;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.Filters;
 using solraLor.XB.Utilities.FamilyUtils;
-using NewApplication = solraLor.XB.Utilities.ApiChange.Application;
+using NewApplication = solraLor.XB.App.ApiChange.MultiVersionApi;
 
 namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
 {
@@ -144,142 +143,12 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
 
                         var newSecondaryBeamViewModel = secondaryBeamWindow.DataContext as SecondaryBeamViewModel;
 
-                        var modelTrans = new Transaction(ActiveDocument, "保存配置");
-                        try
+                        var result = AddSecondaryBeam(family, familyDoc, pcqtWall, newSecondaryBeamViewModel);
+                        if (result != Result.Succeeded)
                         {
-                            modelTrans.Start();
-                            ActiveDocument.SetData<SecondaryBeamModel>(strGuid, GetType().Name, newSecondaryBeamViewModel.Settings);
-                            modelTrans.Commit();
-                        }
-                        catch (Exception)
-                        {
-                            if (modelTrans.HasStarted())
-                            {
-                                modelTrans.RollBack();
-                            }
+                            return result;
                         }
 
-                        // The ranges are checked only after the settings are saved, so
-                        // out-of-range values are still kept as the next defaults.
-                        if (newSecondaryBeamViewModel.LeftDistance < 0 || newSecondaryBeamViewModel.LeftDistance > pcqtWall.Length)
-                        {
-                            TaskDialog.Show("示例科技", "输入的参数从超出了的尺寸范围");
-                            return Result.Cancelled;
-                        }
-
-                        if (newSecondaryBeamViewModel.BottomDistance < 0 || newSecondaryBeamViewModel.BottomDistance > pcqtWall.BeamHeight)
-                        {
-                            TaskDialog.Show("示例科技", "输入的参数从超出了的尺寸范围");
-                            return Result.Cancelled;
-                        }
-                        using (var familyTrans = new Transaction(familyDoc, "放置预埋件实例"))
-                        {
-                            familyTrans.Start();
-
-                            var extrusions = new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
-                            // The main body is the solid extrusion tagged under the first GUID.
-                            // The second GUID covers the other wall data type. If neither matches,
-                            // GetFaces receives null.
-                            var mainExtrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTMianExtrusion, "MianExtrusion") != null).FirstOrDefault();
-                            if (mainExtrusion == null)
-                            {
-                                mainExtrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTCMainExtrusionGuid, "MianExtrusion") != null).FirstOrDefault();
-                            }
-                            var faces = PcbFloorUitils.GetFaces(mainExtrusion).ToList();
-                            var addedStirrupFace = GeometryUtils.GetFace(faces, -XYZ.BasisX);
-                            var planarFace = GeometryUtils.GetFace(faces, XYZ.BasisZ);
-                            var profileFamily = FamilyTools.GetFamily(familyDoc, "钢筋轮廓族", FamilyPath + RevitVersion);
-                            var addedStirrupFamily = FamilyTools.GetFamily(familyDoc, "楼梯箍筋", FamilyPath + RevitVersion);
-                            var uAddedStirrupFamily = FamilyTools.GetFamily(familyDoc, "U型钢筋族-基于面", FamilyPath + RevitVersion);
-                            Family hoopRebarFamily = null;
-                            var left = Convert.ToInt32(newSecondaryBeamViewModel.LeftDistance);
-                            var bottom = Convert.ToInt32(newSecondaryBeamViewModel.BottomDistance);
-                            var stirrupDiameter = 8;
-                            var uRears = pcqtWall.URears.Where(a => a.Name == "梁开口箍筋").ToList();
-                            var hoopRebars = pcqtWall.HoopRebars.Where(a => a.Name == "梁闭口箍筋").ToList();
-                            PlanarFace addedStirrupplanarFace = null;
-                            PCRebar pcRebarStirrup = null;
-                            if (uRears.Any())
-                            {
-                                stirrupDiameter = uRears.First().Diameter;
-                                hoopRebarFamily = uAddedStirrupFamily;
-                                addedStirrupplanarFace = planarFace;
-                                pcRebarStirrup = uRears.First();
-
-                            }
-                            else if (hoopRebars.Any())
-                            {
-                                stirrupDiameter = hoopRebars.First().Diameter;
-                                hoopRebarFamily = addedStirrupFamily;
-                                addedStirrupplanarFace = addedStirrupFace;
-                                pcRebarStirrup = hoopRebars.First();
-                            }
-
-                            double profileStartY = 0;
-                            if (pcqtWall.Profiles != null && pcqtWall.Profiles.Any())
-                            {
-                                // The Y start is the smallest start Y among profiles whose centre
-                                // lies above the wall beam bottom. If none qualify, Min throws on
-                                // an empty sequence.
-                                profileStartY = pcqtWall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > pcqtWall.LevelHeight - pcqtWall.BeamHeight + pcqtWall.BeamOverLevelHeight).Min(a => a.GetEndPoint(0).Y);
-                            }
-                            // The origin is the opening's lower-left corner: the wall's left side
-                            // offset plus the left distance, at the wall beam bottom plus the
-                            // bottom distance, all converted from mm to feet.
-                            var origin = new XYZ(pcqtWall.LeftSideLength.MmToFeet(),
-                                profileStartY, (pcqtWall.LevelHeight - pcqtWall.BeamHeight + pcqtWall.BeamOverLevelHeight).MmToFeet());
-                            origin = origin.Add(XYZ.BasisX * left.MmToFeet());
-                            origin = origin.Add(XYZ.BasisZ * bottom.MmToFeet());
-                            // This returns null when no opening is set. In that case the join is
-                            // skipped, but an opening record is still stored.
-                            var openingExtrusion = SetOpening(familyDoc, pcqtWall, newSecondaryBeamViewModel, origin);
-                            if (openingExtrusion != null)
-                            {
-                                // The opening is joined together with the main solid and every
-                                // void extrusion, so the voids still cut the combined body.
-                                var otherExtrusions = extrusions.Where(a => !a.IsSolid).ToList();
-                                var combinableElementArray = new CombinableElementArray();
-                                combinableElementArray.Append(mainExtrusion);
-                                combinableElementArray.Append(openingExtrusion);
-                                foreach (var extrusion in otherExtrusions)
-                                {
-                                    combinableElementArray.Append(extrusion);
-                                }
-                                familyDoc.CombineElements(combinableElementArray);
-                            }
-
-                            AddedStirrupRebar(familyDoc, hoopRebarFamily, addedStirrupplanarFace, pcqtWall, newSecondaryBeamViewModel, pcRebarStirrup, origin);
-                            AddedHangRebar(familyDoc, profileFamily, pcqtWall, newSecondaryBeamViewModel, origin, stirrupDiameter);
-
-                            familyTrans.Commit();
-                        }
-
-                        // A family edited from a project is loaded back into the project and
-                        // closed without saving. The wall data is then written to the reloaded
-                        // family returned by LoadFamily.
-                        if (!ActiveDocument.IsFamilyDocument)
-                        {
-                            family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                            familyDoc.Close(false);
-                        }
-
-                        using (var newTrans = new Transaction(ActiveDocument, "保存数据"))
-                        {
-                            newTrans.Start();
-                            // The data is written back under the GUID that matches its runtime
-                            // type, so each wall kind is reread the same way it was first found.
-                            if (pcqtWall is PCQTCWall)
-                            {
-                                var wall = pcqtWall as PCQTCWall;
-                                family.SetData<PCQTCWall>(Resources.PCQTCWallGuid, "PCQTWallData", wall);
-                            }
-                            else
-                            {
-                                family.SetData<PCQTWall>(Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
-                            }
-
-                            newTrans.Commit();
-                        }
                         // The whole command becomes one undo step. Any exception rolls back every
                         // inner transaction, but Succeeded is still returned.
                         status = transGroup.Assimilate();
@@ -290,6 +159,151 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
                     message = ex.Message;
                     transGroup.RollBack();
                 }
+            }
+
+            return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 按窗口返回的视图模型保存配置，在墙族中开次梁洞口、放附加箍筋和吊筋，载回项目并保存墙的数据
+        /// </summary>
+        private Result AddSecondaryBeam(Family family, Document familyDoc, PCQTWall pcqtWall, SecondaryBeamViewModel newSecondaryBeamViewModel)
+        {
+            var modelTrans = new Transaction(ActiveDocument, "保存配置");
+            try
+            {
+                modelTrans.Start();
+                ActiveDocument.SetData<SecondaryBeamModel>(strGuid, GetType().Name, newSecondaryBeamViewModel.Settings);
+                modelTrans.Commit();
+            }
+            catch (Exception)
+            {
+                if (modelTrans.HasStarted())
+                {
+                    modelTrans.RollBack();
+                }
+            }
+
+            // The ranges are checked only after the settings are saved, so
+            // out-of-range values are still kept as the next defaults.
+            if (newSecondaryBeamViewModel.LeftDistance < 0 || newSecondaryBeamViewModel.LeftDistance > pcqtWall.Length)
+            {
+                TaskDialog.Show("示例科技", "输入的参数从超出了的尺寸范围");
+                return Result.Cancelled;
+            }
+
+            if (newSecondaryBeamViewModel.BottomDistance < 0 || newSecondaryBeamViewModel.BottomDistance > pcqtWall.BeamHeight)
+            {
+                TaskDialog.Show("示例科技", "输入的参数从超出了的尺寸范围");
+                return Result.Cancelled;
+            }
+            using (var familyTrans = new Transaction(familyDoc, "放置预埋件实例"))
+            {
+                familyTrans.Start();
+
+                var extrusions = new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
+                // The main body is the solid extrusion tagged under the first GUID.
+                // The second GUID covers the other wall data type. If neither matches,
+                // GetFaces receives null.
+                var mainExtrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTMianExtrusion, "MianExtrusion") != null).FirstOrDefault();
+                if (mainExtrusion == null)
+                {
+                    mainExtrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTCMainExtrusionGuid, "MianExtrusion") != null).FirstOrDefault();
+                }
+                var faces = PcbFloorUitils.GetFaces(mainExtrusion).ToList();
+                var addedStirrupFace = GeometryUtils.GetFace(faces, -XYZ.BasisX);
+                var planarFace = GeometryUtils.GetFace(faces, XYZ.BasisZ);
+                var profileFamily = FamilyTools.GetFamily(familyDoc, "钢筋轮廓族", FamilyPath + RevitVersion);
+                var addedStirrupFamily = FamilyTools.GetFamily(familyDoc, "楼梯箍筋", FamilyPath + RevitVersion);
+                var uAddedStirrupFamily = FamilyTools.GetFamily(familyDoc, "U型钢筋族-基于面", FamilyPath + RevitVersion);
+                Family hoopRebarFamily = null;
+                var left = Convert.ToInt32(newSecondaryBeamViewModel.LeftDistance);
+                var bottom = Convert.ToInt32(newSecondaryBeamViewModel.BottomDistance);
+                var stirrupDiameter = 8;
+                var uRears = pcqtWall.URears.Where(a => a.Name == "梁开口箍筋").ToList();
+                var hoopRebars = pcqtWall.HoopRebars.Where(a => a.Name == "梁闭口箍筋").ToList();
+                PlanarFace addedStirrupplanarFace = null;
+                PCRebar pcRebarStirrup = null;
+                if (uRears.Any())
+                {
+                    stirrupDiameter = uRears.First().Diameter;
+                    hoopRebarFamily = uAddedStirrupFamily;
+                    addedStirrupplanarFace = planarFace;
+                    pcRebarStirrup = uRears.First();
+
+                }
+                else if (hoopRebars.Any())
+                {
+                    stirrupDiameter = hoopRebars.First().Diameter;
+                    hoopRebarFamily = addedStirrupFamily;
+                    addedStirrupplanarFace = addedStirrupFace;
+                    pcRebarStirrup = hoopRebars.First();
+                }
+
+                double profileStartY = 0;
+                if (pcqtWall.Profiles != null && pcqtWall.Profiles.Any())
+                {
+                    // The Y start is the smallest start Y among profiles whose centre
+                    // lies above the wall beam bottom. If none qualify, Min throws on
+                    // an empty sequence.
+                    profileStartY = pcqtWall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > pcqtWall.LevelHeight - pcqtWall.BeamHeight + pcqtWall.BeamOverLevelHeight).Min(a => a.GetEndPoint(0).Y);
+                }
+                // The origin is the opening's lower-left corner: the wall's left side
+                // offset plus the left distance, at the wall beam bottom plus the
+                // bottom distance, all converted from mm to feet.
+                var origin = new XYZ(pcqtWall.LeftSideLength.MmToFeet(),
+                    profileStartY, (pcqtWall.LevelHeight - pcqtWall.BeamHeight + pcqtWall.BeamOverLevelHeight).MmToFeet());
+                origin = origin.Add(XYZ.BasisX * left.MmToFeet());
+                origin = origin.Add(XYZ.BasisZ * bottom.MmToFeet());
+                // This returns null when no opening is set. In that case the join is
+                // skipped, but an opening record is still stored.
+                var openingExtrusion = SetOpening(familyDoc, pcqtWall, newSecondaryBeamViewModel, origin);
+                if (openingExtrusion != null)
+                {
+                    // The opening is joined together with the main solid and every
+                    // void extrusion, so the voids still cut the combined body.
+                    var otherExtrusions = extrusions.Where(a => !a.IsSolid).ToList();
+                    var combinableElementArray = new CombinableElementArray();
+                    combinableElementArray.Append(mainExtrusion);
+                    combinableElementArray.Append(openingExtrusion);
+                    foreach (var extrusion in otherExtrusions)
+                    {
+                        combinableElementArray.Append(extrusion);
+                    }
+                    familyDoc.CombineElements(combinableElementArray);
+                }
+
+                AddedStirrupRebar(familyDoc, hoopRebarFamily, addedStirrupplanarFace, pcqtWall, newSecondaryBeamViewModel, pcRebarStirrup, origin);
+                AddedHangRebar(familyDoc, profileFamily, pcqtWall, newSecondaryBeamViewModel, origin, stirrupDiameter);
+
+                familyTrans.Commit();
+            }
+
+            // A family edited from a project is loaded back into the project and
+            // closed without saving. The wall data is then written to the reloaded
+            // family returned by LoadFamily.
+            if (!ActiveDocument.IsFamilyDocument)
+            {
+                family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                familyDoc.Close(false);
+            }
+
+            using (var newTrans = new Transaction(ActiveDocument, "保存数据"))
+            {
+                newTrans.Start();
+                // The data is written back under the GUID that matches its runtime
+                // type, so each wall kind is reread the same way it was first found.
+                if (pcqtWall is PCQTCWall)
+                {
+                    var wall = pcqtWall as PCQTCWall;
+                    family.SetData<PCQTCWall>(Resources.PCQTCWallGuid, "PCQTWallData", wall);
+                }
+                else
+                {
+                    family.SetData<PCQTWall>(Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
+                }
+
+                newTrans.Commit();
             }
 
             return Result.Succeeded;
@@ -694,7 +708,7 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
                 ReferenceArray array = new ReferenceArray();
                 foreach (var line in lines)
                 {
-                    var modelCurve = FamilyTools.CreateModelCurve(familyDoc, line);
+                    var modelCurve = Utils.FamilyModelCurveUtils.CreateModelCurve(familyDoc, line);
                     array.Append(modelCurve.GeometryCurve.Reference);
                     // The length is summed as whole mm per segment, so rounding errors can add up
                     // over the five segments.

@@ -9,7 +9,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.PC;
 using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.ViewModels;
 using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.Views;
@@ -157,126 +156,8 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar
                         _viewModel = view.DataContext as SecondaryBeamRebarViewModel;
 
 
-                        var saveTra = new Transaction(ActiveDocument, "保存配置");
-                        try
-                        {
-                            saveTra.Start();
-                            // The settings are saved before the bars are built, so entered values
-                            // are kept even if creation later fails.
-                            ActiveDocument.SetData(strGuid, GetType().Name, _viewModel.Settings);
-                            saveTra.Commit();
-                        }
-                        catch (Exception)
-                        {
-                            if (saveTra.HasStarted()) saveTra.RollBack();
-                        }
-
-                        var type = _viewModel.Settings.SecondaryBeamName;
-                        var beamNumber = 0;
-                        // A beam name of the form "次梁N" selects the N-th beam opening, so "次梁2"
-                        // maps to index 1. Any other name uses the first beam.
-                        if (type.Contains("次梁"))
-                            int.TryParse(type.Replace("次梁", "").Trim(), out beamNumber);
-                        else
-                            beamNumber = 1;
-
-                        var sBeam = pcqtWall.BeamOpenings[beamNumber - 1];
-                        // The offsets must lie within the chosen beam's width and length. The
-                        // check runs before any geometry transaction starts.
-                        if (_viewModel.LeftDistance < 0 || _viewModel.LeftDistance > sBeam.Width)
-                        {
-                            TaskDialog.Show("兴邦", "输入的参数从超出了的尺寸范围");
-                            return Result.Failed;
-                        }
-
-                        if (_viewModel.BottomDistance < 0 || _viewModel.BottomDistance > sBeam.Length)
-                        {
-                            TaskDialog.Show("兴邦", "输入的参数从超出了的尺寸范围");
-                            return Result.Failed;
-                        }
-
-                        using (var trans = new Transaction(curDocument, "次梁主筋"))
-                        {
-                            trans.Start();
-
-                            var tesExtrusions = new FilteredElementCollector(curDocument)
-                                .OfClass(typeof(Extrusion))
-                                .Cast<Extrusion>()
-                                .ToList();
-
-                            // The main solid is looked up first by the plain-wall marker, then by
-                            // the C-wall marker.
-                            var mainExtrusion = tesExtrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTMianExtrusion, "MianExtrusion") != null)
-                                .FirstOrDefault();
-                            if (mainExtrusion == null)
-                                mainExtrusion = tesExtrusions
-                                    .Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTCMainExtrusionGuid, "MianExtrusion") != null)
-                                    .FirstOrDefault();
-
-                            // The side face with a Z normal hosts the rebar instances.
-                            var faces = PcbFloorUitils.GetFaces(mainExtrusion).ToList();
-                            var sideFace = GeometryUtils.GetFace(faces, XYZ.BasisZ);
-                            var rebarFamily = curDocument.GetFamily("PC筋族", FamilyPath + RevitVersion);
-                            var rebarSleeveFamily = curDocument.GetFamily("直螺纹", FamilyPath + RevitVersion);
-
-                            PlanarFace facY = null;
-                            // Faces are sorted by height, so the highest face with the wanted
-                            // normal is used as the coupler host.
-                            var ys = faces.OrderByDescending(a => a.Origin.Z).ToList();
-                            foreach (var y in ys)
-                            {
-                                if (y.FaceNormal.IsAlmostEqualTo(-XYZ.BasisY))
-                                {
-                                    facY = y;
-                                    break;
-                                }
-                            }
-
-                            // For a back-side beam, the host face is replaced by the highest +Y
-                            // face.
-                            if (_viewModel.Settings.SBeamLocaltion == SBeamLocaltionOption.Back)
-                            {
-                                if (_viewModel.Settings.SBeamLocaltion == SBeamLocaltionOption.Back)
-                                    foreach (var y in ys)
-                                    {
-                                        if (y.FaceNormal.IsAlmostEqualTo(XYZ.BasisY))
-                                        {
-                                            facY = y;
-                                            break;
-                                        }
-                                    }
-                            }
-
-                            //创建次梁主筋
-                            CreateRebars(pcqtWall, rebarFamily, rebarSleeveFamily, facY, sideFace, sBeam);
-                            trans.Commit();
-                        }
-
-                        // The edited family is loaded back into the project and its document is
-                        // closed without saving. The project copy then holds the new bars.
-                        if (!ActiveDocument.IsFamilyDocument)
-                        {
-                            curFamily = curDocument.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                            curDocument.Close(false);
-                        }
-
-                        // The wall data, now holding the new bar and coupler records, is written
-                        // back onto the family under the GUID matching its wall type.
-                        using (var t = new Transaction(ActiveDocument, "保存数据"))
-                        {
-                            t.Start();
-                            if (pcqtWall is PCQTCWall)
-                            {
-                                var cwall = pcqtWall as PCQTCWall;
-                                curFamily.SetData(Resources.PCQTCWallGuid, "PCQTWallData", cwall);
-                            }
-                            else
-                            {
-                                curFamily.SetData(Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
-                            }
-
-                            t.Commit();
-                        }
+                        var result = PlaceMainRebars(curFamily, curDocument, pcqtWall);
+                        if (result != Result.Succeeded) return result;
 
                         // Assimilate merges all inner transactions into one undo step named for
                         // this command.
@@ -293,6 +174,135 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar
             return Result.Succeeded;
         }
 
+
+        /// <summary>
+        /// 按窗口返回的视图模型保存配置，在所选次梁处放置次梁主筋（及套筒），载回项目并保存墙的数据
+        /// </summary>
+        private Result PlaceMainRebars(Family curFamily, Document curDocument, PCQTWall pcqtWall)
+        {
+            var saveTra = new Transaction(ActiveDocument, "保存配置");
+            try
+            {
+                saveTra.Start();
+                // The settings are saved before the bars are built, so entered values
+                // are kept even if creation later fails.
+                ActiveDocument.SetData(strGuid, GetType().Name, _viewModel.Settings);
+                saveTra.Commit();
+            }
+            catch (Exception)
+            {
+                if (saveTra.HasStarted()) saveTra.RollBack();
+            }
+
+            var type = _viewModel.Settings.SecondaryBeamName;
+            var beamNumber = 0;
+            // A beam name of the form "次梁N" selects the N-th beam opening, so "次梁2"
+            // maps to index 1. Any other name uses the first beam.
+            if (type.Contains("次梁"))
+                int.TryParse(type.Replace("次梁", "").Trim(), out beamNumber);
+            else
+                beamNumber = 1;
+
+            var sBeam = pcqtWall.BeamOpenings[beamNumber - 1];
+            // The offsets must lie within the chosen beam's width and length. The
+            // check runs before any geometry transaction starts.
+            if (_viewModel.LeftDistance < 0 || _viewModel.LeftDistance > sBeam.Width)
+            {
+                TaskDialog.Show("兴邦", "输入的参数从超出了的尺寸范围");
+                return Result.Failed;
+            }
+
+            if (_viewModel.BottomDistance < 0 || _viewModel.BottomDistance > sBeam.Length)
+            {
+                TaskDialog.Show("兴邦", "输入的参数从超出了的尺寸范围");
+                return Result.Failed;
+            }
+
+            using (var trans = new Transaction(curDocument, "次梁主筋"))
+            {
+                trans.Start();
+
+                var tesExtrusions = new FilteredElementCollector(curDocument)
+                    .OfClass(typeof(Extrusion))
+                    .Cast<Extrusion>()
+                    .ToList();
+
+                // The main solid is looked up first by the plain-wall marker, then by
+                // the C-wall marker.
+                var mainExtrusion = tesExtrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTMianExtrusion, "MianExtrusion") != null)
+                    .FirstOrDefault();
+                if (mainExtrusion == null)
+                    mainExtrusion = tesExtrusions
+                        .Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTCMainExtrusionGuid, "MianExtrusion") != null)
+                        .FirstOrDefault();
+
+                // The side face with a Z normal hosts the rebar instances.
+                var faces = PcbFloorUitils.GetFaces(mainExtrusion).ToList();
+                var sideFace = GeometryUtils.GetFace(faces, XYZ.BasisZ);
+                var rebarFamily = curDocument.GetFamily("PC筋族", FamilyPath + RevitVersion);
+                var rebarSleeveFamily = curDocument.GetFamily("直螺纹", FamilyPath + RevitVersion);
+
+                PlanarFace facY = null;
+                // Faces are sorted by height, so the highest face with the wanted
+                // normal is used as the coupler host.
+                var ys = faces.OrderByDescending(a => a.Origin.Z).ToList();
+                foreach (var y in ys)
+                {
+                    if (y.FaceNormal.IsAlmostEqualTo(-XYZ.BasisY))
+                    {
+                        facY = y;
+                        break;
+                    }
+                }
+
+                // For a back-side beam, the host face is replaced by the highest +Y
+                // face.
+                if (_viewModel.Settings.SBeamLocaltion == SBeamLocaltionOption.Back)
+                {
+                    if (_viewModel.Settings.SBeamLocaltion == SBeamLocaltionOption.Back)
+                        foreach (var y in ys)
+                        {
+                            if (y.FaceNormal.IsAlmostEqualTo(XYZ.BasisY))
+                            {
+                                facY = y;
+                                break;
+                            }
+                        }
+                }
+
+                //创建次梁主筋
+                CreateRebars(pcqtWall, rebarFamily, rebarSleeveFamily, facY, sideFace, sBeam);
+                trans.Commit();
+            }
+
+            // The edited family is loaded back into the project and its document is
+            // closed without saving. The project copy then holds the new bars.
+            if (!ActiveDocument.IsFamilyDocument)
+            {
+                curFamily = curDocument.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                curDocument.Close(false);
+            }
+
+            // The wall data, now holding the new bar and coupler records, is written
+            // back onto the family under the GUID matching its wall type.
+            using (var t = new Transaction(ActiveDocument, "保存数据"))
+            {
+                t.Start();
+                if (pcqtWall is PCQTCWall)
+                {
+                    var cwall = pcqtWall as PCQTCWall;
+                    curFamily.SetData(Resources.PCQTCWallGuid, "PCQTWallData", cwall);
+                }
+                else
+                {
+                    curFamily.SetData(Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
+                }
+
+                t.Commit();
+            }
+
+            return Result.Succeeded;
+        }
 
         private void CreateRebars(PCQTWall pcqtWall, Family rebarFamily, Family rebarSleeveFamily,
             PlanarFace planarFaceY, PlanarFace sideFaceZ, RectangleOpening sBeam)

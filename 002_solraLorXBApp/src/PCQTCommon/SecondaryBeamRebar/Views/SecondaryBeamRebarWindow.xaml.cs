@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using solraLor.XB.App.PCQTCommon.Layer.ViewModels.BottomBeam;
 using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.ViewModels;
 using solraLor.XB.DB.PC;
 

@@ -15,7 +15,6 @@ using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
 using solraLor.XB.DB.Rebar;
 using solraLor.XB.Utilities;
-using solraLor.XB.Utilities.ApiChange;
 using solraLor.XB.Utilities.CommonUtils;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.Filters;
@@ -159,82 +158,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
                             return Result.Cancelled;
                         }
 
-                        // 保存设置
-                        Transaction transactionSetModel = new Transaction(ActiveDocument, "读取配置");
-                        try
-                        {
-                            transactionSetModel.Start();
-                            // The dialog choices are saved on the project so they preset the next
-                            // run.
-                            ActiveDocument.SetData(strGuid, GetType().Name, _bottomViewModel.Settings);
-                            transactionSetModel.Commit();
-                        }
-                        catch (Exception)
-                        {
-                            if (transactionSetModel.HasStarted())
-                            {
-                                transactionSetModel.RollBack();
-                            }
-                        }
-
-                        _bottomRearModel = _bottomViewModel.Settings;
-
-                        // 选择PC墙体外拉伸
-                        FilteredElementCollector collector = new FilteredElementCollector(document);
-                        List<Extrusion> extrusions = collector.OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
-                        // The main extrusion is found by its marker. The second marker is tried
-                        // for the other wall type, and a family with neither fails below.
-                        Extrusion extrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTMianExtrusion, "MianExtrusion") != null).FirstOrDefault();
-                        if (extrusion == null)
-                        {
-                            extrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTCMainExtrusionGuid, "MianExtrusion") != null).FirstOrDefault();
-                        }
-                        List<PlanarFace> planarFaces = extrusion.GetFaces().ToList();
-
-                        PlanarFace leftFace = planarFaces.GetFace(XYZ.BasisX);
-                        PlanarFace rightFace = planarFaces.GetFace(-XYZ.BasisX);
-                        PlanarFace sideFaceY = planarFaces.GetFace(XYZ.BasisY);
-
-                        // 开启事务，创建
-                        using (Transaction ts = new Transaction(document, "创建梁底筋"))
-                        {
-                            ts.Start();
-
-                            // 载入锚固板族
-                            Family cylinder = document.GetFamily("锚固板", FamilyPath + RevitVersion);
-                            Family profile = document.GetFamily("钢筋轮廓族", FamilyPath + RevitVersion);
-                            Family rebar = document.GetFamily("PC筋族", FamilyPath + RevitVersion);
-
-                            CreateBeamBottomRebars(document, leftFace, rightFace, sideFaceY, pcqtWall, profile, cylinder, rebar);
-
-                            ts.Commit();
-                        }
-
-                        // The changed family is loaded back into the project before the document
-                        // is closed. The returned family then receives the updated data.
-                        if (!ActiveDocument.IsFamilyDocument)
-                        {
-                            family = document.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                            document.Close(false);
-                        }
-
-                        // 保存数据
-                        using (Transaction trans = new Transaction(ActiveDocument, "保存数据"))
-                        {
-                            trans.Start();
-                            // Data is written under the key it was read from, so each wall type
-                            // keeps its own record.
-                            if (pcqtWall is PCQTCWall)
-                            {
-                                PCQTCWall pcqtcWall = pcqtWall as PCQTCWall;
-                                family.SetData(Resources.PCQTCWallGuid, "PCQTWallData", pcqtcWall);
-                            }
-                            else
-                            {
-                                family.SetData(Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
-                            }
-                            trans.Commit();
-                        }
+                        PlaceBeamBottomRebars(family, document, pcqtWall);
 
                         // Assimilate merges all the transactions into a single undo step. If any
                         // step throws, everything is rolled back.
@@ -249,6 +173,89 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
             }
 
             return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 按窗口返回的视图模型保存配置，在墙族中放置梁底筋（及锚固板），载回项目并保存墙的数据
+        /// </summary>
+        private void PlaceBeamBottomRebars(Family family, Document document, PCQTWall pcqtWall)
+        {
+            // 保存设置
+            Transaction transactionSetModel = new Transaction(ActiveDocument, "读取配置");
+            try
+            {
+                transactionSetModel.Start();
+                // The dialog choices are saved on the project so they preset the next
+                // run.
+                ActiveDocument.SetData(strGuid, GetType().Name, _bottomViewModel.Settings);
+                transactionSetModel.Commit();
+            }
+            catch (Exception)
+            {
+                if (transactionSetModel.HasStarted())
+                {
+                    transactionSetModel.RollBack();
+                }
+            }
+
+            _bottomRearModel = _bottomViewModel.Settings;
+
+            // 选择PC墙体外拉伸
+            FilteredElementCollector collector = new FilteredElementCollector(document);
+            List<Extrusion> extrusions = collector.OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
+            // The main extrusion is found by its marker. The second marker is tried
+            // for the other wall type, and a family with neither fails below.
+            Extrusion extrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTMianExtrusion, "MianExtrusion") != null).FirstOrDefault();
+            if (extrusion == null)
+            {
+                extrusion = extrusions.Where(a => a.IsSolid && a.GetData<string>(Resources.PCQTCMainExtrusionGuid, "MianExtrusion") != null).FirstOrDefault();
+            }
+            List<PlanarFace> planarFaces = extrusion.GetFaces().ToList();
+
+            PlanarFace leftFace = planarFaces.GetFace(XYZ.BasisX);
+            PlanarFace rightFace = planarFaces.GetFace(-XYZ.BasisX);
+            PlanarFace sideFaceY = planarFaces.GetFace(XYZ.BasisY);
+
+            // 开启事务，创建
+            using (Transaction ts = new Transaction(document, "创建梁底筋"))
+            {
+                ts.Start();
+
+                // 载入锚固板族
+                Family cylinder = document.GetFamily("锚固板", FamilyPath + RevitVersion);
+                Family profile = document.GetFamily("钢筋轮廓族", FamilyPath + RevitVersion);
+                Family rebar = document.GetFamily("PC筋族", FamilyPath + RevitVersion);
+
+                CreateBeamBottomRebars(document, leftFace, rightFace, sideFaceY, pcqtWall, profile, cylinder, rebar);
+
+                ts.Commit();
+            }
+
+            // The changed family is loaded back into the project before the document
+            // is closed. The returned family then receives the updated data.
+            if (!ActiveDocument.IsFamilyDocument)
+            {
+                family = document.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                document.Close(false);
+            }
+
+            // 保存数据
+            using (Transaction trans = new Transaction(ActiveDocument, "保存数据"))
+            {
+                trans.Start();
+                // Data is written under the key it was read from, so each wall type
+                // keeps its own record.
+                if (pcqtWall is PCQTCWall)
+                {
+                    PCQTCWall pcqtcWall = pcqtWall as PCQTCWall;
+                    family.SetData(Resources.PCQTCWallGuid, "PCQTWallData", pcqtcWall);
+                }
+                else
+                {
+                    family.SetData(Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
+                }
+                trans.Commit();
+            }
         }
 
         private void CreateBeamBottomRebars(Document familyDoc, PlanarFace leftFace, PlanarFace rightFace, PlanarFace sideFaceY, PCQTWall pcqtWall, Family profileFamily, Family elemFamily, Family rebarFamily)
@@ -464,11 +471,11 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
                         ModelCurve modelCurve = null;
                         if (curve is Line)
                         {
-                            modelCurve = familyDoc.CreateModelCurve(curve as Line);
+                            modelCurve = Utils.FamilyModelCurveUtils.CreateModelCurve(familyDoc, curve as Line);
                         }
                         else
                         {
-                            modelCurve = familyDoc.CreateModelCurve(curve as Arc);
+                            modelCurve = Utils.FamilyModelCurveUtils.CreateModelCurve(familyDoc, curve as Arc);
                         }
                         referenceArray.Append(modelCurve.GeometryCurve.Reference);
                         rebarLength += curve.Length.FeetToMm(2);
@@ -476,7 +483,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
 
                     // This small circle is only a placeholder profile for NewSweep. Right after
                     // creation, PROFILE_FAMILY_NAME_PARAM replaces it with the sized profile type.
-                    Arc arc = Arc.Create(ApiChange.Application.NewPlane(XYZ.BasisZ, XYZ.Zero), 0.01968503937007874 / 2.0, 0, 2 * Math.PI);
+                    Arc arc = Arc.Create(ApiChange.MultiVersionApi.NewPlane(XYZ.BasisZ, XYZ.Zero), 0.01968503937007874 / 2.0, 0, 2 * Math.PI);
                     CurveArrArray crossSectionAry = new CurveArrArray();
                     CurveArray crossSection = new CurveArray();
                     crossSection.Append(arc);
@@ -701,7 +708,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
                     firstP = firstP.Add(XYZ.BasisX * insideOffset.MmToFeet());
                     // This plane's normal is -Y, so the arc from 1.5π to 2π turns from the
                     // vertical leg into the horizontal bar at the left end. The leg is 15·d long.
-                    Plane up = ApiChange.Application.NewPlane(XYZ.BasisY.Negate(), firstP.Add(XYZ.BasisZ * childOffset.MmToFeet()));
+                    Plane up = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisY.Negate(), firstP.Add(XYZ.BasisZ * childOffset.MmToFeet()));
                     Arc upArc = Arc.Create(up, childOffset.MmToFeet(), Math.PI * 1.5, 2 * Math.PI);
 
                     XYZ upEndP = upArc.GetEndPoint(0).Add(XYZ.BasisZ * 15 * diameter.MmToFeet());
@@ -720,7 +727,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
 
                 case BeamBottomRebarOutBend.Down:
                     firstP = firstP.Add(XYZ.BasisX * insideOffset.MmToFeet());
-                    Plane down = ApiChange.Application.NewPlane(XYZ.BasisY, firstP.Add(-XYZ.BasisZ * childOffset.MmToFeet()));
+                    Plane down = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisY, firstP.Add(-XYZ.BasisZ * childOffset.MmToFeet()));
 
                     Arc downArc = Arc.Create(down, childOffset.MmToFeet(), Math.PI * 1.5, 2 * Math.PI);
                     XYZ downEndP = downArc.GetEndPoint(0).Add(-XYZ.BasisZ * 15 * diameter.MmToFeet());
@@ -744,7 +751,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
             {
                 case BeamBottomRebarOutBend.Up:
                     endP = endP.Add(-XYZ.BasisX * insideOffset.MmToFeet());
-                    Plane upEnd = ApiChange.Application.NewPlane(XYZ.BasisY.Negate(), endP.Add(XYZ.BasisZ * childOffset.MmToFeet()));
+                    Plane upEnd = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisY.Negate(), endP.Add(XYZ.BasisZ * childOffset.MmToFeet()));
                     // On the right, the arc runs from 0 to π/2, going from horizontal to vertical.
                     // The new last segment ends at the arc start, and the leg follows.
                     Arc upEndArc = Arc.Create(upEnd, childOffset.MmToFeet(), 0, Math.PI / 2);
@@ -764,7 +771,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
 
                 case BeamBottomRebarOutBend.Down:
                     endP = endP.Add(-XYZ.BasisX * insideOffset.MmToFeet());
-                    Plane downEnd = ApiChange.Application.NewPlane(XYZ.BasisY, endP.Add(-XYZ.BasisZ * childOffset.MmToFeet()));
+                    Plane downEnd = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisY, endP.Add(-XYZ.BasisZ * childOffset.MmToFeet()));
                     Arc downEndArc = Arc.Create(downEnd, childOffset.MmToFeet(), 0, Math.PI / 2);
 
                     XYZ uPEndP = downEndArc.GetEndPoint(1).Add(-XYZ.BasisZ * 15 * diameter.MmToFeet());

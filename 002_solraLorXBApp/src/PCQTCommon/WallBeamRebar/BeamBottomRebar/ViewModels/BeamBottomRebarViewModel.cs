@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using solraLor.XB.DB.PC;
+using solraLor.XB.Utilities.UI;
 
 
 namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.ViewModels
@@ -57,4 +59,50 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.ViewModels
 		Center = 4
 	}
 	#endregion
+
+	/// <summary>
+	/// 梁底筋窗口的视图模型：居中布置时底筋距墙梁两侧面的左、右距，两者之和为梁宽
+	/// </summary>
+	public class BeamBottomRebarViewModel : PropertyChangedNotify
+	{
+		private double _leftDistance;/**< @brief 左距 */
+		private double _rightDistance;/**< @brief 右距 */
+
+		/// <summary>
+		/// 是否编辑过左右距：点开标注时清零，其后第一次修改重算另一侧
+		/// </summary>
+		static public bool IsLREdited;
+
+		public double LeftDistance
+		{
+			get => _leftDistance; set
+			{
+				_leftDistance = value; Notify(() => LeftDistance);
+				if (PcqtWall != null && !IsLREdited)
+				{
+					IsLREdited = true;
+					RightDistance = PcqtWall.BeamWidth - value;
+				}
+			}
+		}
+
+		public double RightDistance
+		{
+			get => _rightDistance; set
+			{
+				_rightDistance = value; Notify(() => RightDistance);
+				if (PcqtWall != null && !IsLREdited)
+				{
+					IsLREdited = true;
+					LeftDistance = PcqtWall.BeamWidth - value;
+				}
+			}
+		}
+
+		[Browsable(false)]
+		public PCQTWall PcqtWall { get; set; }/**< @brief 所选填充墙的数据 */
+
+		[Browsable(false)]
+		public BeamBottomRebarModel Settings { get; set; }/**< @brief 参数 */
+	}
 }

@@ -15,19 +15,15 @@ using System.Windows.Threading;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.UI.Selection;
 
 using DevExpress.Xpf.Core;
 using DevExpress.Mvvm;
 
-using clipper_library;
 
 using solraLor.XB.DB;
 using solraLor.XB.DB.Rebar;
 using solraLor.XB.DB.PC;
-using solraLor.XB.DB.UIModels;
-using solraLor.XB.DB.UIModels.BeamMiddleRebar;
 using solraLor.XB.Utilities.Extension;
 
 using Point = System.Windows.Point;

@@ -1,0 +1,65 @@
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.ViewModels;
+using solraLor.XB.DB;
+using solraLor.XB.DB.PC;
+
+namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.Shapes
+{
+    /// <summary>
+    /// 次梁主筋窗口各视图图形的基类：读所选墙的数据（mm）、所选次梁（梁上洞口）与主筋设置，各视图画其一部分
+    /// </summary>
+    public abstract class SecondaryBeamRebarShape : Shape
+    {
+        public static readonly DependencyProperty ViewModelProperty =
+            DependencyProperty.Register("ViewModel",
+                typeof(SecondaryBeamRebarViewModel),
+                typeof(SecondaryBeamRebarShape),
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsMeasure
+                                                    | FrameworkPropertyMetadataOptions.AffectsRender));
+
+        public SecondaryBeamRebarViewModel ViewModel
+        {
+            get => (SecondaryBeamRebarViewModel)GetValue(ViewModelProperty);
+            set => SetValue(ViewModelProperty, value);
+        }
+
+        protected PCQTWall Wall => ViewModel?.PcqtWall;
+
+        protected SecondaryBeamRebarModel Settings => ViewModel.Settings ?? new SecondaryBeamRebarModel();
+
+        /// <summary>
+        /// 梁底标高
+        /// </summary>
+        protected int BeamBottom => Wall.LevelHeight - Wall.BeamHeight + Wall.BeamOverLevelHeight;
+
+        /// <summary>
+        /// 所选次梁：名称"次梁N"取第N个梁上洞口，其他名称取第一个；没有时为空
+        /// </summary>
+        protected RectangleOpening SBeam
+        {
+            get
+            {
+                var name = Settings.SecondaryBeamName ?? "";
+                int number = 1;
+                if (name.Contains("次梁"))
+                {
+                    int.TryParse(name.Replace("次梁", "").Trim(), out number);
+                }
+                return number >= 1 && number <= Wall.BeamOpenings.Count ? Wall.BeamOpenings[number - 1] : null;
+            }
+        }
+
+        /// <summary>
+        /// 主筋根数
+        /// </summary>
+        protected int RebarCount => (int)Settings.SBeamMainRebarCount;
+
+        protected override Geometry DefiningGeometry => Wall == null ? Geometry.Empty : Drawing();
+
+        protected abstract Geometry Drawing();
+
+        protected static Geometry Circle(double x, double y, double diameter) => new EllipseGeometry(new Point(x, y), diameter / 2, diameter / 2);
+    }
+}

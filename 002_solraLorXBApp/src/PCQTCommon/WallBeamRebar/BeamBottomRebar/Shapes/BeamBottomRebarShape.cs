@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.ViewModels;
+using solraLor.XB.DB;
+using solraLor.XB.DB.PC;
+using solraLor.XB.DB.Rebar;
+using solraLor.XB.Utilities.Extension;
+
+namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.Shapes
+{
+    /// <summary>
+    /// 梁底筋窗口各视图图形的基类：读所选墙的数据（mm）与底筋设置，各视图画其一部分；
+    /// 立面X沿墙长、侧面X沿墙厚、平面X沿墙长，竖向均为Y向上
+    /// </summary>
+    public abstract class BeamBottomRebarShape : Shape
+    {
+        public static readonly DependencyProperty ViewModelProperty =
+            DependencyProperty.Register("ViewModel",
+                typeof(BeamBottomRebarViewModel),
+                typeof(BeamBottomRebarShape),
+                new FrameworkPropertyMetadata(new BeamBottomRebarViewModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
+                                                                           | FrameworkPropertyMetadataOptions.AffectsRender));
+
+        public BeamBottomRebarViewModel ViewModel
+        {
+            get => (BeamBottomRebarViewModel)GetValue(ViewModelProperty);
+            set => SetValue(ViewModelProperty, value);
+        }
+
+        protected PCQTWall Wall => ViewModel.PcqtWall;
+
+        protected BeamBottomRebarModel Settings => ViewModel.Settings ?? new BeamBottomRebarModel();
+
+        /// <summary>
+        /// 梁底标高
+        /// </summary>
+        protected int BeamBottom => Wall.LevelHeight - Wall.BeamHeight + Wall.BeamOverLevelHeight;
+
+        /// <summary>
+        /// 梁侧面（-Y侧）的Y：梁底以上截面轮廓的最小Y
+        /// </summary>
+        protected double BeamSideY
+        {
+            get
+            {
+                var profiles = Wall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > BeamBottom).ToList();
+                return profiles.Any() ? profiles.Min(a => a.GetEndPoint(0).Y).Feet2Mm() : 0;
+            }
+        }
+
+        /// <summary>
+        /// 梁箍筋的中心Y、底边内侧Z、外宽和直径（与放置底筋时的取法相同，无箍筋时为0）
+        /// </summary>
+        protected (double y, double z, double width, int diameter) Stirrup
+        {
+            get
+            {
+                var hoop = Wall.HoopRebars.FirstOrDefault(a => a.Name == "梁闭口箍筋");
+                if (hoop != null)
+                {
+                    return (hoop.Center.Y.Feet2Mm(), hoop.Center.Z.Feet2Mm() - hoop.HoopRebarHeigh / 2 + hoop.Diameter, hoop.HoopRebarWidth, hoop.Diameter);
+                }
+                var uRear = Wall.URears.FirstOrDefault(a => a.Name == "梁开口箍筋");
+                if (uRear != null)
+                {
+                    return (uRear.Location.Y.Feet2Mm(), uRear.Location.Z.Feet2Mm() + uRear.Diameter / 2.0, uRear.BottomLength, uRear.Diameter);
+                }
+                return (0, 0, 0, 0);
+            }
+        }
+
+        /// <summary>
+        /// 底筋中心的标高
+        /// </summary>
+        protected double BarZ => Stirrup.z + Settings.BeamBottomRebarL + Settings.BeamBottomRebarDiameter / 2.0;
+
+        /// <summary>
+        /// 底筋中心的Y：内侧贴箍筋，外侧为其关于梁中心的对称位置，双侧两者都有，居中时距箍筋外边LeftDistance减保护层
+        /// </summary>
+        protected IEnumerable<double> BarYs()
+        {
+            var stirrup = Stirrup;
+            if (Settings.RebarPosition == BottomRebarPosition.Center)
+            {
+                yield return stirrup.y - stirrup.width / 2 - Wall.ProtectiveLayerThickness + ViewModel.LeftDistance;
+                yield break;
+            }
+            double inner = stirrup.y - stirrup.width / 2 + stirrup.diameter + Settings.BeamBottomRebarDiameter / 2.0;
+            if (Settings.RebarPosition != BottomRebarPosition.OutSide)
+            {
+                yield return inner;
+            }
+            if (Settings.RebarPosition != BottomRebarPosition.InnerSide)
+            {
+                yield return 2 * BeamSideY + Wall.BeamWidth - inner;
+            }
+        }
+
+        /// <summary>
+        /// 已放置的梁底筋
+        /// </summary>
+        protected IEnumerable<ComplexShapeRebar> PlacedBottomRebars => Wall.ComplexShapeRebars.Where(a => a.Name == "填充墙梁底筋");
+
+        /// <summary>
+        /// 已放置的次梁主筋
+        /// </summary>
+        protected IEnumerable<StraightRebar> PlacedMainRebars => Wall.StraightRebars.Where(a => a.Name == "次梁主筋");
+
+        protected override Geometry DefiningGeometry => Wall == null ? Geometry.Empty : Drawing();
+
+        protected abstract Geometry Drawing();
+
+        protected static Geometry Circle(double x, double y, double diameter) => new EllipseGeometry(new Point(x, y), diameter / 2, diameter / 2);
+    }
+}
