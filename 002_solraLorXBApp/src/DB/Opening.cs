@@ -40,6 +40,11 @@ namespace solraLor.XB.DB
         /// 沿Y方向的宽度（mm）
         /// </summary>
         public int Width { get; set; }
+
+        /// <summary>
+        /// 板角缺口所在的角，None为板内洞口
+        /// </summary>
+        public OpeningPosition Position { get; set; }
     }
 
     /// <summary>

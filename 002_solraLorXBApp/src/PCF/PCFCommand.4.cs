@@ -8,19 +8,11 @@ using solraLor.XB.App.PCF.ViewModels;
 using solraLor.XB.App.PCWall;
 using solraLor.XB.App.Utils;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.Utilities.Helper;
 
 namespace solraLor.XB.App.PCF
 {
-    [Transaction(TransactionMode.Manual)]
-    public class PCFCommand : BaseCommand
+    public partial class PCFCommand : BaseCommand
     {
-        #region 字段
-
-        private PCFViewModel _viewModel;
-
-        #endregion 字段
-
         #region 顶部企口
 
         /// <summary>
