@@ -145,16 +145,9 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar
                             if (tra.HasStarted()) tra.RollBack();
                         }
 
-                        var view = new SecondaryBeamRebarWindow(_viewModel, pcqtWall);
-                        view.ShowDialog();
-
                         // Cancelling the dialog ends the command before any settings are saved or
                         // bars created.
-                        if (!view.DialogResult.Value) return Result.Cancelled;
-
-                        //保存数据
-                        _viewModel = view.DataContext as SecondaryBeamRebarViewModel;
-
+                        if (!ShowWindow(pcqtWall)) return Result.Cancelled;
 
                         var result = PlaceMainRebars(curFamily, curDocument, pcqtWall);
                         if (result != Result.Succeeded) return result;
@@ -174,6 +167,20 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar
             return Result.Succeeded;
         }
 
+
+        /// <summary>
+        /// 窗口（WPF，单独成方法以便命令在没有WPF处也能运行到窗口）：确定后取回其视图模型
+        /// </summary>
+        private bool ShowWindow(PCQTWall pcqtWall)
+        {
+            var view = new SecondaryBeamRebarWindow(_viewModel, pcqtWall);
+            view.ShowDialog();
+            if (!view.DialogResult.Value) return false;
+
+            //保存数据
+            _viewModel = view.DataContext as SecondaryBeamRebarViewModel;
+            return true;
+        }
 
         /// <summary>
         /// 按窗口返回的视图模型保存配置，在所选次梁处放置次梁主筋（及套筒），载回项目并保存墙的数据
