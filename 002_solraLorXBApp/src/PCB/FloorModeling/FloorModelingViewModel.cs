@@ -1,6 +1,5 @@
 using System.Windows;
 using DevExpress.Mvvm;
-using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Xpf.PropertyGrid;
 
 namespace solraLor.XB.App.PCB.FloorModeling
