@@ -44,7 +44,8 @@ namespace Autodesk.Revit.UI
     public enum Result
     {
         Failed = -1,
-        Succeeded = 0
+        Succeeded = 0,
+        Cancelled = 1
     }
 
     public interface IExternalApplication
@@ -101,6 +102,9 @@ namespace Autodesk.Revit.UI
         }
 
         private UIApplication getUIApplication() => _application;
+
+        /// <summary>The add-in's id, as its manifest gives it.</summary>
+        public AddInId ActiveAddInId { get; set; } = new AddInId(Guid.Empty);
     }
 
     public partial class ExternalCommandData

@@ -6,7 +6,6 @@ using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.DB.PC;
-using solraLor.XB.Utilities.ApiChange;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
 
@@ -408,7 +407,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             curveArrArray.Append(curveArray);
             // A plane normal to X through the profile, so the void runs along the wall length like
             // the main body.
-            Plane refPlane = solraLor.XB.Utilities.ApiChange.Application.NewPlane(XYZ.BasisX, pointTopRight);
+            Plane refPlane = ApiChange.MultiVersionApi.NewPlane(XYZ.BasisX, pointTopRight);
             SketchPlane skpt = SketchPlane.Create(familyDoc, refPlane);
             Extrusion ex = familyDoc.FamilyCreate.NewExtrusion(false, curveArrArray, skpt, ((pcqtcWall.Length)).MmToFeet());
 
