@@ -92,7 +92,7 @@ namespace solraLor.XB.Utilities
         /// <summary>
         /// 获取平面的线集合
         /// </summary>
-        public static List<Curve> GetFaceEdges(List<PlanarFace> planarFaces, XYZ direction)
+        public static List<Curve> GetFaceEdges(this List<PlanarFace> planarFaces, XYZ direction)
         {
             var edgeCurves = new List<Curve>();
 

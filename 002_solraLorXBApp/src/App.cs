@@ -9,6 +9,9 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCB;
+using solraLor.XB.App.PCB.FloorMultiCopy;
+using solraLor.XB.App.PCB.FloorSpliting;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
 using solraLor.XB.App.Test;
@@ -26,6 +29,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var pcbUpdater = new PcbUpdater(application.ActiveAddInId);
+            pcbUpdater.RegisterUpdater();
+            pcbUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }
@@ -40,6 +46,8 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("叠合板", "楼板拆分", (ICommand)new PCSlabSplitCommand()),
+                Tuple.Create("叠合板", "批量复制PCB", (ICommand)new FloorMultiCopyCommand()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),

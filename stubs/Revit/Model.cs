@@ -13,7 +13,8 @@ namespace Autodesk.Revit.DB
         OST_Walls = -2000011,
         OST_StructuralColumns = -2001330,
         OST_StructuralFraming = -2001320,
-        OST_DuctSystem = -2008015
+        OST_DuctSystem = -2008015,
+        OST_Levels = -2000240
     }
 
     public enum BuiltInParameter
@@ -24,7 +25,8 @@ namespace Autodesk.Revit.DB
         EXTRUSION_START_PARAM = -1002301,
         EXTRUSION_END_PARAM = -1002300,
         STRUCTURAL_BEND_DIR_ANGLE = -1001556,
-        FAMILY_WORK_PLANE_ROTATION = -1001376
+        FAMILY_WORK_PLANE_ROTATION = -1001376,
+        SCHEDULE_LEVEL_PARAM = -1001531
     }
 
     public enum UnitType

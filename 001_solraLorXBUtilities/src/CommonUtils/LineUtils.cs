@@ -13,7 +13,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// </summary>
         /// <param name="curve"></param>
         /// <returns></returns>
-        public static XYZ GetCurveCenter(Curve curve)
+        public static XYZ GetCurveCenter(this Curve curve)
         {
             // For an Arc this returns the arc's centre, which is not a point on the arc; any other
             // curve gets the average of its two end points.
@@ -311,7 +311,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// <param name="lines"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        public static List<Line> ZoomPlusLines(List<Line> lines, int length)
+        public static List<Line> ZoomPlusLines(this List<Line> lines, int length)
         {
             List<Line> resCurve = new List<Line>();
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Autodesk.Revit.DB;
 
 namespace solraLor.XB.DB
 {
@@ -67,5 +68,50 @@ namespace solraLor.XB.DB
         /// 预埋线盒
         /// </summary>
         public List<ElectricalBox> ElectricalBoxs { get; set; } = new List<ElectricalBox>();
+
+        /// <summary>
+        /// 名称前缀
+        /// </summary>
+        public string Prefix { get; set; }
+
+        /// <summary>
+        /// 名称（族名为前缀加名称）
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 保护层厚度（mm）
+        /// </summary>
+        public int ProtectiveLayerThickness { get; set; }
+
+        /// <summary>
+        /// 抗震等级
+        /// </summary>
+        public SeismicRating SeismicRating { get; set; }
+
+        /// <summary>
+        /// 板的轮廓线（族坐标，英尺）
+        /// </summary>
+        public List<Line> Profiles { get; set; } = new List<Line>();
+
+        /// <summary>
+        /// X方向底筋左端伸出长度（mm）
+        /// </summary>
+        public int LeftRebarExtendLength { get; set; }
+
+        /// <summary>
+        /// X方向底筋右端伸出长度（mm）
+        /// </summary>
+        public int RightRebarExtendLength { get; set; }
+
+        /// <summary>
+        /// Y方向底筋上端伸出长度（mm）
+        /// </summary>
+        public int TopRebarExtendLength { get; set; }
+
+        /// <summary>
+        /// Y方向底筋下端伸出长度（mm）
+        /// </summary>
+        public int BottomRebarExtendLength { get; set; }
     }
 }

@@ -9,6 +9,11 @@ namespace solraLor.XB.DB
     public class TrussRebar
     {
         /// <summary>
+        /// 对应族实例的元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
         /// 名称
         /// </summary>
         public string Name { get; set; }

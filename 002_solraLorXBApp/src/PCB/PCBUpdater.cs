@@ -354,7 +354,7 @@ namespace solraLor.XB.App.PCB
         /// <returns></returns>
         public ChangePriority GetChangePriority()
         {
-            return ChangePriority.Structural;
+            return ChangePriority.Structure;
         }
         /// <summary>
         /// 获取更新器id

@@ -131,7 +131,7 @@ namespace solraLor.XB.App.PCB
             return retLines;
         }
 
-        public static IList<PlanarFace> GetFaces(Element elem)
+        public static IList<PlanarFace> GetFaces(this Element elem)
         {
             var solids = GetSolids(elem);
             IList<PlanarFace> retFaces = new List<PlanarFace>();
@@ -231,7 +231,7 @@ namespace solraLor.XB.App.PCB
         /// <summary>
         /// 获取拉伸体轮廓
         /// </summary>
-        public static List<Curve> GetExtrusionProfiles(Extrusion extrusion)
+        public static List<Curve> GetExtrusionProfiles(this Extrusion extrusion)
         {
             List<Curve> retLines = new List<Curve>();
             CurveArrArray curveArrArray = null;

@@ -661,7 +661,7 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                 var center = new XYZ(circleOpening.Location.X, circleOpening.Location.Y, circleOpening.Location.Z);
                 // A full circle from 0 to 2π forms one closed loop, which is enough for a valid
                 // extrusion profile.
-                var circle = Arc.Create(ApiChange.Application.NewPlane(normal, center),
+                var circle = Arc.Create(ApiChange.MultiVersionApi.NewPlane(normal, center),
                     radius.MmToFeet(), 0, 2 * Math.PI);
                 curves.Append(circle);
                 loops.Append(curves);
