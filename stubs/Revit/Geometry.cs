@@ -401,7 +401,7 @@ namespace Autodesk.Revit.DB
 
         protected override Curve CreateOffsetCore(double offsetDist, XYZ referenceVector)
         {
-            XYZ shift = referenceVector.CrossProduct(Direction).Normalize() * offsetDist;
+            XYZ shift = Direction.CrossProduct(referenceVector).Normalize() * offsetDist;
             return new Line(Origin + shift, Direction, _t0, _t1);
         }
 
@@ -551,7 +551,8 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>
-        /// Each line moves by offsetDist to the side normal × direction gives; neighbours are cut or
+        /// Each line moves by offsetDist to the side direction × normal gives (outward for a loop
+        /// counterclockwise about the normal, as for an arc); neighbours are cut or
         /// extended to meet again. Lines only.
         /// </summary>
         public static CurveLoop CreateViaOffset(CurveLoop original, double offsetDist, XYZ normal)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
+using Newtonsoft.Json;
 
 namespace solraLor.XB.DB
 {
@@ -92,6 +93,7 @@ namespace solraLor.XB.DB
         /// <summary>
         /// 板的轮廓线（族坐标，英尺）
         /// </summary>
+        [JsonProperty(ItemConverterType = typeof(LineJsonConverter))]
         public List<Line> Profiles { get; set; } = new List<Line>();
 
         /// <summary>

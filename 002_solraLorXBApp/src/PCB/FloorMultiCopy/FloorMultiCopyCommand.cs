@@ -138,147 +138,9 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                         view.ShowDialog();
                         if (!model.IsConfirm) return Result.Cancelled;
 
-                        // Each selected slab gets its own new family document; slabs are never
-                        // merged into a shared family.
-                        foreach (var selectedInstance in selectedFamilyInstances)
+                        if (CopySlabs(commandData, model, selectedFamilyInstances, ref message) == Result.Failed)
                         {
-                            LocationPoint locationPoint = selectedInstance.Location as LocationPoint;
-                            var locId = selectedInstance.get_Parameter(BuiltInParameter.SCHEDULE_LEVEL_PARAM).AsElementId();
-                            var loc = ActiveDocument.GetElement(locId);
-                            var hostPoint = locationPoint.Point;
-                            var family = selectedInstance.Symbol.Family;
-                            _pcSlab = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
-
-                            // A new family is built from the generic model template for the
-                            // current Revit version instead of duplicating the existing family, so
-                            // the geometry is regenerated from the stored data.
-                            Document newfamilyDoc = commandData.Application.Application.NewFamilyDocument(
-                                Path.Combine($"{FamilyPath}{RevitVersion}", $"公制常规模型.rft"));
-
-                            // A null template result ends the whole command as failed, and earlier
-                            // slabs are rolled back when the group is disposed.
-                            if (newfamilyDoc == null)
-                            {
-                                message = "创建族文档失败！";
-                                return Result.Failed;
-                            }
-
-                            using (Transaction transHost = new Transaction(newfamilyDoc, "复制PCB"))
-                            {
-                                transHost.Start();
-                                List<Extrusion> extrusions = new List<Extrusion>();
-                                // The three nested families are fetched from the same folder as
-                                // the template; each is used through its first type only.
-                                var f1 = newfamilyDoc.GetFamily("叠合板底筋钢筋族", path: $"{FamilyPath}{RevitVersion}");
-                                var f2 = newfamilyDoc.GetFamily("参数化桁架筋", path: $"{FamilyPath}{RevitVersion}");
-                                var f3 = newfamilyDoc.GetFamily("86Box", path: $"{FamilyPath}{RevitVersion}");
-                                // The base slab solid must exist before the rebars and boxes,
-                                // because the truss rebars are hosted on its bottom face and the
-                                // electrical boxes on its top face.
-                                var extru = CreateExtrusion(newfamilyDoc, _pcSlab);
-                                var faces = extru.GetFaces().ToList();
-                                var bottomFace = faces.GetFace(-XYZ.BasisZ);
-                                var topFace = faces.GetFace(XYZ.BasisZ);
-                                // Only straight edges of the base profile are kept; the rectangle
-                                // openings derive their local X and Y axes from these edges.
-                                var lines = extru.GetExtrusionProfiles().Where(a => a is Line).Cast<Line>().ToList();
-                                CreateXRebars(f1, _pcSlab);
-                                CreateYRebars(f1, _pcSlab);
-                                CreateTrussRebars(f2, _pcSlab, bottomFace);
-                                CreateElectricalBoxs(f3, _pcSlab, topFace);
-                                // Chamfers and openings are created as void extrusions and
-                                // collected in one list so that they can be combined with the base
-                                // solid below.
-                                CreateChamfers(newfamilyDoc, _pcSlab, extrusions);
-                                CreateCircleOpenings(newfamilyDoc, _pcSlab, extrusions);
-                                CreateRectangleOpenings(newfamilyDoc, _pcSlab, extrusions, lines);
-                                // Combining happens only when at least one void was made; the base
-                                // extrusion is appended last, after every void.
-                                if (extrusions.Any())
-                                {
-                                    var arr = new CombinableElementArray();
-                                    foreach (var extrusion in extrusions)
-                                    {
-                                        arr.Append(extrusion);
-                                    }
-
-                                    arr.Append(extru);
-                                    newfamilyDoc.CombineElements(arr);
-                                }
-
-                                transHost.Commit();
-                            }
-
-                            // This is always true here, because family documents were rejected
-                            // earlier. Loading replaces the family variable, so the renaming and
-                            // placement below act on the loaded copy and not on the source family.
-                            if (!ActiveDocument.IsFamilyDocument)
-                            {
-                                family =
-                                    newfamilyDoc.LoadFamily(ActiveDocument,
-                                        new FamilyLoadOptions() as IFamilyLoadOptions);
-                                // The temporary family document is closed without saving once its
-                                // family has been loaded.
-                                newfamilyDoc.Close(false);
-                            }
-
-                            using (Transaction trans = new Transaction(ActiveDocument, "创建叠合板族实例"))
-                            {
-                                trans.Start();
-                                var id = model.SelectedLevelId;
-                                var level = ActiveDocument.GetElement(new ElementId(id)) as Level;
-                                var symbols = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
-                                var symbol = symbols.First();
-                                // Timestamp with a 12-hour clock and no AM/PM marker. It is the
-                                // fallback name when the slab data has no name or the preferred
-                                // name is rejected.
-                                var panelName = DateTime.Now.ToString("yyyyMMddhhmmss");
-                                // Revit throws when a family or type name is already taken. The
-                                // catch retries with the timestamp name; if that also exists, the
-                                // exception reaches the outer handler and the whole group rolls
-                                // back.
-                                try
-                                {
-                                    // The user prefix is stored back into the slab data before it
-                                    // is written to the new family, so a later copy of this copy
-                                    // proposes a name from it.
-                                    _pcSlab.Prefix = model.PrefixName.Trim();
-                                    if (!string.IsNullOrEmpty(_pcSlab.Name))
-                                    {
-                                        family.Name = $"{_pcSlab.Prefix}{_pcSlab.Name}";
-                                        symbol.Name = $"{_pcSlab.Prefix}{_pcSlab.Name}";
-                                    }
-                                    else
-                                    {
-                                        family.Name = $"{_pcSlab.Prefix}{panelName}";
-                                        symbol.Name = $"{_pcSlab.Prefix}{panelName}";
-                                    }
-                                }
-                                catch
-                                {
-                                    MessageBox.Show("Contoso", "输入的楼板名称已存在，无法命名");
-                                    family.Name = $"{_pcSlab.Prefix}{panelName}";
-                                    symbol.Name = $"{_pcSlab.Prefix}{panelName}";
-                                }
-
-                                if (symbols.Any())
-                                {
-                                    if (!symbol.IsActive)
-                                    {
-                                        symbol.Activate();
-                                    }
-                                    // The slab data is written after Profiles and every element ID
-                                    // have been refreshed by the Create methods, so the stored IDs
-                                    // refer to elements in the new family.
-                                    family.SetData(Resources.ExternalGuid, "pcFloorData", _pcSlab);
-                                }
-
-                                // Z is dropped because the instance is hosted on the chosen level;
-                                // only the plan position of the original is kept.
-                                var ss = new XYZ(hostPoint.X, hostPoint.Y, 0);
-                                var instance = ActiveDocument.Create.NewFamilyInstance(ss, symbol, level, StructuralType.NonStructural);
-                                trans.Commit();
-                            }
+                            return Result.Failed;
                         }
 
                         // Assimilate merges all per-slab transactions into one undo entry.
@@ -292,6 +154,157 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                     message += ex.Message;
                     transGroup.RollBack();
                     return Result.Failed;
+                }
+            }
+
+            return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 按界面返回的标高与名称前缀，将选中的叠合板各复制为新族的实例
+        /// </summary>
+        private Result CopySlabs(ExternalCommandData commandData, MultiCopyViewModel model, List<FamilyInstance> selectedFamilyInstances, ref string message)
+        {
+            // Each selected slab gets its own new family document; slabs are never
+            // merged into a shared family.
+            foreach (var selectedInstance in selectedFamilyInstances)
+            {
+                LocationPoint locationPoint = selectedInstance.Location as LocationPoint;
+                var locId = selectedInstance.get_Parameter(BuiltInParameter.SCHEDULE_LEVEL_PARAM).AsElementId();
+                var loc = ActiveDocument.GetElement(locId);
+                var hostPoint = locationPoint.Point;
+                var family = selectedInstance.Symbol.Family;
+                _pcSlab = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
+
+                // A new family is built from the generic model template for the
+                // current Revit version instead of duplicating the existing family, so
+                // the geometry is regenerated from the stored data.
+                Document newfamilyDoc = commandData.Application.Application.NewFamilyDocument(
+                    Path.Combine($"{FamilyPath}{RevitVersion}", $"公制常规模型.rft"));
+
+                // A null template result ends the whole command as failed, and earlier
+                // slabs are rolled back when the group is disposed.
+                if (newfamilyDoc == null)
+                {
+                    message = "创建族文档失败！";
+                    return Result.Failed;
+                }
+
+                using (Transaction transHost = new Transaction(newfamilyDoc, "复制PCB"))
+                {
+                    transHost.Start();
+                    List<Extrusion> extrusions = new List<Extrusion>();
+                    // The three nested families are fetched from the same folder as
+                    // the template; each is used through its first type only.
+                    var f1 = newfamilyDoc.GetFamily("叠合板底筋钢筋族", path: $"{FamilyPath}{RevitVersion}");
+                    var f2 = newfamilyDoc.GetFamily("参数化桁架筋", path: $"{FamilyPath}{RevitVersion}");
+                    var f3 = newfamilyDoc.GetFamily("86Box", path: $"{FamilyPath}{RevitVersion}");
+                    // The base slab solid must exist before the rebars and boxes,
+                    // because the truss rebars are hosted on its bottom face and the
+                    // electrical boxes on its top face.
+                    var extru = CreateExtrusion(newfamilyDoc, _pcSlab);
+                    var faces = extru.GetFaces().ToList();
+                    var bottomFace = faces.GetFace(-XYZ.BasisZ);
+                    var topFace = faces.GetFace(XYZ.BasisZ);
+                    // Only straight edges of the base profile are kept; the rectangle
+                    // openings derive their local X and Y axes from these edges.
+                    var lines = extru.GetExtrusionProfiles().Where(a => a is Line).Cast<Line>().ToList();
+                    CreateXRebars(f1, _pcSlab);
+                    CreateYRebars(f1, _pcSlab);
+                    CreateTrussRebars(f2, _pcSlab, bottomFace);
+                    CreateElectricalBoxs(f3, _pcSlab, topFace);
+                    // Chamfers and openings are created as void extrusions and
+                    // collected in one list so that they can be combined with the base
+                    // solid below.
+                    CreateChamfers(newfamilyDoc, _pcSlab, extrusions);
+                    CreateCircleOpenings(newfamilyDoc, _pcSlab, extrusions);
+                    CreateRectangleOpenings(newfamilyDoc, _pcSlab, extrusions, lines);
+                    // Combining happens only when at least one void was made; the base
+                    // extrusion is appended last, after every void.
+                    if (extrusions.Any())
+                    {
+                        var arr = new CombinableElementArray();
+                        foreach (var extrusion in extrusions)
+                        {
+                            arr.Append(extrusion);
+                        }
+
+                        arr.Append(extru);
+                        newfamilyDoc.CombineElements(arr);
+                    }
+
+                    transHost.Commit();
+                }
+
+                // This is always true here, because family documents were rejected
+                // earlier. Loading replaces the family variable, so the renaming and
+                // placement below act on the loaded copy and not on the source family.
+                if (!ActiveDocument.IsFamilyDocument)
+                {
+                    family =
+                        newfamilyDoc.LoadFamily(ActiveDocument,
+                            new FamilyLoadOptions() as IFamilyLoadOptions);
+                    // The temporary family document is closed without saving once its
+                    // family has been loaded.
+                    newfamilyDoc.Close(false);
+                }
+
+                using (Transaction trans = new Transaction(ActiveDocument, "创建叠合板族实例"))
+                {
+                    trans.Start();
+                    var id = model.SelectedLevelId;
+                    var level = ActiveDocument.GetElement(new ElementId(id)) as Level;
+                    var symbols = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
+                    var symbol = symbols.First();
+                    // Timestamp with a 12-hour clock and no AM/PM marker. It is the
+                    // fallback name when the slab data has no name or the preferred
+                    // name is rejected.
+                    var panelName = DateTime.Now.ToString("yyyyMMddhhmmss");
+                    // Revit throws when a family or type name is already taken. The
+                    // catch retries with the timestamp name; if that also exists, the
+                    // exception reaches the outer handler and the whole group rolls
+                    // back.
+                    try
+                    {
+                        // The user prefix is stored back into the slab data before it
+                        // is written to the new family, so a later copy of this copy
+                        // proposes a name from it.
+                        _pcSlab.Prefix = model.PrefixName.Trim();
+                        if (!string.IsNullOrEmpty(_pcSlab.Name))
+                        {
+                            family.Name = $"{_pcSlab.Prefix}{_pcSlab.Name}";
+                            symbol.Name = $"{_pcSlab.Prefix}{_pcSlab.Name}";
+                        }
+                        else
+                        {
+                            family.Name = $"{_pcSlab.Prefix}{panelName}";
+                            symbol.Name = $"{_pcSlab.Prefix}{panelName}";
+                        }
+                    }
+                    catch
+                    {
+                        MessageBox.Show("Contoso", "输入的楼板名称已存在，无法命名");
+                        family.Name = $"{_pcSlab.Prefix}{panelName}";
+                        symbol.Name = $"{_pcSlab.Prefix}{panelName}";
+                    }
+
+                    if (symbols.Any())
+                    {
+                        if (!symbol.IsActive)
+                        {
+                            symbol.Activate();
+                        }
+                        // The slab data is written after Profiles and every element ID
+                        // have been refreshed by the Create methods, so the stored IDs
+                        // refer to elements in the new family.
+                        family.SetData(Resources.ExternalGuid, "pcFloorData", _pcSlab);
+                    }
+
+                    // Z is dropped because the instance is hosted on the chosen level;
+                    // only the plan position of the original is kept.
+                    var ss = new XYZ(hostPoint.X, hostPoint.Y, 0);
+                    var instance = ActiveDocument.Create.NewFamilyInstance(ss, symbol, level, StructuralType.NonStructural);
+                    trans.Commit();
                 }
             }
 

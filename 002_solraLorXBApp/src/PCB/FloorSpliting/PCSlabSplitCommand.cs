@@ -165,478 +165,9 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                         {
                             return Autodesk.Revit.UI.Result.Cancelled;
                         }
-                        //****************保存配置***********************
-                        Transaction dataSaveTransaction = new Transaction(this.ActiveDocument, "读取配置");
-                        try
+                        if (CreatePCSlabs(viewModel, floor, elemLines, lines, longLine, shortLine) == Autodesk.Revit.UI.Result.Failed)
                         {
-                            dataSaveTransaction.Start();
-                            ActiveDocument.SetData(Resources.FloorModelingGuid, this.GetType().Name, viewModel.Settings);
-                            dataSaveTransaction.Commit();
-                        }
-                        catch
-                        {
-                            if (dataSaveTransaction.HasStarted())
-                            {
-                                dataSaveTransaction.RollBack();
-                            }
-                        }
-                        //****************保存配置***********************
-
-                        // 获得构件序号
-                        _orderNo = GetPCBFloorOrderNo();
-                        var settings = viewModel.Settings;
-                        _originFloorLen = longLine.Length.FeetToMm(2) + 2 * settings.EmbedStructureLength;
-                        _originFloorWidth = shortLine.Length.FeetToMm(2) + 2 * settings.EmbedStructureLength;
-
-
-                        // 支座宽度集合
-                        Dictionary<XYZ, double> supportWidthDatas =
-                            GetSupportWidthDatas(elemLines, floor.Id.IntegerValue);
-
-                        //获得搭接长度
-                        int backLength = (int)AnchorageLengthUtils.GetRebarOfLa(settings.SlabConcreteGrade.ToString(),
-                        settings.BottomRebarGrade.ToString(), settings.XRebarDiameter);
-                        // The lap length is at least 300 mm, whatever the anchorage table returns.
-                        backLength = Math.Max(300, backLength);
-                        _maxFloorLengthLine = longLine;
-
-                        // 对楼板进行拆分，并生成对应的拆分楼板数据
-                        List<PCFloor> pcFloors = this.SplitFloor(settings, lines, backLength);
-
-                        // 循环变量预制板集合
-                        for (int i = 0; i < pcFloors.Count; i++)
-                        {
-                            var pcFloor = pcFloors[i];
-                            pcFloor.FloorIndex = i + 1;
-                            pcFloor.Thickness = settings.PcSlabThickness;
-                            pcFloor.RebarDirectionIsX = true;
-                            pcFloor.ProtectiveLayerThickness = settings.ProtectiveThickness;
-                            // Panels alternate between 50 mm and 30 mm from the edge to their
-                            // first bar, so bars in neighbouring panels do not line up.
-                            int middleLineBack = 30; // 主筋距边缘距离
-                            if (i % 2 == 0)
-                            {
-                                middleLineBack = 50;
-                            }
-
-                            #region 底筋设置
-                            //获得底筋参数
-                            List<Line> floorLines = pcFloor.ProfileCurves;
-                            if (elemLines.Count != 0)
-                            {
-                                pts = floorLines.GetRectangleVertexPoints();
-                                lines = pts.GetPoints2Lines();
-                                //获得长边线和短边线
-                                pts.Sort(new XYZComparer());
-                                markPoint = pts.First();
-                                longLine = lines.OrderByDescending(a => a.ApproximateLength)
-                                    .Where(b => b.Distance(markPoint) < 0.01).First();
-                                shortLine = lines.OrderBy(a => a.ApproximateLength)
-                                    .Where(b => b.Distance(markPoint) < 0.01).First();
-                                longLineDirection = longLine.Direction;
-                                shortLineDirection = shortLine.Direction;
-                                if (longLine.GetEndPoint(1).DistanceTo(markPoint) < 0.01)
-                                {
-                                    longLineDirection = -longLineDirection;
-                                }
-                                if (shortLine.GetEndPoint(1).DistanceTo(markPoint) < 0.01)
-                                {
-                                    shortLineDirection = -shortLineDirection;
-                                }
-
-                                // 上层预制板
-                                XYZ upPCFloorDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(longLineDirection));
-                                // 下层预制板
-                                XYZ downPCFloorDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(-longLineDirection));
-                                // 紧靠的边
-                                XYZ adjacentEdgeDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(shortLineDirection));
-                                // 远离的边
-                                XYZ distantEdgeDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(-shortLineDirection));
-
-                                int upPCFloorWidth = upPCFloorDirection != null ? Convert.ToInt32((supportWidthDatas[upPCFloorDirection]).FeetToMm(2)) : 0;
-                                int downPCFloorWidth = downPCFloorDirection != null ? Convert.ToInt32((supportWidthDatas[downPCFloorDirection]).FeetToMm(2)) : 0;
-
-                                int adjacentEdgeWidth = adjacentEdgeDirection != null ? Convert.ToInt32((supportWidthDatas[adjacentEdgeDirection]).FeetToMm(2)) : 0;
-                                int distantEdgeWidth = distantEdgeDirection != null ? Convert.ToInt32((supportWidthDatas[distantEdgeDirection]).FeetToMm(2)) : 0;
-                                int supportEdge = 10; // 钢筋距离支座边10mm
-
-                                // 安装支座位置
-                                upPCFloorWidth = GetStretchLength(upPCFloorWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
-                                downPCFloorWidth = GetStretchLength(downPCFloorWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
-
-                                adjacentEdgeWidth = GetStretchLength(adjacentEdgeWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
-                                distantEdgeWidth = GetStretchLength(distantEdgeWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
-
-                                FloorBottomRebar floorBottomRebarX = null;//X方向
-                                FloorBottomRebar floorBottomRebarY = null;//Y方向
-
-                                // For panels along the slab's long direction, the Y bars take the
-                                // side supports and the X bars take lap hooks at inner joints.
-                                // Otherwise the roles are reversed.
-                                if (_maxFloorLengthLine.Direction.IsAlmostEqualTo(longLineDirection) || _maxFloorLengthLine.Direction.IsAlmostEqualTo(-longLineDirection))
-                                {
-                                    floorBottomRebarY = new FloorBottomRebar
-                                    {
-                                        Diameter = settings.YRebarDiameter,
-                                        Distance = settings.YRebarSpacing,
-                                        FirstRebarDistanceToEdge = middleLineBack,
-                                        LeftStretchLength = adjacentEdgeWidth,
-                                        RightStretchLength = distantEdgeWidth,
-                                        RebarDirectionIsX = false,
-                                        StretchType = RebarStretchType.Both,
-                                        RebarGrade = settings.BottomRebarGrade.ToString()
-                                    };
-
-                                    if (i == 0)
-                                    {
-                                        if (i == pcFloors.Count - 1)
-                                        {
-                                            floorBottomRebarX = new FloorBottomRebar
-                                            {
-                                                Diameter = settings.XRebarDiameter,
-                                                Distance = settings.XRebarSpacing,
-                                                FirstRebarDistanceToEdge = middleLineBack,
-                                                LeftStretchLength = upPCFloorWidth,
-                                                RightStretchLength = downPCFloorWidth,
-                                                RebarDirectionIsX = true,
-                                                StretchType = RebarStretchType.Both,
-                                                RebarGrade = settings.BottomRebarGrade.ToString()
-                                            };
-                                        }
-                                        else
-                                        {
-                                            floorBottomRebarX = new FloorBottomRebar
-                                            {
-                                                Diameter = settings.XRebarDiameter,
-                                                Distance = settings.XRebarSpacing,
-                                                FirstRebarDistanceToEdge = middleLineBack,
-                                                LeftStretchLength = upPCFloorWidth,
-                                                RightStretchLength = backLength - supportEdge,
-                                                IsRightBend = true,
-                                                RebarDirectionIsX = true,
-                                                StretchType = RebarStretchType.Both,
-                                                RebarGrade = settings.BottomRebarGrade.ToString()
-                                            };
-
-                                            // Single-direction slabs have no lap at inner joints;
-                                            // the bars stop one cover short of the edge and have
-                                            // no hook.
-                                            if (settings.SlabCategory == PCSlabCategory.Single)
-                                            {
-                                                floorBottomRebarX.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                                floorBottomRebarX.IsRightBend = false;
-                                            }
-                                        }
-                                    }
-                                    else if (i == pcFloors.Count - 1)
-                                    {
-                                        floorBottomRebarX = new FloorBottomRebar
-                                        {
-                                            Diameter = settings.XRebarDiameter,
-                                            Distance = settings.XRebarSpacing,
-                                            FirstRebarDistanceToEdge = middleLineBack,
-                                            LeftStretchLength = backLength - supportEdge,
-                                            IsLeftBend = true,
-                                            RightStretchLength = downPCFloorWidth,
-                                            RebarDirectionIsX = true,
-                                            StretchType = RebarStretchType.Both,
-                                            Offset = 20,
-                                            RebarGrade = settings.BottomRebarGrade.ToString()
-                                        };
-                                        if (settings.SlabCategory == PCSlabCategory.Single)
-                                        {
-                                            floorBottomRebarX.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                            floorBottomRebarX.IsLeftBend = false;
-                                            floorBottomRebarX.Offset = 20;
-                                        }
-                                    }
-                                    else
-                                    {
-                                        floorBottomRebarX = new FloorBottomRebar
-                                        {
-                                            Diameter = settings.XRebarDiameter,
-                                            Distance = settings.XRebarSpacing,
-                                            FirstRebarDistanceToEdge = middleLineBack,
-                                            LeftStretchLength = backLength - supportEdge,
-                                            RightStretchLength = backLength - supportEdge, //保证搭接长度
-                                            IsLeftBend = true,
-                                            IsRightBend = true,
-                                            RebarDirectionIsX = true,
-                                            Offset = 20,
-                                            StretchType = RebarStretchType.Both,
-                                            RebarGrade = settings.BottomRebarGrade.ToString()
-                                        };
-                                        if (settings.SlabCategory == PCSlabCategory.Single)
-                                        {
-                                            floorBottomRebarX.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                            floorBottomRebarX.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                            floorBottomRebarX.Offset = 0;
-                                            floorBottomRebarX.IsLeftBend = false;
-                                            floorBottomRebarX.IsRightBend = false;
-                                        }
-                                    }
-                                }
-                                else
-                                {
-                                    floorBottomRebarX = new FloorBottomRebar
-                                    {
-                                        Diameter = settings.XRebarDiameter,
-                                        Distance = settings.XRebarSpacing,
-                                        FirstRebarDistanceToEdge = middleLineBack,
-                                        LeftStretchLength = upPCFloorWidth,
-                                        RightStretchLength = downPCFloorWidth,
-                                        RebarDirectionIsX = true,
-                                        StretchType = RebarStretchType.Both,
-                                        RebarGrade = settings.BottomRebarGrade.ToString()
-                                    };
-
-                                    if (i == 0)
-                                    {
-                                        if (i == pcFloors.Count - 1)
-                                        {
-                                            floorBottomRebarY = new FloorBottomRebar
-                                            {
-                                                Diameter = settings.YRebarDiameter,
-                                                Distance = settings.YRebarSpacing,
-                                                FirstRebarDistanceToEdge = middleLineBack,
-                                                LeftStretchLength = adjacentEdgeWidth,
-                                                RightStretchLength = distantEdgeWidth,
-                                                RebarDirectionIsX = false,
-                                                StretchType = RebarStretchType.Both,
-                                                RebarGrade = settings.BottomRebarGrade.ToString()
-                                            };
-                                        }
-                                        else
-                                        {
-                                            floorBottomRebarY = new FloorBottomRebar
-                                            {
-                                                Diameter = settings.YRebarDiameter,
-                                                Distance = settings.YRebarSpacing,
-                                                FirstRebarDistanceToEdge = middleLineBack,
-                                                LeftStretchLength = adjacentEdgeWidth,
-                                                RightStretchLength = backLength - supportEdge,
-                                                IsRightBend = true,
-                                                RebarDirectionIsX = false,
-                                                StretchType = RebarStretchType.Both,
-                                                RebarGrade = settings.BottomRebarGrade.ToString()
-                                            };
-                                            if (settings.SlabCategory == PCSlabCategory.Single)
-                                            {
-                                                floorBottomRebarY.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                                floorBottomRebarY.IsRightBend = false;
-                                            }
-                                        }
-                                    }
-                                    else if (i == pcFloors.Count - 1)
-                                    {
-                                        floorBottomRebarY = new FloorBottomRebar
-                                        {
-                                            Diameter = settings.YRebarDiameter,
-                                            Distance = settings.YRebarSpacing,
-                                            FirstRebarDistanceToEdge = middleLineBack,
-                                            LeftStretchLength = backLength - supportEdge,
-                                            IsLeftBend = true,
-                                            RightStretchLength = distantEdgeWidth,
-                                            RebarDirectionIsX = false,
-                                            StretchType = RebarStretchType.Both,
-                                            Offset = 20,
-                                            RebarGrade = settings.BottomRebarGrade.ToString()
-                                        };
-                                        if (settings.SlabCategory == PCSlabCategory.Single)
-                                        {
-                                            floorBottomRebarY.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                            floorBottomRebarY.IsLeftBend = false;
-                                            floorBottomRebarY.Offset = 0;
-                                        }
-                                    }
-                                    else
-                                    {
-                                        floorBottomRebarY = new FloorBottomRebar
-                                        {
-                                            Diameter = settings.YRebarDiameter,
-                                            Distance = settings.YRebarSpacing,
-                                            FirstRebarDistanceToEdge = middleLineBack,
-                                            LeftStretchLength = backLength - supportEdge,
-                                            RightStretchLength = backLength - supportEdge, //保证搭接长度
-                                            IsLeftBend = true,
-                                            IsRightBend = true,
-                                            RebarDirectionIsX = false,
-                                            Offset = 20,
-                                            StretchType = RebarStretchType.Both,
-                                            RebarGrade = settings.BottomRebarGrade.ToString()
-                                        };
-                                        if (settings.SlabCategory == PCSlabCategory.Single)
-                                        {
-                                            floorBottomRebarY.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                            floorBottomRebarY.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
-                                            floorBottomRebarY.IsLeftBend = false;
-                                            floorBottomRebarY.Offset = 0;
-                                            floorBottomRebarY.IsRightBend = false;
-                                        }
-                                    }
-                                }
-
-                                #endregion
-
-                                #region 设置桁架筋
-
-                                // 桁架筋设置
-                                int tempTrussTopDiameter = 0;
-                                if (settings.TopRebarDiameterType == TrussTopRebarDiameterType.D8)
-                                {
-                                    tempTrussTopDiameter = 8;
-                                }
-                                else if (settings.TopRebarDiameterType == TrussTopRebarDiameterType.D10)
-                                {
-                                    tempTrussTopDiameter = 10;
-                                }
-                                else if (settings.TopRebarDiameterType == TrussTopRebarDiameterType.D12)
-                                {
-                                    tempTrussTopDiameter = 12;
-                                }
-
-                                int tempTrussWidth = 0;
-                                if (settings.TrussWidth == TrussWidthOption.W100)
-                                {
-                                    tempTrussWidth = 100;
-                                }
-                                else if (settings.TrussWidth == TrussWidthOption.W80)
-                                {
-                                    tempTrussWidth = 80;
-                                }
-
-                                TrussRebarViewModel trussRebarViewModel = new TrussRebarViewModel
-                                {
-                                    BottomDiameter = 6,
-                                    Distance = 600,
-                                    Height = settings.TrussHeight,
-                                    RebarDirectionIsX = true,
-                                    SideDiameter = 6,
-                                    TopDiameter = tempTrussTopDiameter,
-                                    Width = tempTrussWidth,
-                                };
-                                #endregion
-
-                                #region 新建族
-
-                                Document familyDoc = ActiveUIDocument.Application.Application.NewFamilyDocument(Path.Combine(FamilyPath + RevitVersion, "公制常规模型.rft"));
-                                if (familyDoc == null)
-                                {
-                                    return Autodesk.Revit.UI.Result.Failed;
-                                }
-                                #endregion
-
-                                #region PCSlab数据
-                                PCSlab pcSlab = new PCSlab
-                                {
-                                    Width = pcFloor.Width,
-                                    Prefix = pcFloor.Prefix,
-                                    Length = pcFloor.Length,
-                                    Thickness = pcFloor.Thickness,
-                                    SeismicRating = SeismicRating.SeismicGrade3,
-                                    ConcreteGrade = settings.SlabConcreteGrade.ToString().GetEnumFromStr<solraLor.XB.DB.ConcreteGrade>(),
-                                    ProtectiveLayerThickness = pcFloor.ProtectiveLayerThickness,
-                                    Profiles = new List<Line>(),
-                                    LeftRebarExtendLength = floorBottomRebarX.LeftStretchLength,
-                                    RightRebarExtendLength = floorBottomRebarX.RightStretchLength,
-                                    TopRebarExtendLength = floorBottomRebarY.LeftStretchLength,
-                                    BottomRebarExtendLength = floorBottomRebarY.RightStretchLength,
-                                    Level_Start = settings.Leve_Start,
-                                    Level_End = settings.Leve_End,
-                                };
-                                #endregion
-
-                                CombinableElementArray combinableElements = new CombinableElementArray();
-                                Extrusion extrusion = null;
-                                List<Extrusion> chamfers = new List<Extrusion>();
-
-                                Family floorFamily;
-                                using (Transaction familyTransaction = new Transaction(familyDoc, "创建叠合板和钢筋"))
-                                {
-                                    familyTransaction.Start();
-                                    // 获得PCB连接件，可能更改了数据
-                                    extrusion = CreateExtrusion(familyDoc, pcFloor);
-
-                                    if (extrusion != null)
-                                    {
-                                        List<PlanarFace> profilePlanarFaces = extrusion.GetFaces<PlanarFace>().ToList();
-                                        var profileFace = GeometryUtils.GetFace(profilePlanarFaces, -XYZ.BasisZ);
-                                        List<Line> needLines = profileFace.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
-                                        foreach (PlanarFace face in profilePlanarFaces)
-                                        {
-                                            var curves = face.GetFaceEdges();
-                                            var edges = curves.Where(a => a is Line).Cast<Line>().ToList();
-                                            foreach (var line in edges)
-                                            {
-                                                XYZ midPoint = line.CenterPoint();
-                                                // Edges shared by neighbouring faces are stored only
-                                                // once, matched by their midpoint.
-                                                var exists = pcSlab.Profiles.Where(a => a is Line && a.Distance(midPoint) < 0.01).Any();
-                                                if (!exists)
-                                                {
-                                                    pcSlab.Profiles.Add(line);
-                                                }
-                                            }
-                                        }
-
-                                        CreatePcFloorRebars(familyDoc, pcFloor, floorBottomRebarX, floorBottomRebarY, trussRebarViewModel, profileFace, needLines, pcSlab);
-                                        //创建单方向防滑条
-
-                                        if (pcFloors.Count > 1 && settings.SlabCategory == PCSlabCategory.Single)
-                                        {
-                                            List<Line> elemLine = profilePlanarFaces.GetFaceEdges(XYZ.BasisZ).Cast<Line>().ToList();
-                                            List<Extrusion> singleChamfers = SingleDirectionFloorChamfer(familyDoc, elemLine, pcFloors.Count, i, pcSlab);
-                                            if (singleChamfers.Any())
-                                            {
-                                                chamfers.AddRange(singleChamfers);
-                                            }
-                                        }
-                                        pcFloor.PCFloorCurves = needLines;
-                                    }
-
-                                    // The chamfer solids are only joined with the slab body when
-                                    // some chamfers exist.
-                                    if (chamfers.Any())
-                                    {
-                                        foreach (var chamfer in chamfers)
-                                        {
-                                            combinableElements.Append(chamfer);
-                                        }
-                                        combinableElements.Append(extrusion);
-                                        familyDoc.CombineElements(combinableElements);
-                                    }
-
-                                    familyTransaction.Commit();
-                                }
-                                // The family is loaded before the family document is closed, and
-                                // closed without saving.
-                                floorFamily = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                                familyDoc.Close(false);
-                                using (Transaction familyInstanceTransaction = new Transaction(ActiveDocument, "创建叠合板族实例"))
-                                {
-                                    familyInstanceTransaction.Start();
-                                    // 放置新的叠合板
-                                    CreateNewFamilyInstance(floorFamily, pcFloor, floor, pcSlab);
-                                    var smbs = floorFamily.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
-                                    FamilySymbol familySymbol = smbs.First();
-                                    // The prefix and name are set after the instance is placed, so
-                                    // they are stored with the family data.
-                                    pcSlab.Prefix = "PCB";
-                                    pcSlab.Name = _orderNo.ToString();
-                                    floorFamily.Name = $"PCB{_orderNo}";
-                                    familySymbol.Name = $"PCB{_orderNo}";
-                                    _orderNo++;
-                                    floorFamily.SetData(Resources.ExternalGuid, "pcFloorData", pcSlab);
-                                    // The original floor is only temporarily hidden in the active
-                                    // view, and it is not deleted.
-                                    bool isHidden = floor.IsHidden(ActiveDocument.ActiveView);
-                                    if (!isHidden)
-                                    {
-                                        ActiveDocument.ActiveView.HideElementTemporary(floor.Id);
-                                    }
-                                    familyInstanceTransaction.Commit();
-                                }
-                            }
+                            return Autodesk.Revit.UI.Result.Failed;
                         }
                     }
                     status = transGroup.Assimilate();
@@ -648,6 +179,489 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 }
             }
             // Succeeded is returned even after a rollback; the error text is in message.
+            return Autodesk.Revit.UI.Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 按界面返回的设置拆分楼板，创建各叠合板族并放置实例
+        /// </summary>
+        private Autodesk.Revit.UI.Result CreatePCSlabs(PCSlabSplitViewModel viewModel, Floor floor, List<Line> elemLines, List<Line> lines, Line longLine, Line shortLine)
+        {
+            List<XYZ> pts;
+            XYZ markPoint, longLineDirection, shortLineDirection;
+            //****************保存配置***********************
+            Transaction dataSaveTransaction = new Transaction(this.ActiveDocument, "读取配置");
+            try
+            {
+                dataSaveTransaction.Start();
+                ActiveDocument.SetData(Resources.FloorModelingGuid, this.GetType().Name, viewModel.Settings);
+                dataSaveTransaction.Commit();
+            }
+            catch
+            {
+                if (dataSaveTransaction.HasStarted())
+                {
+                    dataSaveTransaction.RollBack();
+                }
+            }
+            //****************保存配置***********************
+
+            // 获得构件序号
+            _orderNo = GetPCBFloorOrderNo();
+            var settings = viewModel.Settings;
+            _originFloorLen = longLine.Length.FeetToMm(2) + 2 * settings.EmbedStructureLength;
+            _originFloorWidth = shortLine.Length.FeetToMm(2) + 2 * settings.EmbedStructureLength;
+
+
+            // 支座宽度集合
+            Dictionary<XYZ, double> supportWidthDatas =
+                GetSupportWidthDatas(elemLines, floor.Id.IntegerValue);
+
+            //获得搭接长度
+            int backLength = (int)AnchorageLengthUtils.GetRebarOfLa(settings.SlabConcreteGrade.ToString(),
+            settings.BottomRebarGrade.ToString(), settings.XRebarDiameter);
+            // The lap length is at least 300 mm, whatever the anchorage table returns.
+            backLength = Math.Max(300, backLength);
+            _maxFloorLengthLine = longLine;
+
+            // 对楼板进行拆分，并生成对应的拆分楼板数据
+            List<PCFloor> pcFloors = this.SplitFloor(settings, lines, backLength);
+
+            // 循环变量预制板集合
+            for (int i = 0; i < pcFloors.Count; i++)
+            {
+                var pcFloor = pcFloors[i];
+                pcFloor.FloorIndex = i + 1;
+                pcFloor.Thickness = settings.PcSlabThickness;
+                pcFloor.RebarDirectionIsX = true;
+                pcFloor.ProtectiveLayerThickness = settings.ProtectiveThickness;
+                // Panels alternate between 50 mm and 30 mm from the edge to their
+                // first bar, so bars in neighbouring panels do not line up.
+                int middleLineBack = 30; // 主筋距边缘距离
+                if (i % 2 == 0)
+                {
+                    middleLineBack = 50;
+                }
+
+                #region 底筋设置
+                //获得底筋参数
+                List<Line> floorLines = pcFloor.ProfileCurves;
+                if (elemLines.Count != 0)
+                {
+                    pts = floorLines.GetRectangleVertexPoints();
+                    lines = pts.GetPoints2Lines();
+                    //获得长边线和短边线
+                    pts.Sort(new XYZComparer());
+                    markPoint = pts.First();
+                    longLine = lines.OrderByDescending(a => a.ApproximateLength)
+                        .Where(b => b.Distance(markPoint) < 0.01).First();
+                    shortLine = lines.OrderBy(a => a.ApproximateLength)
+                        .Where(b => b.Distance(markPoint) < 0.01).First();
+                    longLineDirection = longLine.Direction;
+                    shortLineDirection = shortLine.Direction;
+                    if (longLine.GetEndPoint(1).DistanceTo(markPoint) < 0.01)
+                    {
+                        longLineDirection = -longLineDirection;
+                    }
+                    if (shortLine.GetEndPoint(1).DistanceTo(markPoint) < 0.01)
+                    {
+                        shortLineDirection = -shortLineDirection;
+                    }
+
+                    // 上层预制板
+                    XYZ upPCFloorDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(longLineDirection));
+                    // 下层预制板
+                    XYZ downPCFloorDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(-longLineDirection));
+                    // 紧靠的边
+                    XYZ adjacentEdgeDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(shortLineDirection));
+                    // 远离的边
+                    XYZ distantEdgeDirection = supportWidthDatas.Keys.FirstOrDefault(a => a.IsAlmostEqualTo(-shortLineDirection));
+
+                    int upPCFloorWidth = upPCFloorDirection != null ? Convert.ToInt32((supportWidthDatas[upPCFloorDirection]).FeetToMm(2)) : 0;
+                    int downPCFloorWidth = downPCFloorDirection != null ? Convert.ToInt32((supportWidthDatas[downPCFloorDirection]).FeetToMm(2)) : 0;
+
+                    int adjacentEdgeWidth = adjacentEdgeDirection != null ? Convert.ToInt32((supportWidthDatas[adjacentEdgeDirection]).FeetToMm(2)) : 0;
+                    int distantEdgeWidth = distantEdgeDirection != null ? Convert.ToInt32((supportWidthDatas[distantEdgeDirection]).FeetToMm(2)) : 0;
+                    int supportEdge = 10; // 钢筋距离支座边10mm
+
+                    // 安装支座位置
+                    upPCFloorWidth = GetStretchLength(upPCFloorWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
+                    downPCFloorWidth = GetStretchLength(downPCFloorWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
+
+                    adjacentEdgeWidth = GetStretchLength(adjacentEdgeWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
+                    distantEdgeWidth = GetStretchLength(distantEdgeWidth, settings.EmbedStructureLength, supportEdge, pcFloor.ProtectiveLayerThickness);
+
+                    FloorBottomRebar floorBottomRebarX = null;//X方向
+                    FloorBottomRebar floorBottomRebarY = null;//Y方向
+
+                    // For panels along the slab's long direction, the Y bars take the
+                    // side supports and the X bars take lap hooks at inner joints.
+                    // Otherwise the roles are reversed.
+                    if (_maxFloorLengthLine.Direction.IsAlmostEqualTo(longLineDirection) || _maxFloorLengthLine.Direction.IsAlmostEqualTo(-longLineDirection))
+                    {
+                        floorBottomRebarY = new FloorBottomRebar
+                        {
+                            Diameter = settings.YRebarDiameter,
+                            Distance = settings.YRebarSpacing,
+                            FirstRebarDistanceToEdge = middleLineBack,
+                            LeftStretchLength = adjacentEdgeWidth,
+                            RightStretchLength = distantEdgeWidth,
+                            RebarDirectionIsX = false,
+                            StretchType = RebarStretchType.Both,
+                            RebarGrade = settings.BottomRebarGrade.ToString()
+                        };
+
+                        if (i == 0)
+                        {
+                            if (i == pcFloors.Count - 1)
+                            {
+                                floorBottomRebarX = new FloorBottomRebar
+                                {
+                                    Diameter = settings.XRebarDiameter,
+                                    Distance = settings.XRebarSpacing,
+                                    FirstRebarDistanceToEdge = middleLineBack,
+                                    LeftStretchLength = upPCFloorWidth,
+                                    RightStretchLength = downPCFloorWidth,
+                                    RebarDirectionIsX = true,
+                                    StretchType = RebarStretchType.Both,
+                                    RebarGrade = settings.BottomRebarGrade.ToString()
+                                };
+                            }
+                            else
+                            {
+                                floorBottomRebarX = new FloorBottomRebar
+                                {
+                                    Diameter = settings.XRebarDiameter,
+                                    Distance = settings.XRebarSpacing,
+                                    FirstRebarDistanceToEdge = middleLineBack,
+                                    LeftStretchLength = upPCFloorWidth,
+                                    RightStretchLength = backLength - supportEdge,
+                                    IsRightBend = true,
+                                    RebarDirectionIsX = true,
+                                    StretchType = RebarStretchType.Both,
+                                    RebarGrade = settings.BottomRebarGrade.ToString()
+                                };
+
+                                // Single-direction slabs have no lap at inner joints;
+                                // the bars stop one cover short of the edge and have
+                                // no hook.
+                                if (settings.SlabCategory == PCSlabCategory.Single)
+                                {
+                                    floorBottomRebarX.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                    floorBottomRebarX.IsRightBend = false;
+                                }
+                            }
+                        }
+                        else if (i == pcFloors.Count - 1)
+                        {
+                            floorBottomRebarX = new FloorBottomRebar
+                            {
+                                Diameter = settings.XRebarDiameter,
+                                Distance = settings.XRebarSpacing,
+                                FirstRebarDistanceToEdge = middleLineBack,
+                                LeftStretchLength = backLength - supportEdge,
+                                IsLeftBend = true,
+                                RightStretchLength = downPCFloorWidth,
+                                RebarDirectionIsX = true,
+                                StretchType = RebarStretchType.Both,
+                                Offset = 20,
+                                RebarGrade = settings.BottomRebarGrade.ToString()
+                            };
+                            if (settings.SlabCategory == PCSlabCategory.Single)
+                            {
+                                floorBottomRebarX.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                floorBottomRebarX.IsLeftBend = false;
+                                floorBottomRebarX.Offset = 20;
+                            }
+                        }
+                        else
+                        {
+                            floorBottomRebarX = new FloorBottomRebar
+                            {
+                                Diameter = settings.XRebarDiameter,
+                                Distance = settings.XRebarSpacing,
+                                FirstRebarDistanceToEdge = middleLineBack,
+                                LeftStretchLength = backLength - supportEdge,
+                                RightStretchLength = backLength - supportEdge, //保证搭接长度
+                                IsLeftBend = true,
+                                IsRightBend = true,
+                                RebarDirectionIsX = true,
+                                Offset = 20,
+                                StretchType = RebarStretchType.Both,
+                                RebarGrade = settings.BottomRebarGrade.ToString()
+                            };
+                            if (settings.SlabCategory == PCSlabCategory.Single)
+                            {
+                                floorBottomRebarX.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                floorBottomRebarX.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                floorBottomRebarX.Offset = 0;
+                                floorBottomRebarX.IsLeftBend = false;
+                                floorBottomRebarX.IsRightBend = false;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        floorBottomRebarX = new FloorBottomRebar
+                        {
+                            Diameter = settings.XRebarDiameter,
+                            Distance = settings.XRebarSpacing,
+                            FirstRebarDistanceToEdge = middleLineBack,
+                            LeftStretchLength = upPCFloorWidth,
+                            RightStretchLength = downPCFloorWidth,
+                            RebarDirectionIsX = true,
+                            StretchType = RebarStretchType.Both,
+                            RebarGrade = settings.BottomRebarGrade.ToString()
+                        };
+
+                        if (i == 0)
+                        {
+                            if (i == pcFloors.Count - 1)
+                            {
+                                floorBottomRebarY = new FloorBottomRebar
+                                {
+                                    Diameter = settings.YRebarDiameter,
+                                    Distance = settings.YRebarSpacing,
+                                    FirstRebarDistanceToEdge = middleLineBack,
+                                    LeftStretchLength = adjacentEdgeWidth,
+                                    RightStretchLength = distantEdgeWidth,
+                                    RebarDirectionIsX = false,
+                                    StretchType = RebarStretchType.Both,
+                                    RebarGrade = settings.BottomRebarGrade.ToString()
+                                };
+                            }
+                            else
+                            {
+                                floorBottomRebarY = new FloorBottomRebar
+                                {
+                                    Diameter = settings.YRebarDiameter,
+                                    Distance = settings.YRebarSpacing,
+                                    FirstRebarDistanceToEdge = middleLineBack,
+                                    LeftStretchLength = adjacentEdgeWidth,
+                                    RightStretchLength = backLength - supportEdge,
+                                    IsRightBend = true,
+                                    RebarDirectionIsX = false,
+                                    StretchType = RebarStretchType.Both,
+                                    RebarGrade = settings.BottomRebarGrade.ToString()
+                                };
+                                if (settings.SlabCategory == PCSlabCategory.Single)
+                                {
+                                    floorBottomRebarY.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                    floorBottomRebarY.IsRightBend = false;
+                                }
+                            }
+                        }
+                        else if (i == pcFloors.Count - 1)
+                        {
+                            floorBottomRebarY = new FloorBottomRebar
+                            {
+                                Diameter = settings.YRebarDiameter,
+                                Distance = settings.YRebarSpacing,
+                                FirstRebarDistanceToEdge = middleLineBack,
+                                LeftStretchLength = backLength - supportEdge,
+                                IsLeftBend = true,
+                                RightStretchLength = distantEdgeWidth,
+                                RebarDirectionIsX = false,
+                                StretchType = RebarStretchType.Both,
+                                Offset = 20,
+                                RebarGrade = settings.BottomRebarGrade.ToString()
+                            };
+                            if (settings.SlabCategory == PCSlabCategory.Single)
+                            {
+                                floorBottomRebarY.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                floorBottomRebarY.IsLeftBend = false;
+                                floorBottomRebarY.Offset = 0;
+                            }
+                        }
+                        else
+                        {
+                            floorBottomRebarY = new FloorBottomRebar
+                            {
+                                Diameter = settings.YRebarDiameter,
+                                Distance = settings.YRebarSpacing,
+                                FirstRebarDistanceToEdge = middleLineBack,
+                                LeftStretchLength = backLength - supportEdge,
+                                RightStretchLength = backLength - supportEdge, //保证搭接长度
+                                IsLeftBend = true,
+                                IsRightBend = true,
+                                RebarDirectionIsX = false,
+                                Offset = 20,
+                                StretchType = RebarStretchType.Both,
+                                RebarGrade = settings.BottomRebarGrade.ToString()
+                            };
+                            if (settings.SlabCategory == PCSlabCategory.Single)
+                            {
+                                floorBottomRebarY.LeftStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                floorBottomRebarY.RightStretchLength = -pcFloor.ProtectiveLayerThickness;
+                                floorBottomRebarY.IsLeftBend = false;
+                                floorBottomRebarY.Offset = 0;
+                                floorBottomRebarY.IsRightBend = false;
+                            }
+                        }
+                    }
+
+                    #endregion
+
+                    #region 设置桁架筋
+
+                    // 桁架筋设置
+                    int tempTrussTopDiameter = 0;
+                    if (settings.TopRebarDiameterType == TrussTopRebarDiameterType.D8)
+                    {
+                        tempTrussTopDiameter = 8;
+                    }
+                    else if (settings.TopRebarDiameterType == TrussTopRebarDiameterType.D10)
+                    {
+                        tempTrussTopDiameter = 10;
+                    }
+                    else if (settings.TopRebarDiameterType == TrussTopRebarDiameterType.D12)
+                    {
+                        tempTrussTopDiameter = 12;
+                    }
+
+                    int tempTrussWidth = 0;
+                    if (settings.TrussWidth == TrussWidthOption.W100)
+                    {
+                        tempTrussWidth = 100;
+                    }
+                    else if (settings.TrussWidth == TrussWidthOption.W80)
+                    {
+                        tempTrussWidth = 80;
+                    }
+
+                    TrussRebarViewModel trussRebarViewModel = new TrussRebarViewModel
+                    {
+                        BottomDiameter = 6,
+                        Distance = 600,
+                        Height = settings.TrussHeight,
+                        RebarDirectionIsX = true,
+                        SideDiameter = 6,
+                        TopDiameter = tempTrussTopDiameter,
+                        Width = tempTrussWidth,
+                    };
+                    #endregion
+
+                    #region 新建族
+
+                    Document familyDoc = ActiveUIDocument.Application.Application.NewFamilyDocument(Path.Combine(FamilyPath + RevitVersion, "公制常规模型.rft"));
+                    if (familyDoc == null)
+                    {
+                        return Autodesk.Revit.UI.Result.Failed;
+                    }
+                    #endregion
+
+                    #region PCSlab数据
+                    PCSlab pcSlab = new PCSlab
+                    {
+                        Width = pcFloor.Width,
+                        Prefix = pcFloor.Prefix,
+                        Length = pcFloor.Length,
+                        Thickness = pcFloor.Thickness,
+                        SeismicRating = SeismicRating.SeismicGrade3,
+                        ConcreteGrade = settings.SlabConcreteGrade.ToString().GetEnumFromStr<solraLor.XB.DB.ConcreteGrade>(),
+                        ProtectiveLayerThickness = pcFloor.ProtectiveLayerThickness,
+                        Profiles = new List<Line>(),
+                        LeftRebarExtendLength = floorBottomRebarX.LeftStretchLength,
+                        RightRebarExtendLength = floorBottomRebarX.RightStretchLength,
+                        TopRebarExtendLength = floorBottomRebarY.LeftStretchLength,
+                        BottomRebarExtendLength = floorBottomRebarY.RightStretchLength,
+                        Level_Start = settings.Leve_Start,
+                        Level_End = settings.Leve_End,
+                    };
+                    #endregion
+
+                    CombinableElementArray combinableElements = new CombinableElementArray();
+                    Extrusion extrusion = null;
+                    List<Extrusion> chamfers = new List<Extrusion>();
+
+                    Family floorFamily;
+                    using (Transaction familyTransaction = new Transaction(familyDoc, "创建叠合板和钢筋"))
+                    {
+                        familyTransaction.Start();
+                        // 获得PCB连接件，可能更改了数据
+                        extrusion = CreateExtrusion(familyDoc, pcFloor);
+
+                        if (extrusion != null)
+                        {
+                            List<PlanarFace> profilePlanarFaces = extrusion.GetFaces<PlanarFace>().ToList();
+                            var profileFace = GeometryUtils.GetFace(profilePlanarFaces, -XYZ.BasisZ);
+                            List<Line> needLines = profileFace.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
+                            foreach (PlanarFace face in profilePlanarFaces)
+                            {
+                                var curves = face.GetFaceEdges();
+                                var edges = curves.Where(a => a is Line).Cast<Line>().ToList();
+                                foreach (var line in edges)
+                                {
+                                    XYZ midPoint = line.CenterPoint();
+                                    // Edges shared by neighbouring faces are stored only
+                                    // once, matched by their midpoint.
+                                    var exists = pcSlab.Profiles.Where(a => a is Line && a.Distance(midPoint) < 0.01).Any();
+                                    if (!exists)
+                                    {
+                                        pcSlab.Profiles.Add(line);
+                                    }
+                                }
+                            }
+
+                            CreatePcFloorRebars(familyDoc, pcFloor, floorBottomRebarX, floorBottomRebarY, trussRebarViewModel, profileFace, needLines, pcSlab);
+                            //创建单方向防滑条
+
+                            if (pcFloors.Count > 1 && settings.SlabCategory == PCSlabCategory.Single)
+                            {
+                                List<Line> elemLine = profilePlanarFaces.GetFaceEdges(XYZ.BasisZ).Cast<Line>().ToList();
+                                List<Extrusion> singleChamfers = SingleDirectionFloorChamfer(familyDoc, elemLine, pcFloors.Count, i, pcSlab);
+                                if (singleChamfers.Any())
+                                {
+                                    chamfers.AddRange(singleChamfers);
+                                }
+                            }
+                            pcFloor.PCFloorCurves = needLines;
+                        }
+
+                        // The chamfer solids are only joined with the slab body when
+                        // some chamfers exist.
+                        if (chamfers.Any())
+                        {
+                            foreach (var chamfer in chamfers)
+                            {
+                                combinableElements.Append(chamfer);
+                            }
+                            combinableElements.Append(extrusion);
+                            familyDoc.CombineElements(combinableElements);
+                        }
+
+                        familyTransaction.Commit();
+                    }
+                    // The family is loaded before the family document is closed, and
+                    // closed without saving.
+                    floorFamily = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                    familyDoc.Close(false);
+                    using (Transaction familyInstanceTransaction = new Transaction(ActiveDocument, "创建叠合板族实例"))
+                    {
+                        familyInstanceTransaction.Start();
+                        // 放置新的叠合板
+                        CreateNewFamilyInstance(floorFamily, pcFloor, floor, pcSlab);
+                        var smbs = floorFamily.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
+                        FamilySymbol familySymbol = smbs.First();
+                        // The prefix and name are set after the instance is placed, so
+                        // they are stored with the family data.
+                        pcSlab.Prefix = "PCB";
+                        pcSlab.Name = _orderNo.ToString();
+                        floorFamily.Name = $"PCB{_orderNo}";
+                        familySymbol.Name = $"PCB{_orderNo}";
+                        _orderNo++;
+                        floorFamily.SetData(Resources.ExternalGuid, "pcFloorData", pcSlab);
+                        // The original floor is only temporarily hidden in the active
+                        // view, and it is not deleted.
+                        bool isHidden = floor.IsHidden(ActiveDocument.ActiveView);
+                        if (!isHidden)
+                        {
+                            ActiveDocument.ActiveView.HideElementTemporary(floor.Id);
+                        }
+                        familyInstanceTransaction.Commit();
+                    }
+                }
+            }
             return Autodesk.Revit.UI.Result.Succeeded;
         }
 
