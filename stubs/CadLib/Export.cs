@@ -529,11 +529,6 @@ namespace WW.Cad.Model.Entities
     public partial class DxfInsert
     {
         /// <summary>
-        /// The insert's extrusion direction; (0, 0, -1) when the block is seen from below.
-        /// </summary>
-        public Vector3D ZAxis { get; set; } = Vector3D.ZAxis;
-
-        /// <summary>
         /// Block coordinates to the insert's: from the base point, scaled, turned and moved to the
         /// insertion point.
         /// </summary>
@@ -890,10 +885,7 @@ namespace WW.Math
         }
     }
 
-    public partial struct Vector3D
-    {
-        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
-    }
+
 
     public static partial class Transformation4D
     {

@@ -20,6 +20,14 @@ namespace WW.Math
             return new Point2D((a.X + b.X) / 2, (a.Y + b.Y) / 2);
         }
 
+        /// <summary>
+        /// Whether the two points lie within 1e-6 of each other on both axes.
+        /// </summary>
+        public static bool AreApproxEqual(Point2D a, Point2D b)
+        {
+            return System.Math.Abs(a.X - b.X) < 1e-6 && System.Math.Abs(a.Y - b.Y) < 1e-6;
+        }
+
         public static Point2D operator +(Point2D p, Vector2D v) => new Point2D(p.X + v.X, p.Y + v.Y);
         public static Point2D operator -(Point2D p, Vector2D v) => new Point2D(p.X - v.X, p.Y - v.Y);
         public static Vector2D operator -(Point2D a, Point2D b) => new Vector2D(a.X - b.X, a.Y - b.Y);
@@ -48,6 +56,9 @@ namespace WW.Math
 
         // Dropping z projects the point onto the XY plane.
         public static explicit operator Point2D(Point3D p) => new Point2D(p.X, p.Y);
+
+        // The vector from the origin to the point.
+        public static explicit operator Vector3D(Point3D p) => new Vector3D(p.X, p.Y, p.Z);
     }
 
     public struct Vector2D
@@ -121,6 +132,7 @@ namespace WW.Math
         public double Z;
 
         public static readonly Vector3D XAxis = new Vector3D(1, 0, 0);
+        public static readonly Vector3D YAxis = new Vector3D(0, 1, 0);
         public static readonly Vector3D ZAxis = new Vector3D(0, 0, 1);
 
         public Vector3D(double x, double y, double z)
@@ -149,10 +161,45 @@ namespace WW.Math
             return System.Math.Atan2(CrossProduct(a, b).GetLength(), dot);
         }
 
+        public static double DotProduct(Vector3D a, Vector3D b)
+        {
+            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+        }
+
+        /// <summary>
+        /// Angle in radians turning a onto b counter-clockwise about the axis, 0 to 2π.
+        /// </summary>
+        public static double GetAngleAroundAxis(Vector3D a, Vector3D b, Vector3D axis)
+        {
+            double angle = System.Math.Atan2(DotProduct(axis, CrossProduct(a, b)) / axis.GetLength(), DotProduct(a, b));
+            return angle < 0 ? angle + 2 * System.Math.PI : angle;
+        }
+
         public static Vector3D Multiply(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
+        public static Vector3D operator -(Vector3D v) => new Vector3D(-v.X, -v.Y, -v.Z);
+    }
+
+    /// <summary>
+    /// Linear 3x3 matrix given by the images of the X, Y and Z axes (its columns).
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D x, y, z;
+
+        public Matrix3D(Vector3D xAxis, Vector3D yAxis, Vector3D zAxis)
+        {
+            x = xAxis;
+            y = yAxis;
+            z = zAxis;
+        }
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(
+            m.x.X * p.X + m.y.X * p.Y + m.z.X * p.Z,
+            m.x.Y * p.X + m.y.Y * p.Y + m.z.Y * p.Z,
+            m.x.Z * p.X + m.y.Z * p.Y + m.z.Z * p.Z);
     }
 
     /// <summary>
@@ -213,6 +260,18 @@ namespace WW.Math
             m.M14 = x;
             m.M24 = y;
             m.M34 = z;
+            return m;
+        }
+
+        /// <summary>
+        /// Rotation about the Y axis by the angle (radians).
+        /// </summary>
+        public static Matrix4D RotateY(double angle)
+        {
+            Matrix4D m = Matrix4D.Identity;
+            m.M11 = m.M33 = System.Math.Cos(angle);
+            m.M13 = System.Math.Sin(angle);
+            m.M31 = -m.M13;
             return m;
         }
     }

@@ -26,7 +26,10 @@ namespace Autodesk.Revit.DB
         EXTRUSION_END_PARAM = -1002300,
         STRUCTURAL_BEND_DIR_ANGLE = -1001556,
         FAMILY_WORK_PLANE_ROTATION = -1001376,
-        SCHEDULE_LEVEL_PARAM = -1001531
+        SCHEDULE_LEVEL_PARAM = -1001531,
+        EXTRUSION_START_PLANE,
+        EXTRUSION_END_PLANE,
+        STRUCTURAL_FRAME_ROTATION_PARAM
     }
 
     public enum UnitType
@@ -44,7 +47,8 @@ namespace Autodesk.Revit.DB
         Uninitialized = 0,
         Started = 1,
         RolledBack = 2,
-        Committed = 3
+        Committed = 3,
+        Pending = 4
     }
 
     /// <summary>Changes to a document are made inside a started transaction.</summary>

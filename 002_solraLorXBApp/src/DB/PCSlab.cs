@@ -81,38 +81,38 @@ namespace solraLor.XB.DB
         public string Name { get; set; }
 
         /// <summary>
-        /// 保护层厚度（mm）
-        /// </summary>
-        public int ProtectiveLayerThickness { get; set; }
-
-        /// <summary>
         /// 抗震等级
         /// </summary>
         public SeismicRating SeismicRating { get; set; }
 
         /// <summary>
-        /// 板的轮廓线（族坐标，英尺）
+        /// 板的轮廓线（英尺）：底面（Z为0）与顶面的边
         /// </summary>
         [JsonProperty(ItemConverterType = typeof(LineJsonConverter))]
         public List<Line> Profiles { get; set; } = new List<Line>();
 
         /// <summary>
-        /// X方向底筋左端伸出长度（mm）
+        /// 保护层厚度（mm）
+        /// </summary>
+        public int ProtectiveLayerThickness { get; set; }
+
+        /// <summary>
+        /// 左侧伸出筋长度（mm）
         /// </summary>
         public int LeftRebarExtendLength { get; set; }
 
         /// <summary>
-        /// X方向底筋右端伸出长度（mm）
+        /// 右侧伸出筋长度（mm）
         /// </summary>
         public int RightRebarExtendLength { get; set; }
 
         /// <summary>
-        /// Y方向底筋上端伸出长度（mm）
+        /// 上侧伸出筋长度（mm）
         /// </summary>
         public int TopRebarExtendLength { get; set; }
 
         /// <summary>
-        /// Y方向底筋下端伸出长度（mm）
+        /// 下侧伸出筋长度（mm）
         /// </summary>
         public int BottomRebarExtendLength { get; set; }
     }
