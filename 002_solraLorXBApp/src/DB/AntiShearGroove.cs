@@ -1,14 +1,30 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+
 namespace solraLor.XB.DB
 {
     /// <summary>
     /// 抗剪槽/防滑槽（尺寸单位mm）
     /// </summary>
-    public class AntiShearGroove
+    public class AntiShearGroove : Embedded
     {
         /// <summary>
-        /// 名称
+        /// 定位点（英尺）
         /// </summary>
-        public string Name { get; set; }
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 宿主面的法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
+
+        /// <summary>
+        /// 槽的方向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
 
         /// <summary>
         /// 外宽

@@ -1,28 +1,14 @@
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
+using solraLor.XB.App.Models;
 
 namespace solraLor.XB.DB
 {
     /// <summary>
-    /// 直钢筋
+    /// 直钢筋（长度mm，不含弯钩）
     /// </summary>
-    public class StraightRebar
+    public class StraightRebar : PCRebar
     {
-        /// <summary>
-        /// 名称
-        /// </summary>
-        public string Name { get; set; }
-
-        /// <summary>
-        /// 直径（mm）
-        /// </summary>
-        public int Diameter { get; set; }
-
-        /// <summary>
-        /// 长度（mm），不含弯钩
-        /// </summary>
-        public int Length { get; set; }
-
         /// <summary>
         /// 中点（英尺）
         /// </summary>

@@ -1,3 +1,5 @@
+using solraLor.XB.DB;
+
 namespace solraLor.XB.App.Models
 {
     /// <summary>
@@ -5,6 +7,26 @@ namespace solraLor.XB.App.Models
     /// </summary>
     public class PCRebar
     {
+        /// <summary>
+        /// 族实例的ElementId
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 长度（mm）
+        /// </summary>
+        public int Length { get; set; }
+
+        /// <summary>
+        /// 钢筋类别
+        /// </summary>
+        public RebarType RebarType { get; set; }
+
         /// <summary>
         /// 钢筋直径
         /// </summary>

@@ -3,6 +3,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using solraLor.XB.App.Models;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities.Extension;
 

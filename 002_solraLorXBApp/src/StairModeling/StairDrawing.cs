@@ -11,7 +11,6 @@ using solraLor.XB.Utilities.Filters;
 using WW.Cad.Base;
 using WW.Cad.Model.Entities;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Events;
 using Document = Autodesk.Revit.DB.Document;
 using Element = Autodesk.Revit.DB.Element;
 using Options = Autodesk.Revit.DB.Options;

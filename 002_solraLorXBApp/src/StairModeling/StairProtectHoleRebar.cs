@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;
 using WW.Cad.Model.Entities;
+using solraLor.XB.App.Models;
 using solraLor.XB.DB;
 using WW.Math;
 using WW.Cad.Model.Tables;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using WW.Cad.Model.Entities;
 using solraLor.XB.App.Drawing;
+using solraLor.XB.App.Models;
 using solraLor.XB.DB;
 using WW.Cad.Model.Tables;
 using WW.Math;

@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using solraLor.XB.App.Models;
 using solraLor.XB.DB;
 using WW.Cad.Model.Entities;
 using WW.Math;

@@ -1,24 +1,25 @@
+using Autodesk.Revit.DB;
+using Newtonsoft.Json;
+using solraLor.XB.App.Models;
+
 namespace solraLor.XB.DB.Rebar
 {
     /// <summary>
-    /// 箍筋（尺寸单位mm）
+    /// 箍筋（尺寸单位mm，长度为下料长度）
     /// </summary>
-    public class HoopRebar
+    public class HoopRebar : PCRebar
     {
         /// <summary>
-        /// 名称
+        /// 定位点（英尺）
         /// </summary>
-        public string Name { get; set; }
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Center { get; set; }
 
         /// <summary>
-        /// 直径
+        /// 箍筋所在面的法向
         /// </summary>
-        public int Diameter { get; set; }
-
-        /// <summary>
-        /// 下料长度
-        /// </summary>
-        public int Length { get; set; }
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
 
         /// <summary>
         /// 箍筋外宽

@@ -7,9 +7,7 @@ using System.Windows;
 
 using solraLor.XB.License;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.PCB.DataModels;
 using solraLor.XB.App.StairModeling;
-using solraLor.XB.App.StairModeling.View;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
 
@@ -192,7 +190,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                             Prefix = stairInfo.Prefix,
                             Name = stairInfo.StairName,
                             ConcreteGrade = ConcreteGrade.C20_MPa,//混凝土等级
-                            SeismicRating = SeismicRating.Third,//抗震等级
+                            SeismicRating = SeismicRating.SeismicGrade3,//抗震等级
                             ProtectiveLayerThickness = stairInfo.ProtectiveLayerThickness,
                             SteelBar_Num1_AT = stairInfo.SteelBar_Num1_AT,
                             SteelBar_Num2_AT = stairInfo.SteelBar_Num2_AT,
