@@ -69,6 +69,31 @@ namespace WW.Cad.Model.Entities
             internal override Vector2D MeasureDirection => (Point2D)ExtensionLine2StartPoint - (Point2D)ExtensionLine1StartPoint;
         }
 
+        /// <summary>
+        /// A radius: the dimension line runs from the centre to the point on the arc.
+        /// </summary>
+        public class Radial : DxfDimension
+        {
+            public Radial(DxfDimensionStyle dimensionStyle) : base(dimensionStyle)
+            {
+                Text = "R<>";
+            }
+
+            public Point3D Center
+            {
+                get => ExtensionLine1StartPoint;
+                set => ExtensionLine1StartPoint = DimensionLineLocation = value;
+            }
+
+            public Point3D ArcLineIntersectionPoint
+            {
+                get => ExtensionLine2StartPoint;
+                set => ExtensionLine2StartPoint = value;
+            }
+
+            internal override Vector2D MeasureDirection => (Point2D)ExtensionLine2StartPoint - (Point2D)ExtensionLine1StartPoint;
+        }
+
         public class Linear : DxfDimension
         {
             public Linear(DxfDimensionStyle dimensionStyle) : base(dimensionStyle)

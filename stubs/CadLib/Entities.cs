@@ -28,6 +28,15 @@ namespace WW.Cad.Model.Entities
         }
     }
 
+    /// <summary>
+    /// The colours the code names.
+    /// </summary>
+    public static class EntityColors
+    {
+        public static readonly EntityColor ByLayer = default(EntityColor);
+        public static readonly EntityColor Red = EntityColor.CreateFromColorIndex(1);
+    }
+
     public abstract class DxfEntity
     {
         public DxfLayer Layer { get; set; }
@@ -308,8 +317,8 @@ namespace WW.Cad.Model.Entities
             DimensionStyle = dimensionStyle;
         }
 
-        public Point2D Origin { get; set; }
-        public List<Point2D> Vertices { get; } = new List<Point2D>();
+        public Point3D Origin { get; set; }
+        public List<Point3D> Vertices { get; } = new List<Point3D>();
         public DxfDimensionStyleOverrides DimensionStyleOverrides { get; } = new DxfDimensionStyleOverrides();
 
         internal override void Transform(Matrix4D m)
@@ -318,6 +327,25 @@ namespace WW.Cad.Model.Entities
             for (int i = 0; i < Vertices.Count; i++)
             {
                 Vertices[i] = m.Transform(Vertices[i]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// A B-spline by its degree, control points and knots.
+    /// </summary>
+    public class DxfSpline : DxfEntity
+    {
+        public int Degree { get; set; } = 3;
+        public bool Closed { get; set; }
+        public List<Point3D> ControlPoints { get; } = new List<Point3D>();
+        public List<double> Knots { get; } = new List<double>();
+
+        internal override void Transform(Matrix4D m)
+        {
+            for (int i = 0; i < ControlPoints.Count; i++)
+            {
+                ControlPoints[i] = m.Transform(ControlPoints[i]);
             }
         }
     }

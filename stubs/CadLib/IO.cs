@@ -420,7 +420,7 @@ namespace WW.Cad.IO
                     return ReadDimension(record);
                 case "LEADER":
                     var leader = new DxfLeader(FindDimensionStyle(record.S(3)));
-                    leader.Vertices.AddRange(Points(record, 10, 20));
+                    leader.Vertices.AddRange(Points(record, 10, 20).Select(x => (Point3D)x));
                     if (leader.Vertices.Count > 0)
                     {
                         leader.Origin = leader.Vertices[0];
@@ -470,6 +470,9 @@ namespace WW.Cad.IO
                     break;
                 case 1:
                     dimension = new DxfDimension.Aligned(style);
+                    break;
+                case 4:
+                    dimension = new DxfDimension.Radial(style);
                     break;
                 default:
                     return null;

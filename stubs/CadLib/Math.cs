@@ -55,6 +55,7 @@ namespace WW.Math
         public double X;
         public double Y;
 
+        public static readonly Vector2D Zero = new Vector2D(0, 0);
         public static readonly Vector2D XAxis = new Vector2D(1, 0);
         public static readonly Vector2D YAxis = new Vector2D(0, 1);
 
@@ -96,6 +97,14 @@ namespace WW.Math
             return System.Math.Atan2(Y, X);
         }
 
+        /// <summary>
+        /// Unsigned angle between two vectors in radians, 0 to π.
+        /// </summary>
+        public static double GetAngle(Vector2D a, Vector2D b)
+        {
+            return System.Math.Atan2(System.Math.Abs(a.X * b.Y - a.Y * b.X), a.X * b.X + a.Y * b.Y);
+        }
+
         public static Vector2D FromAngle(double angle)
         {
             return new Vector2D(System.Math.Cos(angle), System.Math.Sin(angle));
@@ -121,6 +130,7 @@ namespace WW.Math
         public double Z;
 
         public static readonly Vector3D XAxis = new Vector3D(1, 0, 0);
+        public static readonly Vector3D YAxis = new Vector3D(0, 1, 0);
         public static readonly Vector3D ZAxis = new Vector3D(0, 0, 1);
 
         public Vector3D(double x, double y, double z)
@@ -153,6 +163,46 @@ namespace WW.Math
 
         public static Vector3D operator *(Vector3D v, double s) => new Vector3D(v.X * s, v.Y * s, v.Z * s);
         public static Vector3D operator /(Vector3D v, double s) => new Vector3D(v.X / s, v.Y / s, v.Z / s);
+    }
+
+    /// <summary>
+    /// 3x3 matrix given by its rows, acting on column vectors: p' = M·p.
+    /// </summary>
+    public struct Matrix3D
+    {
+        private readonly Vector3D row1, row2, row3;
+
+        public Matrix3D(Vector3D row1, Vector3D row2, Vector3D row3)
+        {
+            this.row1 = row1;
+            this.row2 = row2;
+            this.row3 = row3;
+        }
+
+        private static double Dot(Vector3D r, Point3D p) => r.X * p.X + r.Y * p.Y + r.Z * p.Z;
+
+        public static Point3D operator *(Matrix3D m, Point3D p) => new Point3D(Dot(m.row1, p), Dot(m.row2, p), Dot(m.row3, p));
+    }
+
+    /// <summary>
+    /// B-spline helpers.
+    /// </summary>
+    public static class BSplineD
+    {
+        /// <summary>
+        /// Knots for a spline of the degree through the control points: clamped (the ends repeated
+        /// degree + 1 times) and uniform between for an open spline, uniform for a closed one.
+        /// </summary>
+        public static double[] CreateDefaultKnotValues(int degree, int controlPointCount, bool closed)
+        {
+            int count = controlPointCount + degree + 1;
+            var knots = new double[count];
+            for (int i = 0; i < count; i++)
+            {
+                knots[i] = closed ? i : System.Math.Min(System.Math.Max(i - degree, 0), controlPointCount - degree);
+            }
+            return knots;
+        }
     }
 
     /// <summary>

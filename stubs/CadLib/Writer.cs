@@ -602,13 +602,23 @@ namespace WW.Cad.Drawing.Exporting
                     Pair(75, 0);
                     Pair(40, 0.0);
                     Pair(41, 0.0);
-                    var points = leader.Vertices.Count > 0 ? leader.Vertices : new List<Point2D> { leader.Origin };
+                    var points = leader.Vertices.Count > 0 ? leader.Vertices : new List<Point3D> { leader.Origin };
                     Pair(76, points.Count);
-                    points.ForEach(x => Point(10, (Point3D)x));
+                    points.ForEach(x => Point(10, x));
                     WriteOverrides(leader.DimensionStyleOverrides);
                     break;
                 case DxfHatch hatch:
                     WriteHatch(hatch, owner);
+                    break;
+                case DxfSpline spline:
+                    Common("SPLINE", spline, owner);
+                    Pair(100, "AcDbSpline");
+                    Pair(70, spline.Closed ? 9 : 8);
+                    Pair(71, spline.Degree);
+                    Pair(72, spline.Knots.Count);
+                    Pair(73, spline.ControlPoints.Count);
+                    spline.Knots.ForEach(x => Pair(40, x));
+                    spline.ControlPoints.ForEach(x => Point(10, x));
                     break;
                 case DxfWipeout wipeout:
                     WriteWipeout(wipeout, owner);
@@ -644,7 +654,7 @@ namespace WW.Cad.Drawing.Exporting
             Pair(2, blockNames[dimension.Block]);
             Point(10, dimension.DimensionLineLocation);
             Point(11, dimension.UseTextMiddlePoint ? dimension.TextMiddlePoint : dimension.TextPosition);
-            int type = dimension is DxfDimension.Aligned ? 1 : 0;
+            int type = dimension is DxfDimension.Aligned ? 1 : dimension is DxfDimension.Radial ? 4 : 0;
             Pair(70, type | 32 | (dimension.UseTextMiddlePoint ? 128 : 0));
             if (dimension.Text != null)
             {

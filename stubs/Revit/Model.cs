@@ -16,6 +16,8 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameter
     {
         WALL_ATTR_WIDTH_PARAM = -1001000,
+        EXTRUSION_START_PARAM = -1003001,
+        EXTRUSION_END_PARAM = -1003002,
         STRUCTURAL_SECTION_SHAPE = -1154614
     }
 

@@ -44,7 +44,8 @@ namespace Autodesk.Revit.UI
     public enum Result
     {
         Failed = -1,
-        Succeeded = 0
+        Succeeded = 0,
+        Cancelled = 1
     }
 
     public interface IExternalApplication

@@ -69,6 +69,22 @@ namespace solraLor.XB.Utilities.Extension
         }
 
         /// <summary>
+        /// 存储项目数据扩展（存于项目信息）
+        /// </summary>
+        public static bool SetData<T>(this Autodesk.Revit.DB.Document document, string guid, string name, T data)
+        {
+            return document.ProjectInformation.SetData(guid, name, data);
+        }
+
+        /// <summary>
+        /// 读取项目数据扩展（存于项目信息）
+        /// </summary>
+        public static T GetData<T>(this Autodesk.Revit.DB.Document document, string guid, string name) where T : class
+        {
+            return document.ProjectInformation.GetData<T>(guid, name);
+        }
+
+        /// <summary>
         /// 删除节点数据扩展
         /// </summary>
         public static bool DeleteData(this Autodesk.Revit.DB.Element element, string guid)

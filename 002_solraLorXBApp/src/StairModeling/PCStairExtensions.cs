@@ -1371,7 +1371,7 @@ namespace solraLor.XB.App.StairModeling
             // millimetres and small floating noise from the feet value is dropped.
             return new Point3D(xyz.X.FeetToMmFloat(), xyz.Y.FeetToMmFloat(), xyz.Z.FeetToMmFloat());
         }
-        public static DxfText Addtext(string txt, Point2D point, double height, DxfLayer layer, DxfTextStyle txtStyle)
+        public static DxfText Addtext(this string txt, Point2D point, double height, DxfLayer layer, DxfTextStyle txtStyle)
         {
             // With Center/Middle alignment the text is placed at AlignmentPoint2, so that point
             // must match the insertion point or the label moves.
@@ -1387,27 +1387,27 @@ namespace solraLor.XB.App.StairModeling
             };
             return dxfText3;
         }
-        public static DxfText Addtext(string txt, Point2D point, double height, DxfLayer layer, DxfTextStyle txtStyle, EntityColor color)
+        public static DxfText Addtext(this string txt, Point2D point, double height, DxfLayer layer, DxfTextStyle txtStyle, EntityColor color)
         {
             var tmpText = Addtext(txt, point, height, layer, txtStyle);
             tmpText.Color = color;
             return tmpText;
         }
-        public static Point3D TransformToFront(Point3D point)
+        public static Point3D TransformToFront(this Point3D point)
         {
             // The rows map (x, y, z) to (x, z, y), so model height becomes drawing Y and model
             // depth is kept in Z. Example: (100, 50, 300) becomes (100, 300, 50).
             var matrix = new Matrix3D(new Vector3D(1, 0, 0), new Vector3D(0, 0, 1), new Vector3D(0, 1, 0));
             return matrix * point;
         }
-        public static Point3D TransformToBottom(Point3D point)
+        public static Point3D TransformToBottom(this Point3D point)
         {
             // Only Y is negated, mirroring the plan so the underside reads as seen from below.
             // Example: (100, 50, 300) becomes (100, -50, 300).
             var matrix = new Matrix3D(new Vector3D(1, 0, 0), new Vector3D(0, -1, 0), new Vector3D(0, 0, 1));
             return matrix * point;
         }
-        public static Point3D TransformToBack(Point3D point)
+        public static Point3D TransformToBack(this Point3D point)
         {
             // Like the front mapping, but model Y is negated in the third slot, so depth is
             // flipped for the view from the opposite side. Example: (100, 50, 300) becomes (100,
@@ -1415,7 +1415,7 @@ namespace solraLor.XB.App.StairModeling
             var matrix = new Matrix3D(new Vector3D(1, 0, 0), new Vector3D(0, 0, 1), new Vector3D(0, -1, 0));
             return matrix * point;
         }
-        public static Point3D TransformToLeft(Point3D point)
+        public static Point3D TransformToLeft(this Point3D point)
         {
             // Model Z goes to drawing X with its sign flipped, and model X moves to the third
             // slot, turning the side profile into the drawing plane. Example: (100, 50, 300)

@@ -470,7 +470,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                 // The arc is centred cutSlope below the chamfer start with radius cutSlope. Angle
                 // 0 is the lower chamfer point and π/2 the upper, so it is reversed to keep the
                 // loop direction.
-                Arc arc = Arc.Create(solraLor.XB.Utilities.ApiChange.Application.NewPlane(XYZ.BasisZ, (zeroPLaStairStepFloorThickness + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
+                Arc arc = Arc.Create(solraLor.XB.App.ApiChange.MultiVersionApi.NewPlane(XYZ.BasisZ, (zeroPLaStairStepFloorThickness + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
                 curveArray.Append(arc.CreateReversed());
                 curveArray.Append(Line.CreateBound(zeroPlaStair, zeroPlaStairStepFloorHigh));
             }
@@ -505,7 +505,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                 else if (pcStair.StepChamfer == StepChamferOptions.Arc)
                 {
                     curveArray.Append(Line.CreateBound(p1, p2));
-                    Arc arc = Arc.Create(solraLor.XB.Utilities.ApiChange.Application.NewPlane(XYZ.BasisZ, (p2 + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
+                    Arc arc = Arc.Create(solraLor.XB.App.ApiChange.MultiVersionApi.NewPlane(XYZ.BasisZ, (p2 + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
                     curveArray.Append(arc.CreateReversed());
                     curveArray.Append(Line.CreateBound(p3, p4));
                 }
