@@ -1,10 +1,8 @@
-// Stand-in for the Revit host (not Revit): what the stair commands call. A sweep along one straight
-// horizontal line is the prism of its profile and keeps those faces; a ray finds the nearest of an
-// element's planar faces; transaction groups keep their status; a family template names the levels,
-// views and materials a new family document starts with.
+// Stand-in for the Revit host (not Revit): what the stair commands call beyond the rest. A sweep
+// along one straight horizontal line is the prism of its profile and keeps those faces; a ray finds
+// the nearest of an element's planar faces.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace Autodesk.Revit.DB
@@ -161,149 +159,8 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    /// <summary>Forms joined into one: the elements it was made of.</summary>
-    public partial class GeomCombination : Element
-    {
-        internal GeomCombination(Document document, IEnumerable<GenericForm> members) : base(document)
-        {
-            Members = members.ToList();
-        }
-
-        public IList<GenericForm> Members { get; }
-    }
-
-    public partial class CombinableElementArray : ElementArray<GenericForm> { }
-
-    public partial class Document
-    {
-        public GeomCombination CombineElements(CombinableElementArray members) => new GeomCombination(this, members);
-
-        private ProjectInfo _projectInfo;
-
-        /// <summary>The project's information element, made with the first call.</summary>
-        public ProjectInfo ProjectInformation => _projectInfo ?? (_projectInfo = new ProjectInfo(this));
-
-        /// <summary>
-        /// Makes what a family template names, one "Level|View3D|Material name" a line ('#' starts a
-        /// comment).
-        /// </summary>
-        internal void AddTemplateElements(string templateFileName)
-        {
-            foreach (string line in File.ReadAllLines(templateFileName).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
-            {
-                string[] parts = line.Split(new[] { ' ' }, 2);
-                string name = parts.Length > 1 ? parts[1] : string.Empty;
-                switch (parts[0])
-                {
-                    case "Level":
-                        new Level(this) { Name = name };
-                        break;
-                    case "View3D":
-                        new View3D(this) { Name = name };
-                        break;
-                    case "Material":
-                        new Material(this) { Name = name };
-                        break;
-                }
-            }
-        }
-    }
-
-    public partial class ProjectInfo : Element
-    {
-        internal ProjectInfo(Document document) : base(document) { }
-    }
-
     public partial class View3D
     {
         public bool IsTemplate { get; set; }
-    }
-
-    public partial class Extrusion
-    {
-        /// <summary>The extrusion's start and end offsets as parameters.</summary>
-        public Parameter get_Parameter(BuiltInParameter parameterId)
-        {
-            if (parameterId != BuiltInParameter.EXTRUSION_START_PARAM && parameterId != BuiltInParameter.EXTRUSION_END_PARAM)
-                return null;
-            Parameter parameter = LookupParameter(parameterId.ToString());
-            if (parameter == null)
-            {
-                parameter = AddParameter(parameterId.ToString());
-                parameter.Set(parameterId == BuiltInParameter.EXTRUSION_START_PARAM ? StartOffset : EndOffset);
-            }
-            return parameter;
-        }
-    }
-
-    public partial class FamilySymbol
-    {
-        /// <summary>A new type of the same family under the name.</summary>
-        public ElementType Duplicate(string name) => new FamilySymbol(Family) { Name = name };
-    }
-
-    public partial class Parameter
-    {
-        private ElementId _elementId;
-
-        public bool Set(ElementId value)
-        {
-            _elementId = value;
-            return true;
-        }
-
-        public ElementId AsElementId() => _elementId;
-    }
-
-    public partial class Transaction
-    {
-        public bool HasStarted() => _status == TransactionStatus.Started;
-    }
-
-    /// <summary>Groups transactions into one undo step; this stand-in keeps its status only.</summary>
-    public partial class TransactionGroup : IDisposable
-    {
-        private TransactionStatus _status;
-
-        public TransactionGroup(Document document, string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; }
-
-        public TransactionStatus Start()
-        {
-            if (_status == TransactionStatus.Started)
-                throw new Exceptions.InvalidOperationException("The transaction group has already been started.");
-            return _status = TransactionStatus.Started;
-        }
-
-        public TransactionStatus Assimilate() => _status = TransactionStatus.Committed;
-
-        public TransactionStatus RollBack() => _status = TransactionStatus.RolledBack;
-
-        public TransactionStatus GetStatus() => _status;
-
-        public void Dispose()
-        {
-            if (_status == TransactionStatus.Started)
-                RollBack();
-        }
-    }
-}
-
-namespace Autodesk.Revit.UI
-{
-    using Autodesk.Revit.DB;
-
-    public partial class UIDocument
-    {
-        /// <summary>
-        /// The user places instances of the type until Esc; there is no user here, so the prompt ends
-        /// at once as Revit ends it on Esc, having placed none.
-        /// </summary>
-        public void PromptForFamilyInstancePlacement(FamilySymbol familySymbol) =>
-            throw new Exceptions.OperationCanceledException("The user aborted the placement.");
     }
 }

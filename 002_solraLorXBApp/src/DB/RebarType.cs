@@ -21,5 +21,11 @@ namespace solraLor.XB.DB
         New,
         /// <summary>其他</summary>
         Other,
+        /// <summary>HPB300钢筋</summary>
+        HPB300,
+        /// <summary>HRB400钢筋</summary>
+        HRB400,
+        /// <summary>HRB500钢筋</summary>
+        HRB500,
     }
 }
