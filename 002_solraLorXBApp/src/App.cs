@@ -13,6 +13,8 @@ using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
+using solraLor.XB.App.PCB.StairModeling;
+using solraLor.XB.App.StairModeling;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -28,6 +30,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var stairUpdater = new PCStairUpdater(application.ActiveAddInId);
+            stairUpdater.RegisterUpdater();
+            stairUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }
@@ -42,6 +47,9 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("楼梯", "楼梯建模", (ICommand)new StairModelingCommand()),
+                Tuple.Create("楼梯", "楼梯出图", (ICommand)new StairDrawing()),
+                Tuple.Create("楼梯", "计算书", (ICommand)new jisuanshuDrawing()),
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),

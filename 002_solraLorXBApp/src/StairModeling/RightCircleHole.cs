@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Newtonsoft.Json;
 using System.Xml.Serialization;
 using solraLor.XB.DB;
 
@@ -12,10 +13,12 @@ namespace solraLor.XB.App.StairModeling
         /// <summary>
         /// 楼梯实例外圆中心线点
         /// </summary>        
+        [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Location { get; set; }
         /// <summary>
         /// 单个实例的宿主构件表面的法向量
         /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ HostfaceNormal { get; set; }
         /// <summary>
         /// 筒孔底部半径

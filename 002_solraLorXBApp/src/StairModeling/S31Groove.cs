@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Newtonsoft.Json;
 
 using solraLor.XB.DB;
 
@@ -12,7 +13,9 @@ namespace solraLor.XB.App.StairModeling
         /// <summary>
         /// This is where the channel is placed and the normal of its host face.
         /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Location { get; set; }
+        [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ HostfaceNormal { get; set; }
     }
 }

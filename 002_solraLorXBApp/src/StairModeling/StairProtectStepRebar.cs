@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using WW.Cad.Model.Entities;
@@ -15,10 +16,12 @@ namespace solraLor.XB.App.StairModeling
         /// <summary>
         /// 钢筋面的法向量
         /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Normal;
         /// <summary>
         /// 圆心
         /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
         public XYZ Center;
         /// <summary>
         /// 上平段长度
