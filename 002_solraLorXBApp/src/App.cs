@@ -9,7 +9,14 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCB.FloorAddedRebar;
+using solraLor.XB.App.PCB.FloorCutChip;
+using solraLor.XB.App.PCB.FloorOpening;
+using solraLor.XB.App.PCB.FloorPutBox;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
+using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
+using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
+using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
@@ -33,6 +40,9 @@ namespace solraLor.XB.App
             var stairUpdater = new PCStairUpdater(application.ActiveAddInId);
             stairUpdater.RegisterUpdater();
             stairUpdater.AddTriggerForUpdater();
+            var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
+            syveniaUpdater.RegisterUpdater();
+            syveniaUpdater.AddTriggerForUpdater();
             RegisterRibbon();
             return Result.Succeeded;
         }
@@ -47,9 +57,16 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("叠合板", "楼板开洞", (ICommand)new FloorOpeningCommand()),
+                Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
+                Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
+                Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
                 Tuple.Create("楼梯", "楼梯建模", (ICommand)new StairModelingCommand()),
                 Tuple.Create("楼梯", "楼梯出图", (ICommand)new StairDrawing()),
                 Tuple.Create("楼梯", "计算书", (ICommand)new jisuanshuDrawing()),
+                Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
+                Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
+                Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),

@@ -9,24 +9,6 @@ namespace solraLor.XB.DB
     public class AntiShearGroove : Embedded
     {
         /// <summary>
-        /// 定位点（英尺）
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ Location { get; set; }
-
-        /// <summary>
-        /// 宿主面的法向
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ HostfaceNormal { get; set; }
-
-        /// <summary>
-        /// 槽的方向
-        /// </summary>
-        [JsonConverter(typeof(XyzJsonConverter))]
-        public XYZ Normal { get; set; }
-
-        /// <summary>
         /// 外宽
         /// </summary>
         public int ExternalWidth { get; set; }
@@ -45,5 +27,23 @@ namespace solraLor.XB.DB
         /// 斜宽
         /// </summary>
         public int SlopeWidth { get; set; }
+
+        /// <summary>
+        /// 定位点（英尺）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Location { get; set; }
+
+        /// <summary>
+        /// 主体面法向
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ HostfaceNormal { get; set; }
+
+        /// <summary>
+        /// 朝向（单位向量）
+        /// </summary>
+        [JsonConverter(typeof(XyzJsonConverter))]
+        public XYZ Normal { get; set; }
     }
 }

@@ -1,11 +1,10 @@
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
-using solraLor.XB.App.Models;
 
 namespace solraLor.XB.DB
 {
     /// <summary>
-    /// 直钢筋（长度mm，不含弯钩）
+    /// 直钢筋
     /// </summary>
     public class StraightRebar : PCRebar
     {
@@ -30,5 +29,10 @@ namespace solraLor.XB.DB
         /// 终点弯钩
         /// </summary>
         public Hook EndHook { get; set; }
+
+        /// <summary>
+        /// 绕钢筋方向的倾角（弧度）
+        /// </summary>
+        public double Rotation { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using WW.Cad.Model.Entities;
-using solraLor.XB.App.Models;
 using solraLor.XB.DB;
 using WW.Math;
 using WW.Cad.Model.Tables;

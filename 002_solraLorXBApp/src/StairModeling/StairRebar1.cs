@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
-using solraLor.XB.App.Models;
 using solraLor.XB.DB;
 using WW.Cad.Model.Entities;
 using WW.Math;
