@@ -26,9 +26,8 @@ namespace XB.Tests.Stairs
             Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { instance.Id });
         }
 
-        private static DxfModel DrawAndRead(ICommand command, string title)
+        private static DxfModel DrawAndRead(ICommand command, string title, string path)
         {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
             using (SaveDialog.AnswerWith(title, path))
                 command.Execute(null);
             Assert.True(File.Exists(path), "no drawing was written");
@@ -36,17 +35,38 @@ namespace XB.Tests.Stairs
                 return new DwgReader(file).Read();
         }
 
-        private static string[] Texts(DxfModel model) => model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).Select(t => t.Text).ToArray();
+        private static string NewPath(string extension) => Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + extension);
 
         [Fact]
         public void DrawsThePickedStairsShopDrawingToAFile()
         {
             PlaceAndPick(new StairModelingModel(), "LT-D1");
 
-            DxfModel model = DrawAndRead(new StairDrawing(), "出图");
+            DxfModel model = DrawAndRead(new StairDrawing(), "出图", NewPath(".dwg"));
 
-            System.Console.WriteLine(string.Join(" | ", Texts(model)));
-            System.Console.WriteLine(string.Join(" | ", model.Entities.Select(e => e.GetType().Name + ":" + e.Layer?.Name).Distinct()));
+            Assert.Contains(model.Entities.OfType<DxfLwPolyline>(), p => p.Layer.Name == XBConfig.PCBoundarySection && p.Closed);
+            Assert.Contains(model.Entities.OfType<DxfInsert>(), i => i.Layer.Name == XBConfig.PCRebarX && i.Block.Name.StartsWith("楼梯1#钢筋"));
+            Assert.Contains(model.Entities.OfType<DxfInsert>(), i => i.Layer.Name == "PC 纵向筋" && i.Block.Name.StartsWith("楼梯3#钢筋"));
+            Assert.Contains(model.Entities.OfType<DxfDimension>(), d => d.Layer.Name == XBConfig.PCDim);
+            var texts = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).Select(t => t.Text).ToList();
+            Assert.Contains("配筋图", texts);
+            Assert.Contains("贯通孔1 详细图", texts);
+            // every layer it names is the template's
+            Assert.DoesNotContain(model.Entities, e => e.Layer.Name == "0");
+        }
+
+        [Fact]
+        public void NothingIsDrawnWhenThePickIsNoStair()
+        {
+            Host.Start();
+            var other = new FamilyInstance(new FamilySymbol(new Family(Host.Document) { Name = "其他" }));
+            Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { other.Id });
+            string path = NewPath(".dwg");
+
+            using (SaveDialog.AnswerWith("出图", path))
+                ((ICommand)new StairDrawing()).Execute(null);
+
+            Assert.False(File.Exists(path));
         }
 
         [Fact]
@@ -54,9 +74,16 @@ namespace XB.Tests.Stairs
         {
             PlaceAndPick(new StairModelingModel(), "LT-J1");
 
-            DxfModel model = DrawAndRead(new jisuanshuDrawing(), "计算书");
+            DxfModel model = DrawAndRead(new jisuanshuDrawing(), "计算书", NewPath(".pdf"));
 
-            System.Console.WriteLine(string.Join(" | ", model.Entities.OfType<DxfText>().Select(t => t.Text + "@" + t.Position.X + "," + t.Position.Y)));
+            var texts = model.Entities.OfType<DxfText>().ToList();
+            Assert.Subset(texts.Select(t => t.Text).ToHashSet(), new[] { "配筋图", "后视图", "右视图", "俯视图", "左视图", "前视图", "仰视图" }.ToHashSet());
+            // the schedule's count column, top down: 1# (9), 2# (7), 3# by length (6 of 1240 on the
+            // right platform and its plate, 34 of 1160), 4# (7), ties (15), hoops right (9 + the
+            // plate's) and left (9), corner bars (8), and the total
+            double column = texts.Single(t => t.Text == "合计").Position.X + 2300;
+            var counts = texts.Where(t => System.Math.Abs(t.Position.X - column) < 1).OrderByDescending(t => t.Position.Y).Select(t => t.Text);
+            Assert.Equal(new[] { "9", "7", "6", "34", "7", "15", "10", "9", "8", "105" }, counts);
         }
     }
 }

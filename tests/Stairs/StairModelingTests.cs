@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
+using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.StairModeling;
 using solraLor.XB.App.Properties;
 using solraLor.XB.App.StairModeling;
@@ -20,6 +21,9 @@ namespace XB.Tests.Stairs
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
+        private static object Call(StairModelingCommand command, string method, params object[] args) =>
+            typeof(StairModelingCommand).GetMethod(method, Private).Invoke(command, args);
+
         /// <summary>
         /// Runs the command as the ribbon does (under Mono it stops at its window), then the work
         /// Invoke does after the window with the settings the window hands back: the command's own
@@ -31,8 +35,7 @@ namespace XB.Tests.Stairs
             Host.Start();
             var command = new StairModelingCommand();
             ((ICommand)command).Execute(null);
-            object Call(string method, params object[] args) => typeof(StairModelingCommand).GetMethod(method, Private).Invoke(command, args);
-            // the settings' names are the stair's
+            // the settings' names are the stair's (Invoke copies them one by one)
             var stair = JsonConvert.DeserializeObject<PCStair>(JsonConvert.SerializeObject(settings));
             string path = command.FamilyPath + command.RevitVersion;
             Document familyDoc = Host.Application.Application.NewFamilyDocument(Path.Combine(path, "公制常规模型.rft"));
@@ -42,42 +45,115 @@ namespace XB.Tests.Stairs
                 t.Start();
                 Family bar = familyDoc.GetFamily("PC筋族", path), slope = familyDoc.GetFamily("stairS1", path);
                 Family hoop = familyDoc.GetFamily("楼梯箍筋", path), groove = familyDoc.GetFamily("剪力墙侧边凹槽", path);
-                var sweep = (Sweep)Call("CreateStairSweep", familyDoc, settings, stair);
-                Call("CreateJoinPlatExtrusion", familyDoc, settings);
-                List<PlanarFace> faces = solraLor.XB.App.PCB.PcbFloorUitils.GetFaces(sweep).ToList();
+                var sweep = (Sweep)Call(command, "CreateStairSweep", familyDoc, settings, stair);
+                Call(command, "CreateJoinPlatExtrusion", familyDoc, settings);
+                List<PlanarFace> faces = PcbFloorUitils.GetFaces(sweep).ToList();
                 PlanarFace front = faces.GetFace(-XYZ.BasisY), side = faces.GetFace(XYZ.BasisX);
-                var rebar1 = (List<double>)Call("CreateBottomRebar1", familyDoc, front, slope, settings, stair);
-                var rebar2 = (List<double>)Call("CreateTopRebar2", familyDoc, front, slope, settings, stair);
-                var pull = (List<XYZ>)Call("CreateRebar3", familyDoc, side, bar, settings, stair);
-                Call("CreatePlatHoopRebar", familyDoc, front, hoop, settings, rebar1, stair);
-                Call("CreateRebar4", familyDoc, front, slope, settings, rebar2, stair);
-                Call("CreatePullRebar6", familyDoc, front, bar, settings, pull, rebar1, stair);
+                var rebar1 = Call(command, "CreateBottomRebar1", familyDoc, front, slope, settings, stair);
+                var rebar2 = Call(command, "CreateTopRebar2", familyDoc, front, slope, settings, stair);
+                var pull = Call(command, "CreateRebar3", familyDoc, side, bar, settings, stair);
+                Call(command, "CreatePlatHoopRebar", familyDoc, front, hoop, settings, rebar1, stair);
+                Call(command, "CreateRebar4", familyDoc, front, slope, settings, rebar2, stair);
+                Call(command, "CreatePullRebar6", familyDoc, front, bar, settings, pull, rebar1, stair);
                 View3D view = new FilteredElementCollector(familyDoc).OfClass(typeof(View3D)).Cast<View3D>().First(v => !v.IsTemplate);
-                Call("CreateAntiSlideGroove", familyDoc, groove, settings, sweep, view, stair);
-                Call("CreatePlatCrossHole", familyDoc, settings, sweep, view, stair);
-                Call("CreateFlowGroove", familyDoc, groove, settings, sweep, view, stair);
-                Call("CreateEmbeddedParts", familyDoc, settings, sweep, front, side, bar, view, stair);
+                Call(command, "CreateAntiSlideGroove", familyDoc, groove, settings, sweep, view, stair);
+                Call(command, "CreatePlatCrossHole", familyDoc, settings, sweep, view, stair);
+                Call(command, "CreateFlowGroove", familyDoc, groove, settings, sweep, view, stair);
+                Call(command, "CreateEmbeddedParts", familyDoc, settings, sweep, front, side, bar, view, stair);
                 t.Commit();
             }
             Family family = familyDoc.LoadFamily(Host.Document, new FamilyLoadOptions());
+            familyDoc.Close(false);
             family.SetData(Resources.PcStairGuid, "pcStairData", stair);
             return (family, stair, familyDoc);
         }
 
-        private static IEnumerable<FamilyInstance> Placed(Document familyDoc, string familyName) =>
-            new FilteredElementCollector(familyDoc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(i => i.Symbol.Family.Name == familyName);
+        private static int Placed(Document familyDoc, string familyName) =>
+            new FilteredElementCollector(familyDoc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Count(i => i.Symbol.Family.Name == familyName);
 
         [Fact]
         public void ModelsTheStairsFamilyWithItsRebarHolesAndGroovesAndStoresIt()
         {
-            var (family, stair, familyDoc) = Model(new StairModelingModel(), "LT-1");
+            var (family, _, familyDoc) = Model(new StairModelingModel(), "LT-1");
 
-            var placed = new FilteredElementCollector(familyDoc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
-                .GroupBy(i => i.Symbol.Family.Name).ToDictionary(g => g.Key, g => g.Count());
-            System.Console.WriteLine(string.Join(", ", placed.Select(p => p.Key + "=" + p.Value)));
+            Assert.Single(new FilteredElementCollector(familyDoc).OfClass(typeof(Sweep)));
+            Assert.Single(new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)));
+            // 1200 wide: the 1# bars @150 from 25 to 1075 and one at 1175 (9), the 2# and 4# @200 (7 each)
+            Assert.Equal(9 + 7 + 7, Placed(familyDoc, "stairS1"));
+            // a hoop in each platform beside each 1# bar, one more in the 80 joining plate
+            Assert.Equal(2 * 9 + 1, Placed(familyDoc, "楼梯箍筋"));
+            // two trapezoid grooves on each of the 8 treads and the upper platform, and the drip groove
+            Assert.Equal(2 * 9 + 1, Placed(familyDoc, "剪力墙侧边凹槽"));
+            Assert.Equal(new[] { 2, 2, 8 }, new[] { "左圆形贯通孔", "右圆形贯通孔", "楼梯贯通孔辅强筋" }.Select(n => Placed(familyDoc, n)));
+
             PCStair stored = family.GetData<PCStair>(Resources.PcStairGuid, "pcStairData");
-            System.Console.WriteLine(JsonConvert.SerializeObject(stored).Length);
-            System.Console.WriteLine(string.Join(", ", new[] { stored.Rebar1s.Count, stored.Rebar2s.Count, stored.Rebar3s.Count, stored.Rebar4s.Count, stored.Rebar6s.Count, stored.HoopRebars.Count, stored.ProtectStepRebars.Count, stored.ProtectHoleRebars.Count, stored.TrapezoidAntiSlides.Count, stored.FlowGrooves.Count, stored.LeftCircleHoles.Count, stored.RightCircleHoles.Count, stored.S31s.Count }));
+            Assert.Equal(new[] { 9, 7, 7, 19 }, new[] { stored.Rebar1s.Count, stored.Rebar2s.Count, stored.Rebar4s.Count, stored.HoopRebars.Count });
+            // (2910 - 8 × 260) / 2 and (1700 - 220) / 9
+            Assert.Equal(415, stored.PlatformFloorLength);
+            Assert.Equal(1480 / 9.0, stored.StepFloorHeigh, 6);
+            Assert.Equal(1175, stored.Rebar1s.Max(r => r.Center.Y).FeetToMm(2));
+            Assert.All(stored.LeftCircleHoles, h => Assert.Equal(1.0, h.HostfaceNormal.Z));
+        }
+
+        [Fact]
+        public void APlatformUnder100MakesNoStairBody()
+        {
+            Host.Start();
+            var command = new StairModelingCommand();
+            Document familyDoc = Host.Application.Application.NewFamilyDocument(Path.Combine(command.FamilyPath + "2020", "公制常规模型.rft"));
+            var stair = new PCStair();
+
+            // (2160 - 8 × 260) / 2 = 40
+            object sweep = Call(command, "CreateStairSweep", familyDoc, new StairModelingModel { StairLength = 2160 }, stair);
+
+            Assert.Null(sweep);
+            Assert.Equal(40, stair.PlatformFloorLength);
+            Assert.Empty(new FilteredElementCollector(familyDoc).OfClass(typeof(Sweep)));
+        }
+
+        [Fact]
+        public void SemicircleGroovesAndSquareHolesTakeTheirOwnFamilies()
+        {
+            var (_, stair, familyDoc) = Model(new StairModelingModel { AntislipGroove = AntislipGrooveOptions.Semicircle, GrooveStyle = GrooveStyleOptions.Rectangle }, "LT-2");
+
+            Assert.Equal(2 * 9, Placed(familyDoc, "CircleAntiSlide"));
+            Assert.Equal(2 * 9, stair.ArcAntiSlides.Count);
+            Assert.Empty(stair.TrapezoidAntiSlides);
+            // square holes are placed but kept as no circle holes
+            Assert.Equal(4, Placed(familyDoc, "方贯通孔"));
+            Assert.Empty(stair.LeftCircleHoles.Concat<object>(stair.RightCircleHoles));
+        }
+
+        [Fact]
+        public void TwoPartsALiftingPointDoubleTheInsertsAndNoGroovesLeaveTheDripGrooveAlone()
+        {
+            var (_, stair, familyDoc) = Model(new StairModelingModel { EmbedmentNumber = EmbedmentNumberOptions.Two, AntislipGroove = AntislipGrooveOptions.None }, "LT-3");
+
+            // two on the side at each end, two at each edge of two treads
+            Assert.Equal(4 + 8, stair.S31s.Count);
+            Assert.Equal(2 * 6, stair.ProtectStepRebars.Count);
+            Assert.Equal(1, Placed(familyDoc, "剪力墙侧边凹槽"));
+            Assert.Single(stair.FlowGrooves);
+        }
+
+        [Fact]
+        public void ALongUpperPlatformBendsTheTopBarsIntoItWithStairS2()
+        {
+            // (3500 - 8 × 260) / 2 = 710 of platform: the top bars run on along it
+            var (_, stair, familyDoc) = Model(new StairModelingModel { StairLength = 3500 }, "LT-4");
+
+            Assert.Equal(7, Placed(familyDoc, "stairS2"));
+            Assert.All(stair.Rebar2s, r => Assert.True(r.EndStraightLength > 20));
+        }
+
+        [Fact]
+        public void ARightJoiningPlateTakesItsHoopBeyondTheWidth()
+        {
+            var (_, stair, _) = Model(new StairModelingModel { PlatformJoinMode = PlatformJoinOptions.Right }, "LT-5");
+
+            // 1200 + 80 less the cover and half the 8 hoop
+            Assert.Equal(1256, stair.HoopRebars.Max(h => h.Center.Y).FeetToMm(2));
+            Assert.Equal(1200 - 37.5, stair.FlowGrooves.Single().Location.Y.FeetToMmFloat());
         }
     }
 }

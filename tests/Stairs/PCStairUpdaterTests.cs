@@ -1,0 +1,44 @@
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using solraLor.XB.App.PCB.StairModeling;
+using solraLor.XB.App.Properties;
+using solraLor.XB.App.StairModeling;
+using solraLor.XB.Utilities.Extension;
+using solraLor.XB.Utilities.FamilyUtils;
+using XB.Tests.Support;
+using Xunit;
+
+namespace XB.Tests.Stairs
+{
+    /// <summary>PCStairUpdater, registered at start, runs when a stair family's document commits.</summary>
+    public class PCStairUpdaterTests
+    {
+        [Fact]
+        public void EditingTheStairFamilyRebuildsItsStoredTiesFromTheFamilysInstances()
+        {
+            Family family = StairModelingTests.Model(new StairModelingModel(), "LT-U1").family;
+            Document familyDoc = Host.Document.EditFamily(family);
+            string path = new StairModelingCommand().FamilyPath + "2020";
+
+            using (var t = new Transaction(familyDoc, "拉筋"))
+            {
+                t.Start();
+                var tie = (FamilySymbol)((FamilySymbol)familyDoc.GetElement(familyDoc.GetFamily("PC筋族", path).GetFamilySymbolIds().First())).Duplicate("楼梯拉筋");
+                FamilyInstance bar = familyDoc.FamilyCreate.NewFamilyInstance(XYZ.Zero, tie, XYZ.BasisZ, null, StructuralType.NonStructural);
+                bar.LookupParameter("左侧长度").Set(40.0.MmToFeet());
+                bar.LookupParameter("右侧长度").Set(60.0.MmToFeet());
+                bar.LookupParameter("钢筋半径").Set(3.0.MmToFeet());
+                t.Commit();
+            }
+            familyDoc.LoadFamily(Host.Document, new FamilyLoadOptions());
+
+            PCStair stored = family.GetData<PCStair>(Resources.PcStairGuid, "pcStairData");
+            // the one tie the family now holds, 100 long and 6 thick, its middle 10 above where it was
+            // placed (40 back along its hand, 60 on); no bar of the PC筋族 type is left
+            var rebuilt = Assert.Single(stored.Rebar6s);
+            Assert.Equal(new[] { 100, 6, 10 }, new[] { rebuilt.Length, rebuilt.Diameter, rebuilt.Center.Z.FeetToMm(2) });
+            Assert.Empty(stored.Rebar3s);
+        }
+    }
+}
