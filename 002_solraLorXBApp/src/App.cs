@@ -16,6 +16,7 @@ using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCF;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
@@ -24,6 +25,8 @@ using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
+using solraLor.XB.App.PCB.StairModeling;
+using solraLor.XB.App.StairModeling;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -42,6 +45,9 @@ namespace solraLor.XB.App
             var pcbUpdater = new PcbUpdater(application.ActiveAddInId);
             pcbUpdater.RegisterUpdater();
             pcbUpdater.AddTriggerForUpdater();
+            var stairUpdater = new PCStairUpdater(application.ActiveAddInId);
+            stairUpdater.RegisterUpdater();
+            stairUpdater.AddTriggerForUpdater();
             var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
             syveniaUpdater.RegisterUpdater();
             syveniaUpdater.AddTriggerForUpdater();
@@ -65,6 +71,10 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
                 Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
+                Tuple.Create("叠合板", "改重合高度", (ICommand)new ChangeCoincidedHeightCommand()),
+                Tuple.Create("楼梯", "楼梯建模", (ICommand)new StairModelingCommand()),
+                Tuple.Create("楼梯", "楼梯出图", (ICommand)new StairDrawing()),
+                Tuple.Create("楼梯", "计算书", (ICommand)new jisuanshuDrawing()),
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),

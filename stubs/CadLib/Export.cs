@@ -374,6 +374,7 @@ namespace WW.Cad.Model.Entities
     public static class EntityColors
     {
         public static readonly EntityColor ByLayer = EntityColor.ByLayer;
+        public static readonly EntityColor Red = EntityColor.CreateFromColorIndex(1);
     }
 
     public class DxfEntityCollection : List<DxfEntity>
@@ -556,7 +557,7 @@ namespace WW.Cad.Model.Entities
     {
         internal override void CloneParts(CloneContext context)
         {
-            Vertices = new List<Point2D>(Vertices);
+            Vertices = new List<Point3D>(Vertices);
             DimensionStyle = context.Resolve(DimensionStyle);
             DimensionStyleOverrides = Copy(DimensionStyleOverrides);
         }

@@ -63,11 +63,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class View3D
-    {
-        public bool IsTemplate { get; set; }
-    }
-
     public partial class View
     {
         private readonly HashSet<ElementId> _hidden = new HashSet<ElementId>();
@@ -83,32 +78,9 @@ namespace Autodesk.Revit.DB
         public bool IsHidden(View view) => view.Hides(Id);
     }
 
-    public partial class Reference
-    {
-        /// <summary>Where a ray met the referenced face; null for other references.</summary>
-        public XYZ GlobalPoint { get; internal set; }
-    }
-
-    public partial class ReferenceWithContext
-    {
-        private readonly Reference _reference;
-
-        internal ReferenceWithContext(Reference reference, double proximity)
-        {
-            _reference = reference;
-            Proximity = proximity;
-        }
-
-        public double Proximity { get; }
-
-        public Reference GetReference() => _reference;
-    }
-
-    /// <summary>Casts rays against the planar faces of the solids the elements were made of.</summary>
     public partial class ReferenceIntersector
     {
-        private readonly View3D _view;
-
+        /// <summary>Casts rays against the planar faces of every element's solids.</summary>
         public ReferenceIntersector(View3D view3d)
         {
             _view = view3d;
@@ -134,24 +106,6 @@ namespace Autodesk.Revit.DB
                 }
             }
             return found;
-        }
-    }
-
-    public partial class PlanarFace
-    {
-        /// <summary>Whether the point of the face's plane lies inside its loops (even-odd).</summary>
-        internal bool Contains(XYZ point)
-        {
-            UV Uv(XYZ p) => new UV((p - Origin).DotProduct(XVector), (p - Origin).DotProduct(YVector));
-            UV q = Uv(point);
-            bool inside = false;
-            foreach (Curve c in EdgeLoops.SelectMany(loop => loop).Select(e => e.AsCurve()))
-            {
-                UV a = Uv(c.GetEndPoint(0)), b = Uv(c.GetEndPoint(1));
-                if ((a.V > q.V) != (b.V > q.V) && q.U < a.U + (q.V - a.V) * (b.U - a.U) / (b.V - a.V))
-                    inside = !inside;
-            }
-            return inside;
         }
     }
 

@@ -6,18 +6,8 @@ namespace solraLor.XB.DB
     /// <summary>
     /// 抗剪槽/防滑槽（尺寸单位mm）
     /// </summary>
-    public class AntiShearGroove
+    public class AntiShearGroove : Embedded
     {
-        /// <summary>
-        /// 元素ID
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 名称
-        /// </summary>
-        public string Name { get; set; }
-
         /// <summary>
         /// 外宽
         /// </summary>

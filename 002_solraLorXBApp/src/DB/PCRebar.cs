@@ -6,6 +6,21 @@ namespace solraLor.XB.DB
     public class PCRebar
     {
         /// <summary>
+        /// 对应族实例的元素ID
+        /// </summary>
+        public string ID { get; set; }
+
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 钢筋类别
+        /// </summary>
+        public RebarType RebarType { get; set; }
+
+        /// <summary>
         /// 直径（mm）
         /// </summary>
         public int Diameter { get; set; }
