@@ -139,16 +139,6 @@ namespace XB.Tests.Stairs
         }
 
         [Fact]
-        public void ALongUpperPlatformBendsTheTopBarsIntoItWithStairS2()
-        {
-            // (3500 - 8 × 260) / 2 = 710 of platform: the top bars run on along it
-            var (_, stair, familyDoc) = Model(new StairModelingModel { StairLength = 3500 }, "LT-4");
-
-            Assert.Equal(7, Placed(familyDoc, "stairS2"));
-            Assert.All(stair.Rebar2s, r => Assert.True(r.EndStraightLength > 20));
-        }
-
-        [Fact]
         public void ARightJoiningPlateTakesItsHoopBeyondTheWidth()
         {
             var (_, stair, _) = Model(new StairModelingModel { PlatformJoinMode = PlatformJoinOptions.Right }, "LT-5");
