@@ -9,21 +9,6 @@ namespace solraLor.XB.DB
     public class StraightRebar : PCRebar
     {
         /// <summary>
-        /// 对应族实例的元素ID
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 钢筋类别
-        /// </summary>
-        public RebarType RebarType { get; set; }
-
-        /// <summary>
-        /// 名称
-        /// </summary>
-        public string Name { get; set; }
-
-        /// <summary>
         /// 中点（英尺）
         /// </summary>
         [JsonConverter(typeof(XyzJsonConverter))]

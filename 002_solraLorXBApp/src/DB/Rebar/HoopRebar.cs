@@ -9,16 +9,6 @@ namespace solraLor.XB.DB.Rebar
     public class HoopRebar : PCRebar
     {
         /// <summary>
-        /// 元素ID
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 名称
-        /// </summary>
-        public string Name { get; set; }
-
-        /// <summary>
         /// 箍筋外宽
         /// </summary>
         public double HoopRebarWidth { get; set; }
@@ -32,11 +22,6 @@ namespace solraLor.XB.DB.Rebar
         /// 角部弯弧直径
         /// </summary>
         public int HoopCornerDiameter { get; set; }
-
-        /// <summary>
-        /// 钢筋等级
-        /// </summary>
-        public RebarType RebarType { get; set; }
 
         /// <summary>
         /// 中心点（英尺）

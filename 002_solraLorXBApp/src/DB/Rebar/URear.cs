@@ -9,16 +9,6 @@ namespace solraLor.XB.DB.Rebar
     public class URear : PCRebar
     {
         /// <summary>
-        /// 元素ID
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 名称
-        /// </summary>
-        public string Name { get; set; }
-
-        /// <summary>
         /// 左肢长度
         /// </summary>
         public int LeftLength { get; set; }
@@ -42,11 +32,6 @@ namespace solraLor.XB.DB.Rebar
         /// 终点弯钩，可为空
         /// </summary>
         public Hook EndHook { get; set; }
-
-        /// <summary>
-        /// 钢筋等级
-        /// </summary>
-        public RebarType RebarType { get; set; }
 
         /// <summary>
         /// 定位点（英尺）

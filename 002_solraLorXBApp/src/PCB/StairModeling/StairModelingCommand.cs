@@ -7,9 +7,7 @@ using System.Windows;
 
 using solraLor.XB.License;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.PCB.DataModels;
 using solraLor.XB.App.StairModeling;
-using solraLor.XB.App.StairModeling.View;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
 
@@ -192,7 +190,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                             Prefix = stairInfo.Prefix,
                             Name = stairInfo.StairName,
                             ConcreteGrade = ConcreteGrade.C20_MPa,//混凝土等级
-                            SeismicRating = SeismicRating.Third,//抗震等级
+                            SeismicRating = SeismicRating.SeismicGrade3,//抗震等级
                             ProtectiveLayerThickness = stairInfo.ProtectiveLayerThickness,
                             SteelBar_Num1_AT = stairInfo.SteelBar_Num1_AT,
                             SteelBar_Num2_AT = stairInfo.SteelBar_Num2_AT,
@@ -472,7 +470,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                 // The arc is centred cutSlope below the chamfer start with radius cutSlope. Angle
                 // 0 is the lower chamfer point and π/2 the upper, so it is reversed to keep the
                 // loop direction.
-                Arc arc = Arc.Create(solraLor.XB.Utilities.ApiChange.Application.NewPlane(XYZ.BasisZ, (zeroPLaStairStepFloorThickness + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
+                Arc arc = Arc.Create(solraLor.XB.App.ApiChange.MultiVersionApi.NewPlane(XYZ.BasisZ, (zeroPLaStairStepFloorThickness + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
                 curveArray.Append(arc.CreateReversed());
                 curveArray.Append(Line.CreateBound(zeroPlaStair, zeroPlaStairStepFloorHigh));
             }
@@ -507,7 +505,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                 else if (pcStair.StepChamfer == StepChamferOptions.Arc)
                 {
                     curveArray.Append(Line.CreateBound(p1, p2));
-                    Arc arc = Arc.Create(solraLor.XB.Utilities.ApiChange.Application.NewPlane(XYZ.BasisZ, (p2 + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
+                    Arc arc = Arc.Create(solraLor.XB.App.ApiChange.MultiVersionApi.NewPlane(XYZ.BasisZ, (p2 + new XYZ(0, -cutSlope, 0))), cutSlope, 0, Math.PI / 2);
                     curveArray.Append(arc.CreateReversed());
                     curveArray.Append(Line.CreateBound(p3, p4));
                 }
