@@ -24,7 +24,9 @@ namespace XB.Tests.Stairs
             using (var t = new Transaction(familyDoc, "拉筋"))
             {
                 t.Start();
-                var tie = (FamilySymbol)((FamilySymbol)familyDoc.GetElement(familyDoc.GetFamily("PC筋族", path).GetFamilySymbolIds().First())).Duplicate("楼梯拉筋");
+                // the family opens with the modelled bars and their tie type: start from none of the bars
+                familyDoc.Delete(new FilteredElementCollector(familyDoc).OfClass(typeof(FamilyInstance)).ToElementIds());
+                var tie = familyDoc.GetFamily("PC筋族", path).GetFamilySymbolIds().Select(familyDoc.GetElement).Cast<FamilySymbol>().Single(s => s.Name == "楼梯拉筋");
                 FamilyInstance bar = familyDoc.FamilyCreate.NewFamilyInstance(XYZ.Zero, tie, XYZ.BasisZ, null, StructuralType.NonStructural);
                 bar.LookupParameter("左侧长度").Set(40.0.MmToFeet());
                 bar.LookupParameter("右侧长度").Set(60.0.MmToFeet());
