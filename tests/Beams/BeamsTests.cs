@@ -25,9 +25,9 @@ namespace XB.Tests.Beams
     /// <summary>
     /// The infill wall's beam jobs on a 1700 × 200 wall (storey 2850, beam 600 × 200 from 2250, cover
     /// 20, 200 cast-in-place each side, open beam stirrups of 8) made as the PCQTC family issue makes
-    /// it. Each command runs as the ribbon runs it; under Mono it stops at its window, so the work
-    /// after the window is run through the command's own method with the view model the window
-    /// hands back.
+    /// it. Each command runs as the ribbon runs it; under Mono it stops at its window (添加次梁 and
+    /// 梁底筋, whose Invoke names the window, before their first step), so the work after the window
+    /// is run through the command's own method with the view model the window hands back.
     /// </summary>
     public class BeamsTests
     {
@@ -35,13 +35,12 @@ namespace XB.Tests.Beams
 
         private static List<T> All<T>(Document document) => new FilteredElementCollector(document).OfClass(typeof(T)).Cast<T>().ToList();
 
-        private static Family MakeWall(string name, Action<PCQTCWallModel> set = null)
+        private static Family MakeWall(string name)
         {
             Host.Start();
             var command = new PCQTCWallCommand();
             ((ICommand)command).Execute(null);
             var viewModel = new PCQTCWallViewModel { Settings = new PCQTCWallModel { WallName = name } };
-            set?.Invoke(viewModel.Settings);
             typeof(PCQTCWallCommand).GetField("_pcqtcViewModel", Private).SetValue(command, viewModel);
             var familyDoc = Host.Application.Application.NewFamilyDocument(Path.Combine(command.FamilyPath + command.RevitVersion, "公制常规模型.rft"));
             typeof(PCQTCWallCommand).GetMethod("CreateWallFamily", Private).Invoke(command, new object[] { familyDoc, viewModel });
