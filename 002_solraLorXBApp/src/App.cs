@@ -9,6 +9,9 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCB;
+using solraLor.XB.App.PCB.FloorMultiCopy;
+using solraLor.XB.App.PCB.FloorSpliting;
 using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
@@ -22,6 +25,11 @@ using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
+using solraLor.XB.App.PCQTCommon.SecondaryBeam;
+using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar;
+using solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar;
+using solraLor.XB.App.PCB.StairModeling;
+using solraLor.XB.App.StairModeling;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -37,6 +45,12 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var pcbUpdater = new PcbUpdater(application.ActiveAddInId);
+            pcbUpdater.RegisterUpdater();
+            pcbUpdater.AddTriggerForUpdater();
+            var stairUpdater = new PCStairUpdater(application.ActiveAddInId);
+            stairUpdater.RegisterUpdater();
+            stairUpdater.AddTriggerForUpdater();
             var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
             syveniaUpdater.RegisterUpdater();
             syveniaUpdater.AddTriggerForUpdater();
@@ -54,17 +68,25 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("叠合板", "楼板拆分", (ICommand)new PCSlabSplitCommand()),
+                Tuple.Create("叠合板", "批量复制PCB", (ICommand)new FloorMultiCopyCommand()),
                 Tuple.Create("叠合板", "楼板开洞", (ICommand)new FloorOpeningCommand()),
                 Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
                 Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
                 Tuple.Create("叠合板", "改重合高度", (ICommand)new ChangeCoincidedHeightCommand()),
+                Tuple.Create("楼梯", "楼梯建模", (ICommand)new StairModelingCommand()),
+                Tuple.Create("楼梯", "楼梯出图", (ICommand)new StairDrawing()),
+                Tuple.Create("楼梯", "计算书", (ICommand)new jisuanshuDrawing()),
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("填充墙", "添加次梁", (ICommand)new SecondaryBeamCommand()),
+                Tuple.Create("填充墙", "添加次梁主筋", (ICommand)new SecondaryBeamRebarCommand()),
+                Tuple.Create("填充墙", "PCQT填充墙梁底筋", (ICommand)new BeamBottomRebarCommand()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),

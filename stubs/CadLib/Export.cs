@@ -374,6 +374,7 @@ namespace WW.Cad.Model.Entities
     public static class EntityColors
     {
         public static readonly EntityColor ByLayer = EntityColor.ByLayer;
+        public static readonly EntityColor Red = EntityColor.CreateFromColorIndex(1);
     }
 
     public class DxfEntityCollection : List<DxfEntity>

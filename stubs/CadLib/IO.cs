@@ -478,10 +478,10 @@ namespace WW.Cad.IO
                     return ReadDimension(record);
                 case "LEADER":
                     var leader = new DxfLeader(FindDimensionStyle(record.S(3)));
-                    leader.Vertices.AddRange(Points(record, 10, 20).Select(p => (Point3D)p));
+                    leader.Vertices.AddRange(Points(record, 10, 20).Select(x => (Point3D)x));
                     if (leader.Vertices.Count > 0)
                     {
-                        leader.Origin = (Point2D)leader.Vertices[0];
+                        leader.Origin = leader.Vertices[0];
                     }
                     ReadOverrides(record, leader.DimensionStyleOverrides);
                     return leader;
@@ -528,6 +528,9 @@ namespace WW.Cad.IO
                     break;
                 case 1:
                     dimension = new DxfDimension.Aligned(style);
+                    break;
+                case 4:
+                    dimension = new DxfDimension.Radial(style);
                     break;
                 default:
                     return null;

@@ -69,6 +69,7 @@ namespace WW.Math
         public double X;
         public double Y;
 
+        public static readonly Vector2D Zero = new Vector2D(0, 0);
         public static readonly Vector2D XAxis = new Vector2D(1, 0);
         public static readonly Vector2D YAxis = new Vector2D(0, 1);
 
@@ -108,6 +109,14 @@ namespace WW.Math
         public double GetAngle()
         {
             return System.Math.Atan2(Y, X);
+        }
+
+        /// <summary>
+        /// Unsigned angle between two vectors in radians, 0 to π.
+        /// </summary>
+        public static double GetAngle(Vector2D a, Vector2D b)
+        {
+            return System.Math.Atan2(System.Math.Abs(a.X * b.Y - a.Y * b.X), a.X * b.X + a.Y * b.Y);
         }
 
         public static Vector2D FromAngle(double angle)
@@ -203,6 +212,27 @@ namespace WW.Math
             m.x.X * p.X + m.y.X * p.Y + m.z.X * p.Z,
             m.x.Y * p.X + m.y.Y * p.Y + m.z.Y * p.Z,
             m.x.Z * p.X + m.y.Z * p.Y + m.z.Z * p.Z);
+    }
+
+    /// <summary>
+    /// B-spline helpers.
+    /// </summary>
+    public static class BSplineD
+    {
+        /// <summary>
+        /// Knots for a spline of the degree through the control points: clamped (the ends repeated
+        /// degree + 1 times) and uniform between for an open spline, uniform for a closed one.
+        /// </summary>
+        public static double[] CreateDefaultKnotValues(int degree, int controlPointCount, bool closed)
+        {
+            int count = controlPointCount + degree + 1;
+            var knots = new double[count];
+            for (int i = 0; i < count; i++)
+            {
+                knots[i] = closed ? i : System.Math.Min(System.Math.Max(i - degree, 0), controlPointCount - degree);
+            }
+            return knots;
+        }
     }
 
     /// <summary>

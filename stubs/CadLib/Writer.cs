@@ -697,6 +697,16 @@ namespace WW.Cad.Drawing.Exporting
                 case DxfHatch hatch:
                     WriteHatch(hatch, owner);
                     break;
+                case DxfSpline spline:
+                    Common("SPLINE", spline, owner);
+                    Pair(100, "AcDbSpline");
+                    Pair(70, spline.Closed ? 9 : 8);
+                    Pair(71, spline.Degree);
+                    Pair(72, spline.Knots.Count);
+                    Pair(73, spline.ControlPoints.Count);
+                    spline.Knots.ForEach(x => Pair(40, x));
+                    spline.ControlPoints.ForEach(x => Point(10, x));
+                    break;
                 case DxfWipeout wipeout:
                     WriteWipeout(wipeout, owner);
                     break;
@@ -759,7 +769,7 @@ namespace WW.Cad.Drawing.Exporting
             Pair(2, blockNames[dimension.Block]);
             Point(10, dimension.DimensionLineLocation);
             Point(11, dimension.UseTextMiddlePoint ? dimension.TextMiddlePoint : dimension.TextPosition);
-            int type = dimension is DxfDimension.Aligned ? 1 : 0;
+            int type = dimension is DxfDimension.Aligned ? 1 : dimension is DxfDimension.Radial ? 4 : 0;
             Pair(70, type | 32 | (dimension.UseTextMiddlePoint ? 128 : 0));
             if (dimension.Text != null)
             {

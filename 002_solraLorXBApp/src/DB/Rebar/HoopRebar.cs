@@ -6,28 +6,8 @@ namespace solraLor.XB.DB.Rebar
     /// <summary>
     /// 箍筋（尺寸单位mm）
     /// </summary>
-    public class HoopRebar
+    public class HoopRebar : PCRebar
     {
-        /// <summary>
-        /// 元素ID
-        /// </summary>
-        public string ID { get; set; }
-
-        /// <summary>
-        /// 名称
-        /// </summary>
-        public string Name { get; set; }
-
-        /// <summary>
-        /// 直径
-        /// </summary>
-        public int Diameter { get; set; }
-
-        /// <summary>
-        /// 下料长度
-        /// </summary>
-        public int Length { get; set; }
-
         /// <summary>
         /// 箍筋外宽
         /// </summary>
@@ -42,11 +22,6 @@ namespace solraLor.XB.DB.Rebar
         /// 角部弯弧直径
         /// </summary>
         public int HoopCornerDiameter { get; set; }
-
-        /// <summary>
-        /// 钢筋等级
-        /// </summary>
-        public RebarType RebarType { get; set; }
 
         /// <summary>
         /// 中心点（英尺）
