@@ -24,6 +24,7 @@ using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
 using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
+using solraLor.XB.App.PCQTC.PCQTCDrawing;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
 using solraLor.XB.App.PCQTCommon.SecondaryBeam;
 using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar;
@@ -84,6 +85,7 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTCDrawingCommand()),
                 Tuple.Create("填充墙", "添加次梁", (ICommand)new SecondaryBeamCommand()),
                 Tuple.Create("填充墙", "添加次梁主筋", (ICommand)new SecondaryBeamRebarCommand()),
                 Tuple.Create("填充墙", "PCQT填充墙梁底筋", (ICommand)new BeamBottomRebarCommand()),

@@ -32,7 +32,7 @@ namespace solraLor.XB.App.Base
         public int Number { get; set; }
 
         /// <summary>
-        /// 楼层标高（m）
+        /// 楼层标高
         /// </summary>
         public double LevelOffset { get; set; }
     }

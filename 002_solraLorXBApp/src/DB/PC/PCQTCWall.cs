@@ -16,7 +16,7 @@ namespace solraLor.XB.DB.PC
         public int LevelId { get; set; }
 
         /// <summary>
-        /// 输入的层高（mm，文本）
+        /// 输入的层高（文本）
         /// </summary>
         public string Input_Height { get; set; }
     }
