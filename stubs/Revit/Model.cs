@@ -13,7 +13,8 @@ namespace Autodesk.Revit.DB
         OST_Walls = -2000011,
         OST_StructuralColumns = -2001330,
         OST_StructuralFraming = -2001320,
-        OST_DuctSystem = -2008015
+        OST_DuctSystem = -2008015,
+        OST_Levels = -2000240
     }
 
     public enum BuiltInParameter
@@ -27,7 +28,8 @@ namespace Autodesk.Revit.DB
         FAMILY_WORK_PLANE_ROTATION = -1001376,
         EXTRUSION_START_PLANE,
         EXTRUSION_END_PLANE,
-        STRUCTURAL_FRAME_ROTATION_PARAM
+        STRUCTURAL_FRAME_ROTATION_PARAM,
+        SWEEP_PROFILE_PARAM
     }
 
     public enum UnitType

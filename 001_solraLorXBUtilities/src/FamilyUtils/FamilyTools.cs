@@ -29,5 +29,17 @@ namespace solraLor.XB.Utilities.FamilyUtils
         {
             return SketchPlane.Create(doc, Plane.CreateByNormalAndOrigin(normal, origin));
         }
+
+        /// <summary>
+        /// 在过线的草图平面上创建模型线（水平线取水平面）
+        /// </summary>
+        public static ModelCurve CreateModelCurve(this Document doc, Curve curve)
+        {
+            XYZ start = curve.GetEndPoint(0);
+            XYZ direction = (curve.GetEndPoint(1) - start).Normalize();
+            XYZ side = XYZ.BasisZ.CrossProduct(direction);
+            XYZ normal = side.IsZeroLength() ? XYZ.BasisX : direction.CrossProduct(side).Normalize();
+            return doc.FamilyCreate.NewModelCurve(curve, doc.CreateSketchPlane(normal, start));
+        }
     }
 }

@@ -5,7 +5,6 @@ using WW.Math;
 using ClipperLib;
 using solraLor.XB.Utilities.Extension;
 using PC.Core.Model;
-using c_Point = solraLor.XB.DB.Point;
 using Autodesk.Revit.DB;
 
 namespace solraLor.XB.App.PCBatchFloor
@@ -199,8 +198,8 @@ namespace solraLor.XB.App.PCBatchFloor
                 // Distinct sorted grid coordinates; consecutive pairs define strips that cut this
                 // region into rectangles. Coordinates are rounded to integers, so values closer
                 // than one unit can merge.
-                List<int> xs = cornerResult.Select(t => t.X.GetInteger()).Distinct().OrderBy(t => t).ToList();
-                List<int> ys = cornerResult.Select(t => t.Y.GetInteger()).Distinct().OrderBy(t => t).ToList();
+                List<int> xs = cornerResult.Select(t => t.X.GetInt()).Distinct().OrderBy(t => t).ToList();
+                List<int> ys = cornerResult.Select(t => t.Y.GetInt()).Distinct().OrderBy(t => t).ToList();
                 var ymin = ys.First();
                 var ymax = ys.Last();
                 var xmin = xs.First();
@@ -259,7 +258,7 @@ namespace solraLor.XB.App.PCBatchFloor
                             new IntPoint(xmin,y2)
                         };
                         // Same conversion as GetClipperVertex in the other branch but with
-                        // rounding through GetInteger, so the two branches can differ on
+                        // rounding through GetInt, so the two branches can differ on
                         // fractional coordinates.
                         c1.AddPath(cornerResult.Select(t => t.ToIntPoint()).ToList(), PolyType.ptSubject, true);
                         c1.AddPath(borderPathPointsY, PolyType.ptClip, true);
@@ -290,7 +289,7 @@ namespace solraLor.XB.App.PCBatchFloor
         /// </summary>
         public static IntPoint ToIntPoint(this Point2D point)
         {
-            return new IntPoint(point.X.GetInteger(), point.Y.GetInteger());
+            return new IntPoint(point.X.GetInt(), point.Y.GetInt());
         }
 
     }

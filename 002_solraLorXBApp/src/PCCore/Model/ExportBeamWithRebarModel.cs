@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace PC.Core.Model
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace PC.Core.Model
     /// </summary>
     public class ExportBeamWithRebarModel
     {
+        /// <summary>
+        /// 各根梁
+        /// </summary>
+        public List<BeamWithRebarModel> ShapeModels { get; set; } = new List<BeamWithRebarModel>();
     }
 }

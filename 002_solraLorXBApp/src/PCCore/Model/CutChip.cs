@@ -1,0 +1,9 @@
+namespace PC.Core.Model
+{
+    /// <summary>
+    /// 板角缺口
+    /// </summary>
+    public class CutChip
+    {
+    }
+}
