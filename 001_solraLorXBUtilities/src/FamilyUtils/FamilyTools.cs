@@ -41,5 +41,19 @@ namespace solraLor.XB.Utilities.FamilyUtils
             XYZ normal = side.IsZeroLength() ? XYZ.BasisX : direction.CrossProduct(side).Normalize();
             return doc.FamilyCreate.NewModelCurve(curve, doc.CreateSketchPlane(normal, start));
         }
+
+        /// <summary>
+        /// 是否叠合板族文档：族文档，其族存有叠合板数据（pcFloorData）
+        /// </summary>
+        public static bool IsPcFloorFamily(this Document doc)
+        {
+            if (!doc.IsFamilyDocument || doc.OwnerFamily == null)
+            {
+                return false;
+            }
+            return doc.OwnerFamily.GetEntitySchemaGuids()
+                .Select(Autodesk.Revit.DB.ExtensibleStorage.Schema.Lookup)
+                .Any(schema => schema?.GetField("pcFloorData") != null);
+        }
     }
 }
