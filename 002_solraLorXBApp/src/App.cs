@@ -13,6 +13,7 @@ using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
 using solraLor.XB.App.SYVENIA.SYVENIAPutBox;
@@ -62,6 +63,7 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("模型导入", "梁批量创建", (ICommand)new BatchBeamModeling()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),
                 Tuple.Create("工具", "检查更新", (ICommand)new CheckUpdateCommand()),
