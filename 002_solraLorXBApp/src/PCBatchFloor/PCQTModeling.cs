@@ -12,27 +12,19 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.PCLevel.View;
 using solraLor.XB.App.PCLevel;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.App.PCB.ComponentModeling;
 using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.FloorModeling;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.FamilyUtils;
 using solraLor.XB.Utilities.CommonUtils;
-using solraLor.XB.App.PCBeamModule.Beam;
 
 using PC.Core.Base;
-using PC.Core.Data;
-using PC.Core.Extension;
 using PC.Core.Model;
-using PC.Core.Service;
 
-using solraLor.XB.App.PCBeamModule.Column;
 using solraLor.XB.App.PCBatchFloor.Views;
-using solraLor.XB.Utilities.Writer;
 using solraLor.XB.App.Properties;
 using solraLor.XB.Utilities.Json;
-using solraLor.XB.App.PCBatchFloor.ShapeModel;
 using solraLor.XB.DB;
 
 namespace solraLor.XB.App.PCBatchFloor

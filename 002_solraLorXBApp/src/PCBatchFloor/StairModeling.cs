@@ -19,9 +19,7 @@ using solraLor.XB.Utilities.Extension;
 using System.Windows.Forms;
 using solraLor.XB.Utilities;
 using solraLor.XB.App.Properties;
-using solraLor.XB.Utilities.MEP;
 using solraLor.XB.App.PCB;
-using PC.Core.Extension;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.Utilities.CommonUtils;
 
