@@ -22,6 +22,8 @@ using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
+using solraLor.XB.App.PCB.StairModeling;
+using solraLor.XB.App.StairModeling;
 using solraLor.XB.App.Test;
 
 namespace solraLor.XB.App
@@ -37,6 +39,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var stairUpdater = new PCStairUpdater(application.ActiveAddInId);
+            stairUpdater.RegisterUpdater();
+            stairUpdater.AddTriggerForUpdater();
             var syveniaUpdater = new SYVENIAUpdater(application.ActiveAddInId);
             syveniaUpdater.RegisterUpdater();
             syveniaUpdater.AddTriggerForUpdater();
@@ -59,6 +64,9 @@ namespace solraLor.XB.App
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),
                 Tuple.Create("叠合板", "添加楼板辅强筋", (ICommand)new FloorAddedRebarCommand()),
                 Tuple.Create("叠合板", "改重合高度", (ICommand)new ChangeCoincidedHeightCommand()),
+                Tuple.Create("楼梯", "楼梯建模", (ICommand)new StairModelingCommand()),
+                Tuple.Create("楼梯", "楼梯出图", (ICommand)new StairDrawing()),
+                Tuple.Create("楼梯", "计算书", (ICommand)new jisuanshuDrawing()),
                 Tuple.Create("剪力墙", "放置预埋件", (ICommand)new SYVENIAPutBoxCommand()),
                 Tuple.Create("剪力墙", "设置夹心保温板", (ICommand)new SYVENIAInsulationWallCommand()),
                 Tuple.Create("剪力墙", "剪力墙出图", (ICommand)new SYVENIADrawingCommand()),
