@@ -49,7 +49,7 @@ namespace XB.Tests.Import
             Assert.Equal(new[] { 1000, 2000 }, new[] { at.X.FeetToMm(), at.Y.FeetToMm() });
             Assert.True(instance.HandOrientation.IsAlmostEqualTo(XYZ.BasisY));
 
-            Document doc = Host.Document.EditFamily(family);
+            Document doc = Importer.MadeIn(family);
             // the beam 470 high to the precast top, the groove cut along its top
             var forms = new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
             Assert.Equal(470, forms.Single(f => f.IsSolid).EndOffset.FeetToMm());
@@ -77,7 +77,7 @@ namespace XB.Tests.Import
             // a self-insulated beam's depth is 120: 130 below the top is too deep
             beam.OriginModel.Id = "L2";
             beam.OriginModel.RebarModel.CurrentBeamType = BeamType.SelfInsulation;
-            Document doc = Host.Document.EditFamily(Make(command, beam));
+            Document doc = Importer.MadeIn(Make(command, beam));
 
             Assert.DoesNotContain(new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>(), f => !f.IsSolid);
         }

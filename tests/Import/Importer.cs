@@ -36,6 +36,13 @@ namespace XB.Tests.Import
         internal static TModel Read<TModel>(string file) =>
             File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Importer).Assembly.Location), "Import", file)).JsonToObject<TModel>();
 
+        /// <summary>
+        /// The family document an import made the family in and loaded it from (closed since, so
+        /// EditFamily would open a new one); the host stand-in keeps it on the family.
+        /// </summary>
+        internal static Document MadeIn(Family family) =>
+            (Document)typeof(Family).GetProperty("FamilyDocument", Private).GetValue(family);
+
         /// <summary>Calls the command's own private method.</summary>
         internal static object Call(object command, string name, params object[] args) =>
             command.GetType().GetMethod(name, Private).Invoke(command, args);
