@@ -1,5 +1,6 @@
 // Stand-in for the Revit host (not Revit): what the model imports call beyond the rest. Levels by
-// category; rotating a placed instance.
+// category; rotating a placed instance; floor types with their layers.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Revit.DB
@@ -25,5 +26,49 @@ namespace Autodesk.Revit.DB
             if (element is FamilyInstance instance)
                 instance.HandOrientation = rotation.OfVector(instance.HandOrientation);
         }
+    }
+
+    /// <summary>A floor type: its layers, the floor's thickness their widths.</summary>
+    public partial class FloorType : ElementType
+    {
+        private CompoundStructure _structure = new CompoundStructure();
+
+        public FloorType(Document document) : base(document) { }
+
+        public CompoundStructure GetCompoundStructure() => _structure.Copy();
+
+        public void SetCompoundStructure(CompoundStructure structure) => _structure = structure.Copy();
+
+        /// <summary>A new floor type with this one's layers under the name.</summary>
+        public ElementType Duplicate(string name)
+        {
+            if (new FilteredElementCollector(Document).OfClass(typeof(FloorType)).Any(t => t.Name == name))
+                throw new Exceptions.ArgumentException("The name is already in use for this element type.");
+            return new FloorType(Document) { Name = name, _structure = _structure.Copy() };
+        }
+    }
+
+    public partial class CompoundStructure
+    {
+        private List<CompoundStructureLayer> _layers = new List<CompoundStructureLayer>();
+
+        internal CompoundStructure Copy() => new CompoundStructure { _layers = GetLayers().ToList() };
+
+        /// <summary>Copies of the layers, outside in.</summary>
+        public IList<CompoundStructureLayer> GetLayers() =>
+            _layers.Select(l => new CompoundStructureLayer { Width = l.Width, MaterialId = l.MaterialId }).ToList();
+
+        public void SetLayers(IList<CompoundStructureLayer> layers) => _layers = layers.ToList();
+
+        public void SetLayerWidth(int layerIdx, double width) => _layers[layerIdx].Width = width;
+
+        /// <summary>The layers' widths together.</summary>
+        public double GetWidth() => _layers.Sum(l => l.Width);
+    }
+
+    public partial class CompoundStructureLayer
+    {
+        public double Width { get; set; }
+        public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
     }
 }
