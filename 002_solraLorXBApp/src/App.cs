@@ -9,6 +9,9 @@ using solraLor.XB.App.Base;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Export;
 using solraLor.XB.App.Help;
+using solraLor.XB.App.PCB;
+using solraLor.XB.App.PCB.FloorMultiCopy;
+using solraLor.XB.App.PCB.FloorSpliting;
 using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
@@ -39,6 +42,9 @@ namespace solraLor.XB.App
             var columnUpdater = new PCColumnUpdater(application.ActiveAddInId);
             columnUpdater.RegisterUpdater();
             columnUpdater.AddTriggerForUpdater();
+            var pcbUpdater = new PcbUpdater(application.ActiveAddInId);
+            pcbUpdater.RegisterUpdater();
+            pcbUpdater.AddTriggerForUpdater();
             var stairUpdater = new PCStairUpdater(application.ActiveAddInId);
             stairUpdater.RegisterUpdater();
             stairUpdater.AddTriggerForUpdater();
@@ -59,6 +65,8 @@ namespace solraLor.XB.App
             {
                 Tuple.Create("叠合板", "叠合板出图", (ICommand)new PcbDrawing()),
                 Tuple.Create("叠合板", "批量出图", (ICommand)new MultiPcbDrawing()),
+                Tuple.Create("叠合板", "楼板拆分", (ICommand)new PCSlabSplitCommand()),
+                Tuple.Create("叠合板", "批量复制PCB", (ICommand)new FloorMultiCopyCommand()),
                 Tuple.Create("叠合板", "楼板开洞", (ICommand)new FloorOpeningCommand()),
                 Tuple.Create("叠合板", "板角缺口", (ICommand)new FloorCutChipCommand()),
                 Tuple.Create("叠合板", "放置86线盒", (ICommand)new PutBoxCommand()),

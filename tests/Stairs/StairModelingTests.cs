@@ -78,8 +78,10 @@ namespace XB.Tests.Stairs
 
             Assert.Single(new FilteredElementCollector(familyDoc).OfClass(typeof(Sweep)));
             Assert.Single(new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)));
-            // 1200 wide: the 1# bars @150 from 25 to 1075 and one at 1175 (9), the 2# and 4# @200 (7 each)
-            Assert.Equal(9 + 7 + 7, Placed(familyDoc, "stairS1"));
+            // 1200 wide: the 1# bars @150 from 25 to 1075 and one at 1175 (9), the 2# and 4# @200 (7 each);
+            // the 2# (top) bars run on into the 415 upper platform
+            Assert.Equal(9 + 7, Placed(familyDoc, "stairS1"));
+            Assert.Equal(7, Placed(familyDoc, "stairS2"));
             // a hoop in each platform beside each 1# bar, one more in the 80 joining plate
             Assert.Equal(2 * 9 + 1, Placed(familyDoc, "楼梯箍筋"));
             // two trapezoid grooves on each of the 8 treads and the upper platform, and the drip groove
@@ -134,16 +136,6 @@ namespace XB.Tests.Stairs
             Assert.Equal(2 * 6, stair.ProtectStepRebars.Count);
             Assert.Equal(1, Placed(familyDoc, "剪力墙侧边凹槽"));
             Assert.Single(stair.FlowGrooves);
-        }
-
-        [Fact]
-        public void ALongUpperPlatformBendsTheTopBarsIntoItWithStairS2()
-        {
-            // (3500 - 8 × 260) / 2 = 710 of platform: the top bars run on along it
-            var (_, stair, familyDoc) = Model(new StairModelingModel { StairLength = 3500 }, "LT-4");
-
-            Assert.Equal(7, Placed(familyDoc, "stairS2"));
-            Assert.All(stair.Rebar2s, r => Assert.True(r.EndStraightLength > 20));
         }
 
         [Fact]

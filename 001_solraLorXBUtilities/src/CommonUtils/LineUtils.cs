@@ -311,7 +311,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// <param name="lines"></param>
         /// <param name="length"></param>
         /// <returns></returns>
-        public static List<Line> ZoomPlusLines(List<Line> lines, int length)
+        public static List<Line> ZoomPlusLines(this List<Line> lines, int length)
         {
             List<Line> resCurve = new List<Line>();
 

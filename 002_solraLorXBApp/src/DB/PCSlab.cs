@@ -71,6 +71,21 @@ namespace solraLor.XB.DB
         public List<ElectricalBox> ElectricalBoxs { get; set; } = new List<ElectricalBox>();
 
         /// <summary>
+        /// 名称前缀
+        /// </summary>
+        public string Prefix { get; set; }
+
+        /// <summary>
+        /// 名称（族名为前缀加名称）
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 抗震等级
+        /// </summary>
+        public SeismicRating SeismicRating { get; set; }
+
+        /// <summary>
         /// 板的轮廓线（英尺）：底面（Z为0）与顶面的边
         /// </summary>
         [JsonProperty(ItemConverterType = typeof(LineJsonConverter))]
