@@ -16,6 +16,7 @@ using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCBatchFloor;
 using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCF;
@@ -81,6 +82,11 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("模型导入", "楼板批量创建", (ICommand)new FloorShapeModeling()),
+                Tuple.Create("模型导入", "PCF板批量创建", (ICommand)new PCFModeling()),
+                Tuple.Create("模型导入", "填充墙批量创建", (ICommand)new PCQTModeling()),
+                Tuple.Create("模型导入", "剪力墙批量创建", (ICommand)new SYVENIAModeling()),
+                Tuple.Create("模型导入", "楼梯批量创建", (ICommand)new PCBatchFloor.StairModeling()),
                 Tuple.Create("模型导入", "梁批量创建", (ICommand)new BatchBeamModeling()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),

@@ -1,10 +1,16 @@
 // Stand-in for the Revit host (not Revit): what the model imports call beyond the rest: floor types
-// with their layers.
+// with their layers, floors of a type, the forms' common base.
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
+    /// <summary>What can be combined with other forms: the forms made in a family document.</summary>
+    public abstract partial class CombinableElement : Element
+    {
+        protected CombinableElement(Document document) : base(document) { }
+    }
+
     /// <summary>A floor type: its layers, the floor's thickness their widths.</summary>
     public partial class FloorType : ElementType
     {
@@ -47,5 +53,22 @@ namespace Autodesk.Revit.DB
     {
         public double Width { get; set; }
         public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
+    }
+
+    public partial class Floor
+    {
+        public FloorType FloorType { get; internal set; }
+    }
+}
+
+namespace Autodesk.Revit.Creation
+{
+    using Autodesk.Revit.DB;
+
+    public partial class Document
+    {
+        /// <summary>A floor of the profile on the level, as thick as its type's layers.</summary>
+        public Floor NewFloor(CurveArray profile, FloorType floorType, Level level, bool structural, XYZ normal) =>
+            new Floor(_document, profile, level, floorType.GetCompoundStructure().GetWidth()) { FloorType = floorType };
     }
 }

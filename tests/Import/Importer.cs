@@ -1,17 +1,20 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using PC.Core.Model;
 using solraLor.XB.App.Base;
 using solraLor.XB.App.PCLevel;
+using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.Json;
 using XB.Tests.Support;
 using Xunit;
 
 namespace XB.Tests.Import
 {
-    internal static class Importer
+    public static class Importer
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
@@ -29,6 +32,48 @@ namespace XB.Tests.Import
             Assert.Same(Host.Document, command.ActiveDocument);
             typeof(T).GetField("CommandData", Private).SetValue(command, new ExternalCommandData { Application = Host.Application });
             typeof(T).GetField("viewModel").SetValue(command, new LevelViewModel { SelectedLevelId = level.Id.IntegerValue, IsConfirm = true });
+            return command;
+        }
+
+        /// <summary>
+        /// Runs a slab import on the sample file with the level chosen, as its Invoke goes on after
+        /// the level window: the cast-in-place floors' types and floors, each in its transaction, then
+        /// each precast slab as the progress window runs them. The project has a floor type and a
+        /// material to copy, as Revit's project template gives.
+        /// </summary>
+        public static T ImportFloors<T>(string file, Level level) where T : BaseCommand, new()
+        {
+            T command = Click<T>(level);
+            Document doc = Host.Document;
+            if (!new FilteredElementCollector(doc).OfClass(typeof(FloorType)).Any())
+            {
+                var type = new FloorType(doc) { Name = "常规 - 150mm" };
+                CompoundStructure layers = type.GetCompoundStructure();
+                layers.SetLayers(new[] { new CompoundStructureLayer { Width = 150.0.MmToFeet() } });
+                type.SetCompoundStructure(layers);
+                new Material(doc) { Name = "混凝土" };
+            }
+            var floors = Read<ExportFloorModel>(file);
+            var castInPlace = new ExportFloorModel { BasePoint = floors.BasePoint, ShapeModels = floors.ShapeModels.Where(s => !s.OriginModel.IsPC).ToList() };
+            var slabInfo = (ExportFloorModel)typeof(T).GetField("slabInfo").GetValue(command);
+            slabInfo.BasePoint = floors.BasePoint;
+            slabInfo.ProtectLayerThick = floors.ProtectLayerThick;
+            slabInfo.ShapeModels = floors.ShapeModels.Where(s => s.OriginModel.IsPC).ToList();
+            object types;
+            using (var t = new Transaction(doc, "创建楼板类型"))
+            {
+                t.Start();
+                types = Call(command, "CreateFloorTypes", doc, castInPlace);
+                t.Commit();
+            }
+            using (var t = new Transaction(doc, "创建楼板"))
+            {
+                t.Start();
+                Call(command, "CreateFloor", doc, castInPlace, level, types);
+                t.Commit();
+            }
+            foreach (FloorShapeModel slab in slabInfo.ShapeModels)
+                Call(command, "CreateSingleSlab", slab, typeof(T).GetField("viewModel").GetValue(command));
             return command;
         }
 

@@ -15,7 +15,7 @@ namespace solraLor.XB.App.PCBatchFloor
         /// 获取楼板上的转角逻辑
         /// </summary>
         /// <param name="modelPoints">楼板轮廓点</param>
-        public static FloorCornelModel GetFloorCorners(List<Point2i> modelPoints)
+        public static FloorCornelModel GetFloorCorners(this List<Point2i> modelPoints)
         {
 
             FloorCornelModel floorCornel = new FloorCornelModel();

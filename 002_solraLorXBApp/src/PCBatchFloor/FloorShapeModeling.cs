@@ -307,7 +307,7 @@ namespace solraLor.XB.App.PCBatchFloor
             {
                 ConcreteGrade = solraLor.XB.DB.ConcreteGrade.C30,
                 Thickness = shapeModel.OriginModel.PcThick,
-                SeismicRating = solraLor.XB.DB.SeismicRating.None,
+                SeismicRating = solraLor.XB.DB.SeismicRating.SeismicGrade2,
                 ProtectiveLayerThickness = slabInfo.ProtectLayerThick,
                 Profiles = new List<Line>(),
                 LeftRebarExtendLength = floorModeling.LeftExtendLength,
@@ -657,7 +657,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         ID = pcRebar.Id.IntegerValue.ToString(),
                         Length = line.Length.FeetToMm(2),
                         Name = "X方向钢筋",
-                        RebarType = solraLor.XB.DB.RebarType.Reinforcement,
+                        RebarType = solraLor.XB.DB.RebarType.HRB400,
                         Center = centerPoint,
                         Normal = normalx,
                         StartHook = Hook_Start,
@@ -733,7 +733,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         ID = pcRebar.Id.IntegerValue.ToString(),
                         Length = line.Length.FeetToMm(2),
                         Name = "Y方向钢筋",
-                        RebarType = solraLor.XB.DB.RebarType.Reinforcement,
+                        RebarType = solraLor.XB.DB.RebarType.HRB400,
                         Center = centerPoint,
                         Normal = normaly,
                         StartHook = Hook_Start,
@@ -902,7 +902,7 @@ namespace solraLor.XB.App.PCBatchFloor
         /// <param name="position"></param>
         private void CreateNewFamilyInstance(Family family, FloorModel FloorModel, Level selectedLevel, XYZ position)
         {
-            IList<ElementId> familySymbolIds = family.GetFamilySymbolIds();
+            ISet<ElementId> familySymbolIds = family.GetFamilySymbolIds();
             IList<Element> symbols = familySymbolIds.Select(a => ActiveDocument.GetElement(a)).ToList();
             FamilySymbol symbol = symbols.First() as FamilySymbol;
             string newFamilyName = DateTime.Now.ToString("yyyyMMddhhmmss");
@@ -1137,7 +1137,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = pcSlab.Width - p.Ylength,
                     Length = p.Xlength,
                     Width = p.Ylength,
-                    Position = solraLor.XB.DB.OpeningPosition.NE
+                    Position = solraLor.XB.DB.OpeningPosition.LeftTop
                 };
                 cutChipDatas.Add(cutChip);
             }
@@ -1152,7 +1152,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = p.Xlength,
                     Width = p.Ylength,
-                    Position = solraLor.XB.DB.OpeningPosition.SE
+                    Position = solraLor.XB.DB.OpeningPosition.LeftBottom
                 };
                 cutChipDatas.Add(cutChip);
             }
@@ -1167,7 +1167,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = pcSlab.Width - p.Ylength,
                     Length = p.Xlength,
                     Width = p.Ylength,
-                    Position = solraLor.XB.DB.OpeningPosition.NW
+                    Position = solraLor.XB.DB.OpeningPosition.RightTop
                 };
                 cutChipDatas.Add(cutChip);
             }
@@ -1182,7 +1182,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = p.Xlength,
                     Width = p.Ylength,
-                    Position = solraLor.XB.DB.OpeningPosition.SW
+                    Position = solraLor.XB.DB.OpeningPosition.RightBottom
                 };
                 cutChipDatas.Add(cutChip);
             }

@@ -238,7 +238,7 @@ namespace solraLor.XB.App.PCBatchFloor
       {
         ConcreteGrade = solraLor.XB.DB.ConcreteGrade.C30,
         Thickness = shapeModel.OriginModel.PcThick,
-        SeismicRating = SeismicRating.No,
+        SeismicRating = SeismicRating.SeismicGrade2,
         ProtectiveLayerThickness = this.slabInfo.ProtectLayerThick,
         Profiles = new List<Line>(),
         LeftRebarExtendLength = floorModelingModel.LeftExtendLength,
@@ -888,7 +888,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = pcSlab.Width - leftUpCorner.Ylength,
           Length = leftUpCorner.Xlength,
           Width = leftUpCorner.Ylength,
-          Position = OpeningPosition.leftTop
+          Position = OpeningPosition.LeftTop
         };
         cutChips.Add(cutChipData);
       }
@@ -902,7 +902,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = 0,
           Length = leftDownCorner.Xlength,
           Width = leftDownCorner.Ylength,
-          Position = OpeningPosition.leftBottom
+          Position = OpeningPosition.LeftBottom
         };
         cutChips.Add(cutChipData);
       }
@@ -916,7 +916,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = pcSlab.Width - rightUpCorner.Ylength,
           Length = rightUpCorner.Xlength,
           Width = rightUpCorner.Ylength,
-          Position = OpeningPosition.rightTop
+          Position = OpeningPosition.RightTop
         };
         cutChips.Add(cutChipData);
       }
@@ -930,7 +930,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = 0,
           Length = rightDownCorner.Xlength,
           Width = rightDownCorner.Ylength,
-          Position = OpeningPosition.rightBottom
+          Position = OpeningPosition.RightBottom
         };
         cutChips.Add(cutChipData);
       }

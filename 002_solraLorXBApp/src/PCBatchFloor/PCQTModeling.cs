@@ -303,7 +303,7 @@ namespace solraLor.XB.App.PCBatchFloor
             {
                 ConcreteGrade = solraLor.XB.DB.ConcreteGrade.C30,
                 Thickness = shapeModel.OriginModel.PcThick,
-                SeismicRating = SeismicRating.Ordinary,
+                SeismicRating = SeismicRating.SeismicGrade2,
                 ProtectiveLayerThickness = slabInfo.ProtectLayerThick,
                 Profiles = new List<Line>(),
                 LeftRebarExtendLength = slabModel.LeftExtendLength,

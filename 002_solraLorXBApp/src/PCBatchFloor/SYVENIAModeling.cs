@@ -323,7 +323,7 @@ namespace solraLor.XB.App.PCBatchFloor
             {
                 ConcreteGrade = DB.ConcreteGrade.C30,
                 Thickness = shapeModel.OriginModel.PcThick,
-                SeismicRating = SeismicRating.二级抗震,
+                SeismicRating = SeismicRating.SeismicGrade2,
                 ProtectiveLayerThickness = slabInfo.ProtectLayerThick,
                 Profiles = new List<Line>(),
                 LeftRebarExtendLength = floorModel.LeftExtendLength,
@@ -651,7 +651,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         ID = model.Id.IntegerValue.ToString(),
                         Length = line.Length.FeetToMm(2),
                         Name = "X方向钢筋",
-                        RebarType = RebarType.吊装主筋,
+                        RebarType = RebarType.HRB400,
                         Center = playPoint,
                         Normal = origin,
                         StartHook = hookStart,
@@ -705,7 +705,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         ID = model.Id.IntegerValue.ToString(),
                         Length = line.Length.FeetToMm(2),
                         Name = "Y方向钢筋",
-                        RebarType = RebarType.吊装主筋,
+                        RebarType = RebarType.HRB400,
                         Center = playPoint,
                         Normal = normal,
                         StartHook = hookStart,
@@ -1114,7 +1114,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = pcSlab.Width - corner.Ylength,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.左上
+                    Position = OpeningPosition.LeftTop
                 };
                 cutChipDataList.Add(cutChipData);
             }
@@ -1128,7 +1128,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.左下
+                    Position = OpeningPosition.LeftBottom
                 };
                 cutChipDataList.Add(cutChipData);
             }
@@ -1142,7 +1142,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = pcSlab.Width - corner.Ylength,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.右上
+                    Position = OpeningPosition.RightTop
                 };
                 cutChipDataList.Add(cutChipData);
             }
@@ -1156,7 +1156,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.右下
+                    Position = OpeningPosition.RightBottom
                 };
                 cutChipDataList.Add(cutChipData);
             }

@@ -320,7 +320,7 @@ namespace solraLor.XB.App.PCBatchFloor
             {
                 ConcreteGrade = solraLor.XB.DB.ConcreteGrade.C25,
                 Thickness = shapeModel.OriginModel.PcThick,
-                SeismicRating = SeismicRating.Low,
+                SeismicRating = SeismicRating.SeismicGrade2,
                 ProtectiveLayerThickness = slabInfo.ProtectLayerThick,
                 Profiles = new List<Line>(),
                 LeftRebarExtendLength = modelingInfo.LeftExtendLength,
@@ -1136,7 +1136,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = leftDownCorner.Xlength,
                     Width = leftDownCorner.Ylength,
-                    Position = OpeningPosition.LeftBt,
+                    Position = OpeningPosition.LeftBottom,
                 };
                 slabCutRects.Add(leftBottom);
             }
@@ -1168,7 +1168,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = rightDownCorner.Xlength,
                     Width = rightDownCorner.Ylength,
-                    Position = OpeningPosition.RightBt,
+                    Position = OpeningPosition.RightBottom,
                 };
                 slabCutRects.Add(rightBottom);
             }

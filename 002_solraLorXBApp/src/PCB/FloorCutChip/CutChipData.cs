@@ -15,6 +15,11 @@ namespace solraLor.XB.App.PCB.FloorCutChip
         public string MarkPosition { get; set; }
 
         /// <summary>
+        /// 所在角，存入板数据的矩形洞口
+        /// </summary>
+        public solraLor.XB.DB.OpeningPosition Position { get; set; }
+
+        /// <summary>
         /// 距板左边距离
         /// </summary>
         public int DistanceToLeft { get; set; }
