@@ -26,6 +26,9 @@ using solraLor.XB.App.SYVENIA.SYVENIAWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallDrawing;
 using solraLor.XB.App.PCQT.PCQTWallFamily;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily;
+using solraLor.XB.App.PCQTCommon.SecondaryBeam;
+using solraLor.XB.App.PCQTCommon.SecondaryBeamRebar;
+using solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar;
 using solraLor.XB.App.PCB.StairModeling;
 using solraLor.XB.App.StairModeling;
 using solraLor.XB.App.Test;
@@ -82,6 +85,9 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "PCQT填充墙建模", (ICommand)new PCQTWallCommand()),
                 Tuple.Create("填充墙", "剪力墙出图", (ICommand)new PCQTDrawingCommand()),
                 Tuple.Create("填充墙", "PCQT填充有窗墙建模", (ICommand)new PCQTCWallCommand()),
+                Tuple.Create("填充墙", "添加次梁", (ICommand)new SecondaryBeamCommand()),
+                Tuple.Create("填充墙", "添加次梁主筋", (ICommand)new SecondaryBeamRebarCommand()),
+                Tuple.Create("填充墙", "PCQT填充墙梁底筋", (ICommand)new BeamBottomRebarCommand()),
                 Tuple.Create("模型导入", "楼板批量创建", (ICommand)new FloorShapeModeling()),
                 Tuple.Create("模型导入", "PCF板批量创建", (ICommand)new PCFModeling()),
                 Tuple.Create("模型导入", "填充墙批量创建", (ICommand)new PCQTModeling()),

@@ -52,7 +52,7 @@ namespace XB.Tests.Import
             ElectricalBox box = Assert.Single(slab.ElectricalBoxs);
             Assert.Equal(new[] { 1240, 620 }, new[] { box.Left, box.Bottom });
 
-            Document doc = Importer.MadeIn(family);
+            Document doc = Host.Document.EditFamily(family);
             Extrusion body = new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(e => e.IsSolid);
             Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>(), e => !e.IsSolid);
             // the trusses' spacing the widest gap between them (600, then 300)
@@ -87,7 +87,7 @@ namespace XB.Tests.Import
             Assert.Equal(barHeights, slab.Rebars.Select(r => r.Center.Z.FeetToMm()));
             // the two bars and the truss placed in the family; one truss keeps the 600 spacing, its
             // width and top bar read from it
-            Document doc = Importer.MadeIn(family);
+            Document doc = Host.Document.EditFamily(family);
             Assert.Equal(3, new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Count());
             FloorModelingModel settings = new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(e => e.IsSolid)
                 .GetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion");
