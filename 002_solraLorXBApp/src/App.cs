@@ -16,6 +16,7 @@ using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorPutBox;
+using solraLor.XB.App.PCBatchFloor;
 using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.PCColumn.PCColumnDrawing;
 using solraLor.XB.App.PCF;
@@ -89,6 +90,12 @@ namespace solraLor.XB.App
                 Tuple.Create("填充墙", "添加次梁", (ICommand)new SecondaryBeamCommand()),
                 Tuple.Create("填充墙", "添加次梁主筋", (ICommand)new SecondaryBeamRebarCommand()),
                 Tuple.Create("填充墙", "PCQT填充墙梁底筋", (ICommand)new BeamBottomRebarCommand()),
+                Tuple.Create("模型导入", "楼板批量创建", (ICommand)new FloorShapeModeling()),
+                Tuple.Create("模型导入", "PCF板批量创建", (ICommand)new PCFModeling()),
+                Tuple.Create("模型导入", "填充墙批量创建", (ICommand)new PCQTModeling()),
+                Tuple.Create("模型导入", "剪力墙批量创建", (ICommand)new SYVENIAModeling()),
+                Tuple.Create("模型导入", "楼梯批量创建", (ICommand)new PCBatchFloor.StairModeling()),
+                Tuple.Create("模型导入", "梁批量创建", (ICommand)new BatchBeamModeling()),
                 Tuple.Create("出图", "DWG导出", (ICommand)new ExportToDwg()),
                 Tuple.Create("PCF板", "PCF板", (ICommand)new PCFCommand()),
                 Tuple.Create("工具", "用户登录", (ICommand)new LoginCommand()),

@@ -31,7 +31,8 @@ namespace Autodesk.Revit.DB
         SCHEDULE_LEVEL_PARAM = -1001531,
         EXTRUSION_START_PLANE,
         EXTRUSION_END_PLANE,
-        STRUCTURAL_FRAME_ROTATION_PARAM
+        STRUCTURAL_FRAME_ROTATION_PARAM,
+        SWEEP_PROFILE_PARAM
     }
 
     public enum UnitType

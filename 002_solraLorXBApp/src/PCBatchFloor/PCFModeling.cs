@@ -10,11 +10,9 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using solraLor.XB.App.Base;
-using solraLor.XB.App.PC.Modeling;
 using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorModeling;
-using solraLor.XB.App.PCB.Steel;
 using solraLor.XB.App.PCBatchFloor;
 using solraLor.XB.App.PCBatchFloor.Views;
 using solraLor.XB.App.PCLevel;
@@ -240,7 +238,7 @@ namespace solraLor.XB.App.PCBatchFloor
       {
         ConcreteGrade = solraLor.XB.DB.ConcreteGrade.C30,
         Thickness = shapeModel.OriginModel.PcThick,
-        SeismicRating = SeismicRating.No,
+        SeismicRating = SeismicRating.SeismicGrade2,
         ProtectiveLayerThickness = this.slabInfo.ProtectLayerThick,
         Profiles = new List<Line>(),
         LeftRebarExtendLength = floorModelingModel.LeftExtendLength,
@@ -890,7 +888,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = pcSlab.Width - leftUpCorner.Ylength,
           Length = leftUpCorner.Xlength,
           Width = leftUpCorner.Ylength,
-          Position = OpeningPosition.leftTop
+          Position = OpeningPosition.LeftTop
         };
         cutChips.Add(cutChipData);
       }
@@ -904,7 +902,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = 0,
           Length = leftDownCorner.Xlength,
           Width = leftDownCorner.Ylength,
-          Position = OpeningPosition.leftBottom
+          Position = OpeningPosition.LeftBottom
         };
         cutChips.Add(cutChipData);
       }
@@ -918,7 +916,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = pcSlab.Width - rightUpCorner.Ylength,
           Length = rightUpCorner.Xlength,
           Width = rightUpCorner.Ylength,
-          Position = OpeningPosition.rightTop
+          Position = OpeningPosition.RightTop
         };
         cutChips.Add(cutChipData);
       }
@@ -932,7 +930,7 @@ namespace solraLor.XB.App.PCBatchFloor
           DistanceToBottom = 0,
           Length = rightDownCorner.Xlength,
           Width = rightDownCorner.Ylength,
-          Position = OpeningPosition.rightBottom
+          Position = OpeningPosition.RightBottom
         };
         cutChips.Add(cutChipData);
       }

@@ -12,23 +12,17 @@ using Line = Autodesk.Revit.DB.Line;
 using Button = System.Windows.Controls.Button;
 using ComboBox = System.Windows.Controls.ComboBox;
 using Autodesk.Windows;
-using solraLor.XB.App.PC.Base;
-using solraLor.XB.App.PCS.Base;
-using solraLor.XB.Utilities.BimEnum;
 using Point = Autodesk.Revit.DB.Point;
 using solraLor.XB.DB;
 using System.IO;
-using solraLor.XB.DBUtilities;
 using PC.Core.Model;
 using System.Diagnostics;
 using solraLor.XB.Utilities.Json;
-using solraLor.XB.App.PC_ChangeView;
 using PC.Core.Base;
 using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.FloorModeling;
 using solraLor.XB.Utilities.FamilyUtils;
 using System.Windows.Forms;
-using solraLor.XB.License.Utils;
 using System.Data;
 using solraLor.XB.App.PCLevel.View;
 using solraLor.XB.App.PCLevel;
@@ -38,7 +32,6 @@ using Form = System.Windows.Forms.Form;
 using solraLor.XB.App.PCBatchFloor.Views;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.App.Properties;
-using solraLor.XB.App.PC.Utils;
 using Forms = System.Windows.Forms;
 using MessageBox = System.Windows.Forms.MessageBox;
 using Point2i = PC.Core.Base.Point2i;
@@ -330,7 +323,7 @@ namespace solraLor.XB.App.PCBatchFloor
             {
                 ConcreteGrade = DB.ConcreteGrade.C30,
                 Thickness = shapeModel.OriginModel.PcThick,
-                SeismicRating = SeismicRating.二级抗震,
+                SeismicRating = SeismicRating.SeismicGrade2,
                 ProtectiveLayerThickness = slabInfo.ProtectLayerThick,
                 Profiles = new List<Line>(),
                 LeftRebarExtendLength = floorModel.LeftExtendLength,
@@ -658,7 +651,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         ID = model.Id.IntegerValue.ToString(),
                         Length = line.Length.FeetToMm(2),
                         Name = "X方向钢筋",
-                        RebarType = RebarType.吊装主筋,
+                        RebarType = RebarType.HRB400,
                         Center = playPoint,
                         Normal = origin,
                         StartHook = hookStart,
@@ -712,7 +705,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         ID = model.Id.IntegerValue.ToString(),
                         Length = line.Length.FeetToMm(2),
                         Name = "Y方向钢筋",
-                        RebarType = RebarType.吊装主筋,
+                        RebarType = RebarType.HRB400,
                         Center = playPoint,
                         Normal = normal,
                         StartHook = hookStart,
@@ -1121,7 +1114,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = pcSlab.Width - corner.Ylength,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.左上
+                    Position = OpeningPosition.LeftTop
                 };
                 cutChipDataList.Add(cutChipData);
             }
@@ -1135,7 +1128,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.左下
+                    Position = OpeningPosition.LeftBottom
                 };
                 cutChipDataList.Add(cutChipData);
             }
@@ -1149,7 +1142,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = pcSlab.Width - corner.Ylength,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.右上
+                    Position = OpeningPosition.RightTop
                 };
                 cutChipDataList.Add(cutChipData);
             }
@@ -1163,7 +1156,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = corner.Xlength,
                     Width = corner.Ylength,
-                    Position = OpeningPosition.右下
+                    Position = OpeningPosition.RightBottom
                 };
                 cutChipDataList.Add(cutChipData);
             }

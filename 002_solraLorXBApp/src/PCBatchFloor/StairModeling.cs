@@ -19,9 +19,7 @@ using solraLor.XB.Utilities.Extension;
 using System.Windows.Forms;
 using solraLor.XB.Utilities;
 using solraLor.XB.App.Properties;
-using solraLor.XB.Utilities.MEP;
 using solraLor.XB.App.PCB;
-using PC.Core.Extension;
 using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.Utilities.CommonUtils;
 
@@ -322,7 +320,7 @@ namespace solraLor.XB.App.PCBatchFloor
             {
                 ConcreteGrade = solraLor.XB.DB.ConcreteGrade.C25,
                 Thickness = shapeModel.OriginModel.PcThick,
-                SeismicRating = SeismicRating.Low,
+                SeismicRating = SeismicRating.SeismicGrade2,
                 ProtectiveLayerThickness = slabInfo.ProtectLayerThick,
                 Profiles = new List<Line>(),
                 LeftRebarExtendLength = modelingInfo.LeftExtendLength,
@@ -1138,7 +1136,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = leftDownCorner.Xlength,
                     Width = leftDownCorner.Ylength,
-                    Position = OpeningPosition.LeftBt,
+                    Position = OpeningPosition.LeftBottom,
                 };
                 slabCutRects.Add(leftBottom);
             }
@@ -1170,7 +1168,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     DistanceToBottom = 0,
                     Length = rightDownCorner.Xlength,
                     Width = rightDownCorner.Ylength,
-                    Position = OpeningPosition.RightBt,
+                    Position = OpeningPosition.RightBottom,
                 };
                 slabCutRects.Add(rightBottom);
             }
