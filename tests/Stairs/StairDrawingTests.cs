@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.PCB.StairModeling;
 using solraLor.XB.App.StairModeling;
@@ -56,17 +57,17 @@ namespace XB.Tests.Stairs
         }
 
         [Fact]
-        public void NothingIsDrawnWhenThePickIsNoStair()
+        public void ThePickRefusesAnInstanceWithoutStairData()
         {
             Host.Start();
             var other = new FamilyInstance(new FamilySymbol(new Family(Host.Document) { Name = "其他" }));
             Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { other.Id });
-            string path = NewPath(".dwg");
+            string message = null;
 
-            using (SaveDialog.AnswerWith("出图", path))
-                ((ICommand)new StairDrawing()).Execute(null);
+            // a pick the filter let through would reach the drawing with no stair data and throw
+            Result result = ((IExternalCommand)new StairDrawing()).Execute(new ExternalCommandData { Application = Host.Application }, ref message, new ElementSet());
 
-            Assert.False(File.Exists(path));
+            Assert.Equal(Result.Cancelled, result);
         }
 
         [Fact]
