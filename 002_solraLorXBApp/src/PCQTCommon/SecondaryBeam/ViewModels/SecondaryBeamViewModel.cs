@@ -14,12 +14,16 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam.ViewModels
         private double _bottomDistance;/**< @brief 下距 */
         private double _topDistance;/**< @brief 上距 */
 
+        [Category("次梁定位"), DisplayName("左距")]
         public double LeftDistance { get => _leftDistance; set { _leftDistance = value; Notify(() => LeftDistance); } }
 
+        [Category("次梁定位"), DisplayName("右距")]
         public double RightDistance { get => _rightDistance; set { _rightDistance = value; Notify(() => RightDistance); } }
 
+        [Category("次梁定位"), DisplayName("下距")]
         public double BottomDistance { get => _bottomDistance; set { _bottomDistance = value; Notify(() => BottomDistance); } }
 
+        [Category("次梁定位"), DisplayName("上距")]
         public double TopDistance { get => _topDistance; set { _topDistance = value; Notify(() => TopDistance); } }
 
         [Browsable(false)]

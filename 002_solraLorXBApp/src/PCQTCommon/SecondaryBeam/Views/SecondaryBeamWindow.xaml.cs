@@ -24,5 +24,10 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam.Views
         {
             DataContext = _viewModel ?? new SecondaryBeamViewModel();
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

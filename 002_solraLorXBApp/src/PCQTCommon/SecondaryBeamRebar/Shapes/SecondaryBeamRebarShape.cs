@@ -17,7 +17,19 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.Shapes
                 typeof(SecondaryBeamRebarViewModel),
                 typeof(SecondaryBeamRebarShape),
                 new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                    | FrameworkPropertyMetadataOptions.AffectsRender));
+                                                    | FrameworkPropertyMetadataOptions.AffectsRender, OnViewModelChanged));
+
+        /// <summary>
+        /// 视图模型（及其参数）的值改动时重画
+        /// </summary>
+        private static void OnViewModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var shape = (SecondaryBeamRebarShape)d;
+            if (e.NewValue is SecondaryBeamRebarViewModel viewModel)
+            {
+                viewModel.PropertyChanged += (s, a) => { shape.InvalidateMeasure(); shape.InvalidateVisual(); };
+            }
+        }
 
         public SecondaryBeamRebarViewModel ViewModel
         {

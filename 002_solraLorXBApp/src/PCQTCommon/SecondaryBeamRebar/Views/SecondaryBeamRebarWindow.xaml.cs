@@ -47,6 +47,11 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.Views
                 this.DataContext = new SecondaryBeamRebarViewModel(_pcqtWall);
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
         #endregion
     }
 }

@@ -22,8 +22,20 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.Shapes
             DependencyProperty.Register("ViewModel",
                 typeof(BeamBottomRebarViewModel),
                 typeof(BeamBottomRebarShape),
-                new FrameworkPropertyMetadata(new BeamBottomRebarViewModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                                           | FrameworkPropertyMetadataOptions.AffectsRender));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsMeasure
+                                                    | FrameworkPropertyMetadataOptions.AffectsRender, OnViewModelChanged));
+
+        /// <summary>
+        /// 视图模型（及其参数）的值改动时重画
+        /// </summary>
+        private static void OnViewModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var shape = (BeamBottomRebarShape)d;
+            if (e.NewValue is BeamBottomRebarViewModel viewModel)
+            {
+                viewModel.PropertyChanged += (s, a) => { shape.InvalidateMeasure(); shape.InvalidateVisual(); };
+            }
+        }
 
         public BeamBottomRebarViewModel ViewModel
         {
@@ -31,7 +43,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.Shapes
             set => SetValue(ViewModelProperty, value);
         }
 
-        protected PCQTWall Wall => ViewModel.PcqtWall;
+        protected PCQTWall Wall => ViewModel?.PcqtWall;
 
         protected BeamBottomRebarModel Settings => ViewModel.Settings ?? new BeamBottomRebarModel();
 

@@ -73,6 +73,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.ViewModels
 		/// </summary>
 		static public bool IsLREdited;
 
+		[Category("底筋定位"), DisplayName("左距")]
 		public double LeftDistance
 		{
 			get => _leftDistance; set
@@ -86,6 +87,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.ViewModels
 			}
 		}
 
+		[Category("底筋定位"), DisplayName("右距")]
 		public double RightDistance
 		{
 			get => _rightDistance; set
@@ -102,7 +104,19 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.ViewModels
 		[Browsable(false)]
 		public PCQTWall PcqtWall { get; set; }/**< @brief 所选填充墙的数据 */
 
+		private BeamBottomRebarModel _settings;
+
+		/// <summary>
+		/// 参数；其改动也作为Settings的改动通知，预览随之重画
+		/// </summary>
 		[Browsable(false)]
-		public BeamBottomRebarModel Settings { get; set; }/**< @brief 参数 */
+		public BeamBottomRebarModel Settings
+		{
+			get => _settings; set
+			{
+				_settings = value; Notify(() => Settings);
+				if (value != null) value.PropertyChanged += (s, e) => Notify(() => Settings);
+			}
+		}
 	}
 }

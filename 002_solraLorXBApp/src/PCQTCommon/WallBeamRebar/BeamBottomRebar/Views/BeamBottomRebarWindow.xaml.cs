@@ -40,5 +40,10 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.Views
                 this.DataContext = new BeamBottomRebarViewModel();
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

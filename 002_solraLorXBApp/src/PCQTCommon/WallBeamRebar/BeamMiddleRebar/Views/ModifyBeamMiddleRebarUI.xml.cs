@@ -39,7 +39,8 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamMiddleRebar.Views
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            if (values != null)
+            // 窗口设数据上下文前（墙未到）不计算，由绑定取默认值
+            if (values != null && !values.Any(v => v == null || v == DependencyProperty.UnsetValue))
             {
                 // values must be non-empty and values[0] non-null, since ToString is called on it
                 // directly. The meaning of every later slot depends on this tag.
@@ -188,7 +189,8 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamMiddleRebar.Views
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            if (values != null)
+            // 窗口设数据上下文前（墙未到）不计算，由绑定取默认值
+            if (values != null && !values.Any(v => v == null || v == DependencyProperty.UnsetValue))
             {
                 string type = values[0].ToString();
                 if (type == "rightView_BeamHeight")
