@@ -173,48 +173,41 @@ namespace XB.Tests.SYVENIA
         public void InsulationWallBuildsTheLayerTheOuterLeafItsBarsAndGroovesAndRecordsThem()
         {
             SYVENIAWall wall = Wall();
-            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-3"), wall);
+            Family family = PlaceAndPick(wall, "SYQ-3");
+            Document familyDoc = EditWall(family, wall);
             var command = new SYVENIAInsulationWallCommand();
+            ((ICommand)command).Execute(null);
             // the view model as Invoke fills it before the window and the window hands it back
             var viewModel = new InsulationWallViewModel { SyveniaWall = wall };
             viewModel.Settings.OutSlabBottomOffset = wall.BottomOffset;
             viewModel.Settings.OutSlabHeight = wall.LevelHeight - wall.BottomOffset;
             viewModel.Settings.OutSlabLength = wall.Length + 200;
             typeof(SYVENIAInsulationWallCommand).GetField("_viewModel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, viewModel);
-            var points = (List<XYZ>)Call(command, "GetOutSlabPoints", wall);
-            wall.OutSlab = new SYVENIAOutSlab { OutSalbLength = 3200, OutSlabHeight = 2980, DisToInnerSlabLeft = 100, OutSlabBottomOffset = 20, OutSlabThickness = 60, InsulationLayerThickness = 70 };
 
-            using (var t = new Transaction(familyDoc, "设置夹心保温"))
-            {
-                t.Start();
-                Family rebarFamily = familyDoc.GetFamily("PC筋族", command.FamilyPath + "2020");
-                Extrusion layer = command.CreateInsulationLayerWall(familyDoc, wall);
-                Extrusion leaf = command.CreateOutSlab(familyDoc, wall, points).Last();
-                List<PlanarFace> faces = leaf.GetFaces<PlanarFace>();
-                command.CreateHorizontalRebars(rebarFamily, faces.GetFace(XYZ.BasisZ), wall);
-                command.CreateVerticalRebars(rebarFamily, faces.GetFace(XYZ.BasisY), wall, points);
-                Call(command, "CreateSideGrooves", familyDoc, wall, leaf);
-                t.Commit();
+            Call(command, "SetInsulationLayer", family, familyDoc, wall);
 
-                // the layer: 70 thick behind the 200 wall, in its purple material with the insulation pattern
-                Assert.NotNull(layer.GetData<string>(Resources.SYVENIAInsulationLayerExtrusion, "SYVENIAInsulationLayerExtrusion"));
-                var ys = layer.Sketch.Profile.SelectMany(l => l).Select(c => c.GetEndPoint(0).Y.FeetToMm(2)).Distinct().OrderBy(y => y);
-                Assert.Equal(new[] { 200, 270 }, ys);
-                var material = (Material)familyDoc.GetElement(layer.LookupParameter("材质").AsElementId());
-                Assert.Equal("夹心保温层", material.Name);
-                Assert.Equal(3, ((FillPatternElement)familyDoc.GetElement(material.SurfacePatternId)).GetFillPattern().GetFillGrids().Count);
-                Assert.NotNull(leaf.GetData<string>(Resources.SYVENIAOutSlabExtrusion, "SYVENIAOutSlabExtrusion"));
-                // the leaf's section, recorded with the wall: 60 thick behind the layer, its empty edges left out
-                Assert.Equal(4, wall.OutSlab.Profiles.Count);
-                Assert.Equal(new[] { 270, 330 }, wall.OutSlab.Profiles.Select(l => l.GetEndPoint(0).Y.FeetToMm(2)).Distinct().OrderBy(y => y));
-            }
+            // the layer: 70 thick behind the 200 wall, in its purple material with the insulation pattern
+            List<Extrusion> extrusions = new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
+            Extrusion layer = extrusions.Single(e => e.GetData<string>(Resources.SYVENIAInsulationLayerExtrusion, "SYVENIAInsulationLayerExtrusion") != null);
+            var ys = layer.Sketch.Profile.SelectMany(l => l).Select(c => c.GetEndPoint(0).Y.FeetToMm(2)).Distinct().OrderBy(y => y);
+            Assert.Equal(new[] { 200, 270 }, ys);
+            var material = (Material)familyDoc.GetElement(layer.LookupParameter("材质").AsElementId());
+            Assert.Equal("夹心保温层", material.Name);
+            Assert.Equal(3, ((FillPatternElement)familyDoc.GetElement(material.SurfacePatternId)).GetFillPattern().GetFillGrids().Count);
+            Assert.Contains(extrusions, e => e.GetData<string>(Resources.SYVENIAOutSlabExtrusion, "SYVENIAOutSlabExtrusion") != null);
+            // the wall's data saved on the family loaded back: the leaf's section, 60 thick behind
+            // the layer, its empty edges left out
+            SYVENIAWall stored = family.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData");
+            Assert.Equal(3200, stored.OutSlab.OutSalbLength);
+            Assert.Equal(4, stored.OutSlab.Profiles.Count);
+            Assert.Equal(new[] { 270, 330 }, stored.OutSlab.Profiles.Select(l => l.GetEndPoint(0).Y.FeetToMm(2)).Distinct().OrderBy(y => y));
             // 2980 high less 35 at each end is 19 spacings of 150 and a last gap of 60: 21 bars
-            var horizontal = wall.StraightRebars.Where(b => b.Name == "夹心保温水平分布筋").Select(b => b.Center.Z.FeetToMm(2)).OrderBy(z => z).ToList();
+            var horizontal = stored.StraightRebars.Where(b => b.Name == "夹心保温水平分布筋").Select(b => b.Center.Z.FeetToMm(2)).OrderBy(z => z).ToList();
             Assert.Equal(21, horizontal.Count);
             Assert.Equal(new[] { 55, 115 }, horizontal.Take(2));
             Assert.Equal(2965, horizontal.Last());
-            Assert.NotEmpty(wall.StraightRebars.Where(b => b.Name == "夹心保温竖直分布筋"));
-            Assert.Equal(new[] { "左侧边小口", "右侧边小口" }, wall.AntiShearGrooves.Select(g => g.Name));
+            Assert.Contains(stored.StraightRebars, b => b.Name == "夹心保温竖直分布筋");
+            Assert.Equal(new[] { "左侧边小口", "右侧边小口" }, stored.AntiShearGrooves.Select(g => g.Name));
         }
 
         private static DxfModel DrawAndRead(string path)
