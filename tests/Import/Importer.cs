@@ -37,8 +37,8 @@ namespace XB.Tests.Import
 
         /// <summary>
         /// Runs a slab import on the sample file with the level chosen, as its Invoke goes on after
-        /// the level window: the cast-in-place floors' types and floors, each in its transaction, then
-        /// each precast slab as the progress window runs them. The project has a floor type and a
+        /// the level window: the cast-in-place floors through the command's own method, then each
+        /// precast slab as the progress window runs them. The project has a floor type and a
         /// material to copy, as Revit's project template gives.
         /// </summary>
         public static T ImportFloors<T>(string file, Level level) where T : BaseCommand, new()
@@ -59,19 +59,7 @@ namespace XB.Tests.Import
             slabInfo.BasePoint = floors.BasePoint;
             slabInfo.ProtectLayerThick = floors.ProtectLayerThick;
             slabInfo.ShapeModels = floors.ShapeModels.Where(s => s.OriginModel.IsPC).ToList();
-            object types;
-            using (var t = new Transaction(doc, "创建楼板类型"))
-            {
-                t.Start();
-                types = Call(command, "CreateFloorTypes", doc, castInPlace);
-                t.Commit();
-            }
-            using (var t = new Transaction(doc, "创建楼板"))
-            {
-                t.Start();
-                Call(command, "CreateFloor", doc, castInPlace, level, types);
-                t.Commit();
-            }
+            Call(command, "CreateCastInPlaceFloors", castInPlace);
             foreach (FloorShapeModel slab in slabInfo.ShapeModels)
                 Call(command, "CreateSingleSlab", slab, typeof(T).GetField("viewModel").GetValue(command));
             return command;

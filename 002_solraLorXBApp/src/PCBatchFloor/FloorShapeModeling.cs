@@ -131,23 +131,7 @@ namespace solraLor.XB.App.PCBatchFloor
                             return Result.Cancelled;
                         }
 
-                        List<FloorType> floortypes = new List<FloorType>();
-
-                        using (Transaction transCreateFloorType = new Transaction(ActiveDocument, "创建楼板类型"))
-                        {
-                            transCreateFloorType.Start();
-                            floortypes = CreateFloorTypes(ActiveDocument, columnInfo);
-                            transCreateFloorType.Commit();
-                        }
-                        using (Transaction trans = new Transaction(ActiveDocument, "创建楼板"))
-                        {
-                            trans.Start();
-                            // The floors go on the level chosen in the dialog, identified by its
-                            // integer id.
-                            Level selectedLevel = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
-                            CreateFloor(ActiveDocument, columnInfo, selectedLevel, floortypes);
-                            trans.Commit();
-                        }
+                        CreateCastInPlaceFloors(columnInfo);
                         try
                         {
                             ProgressStatusUI OprogressStatus = new ProgressStatusUI();
@@ -175,6 +159,30 @@ namespace solraLor.XB.App.PCBatchFloor
                 }
             }
             return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 现浇楼板：在所选标高上建其楼板类型和楼板，各在其事务中（选标高窗口之后、逐块预制板之前）
+        /// </summary>
+        private void CreateCastInPlaceFloors(pc.ExportFloorModel columnInfo)
+        {
+            List<FloorType> floortypes = new List<FloorType>();
+
+            using (Transaction transCreateFloorType = new Transaction(ActiveDocument, "创建楼板类型"))
+            {
+                transCreateFloorType.Start();
+                floortypes = CreateFloorTypes(ActiveDocument, columnInfo);
+                transCreateFloorType.Commit();
+            }
+            using (Transaction trans = new Transaction(ActiveDocument, "创建楼板"))
+            {
+                trans.Start();
+                // The floors go on the level chosen in the dialog, identified by its
+                // integer id.
+                Level selectedLevel = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
+                CreateFloor(ActiveDocument, columnInfo, selectedLevel, floortypes);
+                trans.Commit();
+            }
         }
 
         private void ProgressBarUI_ContentRendered(object sender, EventArgs e)

@@ -93,22 +93,7 @@ namespace solraLor.XB.App.PCBatchFloor
             new LevelView(this.viewModel).ShowDialog();
             if (!this.viewModel.IsConfirm)
               return Result.Cancelled;
-            List<FloorType> floorTypes = new List<FloorType>();
-            using (Transaction transaction = new Transaction(this.ActiveDocument, "创建楼板类型"))
-            {
-              transaction.Start();
-              // CreateFloorTypes returns null when the project has no floor type. CreateFloor then
-              // reaches GetFloorType with a null list.
-              floorTypes = this.CreateFloorTypes(this.ActiveDocument, castInPlaceModel);
-              transaction.Commit();
-            }
-            using (Transaction transaction = new Transaction(this.ActiveDocument, "创建楼板"))
-            {
-              transaction.Start();
-              Level element = this.ActiveDocument.GetElement(new ElementId(this.viewModel.SelectedLevelId)) as Level;
-              this.CreateFloor(this.ActiveDocument, castInPlaceModel, element, floorTypes);
-              transaction.Commit();
-            }
+            this.CreateCastInPlaceFloors(castInPlaceModel);
             try
             {
               PCBatchFloor.Views.ProgressStatusUI progressStatusUi = new PCBatchFloor.Views.ProgressStatusUI();
@@ -135,6 +120,29 @@ namespace solraLor.XB.App.PCBatchFloor
         }
       }
       return Result.Succeeded;
+    }
+
+    /// <summary>
+    /// 现浇楼板：在所选标高上建其楼板类型和楼板，各在其事务中（选标高窗口之后、逐块预制板之前）
+    /// </summary>
+    private void CreateCastInPlaceFloors(ExportFloorModel castInPlaceModel)
+    {
+      List<FloorType> floorTypes = new List<FloorType>();
+      using (Transaction transaction = new Transaction(this.ActiveDocument, "创建楼板类型"))
+      {
+        transaction.Start();
+        // CreateFloorTypes returns null when the project has no floor type. CreateFloor then
+        // reaches GetFloorType with a null list.
+        floorTypes = this.CreateFloorTypes(this.ActiveDocument, castInPlaceModel);
+        transaction.Commit();
+      }
+      using (Transaction transaction = new Transaction(this.ActiveDocument, "创建楼板"))
+      {
+        transaction.Start();
+        Level element = this.ActiveDocument.GetElement(new ElementId(this.viewModel.SelectedLevelId)) as Level;
+        this.CreateFloor(this.ActiveDocument, castInPlaceModel, element, floorTypes);
+        transaction.Commit();
+      }
     }
 
     private void ProgressBarUI_ContentRendered(object sender, EventArgs e)

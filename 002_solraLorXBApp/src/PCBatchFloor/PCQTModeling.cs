@@ -127,28 +127,7 @@ namespace solraLor.XB.App.PCBatchFloor
 
                         // Floor types must be committed before any floor uses them, so they get
                         // their own transaction.
-                        List<FloorType> floortypes = new List<FloorType>();
-
-                        // create floorType
-                        using (Transaction ct = new Transaction(ActiveDocument, "创建楼板类型"))
-                        {
-                            ct.Start();
-                            floortypes = CreateFloorTypes(ActiveDocument, mainInfo);
-                            ct.Commit();
-                        }
-
-                        // create floor
-                        using (Transaction t = new Transaction(ActiveDocument, "创建楼板"))
-                        {
-                            t.Start();
-                            // The level the user picked hosts every regular floor. Each floor's
-                            // own height is applied afterwards as an offset from this level.
-                            Level selectedLevel = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
-                            // create floors //
-                            CreateFloor(ActiveDocument, mainInfo, selectedLevel, floortypes);
-
-                            t.Commit();
-                        }
+                        CreateCastInPlaceFloors(mainInfo);
 
                         try
                         {
@@ -183,6 +162,35 @@ namespace solraLor.XB.App.PCBatchFloor
                 }
             }
             return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 现浇楼板：在所选标高上建其楼板类型和楼板，各在其事务中（选标高窗口之后、逐块预制板之前）
+        /// </summary>
+        private void CreateCastInPlaceFloors(ExportFloorModel mainInfo)
+        {
+            List<FloorType> floortypes = new List<FloorType>();
+
+            // create floorType
+            using (Transaction ct = new Transaction(ActiveDocument, "创建楼板类型"))
+            {
+                ct.Start();
+                floortypes = CreateFloorTypes(ActiveDocument, mainInfo);
+                ct.Commit();
+            }
+
+            // create floor
+            using (Transaction t = new Transaction(ActiveDocument, "创建楼板"))
+            {
+                t.Start();
+                // The level the user picked hosts every regular floor. Each floor's
+                // own height is applied afterwards as an offset from this level.
+                Level selectedLevel = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
+                // create floors //
+                CreateFloor(ActiveDocument, mainInfo, selectedLevel, floortypes);
+
+                t.Commit();
+            }
         }
 
         private void ProgressBarUI_ContentRendered(object sender, EventArgs e)

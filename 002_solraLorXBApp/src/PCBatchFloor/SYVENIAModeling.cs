@@ -144,26 +144,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         {
                             return Result.Cancelled;
                         }
-                        List<FloorType> floorTypes = new List<FloorType>();
-
-                        // Floor types must be committed before floors are created, because
-                        // CreateFloor looks up each type by name among the types returned here.
-                        using (Transaction transaction = new Transaction(ActiveDocument, "创建楼板类型"))
-                        {
-                            transaction.Start();
-                            // Only the cast-in-place shapes are passed. Their types are named
-                            // "FloorThick-{thick}-Structural".
-                            floorTypes = CreateFloorTypes(ActiveDocument, slabInfo);
-                            transaction.Commit();
-                        }
-                        using (Transaction transaction = new Transaction(ActiveDocument, "创建楼板"))
-                        {
-                            transaction.Start();
-
-                            Level level = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
-                            CreateFloor(ActiveDocument, slabInfo, level, floorTypes);
-                            transaction.Commit();
-                        }
+                        CreateCastInPlaceFloors(slabInfo);
                         try
                         {
                             // Precast slabs are built from the window's ContentRendered handler,
@@ -192,6 +173,33 @@ namespace solraLor.XB.App.PCBatchFloor
                 }
 
                 return Result.Succeeded;
+            }
+        }
+
+        /// <summary>
+        /// 现浇楼板：在所选标高上建其楼板类型和楼板，各在其事务中（选标高窗口之后、逐块预制板之前）
+        /// </summary>
+        private void CreateCastInPlaceFloors(ExportFloorModel slabInfo)
+        {
+            List<FloorType> floorTypes = new List<FloorType>();
+
+            // Floor types must be committed before floors are created, because
+            // CreateFloor looks up each type by name among the types returned here.
+            using (Transaction transaction = new Transaction(ActiveDocument, "创建楼板类型"))
+            {
+                transaction.Start();
+                // Only the cast-in-place shapes are passed. Their types are named
+                // "FloorThick-{thick}-Structural".
+                floorTypes = CreateFloorTypes(ActiveDocument, slabInfo);
+                transaction.Commit();
+            }
+            using (Transaction transaction = new Transaction(ActiveDocument, "创建楼板"))
+            {
+                transaction.Start();
+
+                Level level = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
+                CreateFloor(ActiveDocument, slabInfo, level, floorTypes);
+                transaction.Commit();
             }
         }
         #region Progress ContentRendered EventArgs

@@ -135,29 +135,9 @@ namespace solraLor.XB.App.PCBatchFloor
                             return Result.Cancelled;
                         }
 
-                        List<FloorType> floortypes = new List<FloorType>();
                         #endregion
-                        // Floor types are committed in their own transaction before the floors use
-                        // them.
-                        using (Transaction floorTypeTransaction = new Transaction(ActiveDocument, "创建楼板类型"))
-                        {
-                            floorTypeTransaction.Start();
-
-                            floortypes = CreateFloorTypes(ActiveDocument, columnInfo);
-                            floorTypeTransaction.Commit();
-                        }
                         #endregion
-                        using (Transaction floorTransaction = new Transaction(ActiveDocument, "创建楼板"))
-                        {
-                            floorTransaction.Start();
-
-                            Level selectedLevel = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
-                            
-
-                            CreateFloor(ActiveDocument, columnInfo, selectedLevel, floortypes);
-
-                            floorTransaction.Commit();
-                        }
+                        CreateCastInPlaceFloors(columnInfo);
                         try
                         {
                             var progressUI=new ProgressStatusUI();
@@ -186,6 +166,34 @@ namespace solraLor.XB.App.PCBatchFloor
                 }
             }
             return returnStatus;
+        }
+
+        /// <summary>
+        /// 现浇楼板：在所选标高上建其楼板类型和楼板，各在其事务中（选标高窗口之后、逐块预制板之前）
+        /// </summary>
+        private void CreateCastInPlaceFloors(ExportFloorModel columnInfo)
+        {
+            List<FloorType> floortypes = new List<FloorType>();
+            // Floor types are committed in their own transaction before the floors use
+            // them.
+            using (Transaction floorTypeTransaction = new Transaction(ActiveDocument, "创建楼板类型"))
+            {
+                floorTypeTransaction.Start();
+
+                floortypes = CreateFloorTypes(ActiveDocument, columnInfo);
+                floorTypeTransaction.Commit();
+            }
+            using (Transaction floorTransaction = new Transaction(ActiveDocument, "创建楼板"))
+            {
+                floorTransaction.Start();
+
+                Level selectedLevel = ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
+                
+
+                CreateFloor(ActiveDocument, columnInfo, selectedLevel, floortypes);
+
+                floorTransaction.Commit();
+            }
         }
 
         /// <summary>
