@@ -226,10 +226,46 @@ namespace XB.Tests.SYVENIA
                 return new DwgReader(file).Read();
         }
 
+        private static List<Line> Loop(params XYZ[] points) => points.Select((p, i) => Line.CreateBound(p, points[(i + 1) % points.Length])).ToList();
+
+        /// <summary>
+        /// Wall() with what each view reads: 1# bars on both faces, a 2#, a 3# over a pair of sleeves 250 high, a
+        /// horizontal bar above them, a rabbet 30 deep on the inner top edge, an anti-shear groove on the left end and an
+        /// outer leaf 60 thick beyond 70 of insulation, with its bars.
+        /// </summary>
+        private static SYVENIAWall DrawnWall()
+        {
+            var wall = Wall();
+            wall.StraightRebars.Add(Bar("1#竖向钢筋", Mm(300, 150, 1420), XYZ.BasisZ, 2800));
+            wall.StraightRebars.Add(Bar("2#竖向钢筋", Mm(600, 50, 1500), XYZ.BasisZ, 3000));
+            wall.StraightRebars.Add(Bar("3#竖向钢筋", Mm(900, 150, 500), XYZ.BasisZ, 800));
+            wall.StraightRebars.Add(Bar("1#水平钢筋", Mm(1500, 50, 2600), XYZ.BasisX, 3400));
+            wall.StraightRebars.Add(Bar("夹心保温竖直分布筋", Mm(150, 300, 1420), XYZ.BasisZ, 2700));
+            wall.StraightRebars.Add(Bar("夹心保温竖直分布筋", Mm(2850, 300, 1420), XYZ.BasisZ, 2700));
+            foreach (var y in new[] { 50, 150 })
+                wall.Sleeves.Add(new Sleeve { Name = "灌浆套筒", Location = Mm(900, y, 20), Height = 250, OuterDiameter = 40, InnerDiameter = 30 });
+            wall.IsSetRabbet = true;
+            wall.RabbetWidth = 50;
+            wall.RabbetObliqueWidth = 20;
+            wall.RabbetDepth = 30;
+            wall.WallRabbet.ProfileLines = Loop(Mm(0, 0, 2820), Mm(0, 0, 2790), Mm(0, 50, 2790), Mm(0, 70, 2820));
+            wall.AntiShearGrooves.Add(new AntiShearGroove
+            {
+                Name = "抗剪槽", ExternalWidth = 100, ExternalHeight = 100, Depth = 30, SlopeWidth = 20,
+                Location = Mm(0, 100, 1420), HostfaceNormal = XYZ.BasisX, Normal = -XYZ.BasisX
+            });
+            wall.OutSlab = new SYVENIAOutSlab
+            {
+                OutSalbLength = 3000, OutSlabHeight = 2800, OutSlabThickness = 60, OutSlabBottomOffset = 20, InsulationLayerThickness = 70,
+                Profiles = Loop(Mm(0, 270, 20), Mm(0, 330, 20), Mm(0, 330, 2820), Mm(0, 270, 2820))
+            };
+            return wall;
+        }
+
         [Fact]
         public void SYVENIADrawingDrawsTheWallsShopDrawingToAFile()
         {
-            PlaceAndPick(Wall(), "SYQ-4");
+            PlaceAndPick(DrawnWall(), "SYQ-4");
 
             DxfModel model = DrawAndRead(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg"));
 
@@ -244,18 +280,31 @@ namespace XB.Tests.SYVENIA
             // the level and the one above, each marked
             Assert.Equal(2, inserts.Count(i => i.Block.Name == "LevelSign"));
             Assert.Equal(new double[] { 0, 3000 }, model.Entities.OfType<DxfLine>().Where(l => l.Layer.Name == "PC 轴线").Select(l => l.Start.Y).OrderBy(y => y));
-            Assert.Contains(model.Entities.OfType<DxfDimension>(), d => d.Layer.Name == XBConfig.PCDim);
-            var texts = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).Select(t => t.Text).ToList();
-            Assert.Contains("内视图", texts);
-            Assert.Contains("左视图", texts);
-            Assert.Contains("俯视图", texts);
-            Assert.Contains("SYQ-4", texts);
+            var texts = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).ToList();
+            foreach (var title in new[] { "内视图", "左视图", "俯视图", "外视图", "右视图", "外侧俯视图", "仰视图", "配筋图", "外叶板配筋图", "a部详图", "b部详图", "SYQ-4" })
+                Assert.Contains(title, texts.Select(t => t.Text));
+            // each section: a dimension about its own view's origin, which is 900 above the title (its middle 800 to 1200
+            // above the title and within 1200 across: the neighbouring views are further off)
+            var dims = model.Entities.OfType<DxfDimension>().Where(d => d.Layer.Name == XBConfig.PCDim).ToList();
+            foreach (var section in "ABCDEF")
+            {
+                var title = texts.Single(t => t.Text == section + "-断面图").Position;
+                Assert.Contains(dims, d => System.Math.Abs((d.ExtensionLine1StartPoint.X + d.ExtensionLine2StartPoint.X) / 2 - title.X) < 1200
+                                           && System.Math.Abs((d.ExtensionLine1StartPoint.Y + d.ExtensionLine2StartPoint.Y) / 2 - title.Y - 1000) < 200);
+            }
+            // by hand on F: the section's right face (inner face) is 100 right of the title and 900 above it; the wall
+            // is 200 thick, then 70 of insulation and 60 of outer leaf
+            var f = texts.Single(t => t.Text == "F-断面图").Position;
+            var across = dims.Where(d => d.ExtensionLine1StartPoint.Y == f.Y + 900 && d.ExtensionLine2StartPoint.Y == f.Y + 900)
+                .Select(d => (d.ExtensionLine1StartPoint.X - f.X - 100, d.ExtensionLine2StartPoint.X - f.X - 100)).ToList();
+            Assert.Contains((-200.0, -270.0), across);
+            Assert.Contains((-270.0, -330.0), across);
         }
 
         [Fact]
         public void SYVENIADrawingPassesOverAnInstanceThatIsNotASYVENIAWall()
         {
-            Family family = PlaceAndPick(Wall(), "SYQ-6");
+            Family family = PlaceAndPick(DrawnWall(), "SYQ-6");
             FamilyInstance wall = new FilteredElementCollector(Host.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Family == family);
             var stair = new FamilyInstance(new FamilySymbol(new Family(Host.Document) { Name = "楼梯" })) { Name = "楼梯" };
             Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { stair.Id, wall.Id });
