@@ -298,6 +298,12 @@ namespace WW.Cad.Model.Tables
             set => FontFile = value;
         }
 
+        public string BigFontFilename
+        {
+            get => BigFontFile;
+            set => BigFontFile = value;
+        }
+
         /// <summary>
         /// Takes the other style's name, fonts, height and width factor.
         /// </summary>

@@ -252,7 +252,8 @@ namespace WW.Cad.IO
                         {
                             Color = Color.CreateFromColorIndex((short)System.Math.Abs(record.I(62, 7))),
                             LineType = FindLineType(record.S(6)),
-                            LineWeight = (short)record.I(370, -3)
+                            LineWeight = (short)record.I(370, -3),
+                            Enabled = record.I(62, 7) >= 0
                         };
                         model.Layers.Add(layer);
                         break;

@@ -20,10 +20,14 @@ namespace WW.Cad.Model.Tables
         /// In hundredths of a millimetre; -3 is the default weight.
         /// </summary>
         public short LineWeight { get; set; } = -3;
+        /// <summary>
+        /// Whether the layer is on; an off layer is kept with its colour written negative.
+        /// </summary>
+        public bool Enabled { get; set; } = true;
 
         internal DxfLayer Clone(CloneContext context)
         {
-            return new DxfLayer(Name) { Color = Color, LineType = context.Resolve(LineType), LineWeight = LineWeight };
+            return new DxfLayer(Name) { Color = Color, LineType = context.Resolve(LineType), LineWeight = LineWeight, Enabled = Enabled };
         }
     }
 

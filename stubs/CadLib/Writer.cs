@@ -379,7 +379,7 @@ namespace WW.Cad.Drawing.Exporting
                 TableRecord("LAYER", layer, "AcDbLayerTableRecord", layer.Name);
                 Pair(70, 0);
                 short color = layer.Color.ColorIndex;
-                Pair(62, color <= 0 || color >= 256 ? 7 : (int)color);
+                Pair(62, (color <= 0 || color >= 256 ? 7 : (int)color) * (layer.Enabled ? 1 : -1));
                 Pair(6, layer.LineType?.Name ?? "Continuous");
                 Pair(370, (int)layer.LineWeight);
             }

@@ -1,7 +1,8 @@
 // Stand-in for the Revit host (not Revit): DWG export, levels of elements and views, link
 // instances, and the tag and duct types ApiChange/MyDocument calls. Revit's DWG export is a renderer
 // and is not rebuilt: Document.Export writes what the views hold as ASCII DXF text (the text the
-// CadLib replacement reads), each element's curves on a layer named by its category.
+// CadLib replacement reads), each element's curves on a layer named by its category, a view's text
+// notes as multiline text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -73,8 +74,8 @@ namespace Autodesk.Revit.DB
             set => _levelId = value;
         }
 
-        /// <summary>The element's type: a family instance's symbol; the others the stand-in makes have none.</summary>
-        public ElementId GetTypeId() => (this as FamilyInstance)?.Symbol.Id ?? ElementId.InvalidElementId;
+        /// <summary>The element's type: a family instance's symbol, the type an MEP curve, system or text note was made of.</summary>
+        public ElementId GetTypeId() => (this as FamilyInstance)?.Symbol.Id ?? TypeId ?? ElementId.InvalidElementId;
     }
 
     public partial class Family
@@ -113,7 +114,7 @@ namespace Autodesk.Revit.DB
             var dxf = new DxfText();
             foreach (View view in views.Select(GetElement).OfType<View>())
             {
-                foreach (Element element in Elements.Where(e => !(e is View) && e.LevelId != ElementId.InvalidElementId && e.LevelId == view.LevelId).ToList())
+                foreach (Element element in Elements.Where(e => !(e is View) && e.LevelId != ElementId.InvalidElementId && e.LevelId == view.LevelId || (e as TextNote)?.OwnerViewId == view.Id).ToList())
                     dxf.Draw(view, element);
             }
             string file = name.EndsWith(".dwg", StringComparison.OrdinalIgnoreCase) ? name : name + ".dwg";
@@ -126,6 +127,7 @@ namespace Autodesk.Revit.DB
         {
             private const double Mm = 304.8;
             private readonly List<string> _layers = new List<string> { "0" };
+            private readonly List<string> _styles = new List<string>();
             private readonly Dictionary<string, StringBuilder> _blocks = new Dictionary<string, StringBuilder>();
             private readonly StringBuilder _entities = new StringBuilder();
 
@@ -142,6 +144,20 @@ namespace Autodesk.Revit.DB
                     Pair(_entities, 2, block);
                     Point(_entities, 10, Project(view, location.Point));
                     Pair(_entities, 50, Number(location.Rotation * 180 / Math.PI));
+                    ElementData(_entities, element);
+                    return;
+                }
+                if (element is TextNote note)
+                {
+                    // A text note as multiline text in the text style named after its text type.
+                    string style = note.Document.GetElement(note.GetTypeId())?.Name ?? "Standard";
+                    if (!_styles.Contains(style))
+                        _styles.Add(style);
+                    Pair(_entities, 0, "MTEXT");
+                    Pair(_entities, 8, layer);
+                    Point(_entities, 10, Project(view, note.Coord));
+                    Pair(_entities, 1, note.Text);
+                    Pair(_entities, 7, style);
                     ElementData(_entities, element);
                     return;
                 }
@@ -260,6 +276,15 @@ namespace Autodesk.Revit.DB
                 }
                 Pair(sb, 0, "ENDTAB");
                 Pair(sb, 0, "TABLE");
+                Pair(sb, 2, "STYLE");
+                foreach (string style in _styles)
+                {
+                    Pair(sb, 0, "STYLE");
+                    Pair(sb, 2, style);
+                    Pair(sb, 70, "0");
+                }
+                Pair(sb, 0, "ENDTAB");
+                Pair(sb, 0, "TABLE");
                 Pair(sb, 2, "APPID");
                 Pair(sb, 0, "APPID");
                 Pair(sb, 2, "REVIT");
@@ -321,24 +346,16 @@ namespace Autodesk.Revit.DB.Mechanical
         public DuctType(Document document) : base(document) { }
     }
 
-    public partial class MechanicalSystem : Element
+    public partial class MechanicalSystem : MEPSystem
     {
         public MechanicalSystem(Document document) : base(document) { }
     }
 
     /// <summary>A duct: its type, its system's type and its run between two points on a level.</summary>
-    public partial class Duct : Element
+    public partial class Duct : MEPCurve
     {
-        private Duct(Document document, ElementId ductTypeId, ElementId systemTypeId, ElementId levelId, XYZ start, XYZ end) : base(document)
-        {
-            DuctTypeId = ductTypeId;
-            SystemTypeId = systemTypeId;
-            LevelId = levelId;
-            Location = new LocationCurve { Curve = Line.CreateBound(start, end) };
-        }
-
-        internal ElementId DuctTypeId { get; }
-        internal ElementId SystemTypeId { get; }
+        private Duct(Document document, ElementId ductTypeId, ElementId systemTypeId, ElementId levelId, XYZ start, XYZ end)
+            : base(document, ductTypeId, systemTypeId, levelId, start, end) { }
 
         public static Duct Create(Document document, ElementId systemTypeId, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint) =>
             new Duct(document, ductTypeId, systemTypeId, levelId, startPoint, endPoint);

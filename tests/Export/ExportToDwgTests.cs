@@ -5,6 +5,9 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Electrical;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using solraLor.XB.App.Export;
@@ -36,14 +39,16 @@ namespace XB.Tests.Export
 
         /// <summary>
         /// Clicks the command as the ribbon does; under Mono it stops at the level window (WPF), so
-        /// the work after the window is run with the level chosen there, the save dialog answered.
+        /// the work after the window is run with the level chosen there, the save dialog answered
+        /// (and the export settings given, where a test changes one).
         /// </summary>
-        private static Result Export(Level level, string path)
+        private static Result Export(Level level, string path, SettingsViewModel settings = null)
         {
             Host.Start();
             var command = new ExportToDwg();
             ((ICommand)command).Execute(null);
             command.viewModel = new LevelViewModel { SelectedLevelId = level.Id.IntegerValue, IsConfirm = true };
+            command.settings = settings ?? command.settings;
             MethodInfo work = typeof(ExportToDwg).GetMethod("ExportLevelViews", BindingFlags.NonPublic | BindingFlags.Instance);
             using (SaveDialog.AnswerWith("DWG导出", path))
                 return (Result)work.Invoke(command, null);
@@ -54,39 +59,58 @@ namespace XB.Tests.Export
         {
             Host.Start();
             var level = new Level(Host.Document) { Name = "F1" };
-            new View(Host.Document) { Name = "F1 平面", LevelId = level.Id };
-            // two grid lines in a row, two half circles of furniture, a door
+            var view = new View(Host.Document) { Name = "F1 平面", LevelId = level.Id };
+            // two grid lines in a row, two half circles and a quarter arc of furniture, a door
             Curve(Line.CreateBound(Mm(0, 0), Mm(1000, 0)), "轴网", level);
             Curve(Line.CreateBound(Mm(1000, 0), Mm(3000, 0)), "轴网", level);
             var plane = Plane.CreateByNormalAndOrigin(XYZ.BasisZ, Mm(5000, 0));
             Curve(Arc.Create(plane, 500.0.MmToFeet(), 0, Math.PI), "家具", level);
             Curve(Arc.Create(plane, 500.0.MmToFeet(), Math.PI, 2 * Math.PI), "家具", level);
+            Curve(Arc.Create(Plane.CreateByNormalAndOrigin(XYZ.BasisZ, Mm(8000, 0)), 500.0.MmToFeet(), 0, Math.PI / 2), "家具", level);
             var doors = new Category { Name = "门" };
             var family = new Family(Host.Document) { Name = "单扇门", FamilyCategory = doors };
             FamilyInstance door = Host.Document.Create.NewFamilyInstance(Mm(2000, 1000), new FamilySymbol(family) { Name = "M1" }, level, StructuralType.NonStructural);
             door.Category = doors;
+            // a water pipe, a supply air duct, a cable tray and a text
+            var water = new PipingSystemType(Host.Document) { Name = "P-给水" };
+            Pipe.Create(Host.Document, water.Id, new PipeType(Host.Document).Id, level.Id, Mm(0, 2000), Mm(3000, 2000)).Category = new Category { Name = "管道" };
+            var supply = new MechanicalSystemType(Host.Document) { Name = "送风" };
+            Duct.Create(Host.Document, supply.Id, new DuctType(Host.Document).Id, level.Id, Mm(0, 3000), Mm(3000, 3000)).Category = new Category { Name = "风管" };
+            var tray = new CableTrayType(Host.Document) { Name = "普通电缆桥架" };
+            CableTray.Create(Host.Document, tray.Id, Mm(0, 4000), Mm(3000, 4000), level.Id).Category = new Category { Name = "电缆桥架" };
+            TextNote.Create(Host.Document, view.Id, Mm(0, 5000), "管道φ100", new TextNoteType(Host.Document) { Name = "宋体 3.5mm" }.Id);
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
 
-            Assert.Equal(Result.Succeeded, Export(level, path));
+            Assert.Equal(Result.Succeeded, Export(level, path, new SettingsViewModel { IsDoteLayerOff = true }));
 
             DxfModel model;
             using (var file = File.OpenRead(path))
                 model = new DwgReader(file).Read();
-            // each category's layer is mapped by the settings (通用 takes no prefix, 建筑 "A-"), the old ones purged
-            Assert.Equal(new[] { "0", "A-家具", "A-门", "DOTE" }, model.Layers.Select(l => l.Name).OrderBy(n => n, StringComparer.Ordinal));
+            // each category's layer is mapped by the settings (通用 takes no prefix, 建筑 "A-"), the
+            // pipe, duct and tray by their systems and types in the first naming rule, the old ones purged
+            Assert.Equal(new[] { "0", "A-家具", "A-门", "DOTE", "H-送风-风管", "P-给水-管道", "QD-普通电缆桥架-边线" }, model.Layers.Select(l => l.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Equal(new short[] { 3, 4, 6 }, new[] { "P-给水-管道", "H-送风-风管", "QD-普通电缆桥架-边线" }.Select(n => model.GetLayerWithName(n).Color.ColorIndex));
             Assert.Equal(1, model.GetLayerWithName("DOTE").Color.ColorIndex);
-            // the grid lines merged into one, drawn as a polyline
-            DxfLwPolyline grid = Assert.Single(model.Entities.OfType<DxfLwPolyline>());
-            Assert.Equal("DOTE", grid.Layer.Name);
+            Assert.False(model.GetLayerWithName("DOTE").Enabled);
+            // the grid lines merged into one, drawn as a polyline, as are the pipe, duct and tray
+            DxfLwPolyline grid = Assert.Single(model.Entities.OfType<DxfLwPolyline>(), p => p.Layer.Name == "DOTE");
             Assert.Equal(new[] { 0.0, 3000.0 }, grid.Vertices.Select(v => Math.Round(v.X, 6)).OrderBy(x => x));
-            // the half circles made one circle
+            Assert.Single(model.Entities.OfType<DxfLwPolyline>(), p => p.Layer.Name == "P-给水-管道");
+            // the half circles made one circle, the quarter arc a polyline with its bulge
             Assert.Empty(model.Entities.OfType<DxfArc>());
             DxfCircle circle = Assert.Single(model.Entities.OfType<DxfCircle>());
             Assert.Equal("A-家具", circle.Layer.Name);
             Assert.Equal(500, circle.Radius, 6);
+            DxfLwPolyline arc = Assert.Single(model.Entities.OfType<DxfLwPolyline>(), p => p.Layer.Name == "A-家具");
+            Assert.Equal(new[] { 8500.0, 0, 8000, 500 }, arc.Vertices.SelectMany(v => new[] { Math.Round(v.X, 6), Math.Round(v.Y, 6) }));
+            Assert.Equal(0.5, arc.Vertices[0].Bulge, 6);
             DxfInsert insert = Assert.Single(model.Entities.OfType<DxfInsert>());
             Assert.Equal("A-门", insert.Layer.Name);
             Assert.Equal("单扇门-M1", insert.Block.Name);
+            // the text in an SHX style, its width corrected for 宋体, its φ the diameter code
+            DxfMText text = Assert.Single(model.Entities.OfType<DxfMText>());
+            Assert.Equal("管道%%C100", text.Text);
+            Assert.Equal(new object[] { "宋体 mm0.93", "simplex.shx", "gbcbig.shx", 0.93 }, new object[] { text.Style.Name, text.Style.FontFilename, text.Style.BigFontFilename, text.Style.WidthFactor });
         }
 
         [Fact]
