@@ -105,7 +105,7 @@ namespace Autodesk.Revit.DB
         /// millimetres, the elements on the view's level are drawn on the layer named by their
         /// category, their id in their REVIT extended data: a curve as a line, an arc or circle
         /// (curves not in the view's plane as short lines), a family instance as an insert of a
-        /// block holding the curves its family was made of.
+        /// block holding the curves its family was made of; the view's text notes as multiline text.
         /// </summary>
         public bool Export(string folder, string name, ICollection<ElementId> views, DWGExportOptions options)
         {

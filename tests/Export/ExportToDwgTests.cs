@@ -114,6 +114,34 @@ namespace XB.Tests.Export
         }
 
         [Fact]
+        public void KeywordsUnmappedSystemsCircledNumbersAndTheDefaultDoteLayer()
+        {
+            Host.Start();
+            var level = new Level(Host.Document) { Name = "F1" };
+            var view = new View(Host.Document) { Name = "F1 平面", LevelId = level.Id };
+            Curve(Line.CreateBound(Mm(0, 0), Mm(1000, 0)), "轴网", level);
+            // a family whose name holds a keyword (电梯 goes on 电扶梯), a pipe of a system no row names, a circled number
+            var family = new Family(Host.Document) { Name = "客梯电梯", FamilyCategory = new Category { Name = "专用设备" } };
+            Host.Document.Create.NewFamilyInstance(Mm(0, 1000), new FamilySymbol(family) { Name = "T1" }, level, StructuralType.NonStructural).Category = family.FamilyCategory;
+            var other = new PipingSystemType(Host.Document) { Name = "中水" };
+            Pipe.Create(Host.Document, other.Id, new PipeType(Host.Document).Id, level.Id, Mm(0, 2000), Mm(3000, 2000)).Category = new Category { Name = "管道" };
+            TextNote.Create(Host.Document, view.Id, Mm(0, 5000), "①轴", new TextNoteType(Host.Document) { Name = "宋体" }.Id);
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
+
+            Assert.Equal(Result.Succeeded, Export(level, path));
+
+            DxfModel model;
+            using (var file = File.OpenRead(path))
+                model = new DwgReader(file).Read();
+            Assert.Equal("电扶梯", Assert.Single(model.Entities.OfType<DxfInsert>()).Layer.Name);
+            Assert.Equal(2, model.GetLayerWithName("电扶梯").Color.ColorIndex);
+            Assert.Equal("管道", Assert.Single(model.Entities.OfType<DxfLwPolyline>(), p => p.Layer.Name != "DOTE").Layer.Name);
+            DxfMText text = Assert.Single(model.Entities.OfType<DxfMText>());
+            Assert.Equal(new[] { "①轴", "宋体" }, new[] { text.Text, text.Style.Name });
+            Assert.True(model.GetLayerWithName("DOTE").Enabled);
+        }
+
+        [Fact]
         public void ALevelWithoutViewsExportsNothing()
         {
             Host.Start();
