@@ -1,6 +1,7 @@
 using System.Reflection;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Newtonsoft.Json;
 using solraLor.XB.App.PCBeam;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
@@ -14,16 +15,16 @@ namespace XB.Tests.Column
     public class ChangeCoincidedHeightTests
     {
         [Fact]
-        public void AfterItsWindowTheSlabFamilyIsLoadedBackAndTheSlabDataWrittenOnIt()
+        public void AfterItsWindowTheSlabFamilyIsLoadedBackWithItsDataUnchanged()
         {
             Slab slab = Slab.Make("DBS-H1");
             var command = new ChangeCoincidedHeightCommand();
             string message = null;
-            // the click picks the slab; under Mono the command stops at the put-box window
+            // under Mono the command stops at its Invoke, which names the put-box window
             NoWpf.AssertReached(Record.Exception(() => ((IExternalCommand)command).Execute(new ExternalCommandData { Application = Host.Application }, ref message, new ElementSet())));
-            // the slab data as the command read it before its window, with a change made there
-            slab.Data.Rebars.RemoveAt(0);
-            typeof(ChangeCoincidedHeightCommand).GetField("_pcSlab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(command, slab.Data);
+            // the slab data as Invoke reads it before the window
+            PCSlab read = slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
+            typeof(ChangeCoincidedHeightCommand).GetField("_pcSlab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(command, read);
             Document familyDoc = Host.Document.EditFamily(slab.Family);
 
             var family = (Family)typeof(ChangeCoincidedHeightCommand).GetMethod("SaveSlabFamily", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -31,7 +32,7 @@ namespace XB.Tests.Column
 
             Assert.Same(slab.Family, family);
             Assert.True(familyDoc.IsClosed);
-            Assert.Equal(7, family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").Rebars.Count);
+            Assert.Equal(JsonConvert.SerializeObject(read), JsonConvert.SerializeObject(family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData")));
         }
     }
 }

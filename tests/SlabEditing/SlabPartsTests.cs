@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
 using Point = System.Windows.Point;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.FloorAddedRebar;
 using solraLor.XB.App.PCB.FloorAddedRebar.Shapes;
@@ -10,6 +12,7 @@ using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorCutChip.ViewModel;
 using solraLor.XB.App.PCB.FloorPutBox;
 using solraLor.XB.App.PCB.FloorPutBox.ViewModel;
+using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
@@ -58,20 +61,42 @@ namespace XB.Tests.SlabEditing
             Assert.Equal(6, bars.Count(b => new[] { 1485, 585 }.Contains(b.LookupParameter("左侧长度").AsDouble().FeetToMm())));
         }
 
+        /// <summary>放置86线盒 run as the ribbon does (under Mono it stops at its window), then its work after the window.</summary>
+        private static object PutBox(Slab slab, double left, double bottom)
+        {
+            var command = Command<PutBoxCommand>(slab);
+            ((ICommand)command).Execute(null);
+            return Call(command, "PlaceBox", new PutBoxViewModel { PcSlab = slab.Data, LeftDistance = left, BottomDistance = bottom }, slab.Family, slab.FamilyDoc);
+        }
+
         [Fact]
         public void The86BoxIsPlacedOnTheSlabAtItsDistancesAndKeptInTheSlabData()
         {
             Slab slab = Make("DBS-B1");
-            var command = Command<PutBoxCommand>(slab);
 
-            var box = (FamilyInstance)Call(command, "PutBox", slab.FamilyDoc, new PutBoxViewModel { PcSlab = slab.Data, LeftDistance = 500, BottomDistance = 300 });
+            Assert.Equal(Result.Succeeded, PutBox(slab, 500, 300));
 
-            Assert.Equal(("86Box", "楼板86线盒"), (box.Symbol.FamilyName, box.Symbol.Name));
+            FamilyInstance box = Assert.Single(slab.Bars("86Box"));
+            Assert.Equal("楼板86线盒", box.Symbol.Name);
             Assert.Equal(60, box.Symbol.LookupParameter("楼板厚度").AsDouble().FeetToMm());
             Assert.True(box.Symbol.IsActive);
             Assert.True(((LocationPoint)box.Location).Point.IsAlmostEqualTo(Mm(500, 300)));
-            ElectricalBox kept = Assert.Single(slab.Data.ElectricalBoxs);
+            // the family is loaded back and the slab data with the box written on it
+            Assert.True(slab.FamilyDoc.IsClosed);
+            ElectricalBox kept = Assert.Single(slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").ElectricalBoxs);
             Assert.Equal((box.Id.IntegerValue.ToString(), "86线盒", 500, 300), (kept.ID, kept.Name, kept.Left, kept.Bottom));
+        }
+
+        [Fact]
+        public void NoBoxIsPlacedOutsideTheSlab()
+        {
+            Slab slab = Make("DBS-B2");
+
+            Assert.Equal(Result.Failed, PutBox(slab, 500, 1300));
+
+            Assert.Empty(slab.Bars("86Box"));
+            Assert.False(slab.FamilyDoc.IsClosed);
+            Assert.Empty(slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").ElectricalBoxs);
         }
 
         /// <summary>FloorAddedRebarCommand's work on the lines its window's AddRebarShape drew, in canvas millimetres.</summary>

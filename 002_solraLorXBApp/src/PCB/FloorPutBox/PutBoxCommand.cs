@@ -161,84 +161,11 @@ namespace solraLor.XB.App.PCB.FloorPutBox
                             }
 
                             PutBoxViewModel putBoxVm = putBoxWindow.DataContext as PutBoxViewModel;
-                            //保存设置
-                            Transaction t2Transaction = new Transaction(ActiveDocument, "读取配置");
-                            try
+                            if (PlaceBox(putBoxVm, ownnerFamily, familyDoc) == Result.Failed)
                             {
-                                t2Transaction.Start();
-                                // Settings are saved before the offsets are validated, so
-                                // out-of-range values are still remembered for the next run.
-                                ActiveDocument.SetData(strGuid, GetType().Name, putBoxVm.Settings);
-                                t2Transaction.Commit();
-                            }
-                            catch (Exception exception)
-                            {
-                                if (t2Transaction.HasStarted())
-                                {
-                                    t2Transaction.RollBack();
-                                }
-                            }
-
-                            // Left offset must lie in (0, Length] and bottom offset in (0, Width],
-                            // with both offsets and sizes in the slab's stored units.
-                            if (putBoxVm.LeftDistance <= 0 || putBoxVm.LeftDistance > this._pcSlab.Length)
-                            {
-                                TaskDialog.Show("Northwind", "输入的参数从超出了叠合板的尺寸范围");
                                 return Result.Failed;
                             }
 
-                            if (putBoxVm.BottomDistance <= 0 || putBoxVm.BottomDistance > this._pcSlab.Width)
-                            {
-                                TaskDialog.Show("Northwind", "输入的参数从超出了叠合板的尺寸范围");
-                                return Result.Failed;
-                            }
-
-                            //套开赌方法-放置
-                            FamilyInstance box = null;
-
-                            // The box is created in the family document, which has its own
-                            // transactions separate from the group on the active document.
-                            using (Transaction transaction = new Transaction(familyDoc, "放置86线盒"))
-                            {
-                                transaction.Start();
-                                box = PutBox(familyDoc, putBoxVm);
-                                transaction.Commit();
-                            }
-
-                            //设置86线盒标高
-                            var collector = new FilteredElementCollector(familyDoc);
-                            var levels = collector.OfClass(typeof(Level)).Cast<Level>().ToList();
-                            var toplevel = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
-                            if (toplevel != null && box != null)
-                            {
-                                using (Transaction transaction = new Transaction(familyDoc, "设置86线盒标高"))
-                                {
-                                    transaction.Start();
-                                    // The box's schedule level parameter is pointed at the
-                                    // family's reference level, found by name; if no level has
-                                    // that name this step is skipped.
-                                    box.LookupParameter("明细表标高").Set(toplevel.Id);
-                                    familyDoc.Regenerate();
-                                    transaction.Commit();
-                                }
-                            }
-
-                            if (!ActiveDocument.IsFamilyDocument)
-                            {
-                                // Loading returns the family as it exists in the project, which is
-                                // the element that receives the slab data; the edited family
-                                // document is then closed unsaved.
-                                ownnerFamily = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                                familyDoc.Close(false);
-                            }
-
-                            using (Transaction transaction = new Transaction(ActiveDocument, "保存数据"))
-                            {
-                                transaction.Start();
-                                // The slab data now includes the new box, added in PutBox, and is
-                                // written back onto the family.
-                                ownnerFamily.SetData(Resources.ExternalGuid, "pcFloorData", _pcSlab); transaction.Commit();
-                            }
                             // Assimilate merges all inner transactions into one undo step; any
                             // exception rolls the group back and stores its text in message.
                             status= transactionGroup.Assimilate();
@@ -252,6 +179,92 @@ namespace solraLor.XB.App.PCB.FloorPutBox
                 }
             }
             // Succeeded is returned even after an exception, with the error text only in message.
+            return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 窗口确定后：保存设置，检查定位，放置线盒并设置标高，载入族后写回叠合板数据
+        /// </summary>
+        private Result PlaceBox(PutBoxViewModel putBoxVm, Family ownnerFamily, Document familyDoc)
+        {
+            //保存设置
+            Transaction t2Transaction = new Transaction(ActiveDocument, "读取配置");
+            try
+            {
+                t2Transaction.Start();
+                // Settings are saved before the offsets are validated, so
+                // out-of-range values are still remembered for the next run.
+                ActiveDocument.SetData(strGuid, GetType().Name, putBoxVm.Settings);
+                t2Transaction.Commit();
+            }
+            catch (Exception exception)
+            {
+                if (t2Transaction.HasStarted())
+                {
+                    t2Transaction.RollBack();
+                }
+            }
+
+            // Left offset must lie in (0, Length] and bottom offset in (0, Width],
+            // with both offsets and sizes in the slab's stored units.
+            if (putBoxVm.LeftDistance <= 0 || putBoxVm.LeftDistance > this._pcSlab.Length)
+            {
+                TaskDialog.Show("Northwind", "输入的参数从超出了叠合板的尺寸范围");
+                return Result.Failed;
+            }
+
+            if (putBoxVm.BottomDistance <= 0 || putBoxVm.BottomDistance > this._pcSlab.Width)
+            {
+                TaskDialog.Show("Northwind", "输入的参数从超出了叠合板的尺寸范围");
+                return Result.Failed;
+            }
+
+            //套开赌方法-放置
+            FamilyInstance box = null;
+
+            // The box is created in the family document, which has its own
+            // transactions separate from the group on the active document.
+            using (Transaction transaction = new Transaction(familyDoc, "放置86线盒"))
+            {
+                transaction.Start();
+                box = PutBox(familyDoc, putBoxVm);
+                transaction.Commit();
+            }
+
+            //设置86线盒标高
+            var collector = new FilteredElementCollector(familyDoc);
+            var levels = collector.OfClass(typeof(Level)).Cast<Level>().ToList();
+            var toplevel = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
+            if (toplevel != null && box != null)
+            {
+                using (Transaction transaction = new Transaction(familyDoc, "设置86线盒标高"))
+                {
+                    transaction.Start();
+                    // The box's schedule level parameter is pointed at the
+                    // family's reference level, found by name; if no level has
+                    // that name this step is skipped.
+                    box.LookupParameter("明细表标高").Set(toplevel.Id);
+                    familyDoc.Regenerate();
+                    transaction.Commit();
+                }
+            }
+
+            if (!ActiveDocument.IsFamilyDocument)
+            {
+                // Loading returns the family as it exists in the project, which is
+                // the element that receives the slab data; the edited family
+                // document is then closed unsaved.
+                ownnerFamily = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                familyDoc.Close(false);
+            }
+
+            using (Transaction transaction = new Transaction(ActiveDocument, "保存数据"))
+            {
+                transaction.Start();
+                // The slab data now includes the new box, added in PutBox, and is
+                // written back onto the family.
+                ownnerFamily.SetData(Resources.ExternalGuid, "pcFloorData", _pcSlab); transaction.Commit();
+            }
             return Result.Succeeded;
         }
 

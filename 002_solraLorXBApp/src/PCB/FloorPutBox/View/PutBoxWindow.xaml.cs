@@ -33,5 +33,10 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
                 this.DataContext = new PutBoxViewModel();
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }
