@@ -1,17 +1,12 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
-using Newtonsoft.Json;
-using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.StairModeling;
 using solraLor.XB.App.Properties;
 using solraLor.XB.App.StairModeling;
-using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
-using solraLor.XB.Utilities.FamilyUtils;
 using XB.Tests.Support;
 using Xunit;
 
@@ -25,47 +20,21 @@ namespace XB.Tests.Stairs
             typeof(StairModelingCommand).GetMethod(method, Private).Invoke(command, args);
 
         /// <summary>
-        /// Runs the command as the ribbon does (under Mono it stops at its window), then the work
-        /// Invoke does after the window with the settings the window hands back: the command's own
-        /// methods in Invoke's order on a family document made from the template, the family loaded
-        /// into the project with the stair's data stored on it.
+        /// Runs the command as the ribbon does (under Mono it stops at its window), then its work
+        /// after the window with the settings the window hands back, on a family document made from
+        /// the template as Invoke makes it before the window: the family modelled, loaded into the
+        /// project under the stair's name and its data stored on it.
         /// </summary>
         internal static (Family family, PCStair stair, Document familyDoc) Model(StairModelingModel settings, string name)
         {
             Host.Start();
             var command = new StairModelingCommand();
             ((ICommand)command).Execute(null);
-            // the settings' names are the stair's (Invoke copies them one by one)
-            var stair = JsonConvert.DeserializeObject<PCStair>(JsonConvert.SerializeObject(settings));
-            string path = command.FamilyPath + command.RevitVersion;
-            Document familyDoc = Host.Application.Application.NewFamilyDocument(Path.Combine(path, "公制常规模型.rft"));
-            familyDoc.Title = name;
-            using (var t = new Transaction(familyDoc, "创建PC楼梯族"))
-            {
-                t.Start();
-                Family bar = familyDoc.GetFamily("PC筋族", path), slope = familyDoc.GetFamily("stairS1", path);
-                Family hoop = familyDoc.GetFamily("楼梯箍筋", path), groove = familyDoc.GetFamily("剪力墙侧边凹槽", path);
-                var sweep = (Sweep)Call(command, "CreateStairSweep", familyDoc, settings, stair);
-                Call(command, "CreateJoinPlatExtrusion", familyDoc, settings);
-                List<PlanarFace> faces = PcbFloorUitils.GetFaces(sweep).ToList();
-                PlanarFace front = faces.GetFace(-XYZ.BasisY), side = faces.GetFace(XYZ.BasisX);
-                var rebar1 = Call(command, "CreateBottomRebar1", familyDoc, front, slope, settings, stair);
-                var rebar2 = Call(command, "CreateTopRebar2", familyDoc, front, slope, settings, stair);
-                var pull = Call(command, "CreateRebar3", familyDoc, side, bar, settings, stair);
-                Call(command, "CreatePlatHoopRebar", familyDoc, front, hoop, settings, rebar1, stair);
-                Call(command, "CreateRebar4", familyDoc, front, slope, settings, rebar2, stair);
-                Call(command, "CreatePullRebar6", familyDoc, front, bar, settings, pull, rebar1, stair);
-                View3D view = new FilteredElementCollector(familyDoc).OfClass(typeof(View3D)).Cast<View3D>().First(v => !v.IsTemplate);
-                Call(command, "CreateAntiSlideGroove", familyDoc, groove, settings, sweep, view, stair);
-                Call(command, "CreatePlatCrossHole", familyDoc, settings, sweep, view, stair);
-                Call(command, "CreateFlowGroove", familyDoc, groove, settings, sweep, view, stair);
-                Call(command, "CreateEmbeddedParts", familyDoc, settings, sweep, front, side, bar, view, stair);
-                t.Commit();
-            }
-            Family family = familyDoc.LoadFamily(Host.Document, new FamilyLoadOptions());
-            familyDoc.Close(false);
-            family.SetData(Resources.PcStairGuid, "pcStairData", stair);
-            return (family, stair, familyDoc);
+            Document familyDoc = Host.Application.Application.NewFamilyDocument(Path.Combine(command.FamilyPath + command.RevitVersion, "公制常规模型.rft"));
+            settings.StairName = name;
+            Call(command, "CreateStair", settings, familyDoc);
+            Family family = new FilteredElementCollector(Host.Document).OfClass(typeof(Family)).Cast<Family>().Single(f => f.Name == "PCLT" + name);
+            return (family, family.GetData<PCStair>(Resources.PcStairGuid, "pcStairData"), familyDoc);
         }
 
         private static int Placed(Document familyDoc, string familyName) =>
@@ -89,6 +58,7 @@ namespace XB.Tests.Stairs
             Assert.Equal(new[] { 2, 2, 8 }, new[] { "左圆形贯通孔", "右圆形贯通孔", "楼梯贯通孔辅强筋" }.Select(n => Placed(familyDoc, n)));
 
             PCStair stored = family.GetData<PCStair>(Resources.PcStairGuid, "pcStairData");
+            Assert.Equal("LT-1", Host.Document.GetData<StairModelingModel>(Resources.StairModelingGuid, nameof(StairModelingCommand)).StairName);
             Assert.Equal(new[] { 9, 7, 7, 19 }, new[] { stored.Rebar1s.Count, stored.Rebar2s.Count, stored.Rebar4s.Count, stored.HoopRebars.Count });
             // (2910 - 8 × 260) / 2 and (1700 - 220) / 9
             Assert.Equal(415, stored.PlatformFloorLength);

@@ -27,6 +27,8 @@ namespace solraLor.XB.App.PCB {
                 this.DataContext = new StairModelingViewModel();
 
             }
+            // 确定、取消由视图模型关闭窗口：先把窗口和属性控件交给它
+            (this.DataContext as StairModelingViewModel).LoadedCmd.Execute(new object[] { this, this.propertyGridControl });
         }
 
         private void ButtonInfo_Click(object sender, RoutedEventArgs e) {

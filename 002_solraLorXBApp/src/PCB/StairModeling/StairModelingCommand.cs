@@ -144,210 +144,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                             return Result.Cancelled;
                         }
 
-                        // The settings are saved before modelling, so the next run starts from
-                        // these inputs even if modelling later fails.
-                        using (Transaction transaction2 = new Transaction(ActiveDocument, "读取配置"))
-                        {
-                            try
-                            {
-                                transaction2.Start();
-
-                                //本项目保存属性
-                                ActiveDocument.SetData(
-                                    Properties.Resources.StairModelingGuid
-                                    , GetType().Name
-                                    , stairModelingViewModel2.Settings
-                                    );
-
-                                transaction2.Commit();
-                            }
-                            catch (System.Exception)
-                            {
-                                if (transaction2.HasStarted())
-                                {
-                                    transaction2.RollBack();
-                                }
-                            }
-                        }
-
-                        // PCStair collects every bar, groove and hole record as they are created.
-                        // It is stored on the family at the end.
-                        StairModelingModel stairInfo = stairModelingViewModel2.Settings;
-                        PCStair StairInfo = new PCStair
-                        {
-                            StairHeight = stairInfo.StairHeight,
-                            StairWidth = stairInfo.StairWidth,
-                            StairLength = stairInfo.StairLength,
-                            StairThickness = stairInfo.StairThickness,
-                            StepFloorWidth = stairInfo.StepFloorWidth,
-                            StepFloorNumber = stairInfo.StepFloorNumber,
-                            PlatformFloorThickness = stairInfo.PlatformFloorThickness,
-                            PlatformJoinMode = stairInfo.PlatformJoinMode,
-                            PlatformJoinLength = stairInfo.PlatformJoinLength,
-                            GrooveStyle = stairInfo.GrooveStyle,
-                            AntislipGroove = stairInfo.AntislipGroove,
-                            StepChamfer = stairInfo.StepChamfer,
-                            Prefix = stairInfo.Prefix,
-                            Name = stairInfo.StairName,
-                            ConcreteGrade = ConcreteGrade.C20_MPa,//混凝土等级
-                            SeismicRating = SeismicRating.SeismicGrade3,//抗震等级
-                            ProtectiveLayerThickness = stairInfo.ProtectiveLayerThickness,
-                            SteelBar_Num1_AT = stairInfo.SteelBar_Num1_AT,
-                            SteelBar_Num2_AT = stairInfo.SteelBar_Num2_AT,
-                            SteelBar_Num3_AT = stairInfo.SteelBar_Num3_AT,
-                            Profiles = new List<Line>()
-                        };
-
-                        List<FamilyInstance> familyInstances = new List<FamilyInstance>();
-                        List<FamilyInstance> AntiSlideGroove = new List<FamilyInstance>();
-                        List<FamilyInstance> PlatCrossHoles = new List<FamilyInstance>();
-                        List<FamilyInstance> EmbeddedParts = new List<FamilyInstance>();
-                        FamilyInstance FlowGroove = null;
-                        Sweep sweep = null;
-                        Extrusion extrusion = null;
-
-                        // All geometry is created in the family document inside one transaction.
-                        // Order matters: the sweep sets the shared intersection fields that the
-                        // extrusion and every rebar method read.
-                        using (Transaction transaction2 = new Transaction(familyDoc, "创建PC楼梯族"))
-                        {
-                            transaction2.Start();
-
-                            Family SteelBarFamily = FamilyTools.GetFamily(familyDoc, "PC筋族", FamilyPath + RevitVersion);
-                            Family PolylineSlopeFamily = FamilyTools.GetFamily(familyDoc, "stairS1", FamilyPath + RevitVersion);
-                            Family HoopFamily = FamilyTools.GetFamily(familyDoc, "楼梯箍筋", FamilyPath + RevitVersion);
-                            Family GrooveFamily = FamilyTools.GetFamily(familyDoc, "剪力墙侧边凹槽", FamilyPath + RevitVersion);
-                            // Returns null when the platform length works out below 100 mm.
-                            sweep = CreateStairSweep(familyDoc, stairInfo, StairInfo);
-                            extrusion = CreateJoinPlatExtrusion(familyDoc, stairInfo);
-                            List<PlanarFace> faces = PcbFloorUitils.GetFaces(sweep).ToList();
-                            // The front face (normal -Y, at Y = 0) is the host reference for the
-                            // rebar instances placed by coordinates.
-                            PlanarFace planarFace = faces.GetFace(-XYZ.BasisY);
-                            // A face whose normal is +X. It is passed to CreateRebar3, which uses
-                            // it as the host for the distribution bars.
-                            PlanarFace sideMinusXFace = faces.GetFace(XYZ.BasisX);
-                            //主筋
-                            List<double> Rebar1YPoints = CreateBottomRebar1(familyDoc, planarFace, PolylineSlopeFamily, stairInfo, StairInfo);
-                            List<double> Rebar2YPoints = CreateTopRebar2(familyDoc, planarFace, PolylineSlopeFamily, stairInfo, StairInfo);
-                            // Returns points along the slope at mid-thickness, one for each
-                            // tie-bar row.
-                            List<XYZ> PullRebarPoints = CreateRebar3(familyDoc, sideMinusXFace, SteelBarFamily, stairInfo, StairInfo);
-                            //平台箍筋
-                            CreatePlatHoopRebar(familyDoc, planarFace, HoopFamily, stairInfo, Rebar1YPoints, StairInfo);
-                            //辅强筋
-                            CreateRebar4(familyDoc, planarFace, PolylineSlopeFamily, stairInfo, Rebar2YPoints, StairInfo);
-                            //拉筋
-                            CreatePullRebar6(familyDoc, planarFace, SteelBarFamily, stairInfo, PullRebarPoints, Rebar1YPoints, StairInfo);
-                            FilteredElementCollector collector4 = new FilteredElementCollector(familyDoc);
-                            // ReferenceIntersector needs a non-template 3D view. The template
-                            // always has one.
-                            View3D view3D = collector4.OfClass(typeof(View3D)).Cast<View3D>().First(v3 => !v3.IsTemplate);
-                            //防滑槽
-                            AntiSlideGroove = CreateAntiSlideGroove(familyDoc, GrooveFamily, stairInfo, sweep, view3D, StairInfo);
-                            //平台定位孔
-                            PlatCrossHoles = CreatePlatCrossHole(familyDoc, stairInfo, sweep, view3D, StairInfo);
-                            //滴水槽
-                            FlowGroove = CreateFlowGroove(familyDoc, GrooveFamily, stairInfo, sweep, view3D, StairInfo);
-                            //预埋件
-                            EmbeddedParts = CreateEmbeddedParts(familyDoc, stairInfo, sweep, planarFace, sideMinusXFace, SteelBarFamily, view3D, StairInfo);
-                            // The joining plate exists only when a join length is set. When it
-                            // does, it is merged into the stair body so the two form one element.
-                            if (extrusion != null)
-                            {
-                                CombinableElementArray combinableElements = new CombinableElementArray();
-                                combinableElements.Append(extrusion);
-                                combinableElements.Append(sweep);
-                                familyDoc.CombineElements(combinableElements);
-                            }
-
-                            transaction2.Commit();
-                        }
-
-
-                        #region 获取样板视图，凹槽标高设置
-                        FilteredElementCollector collector1 = new FilteredElementCollector(familyDoc);
-                        List<Level> lslevel = collector1.OfClass(typeof(Level)).Cast<Level>().ToList();
-                        // The placed groove, hole and embedded families are bound to the reference
-                        // level. The loop below sets this without a null check, so the template
-                        // must contain this level.
-                        Level levelToSearch = lslevel.Where(a => a.Name == "参照标高").FirstOrDefault();//参照标高作为视图标高
-                        using (Transaction transaction2 = new Transaction(familyDoc, "凹槽剪切楼梯"))
-                        {
-                            transaction2.Start();
-                            #region 凹槽剪切楼梯
-                            //移动的组件
-                            if (AntiSlideGroove != null)
-                                familyInstances.AddRange(AntiSlideGroove);
-                            if (FlowGroove != null)
-                                familyInstances.Add(FlowGroove);
-                            familyInstances.AddRange(PlatCrossHoles);
-                            familyInstances.AddRange(EmbeddedParts);
-                            //移动的组件视图标高
-                            foreach (var fi in familyInstances)
-                            {
-                                fi.LookupParameter("明细表标高").Set(levelToSearch.Id);
-                            }
-                            #endregion
-                            transaction2.Commit();
-                        }
-                        #endregion
-
-                        // The family must be loaded into the project before the family document is
-                        // closed. Close(false) then discards the family document without saving
-                        // it.
-                        Family family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                        familyDoc.Close(false);
-
-                        //创建楼梯族实例
-                        using (Transaction transaction3 = new Transaction(ActiveDocument, "创建PC楼梯族实例"))
-                        {
-                            transaction3.Start();
-
-                            // A newly created family has a single type, so First() picks it.
-                            List<FamilySymbol> familySymbols = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
-                            FamilySymbol familySymbol = familySymbols.First();
-                            // A timestamp name is used when no stair name is given, or when the
-                            // chosen name already exists.
-                            string date = DateTime.Now.ToString("yyyyMMddhhmmss");
-                            //命名族和族类型
-                            try
-                            {
-                                if (!string.IsNullOrEmpty(stairInfo.StairName))
-                                {
-                                    family.Name = stairInfo.Prefix + stairInfo.StairName;
-                                    familySymbol.Name = stairInfo.Prefix + stairInfo.StairName;
-                                }
-                                else
-                                {
-                                    family.Name = stairInfo.Prefix + date;
-                                    familySymbol.Name = stairInfo.Prefix + date;
-                                }
-                            }
-                            catch
-                            {
-                                TaskDialog.Show("Contoso", "输入的楼梯名称已存在，无法命名");
-                                family.Name = stairInfo.Prefix + date;
-                                familySymbol.Name = stairInfo.Prefix + date;
-                            }
-
-                            if (!familySymbol.IsActive)
-                            {
-                                familySymbol.Activate();
-                            }
-
-                            //存储配筋信息
-                            family.SetData(Properties.Resources.PcStairGuid, "pcStairData", StairInfo);
-                            // The transaction must be committed before prompting.
-                            // PromptForFamilyInstancePlacement cannot run while a transaction is
-                            // open.
-                            transaction3.Commit();
-                            try
-                            {
-                                ActiveUIDocument.PromptForFamilyInstancePlacement(familySymbol); //放置族实例
-                            }
-                            catch { }
-                        }
+                        CreateStair(stairModelingViewModel2.Settings, familyDoc);
                         // Merges all transactions into one undo entry named after the group.
                         transactionStatus = transactionGroup.Assimilate();
                     }
@@ -364,6 +161,216 @@ namespace solraLor.XB.App.PCB.StairModeling
             return Result.Succeeded;
         }
 
+
+        /// <summary>
+        /// 窗口确定后：保存设置，在族文档中创建楼梯、钢筋、凹槽、孔洞与预埋件，载入项目并命名，存储配筋信息后放置实例
+        /// </summary>
+        private void CreateStair(StairModelingModel stairInfo, Document familyDoc)
+        {
+            // The settings are saved before modelling, so the next run starts from
+            // these inputs even if modelling later fails.
+            using (Transaction transaction2 = new Transaction(ActiveDocument, "读取配置"))
+            {
+                try
+                {
+                    transaction2.Start();
+
+                    //本项目保存属性
+                    ActiveDocument.SetData(
+                        Properties.Resources.StairModelingGuid
+                        , GetType().Name
+                        , stairInfo
+                        );
+
+                    transaction2.Commit();
+                }
+                catch (System.Exception)
+                {
+                    if (transaction2.HasStarted())
+                    {
+                        transaction2.RollBack();
+                    }
+                }
+            }
+
+            // PCStair collects every bar, groove and hole record as they are created.
+            // It is stored on the family at the end.
+            PCStair StairInfo = new PCStair
+            {
+                StairHeight = stairInfo.StairHeight,
+                StairWidth = stairInfo.StairWidth,
+                StairLength = stairInfo.StairLength,
+                StairThickness = stairInfo.StairThickness,
+                StepFloorWidth = stairInfo.StepFloorWidth,
+                StepFloorNumber = stairInfo.StepFloorNumber,
+                PlatformFloorThickness = stairInfo.PlatformFloorThickness,
+                PlatformJoinMode = stairInfo.PlatformJoinMode,
+                PlatformJoinLength = stairInfo.PlatformJoinLength,
+                GrooveStyle = stairInfo.GrooveStyle,
+                AntislipGroove = stairInfo.AntislipGroove,
+                StepChamfer = stairInfo.StepChamfer,
+                Prefix = stairInfo.Prefix,
+                Name = stairInfo.StairName,
+                ConcreteGrade = ConcreteGrade.C20_MPa,//混凝土等级
+                SeismicRating = SeismicRating.SeismicGrade3,//抗震等级
+                ProtectiveLayerThickness = stairInfo.ProtectiveLayerThickness,
+                SteelBar_Num1_AT = stairInfo.SteelBar_Num1_AT,
+                SteelBar_Num2_AT = stairInfo.SteelBar_Num2_AT,
+                SteelBar_Num3_AT = stairInfo.SteelBar_Num3_AT,
+                Profiles = new List<Line>()
+            };
+
+            List<FamilyInstance> familyInstances = new List<FamilyInstance>();
+            List<FamilyInstance> AntiSlideGroove = new List<FamilyInstance>();
+            List<FamilyInstance> PlatCrossHoles = new List<FamilyInstance>();
+            List<FamilyInstance> EmbeddedParts = new List<FamilyInstance>();
+            FamilyInstance FlowGroove = null;
+            Sweep sweep = null;
+            Extrusion extrusion = null;
+
+            // All geometry is created in the family document inside one transaction.
+            // Order matters: the sweep sets the shared intersection fields that the
+            // extrusion and every rebar method read.
+            using (Transaction transaction2 = new Transaction(familyDoc, "创建PC楼梯族"))
+            {
+                transaction2.Start();
+
+                Family SteelBarFamily = FamilyTools.GetFamily(familyDoc, "PC筋族", FamilyPath + RevitVersion);
+                Family PolylineSlopeFamily = FamilyTools.GetFamily(familyDoc, "stairS1", FamilyPath + RevitVersion);
+                Family HoopFamily = FamilyTools.GetFamily(familyDoc, "楼梯箍筋", FamilyPath + RevitVersion);
+                Family GrooveFamily = FamilyTools.GetFamily(familyDoc, "剪力墙侧边凹槽", FamilyPath + RevitVersion);
+                // Returns null when the platform length works out below 100 mm.
+                sweep = CreateStairSweep(familyDoc, stairInfo, StairInfo);
+                extrusion = CreateJoinPlatExtrusion(familyDoc, stairInfo);
+                List<PlanarFace> faces = PcbFloorUitils.GetFaces(sweep).ToList();
+                // The front face (normal -Y, at Y = 0) is the host reference for the
+                // rebar instances placed by coordinates.
+                PlanarFace planarFace = faces.GetFace(-XYZ.BasisY);
+                // A face whose normal is +X. It is passed to CreateRebar3, which uses
+                // it as the host for the distribution bars.
+                PlanarFace sideMinusXFace = faces.GetFace(XYZ.BasisX);
+                //主筋
+                List<double> Rebar1YPoints = CreateBottomRebar1(familyDoc, planarFace, PolylineSlopeFamily, stairInfo, StairInfo);
+                List<double> Rebar2YPoints = CreateTopRebar2(familyDoc, planarFace, PolylineSlopeFamily, stairInfo, StairInfo);
+                // Returns points along the slope at mid-thickness, one for each
+                // tie-bar row.
+                List<XYZ> PullRebarPoints = CreateRebar3(familyDoc, sideMinusXFace, SteelBarFamily, stairInfo, StairInfo);
+                //平台箍筋
+                CreatePlatHoopRebar(familyDoc, planarFace, HoopFamily, stairInfo, Rebar1YPoints, StairInfo);
+                //辅强筋
+                CreateRebar4(familyDoc, planarFace, PolylineSlopeFamily, stairInfo, Rebar2YPoints, StairInfo);
+                //拉筋
+                CreatePullRebar6(familyDoc, planarFace, SteelBarFamily, stairInfo, PullRebarPoints, Rebar1YPoints, StairInfo);
+                FilteredElementCollector collector4 = new FilteredElementCollector(familyDoc);
+                // ReferenceIntersector needs a non-template 3D view. The template
+                // always has one.
+                View3D view3D = collector4.OfClass(typeof(View3D)).Cast<View3D>().First(v3 => !v3.IsTemplate);
+                //防滑槽
+                AntiSlideGroove = CreateAntiSlideGroove(familyDoc, GrooveFamily, stairInfo, sweep, view3D, StairInfo);
+                //平台定位孔
+                PlatCrossHoles = CreatePlatCrossHole(familyDoc, stairInfo, sweep, view3D, StairInfo);
+                //滴水槽
+                FlowGroove = CreateFlowGroove(familyDoc, GrooveFamily, stairInfo, sweep, view3D, StairInfo);
+                //预埋件
+                EmbeddedParts = CreateEmbeddedParts(familyDoc, stairInfo, sweep, planarFace, sideMinusXFace, SteelBarFamily, view3D, StairInfo);
+                // The joining plate exists only when a join length is set. When it
+                // does, it is merged into the stair body so the two form one element.
+                if (extrusion != null)
+                {
+                    CombinableElementArray combinableElements = new CombinableElementArray();
+                    combinableElements.Append(extrusion);
+                    combinableElements.Append(sweep);
+                    familyDoc.CombineElements(combinableElements);
+                }
+
+                transaction2.Commit();
+            }
+
+
+            #region 获取样板视图，凹槽标高设置
+            FilteredElementCollector collector1 = new FilteredElementCollector(familyDoc);
+            List<Level> lslevel = collector1.OfClass(typeof(Level)).Cast<Level>().ToList();
+            // The placed groove, hole and embedded families are bound to the reference
+            // level. The loop below sets this without a null check, so the template
+            // must contain this level.
+            Level levelToSearch = lslevel.Where(a => a.Name == "参照标高").FirstOrDefault();//参照标高作为视图标高
+            using (Transaction transaction2 = new Transaction(familyDoc, "凹槽剪切楼梯"))
+            {
+                transaction2.Start();
+                #region 凹槽剪切楼梯
+                //移动的组件
+                if (AntiSlideGroove != null)
+                    familyInstances.AddRange(AntiSlideGroove);
+                if (FlowGroove != null)
+                    familyInstances.Add(FlowGroove);
+                familyInstances.AddRange(PlatCrossHoles);
+                familyInstances.AddRange(EmbeddedParts);
+                //移动的组件视图标高
+                foreach (var fi in familyInstances)
+                {
+                    fi.LookupParameter("明细表标高").Set(levelToSearch.Id);
+                }
+                #endregion
+                transaction2.Commit();
+            }
+            #endregion
+
+            // The family must be loaded into the project before the family document is
+            // closed. Close(false) then discards the family document without saving
+            // it.
+            Family family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+            familyDoc.Close(false);
+
+            //创建楼梯族实例
+            using (Transaction transaction3 = new Transaction(ActiveDocument, "创建PC楼梯族实例"))
+            {
+                transaction3.Start();
+
+                // A newly created family has a single type, so First() picks it.
+                List<FamilySymbol> familySymbols = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
+                FamilySymbol familySymbol = familySymbols.First();
+                // A timestamp name is used when no stair name is given, or when the
+                // chosen name already exists.
+                string date = DateTime.Now.ToString("yyyyMMddhhmmss");
+                //命名族和族类型
+                try
+                {
+                    if (!string.IsNullOrEmpty(stairInfo.StairName))
+                    {
+                        family.Name = stairInfo.Prefix + stairInfo.StairName;
+                        familySymbol.Name = stairInfo.Prefix + stairInfo.StairName;
+                    }
+                    else
+                    {
+                        family.Name = stairInfo.Prefix + date;
+                        familySymbol.Name = stairInfo.Prefix + date;
+                    }
+                }
+                catch
+                {
+                    TaskDialog.Show("Contoso", "输入的楼梯名称已存在，无法命名");
+                    family.Name = stairInfo.Prefix + date;
+                    familySymbol.Name = stairInfo.Prefix + date;
+                }
+
+                if (!familySymbol.IsActive)
+                {
+                    familySymbol.Activate();
+                }
+
+                //存储配筋信息
+                family.SetData(Properties.Resources.PcStairGuid, "pcStairData", StairInfo);
+                // The transaction must be committed before prompting.
+                // PromptForFamilyInstancePlacement cannot run while a transaction is
+                // open.
+                transaction3.Commit();
+                try
+                {
+                    ActiveUIDocument.PromptForFamilyInstancePlacement(familySymbol); //放置族实例
+                }
+                catch { }
+            }
+        }
 
         /// <summary>
         /// 获取剖面轮廓

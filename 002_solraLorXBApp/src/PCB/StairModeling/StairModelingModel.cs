@@ -1,12 +1,24 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using solraLor.XB.Utilities.UI;
 namespace solraLor.XB.App.PCB.StairModeling {
     /// <summary>
     /// Parameter set shown in a property grid; attributes drive category, caption, display format
     /// and editability. Lengths are integer millimetres, and the Range bounds only take effect
     /// where a validator reads them.
     /// </summary>
-    public class StairModelingModel {
+    public class StairModelingModel : PropertyChangedNotify {
+        // 预览所画的尺寸改变时通知界面
+        private int _stairHeight = 1700;
+        private int _stairWidth = 1200;
+        private int _stairLength = 2910;
+        private int _stairThickness = 120;
+        private int _stepFloorWidth = 260;
+        private int _stepFloorNumber = 8;
+        private int _platformFloorThickness = 220;
+        private PlatformJoinOptions _platformJoinMode = PlatformJoinOptions.Left;
+        private int _platformJoinLength = 80;
+
         [Browsable(true)]
         [Category("族设置")]
         [DisplayName("构件名称")]
@@ -37,7 +49,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(800, 5000)]
-        public int StairHeight { get; set; } = 1700;
+        public int StairHeight { get => _stairHeight; set { _stairHeight = value; Notify(() => StairHeight); } }
 
         /// <summary>
         /// Default width 1200 mm within 200..2000 mm.
@@ -49,7 +61,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(200, 2000)]
-        public int StairWidth { get; set; } = 1200;
+        public int StairWidth { get => _stairWidth; set { _stairWidth = value; Notify(() => StairWidth); } }
 
         /// <summary>
         /// Length defaults to 2910 mm, bounded by 1000..5000 mm.
@@ -61,7 +73,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(1000, 5000)]
-        public int StairLength { get; set; } = 2910;
+        public int StairLength { get => _stairLength; set { _stairLength = value; Notify(() => StairLength); } }
 
         /// <summary>
         /// Slab thickness 60..300 mm; default 120 mm.
@@ -73,7 +85,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(60, 300)]
-        public int StairThickness { get; set; } = 120;
+        public int StairThickness { get => _stairThickness; set { _stairThickness = value; Notify(() => StairThickness); } }
 
         /// <summary>
         /// Tread width 100..500 mm, default 260 mm; eight treads at 260 mm span 2080 mm.
@@ -85,7 +97,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(100, 500)]
-        public int StepFloorWidth { get; set; } = 260;
+        public int StepFloorWidth { get => _stepFloorWidth; set { _stepFloorWidth = value; Notify(() => StepFloorWidth); } }
 
         /// <summary>
         /// Count, not a length, so its format shows "个" rather than "mm"; allowed range 5..20.
@@ -97,7 +109,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 个", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(5, 20)]
-        public int StepFloorNumber { get; set; } = 8;
+        public int StepFloorNumber { get => _stepFloorNumber; set { _stepFloorNumber = value; Notify(() => StepFloorNumber); } }
 
         /// <summary>
         /// Landing slab thickness 100..500 mm; default 220 mm.
@@ -109,7 +121,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(100, 500)]
-        public int PlatformFloorThickness { get; set; } = 220;
+        public int PlatformFloorThickness { get => _platformFloorThickness; set { _platformFloorThickness = value; Notify(() => PlatformFloorThickness); } }
 
         /// <summary>
         /// Enum values appear as a drop-down in the grid; default is Left.
@@ -119,7 +131,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayName("平台连接方式")]
         [Description("楼梯设置 - 平台连接方式")]
         [ReadOnly(false)]
-        public PlatformJoinOptions PlatformJoinMode { get; set; } = PlatformJoinOptions.Left;
+        public PlatformJoinOptions PlatformJoinMode { get => _platformJoinMode; set { _platformJoinMode = value; Notify(() => PlatformJoinMode); } }
 
         /// <summary>
         /// Joint length at the landing, 20..200 mm; default 80 mm.
@@ -131,7 +143,7 @@ namespace solraLor.XB.App.PCB.StairModeling {
         [DisplayFormat(NullDisplayText = "点击输入数值", DataFormatString = "0 mm", ApplyFormatInEditMode = false)]
         [ReadOnly(false)]
         [Range(20, 200)]
-        public int PlatformJoinLength { get; set; } = 80;
+        public int PlatformJoinLength { get => _platformJoinLength; set { _platformJoinLength = value; Notify(() => PlatformJoinLength); } }
         
         /// <summary>
         /// Inserts per lifting point, chosen from an enum; default One.

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -15,7 +16,23 @@ namespace solraLor.XB.App.PCB.StairModeling.Shapes
                 typeof(StairModelingModel),
                 typeof(StairShape),
                 new FrameworkPropertyMetadata(new StairModelingModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                                         | FrameworkPropertyMetadataOptions.AffectsRender));
+                                                                         | FrameworkPropertyMetadataOptions.AffectsRender, OnSettingsChanged));
+
+        /// <summary>
+        /// 设置中的尺寸在属性表中改变时重画
+        /// </summary>
+        private static void OnSettingsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var shape = (StairShape)d;
+            if (e.OldValue is StairModelingModel oldSettings) oldSettings.PropertyChanged -= shape.Redraw;
+            if (e.NewValue is StairModelingModel newSettings) newSettings.PropertyChanged += shape.Redraw;
+        }
+
+        private void Redraw(object sender, PropertyChangedEventArgs e)
+        {
+            InvalidateMeasure();
+            InvalidateVisual();
+        }
 
         public StairModelingModel Settings
         {
