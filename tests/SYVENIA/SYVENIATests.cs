@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Properties;
 using solraLor.XB.App.SYVENIA.SYVENIAInsulationWall;
@@ -104,20 +105,17 @@ namespace XB.Tests.SYVENIA
         private static object Call(object command, string method, params object[] args) =>
             command.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(command, args);
 
-        /// <summary>Places the family's first type as PutBoxCommand does after its window.</summary>
-        private static List<FamilyInstance> Put(Document familyDoc, string familyName, PutBoxViewModel viewModel)
+        /// <summary>
+        /// 放置预埋件 run as the ribbon does (under Mono it stops at its window), then its work after
+        /// the window with the view model the window hands back; returns the instances of the family
+        /// placed in the wall family.
+        /// </summary>
+        private static List<FamilyInstance> Put(Family family, Document familyDoc, string familyName, PutBoxViewModel viewModel)
         {
             var command = new SYVENIAPutBoxCommand();
-            using (var t = new Transaction(familyDoc, "放置预埋件实例"))
-            {
-                t.Start();
-                FamilySymbol symbol = familyDoc.GetElement(familyDoc.GetFamily(familyName, command.FamilyPath + "2020").GetFamilySymbolIds().First()) as FamilySymbol;
-                symbol.Activate();
-                var placed = (List<FamilyInstance>)Call(command, viewModel.Settings.FamilyCategory == FamilyCategory.HangNail ? "PutHangNail" : "PutBox",
-                    familyDoc, symbol, viewModel, viewModel.SyveniaWall);
-                t.Commit();
-                return placed;
-            }
+            ((ICommand)command).Execute(null);
+            Assert.Equal(Result.Succeeded, Call(command, "PutEmbeddedParts", viewModel, viewModel, viewModel.SyveniaWall, family, familyDoc));
+            return new FilteredElementCollector(familyDoc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Where(i => i.Symbol.FamilyName == familyName).ToList();
         }
 
         private static XYZ HostNormal(FamilyInstance instance) =>
@@ -130,20 +128,23 @@ namespace XB.Tests.SYVENIA
         public void PutBoxPlacesTheItemsOnTheInnerFaceAtTheSpacingsAndKeepsThemWithTheWall()
         {
             SYVENIAWall wall = Wall();
-            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-1"), wall);
+            Family family = PlaceAndPick(wall, "SYQ-1");
+            Document familyDoc = EditWall(family, wall);
             var viewModel = new PutBoxViewModel
             {
                 SyveniaWall = wall, LeftDistance = 500, BottomDistance = 300,
                 Settings = new PutBoxModel { FamilyCategory = FamilyCategory.Box86, PutCount = 4, PutSpacing = "400,300", PutDirection = PutDirection.Right }
             };
 
-            List<FamilyInstance> placed = Put(familyDoc, "86Box", viewModel);
+            List<FamilyInstance> placed = Put(family, familyDoc, "86Box", viewModel);
 
             // the last spacing repeats once the list runs out; heights count from the wall's bottom
             Assert.Equal(new double[] { 500, 900, 1200, 1500 }, Mms(placed, p => p.X));
             Assert.All(Mms(placed, p => p.Z), z => Assert.Equal(320, z));
             Assert.All(placed, i => Assert.True(HostNormal(i).IsAlmostEqualTo(-XYZ.BasisY)));
-            var stored = wall.ElectricalBoxs.Where(b => b.ID != null).ToList();
+            // the family is loaded back with the wall's data and its new items
+            Assert.True(familyDoc.IsClosed);
+            var stored = family.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData").ElectricalBoxs.Where(b => b.ID != null).ToList();
             Assert.Equal(placed.Select(i => i.Id.IntegerValue.ToString()), stored.Select(b => b.ID));
             Assert.All(stored, b => Assert.Equal("86Box", b.Name));
             Assert.Equal(new double[] { 500, 900, 1200, 1500 }, stored.Select(b => b.Location.X));
@@ -153,20 +154,37 @@ namespace XB.Tests.SYVENIA
         public void HangNailsSitOnTheWallTopAtMidThicknessWhateverTheBottomDistance()
         {
             SYVENIAWall wall = Wall();
-            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-2"), wall);
+            Family family = PlaceAndPick(wall, "SYQ-2");
+            Document familyDoc = EditWall(family, wall);
             var viewModel = new PutBoxViewModel
             {
                 SyveniaWall = wall, LeftDistance = 600, BottomDistance = 300,
                 Settings = new PutBoxModel { FamilyCategory = FamilyCategory.HangNail, PutCount = 2, PutSpacing = "1800" }
             };
 
-            List<FamilyInstance> placed = Put(familyDoc, "pcqj吊钉", viewModel);
+            List<FamilyInstance> placed = Put(family, familyDoc, "pcqj吊钉", viewModel);
 
             // PutDirection.Up is the default: the second nail goes 1800 up from the first
             Assert.Equal(new double[] { 600, 600 }, Mms(placed, p => p.X));
             Assert.Equal(new double[] { 100, 100 }, Mms(placed, p => p.Y));
             Assert.Equal(new double[] { 2820, 4620 }, Mms(placed, p => p.Z));
             Assert.All(placed, i => Assert.True(HostNormal(i).IsAlmostEqualTo(XYZ.BasisZ)));
+        }
+
+        [Fact]
+        public void NothingIsPlacedBeyondTheWall()
+        {
+            SYVENIAWall wall = Wall();
+            Family family = PlaceAndPick(wall, "SYQ-3");
+            Document familyDoc = EditWall(family, wall);
+            var command = new SYVENIAPutBoxCommand();
+            ((ICommand)command).Execute(null);
+            var viewModel = new PutBoxViewModel { SyveniaWall = wall, LeftDistance = 3100, BottomDistance = 300 };
+
+            Assert.Equal(Result.Failed, Call(command, "PutEmbeddedParts", viewModel, viewModel, wall, family, familyDoc));
+
+            Assert.False(familyDoc.IsClosed);
+            Assert.Single(family.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData").ElectricalBoxs);
         }
 
         [Fact]

@@ -218,201 +218,9 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
 
                         var viewModel = window.DataContext as PutBoxViewModel;
 
-                        Transaction transSaveConfig = new Transaction(ActiveDocument, "保存配置");
-
-                        try
+                        if (PutEmbeddedParts(putBoxViewModel, viewModel, syveniaWall, family, familyDoc) == Result.Failed)
                         {
-                            transSaveConfig.Start();
-
-                            this.ActiveDocument.SetData<PutBoxModel>(strGuid, this.GetType().Name, viewModel.Settings);
-
-                            transSaveConfig.Commit();
-                        }
-                        catch (Exception)
-                        {
-                            if (transSaveConfig.HasStarted())
-                            {
-                                transSaveConfig.RollBack();
-                            }
-                        }
-
-                        if (viewModel.Settings.FamilyCategory == FamilyCategory.U42)
-                        {
-                            // U42 inputs are checked against the outer leaf size, and other parts
-                            // against the wall. Only the lower bound and the left and bottom
-                            // inputs are checked. The check runs after the settings have been
-                            // saved, so values that fail still persist.
-                            if (viewModel.LeftDistance < 0 || viewModel.LeftDistance > syveniaWall.OutSlab.OutSalbLength)
-                            {
-                                TaskDialog.Show("Contoso", "输入的参数从超出了外叶板的尺寸范围！");
-                                return Result.Failed;
-                            }
-
-                            if (viewModel.BottomDistance < 0
-                                || viewModel.BottomDistance > syveniaWall.OutSlab.OutSlabHeight)
-                            {
-                                TaskDialog.Show("Contoso", "输入的参数从超出了外叶板的尺寸范围！");
-                                return Result.Failed;
-                            }
-                        }
-                        else
-                        {
-                            if (viewModel.LeftDistance < 0 || viewModel.LeftDistance > syveniaWall.Length)
-                            {
-                                TaskDialog.Show("Contoso", "输入的参数从超出了剪力墙的尺寸范围！");
-                                return Result.Failed;
-                            }
-
-                            if (viewModel.BottomDistance < 0 || viewModel.BottomDistance > syveniaWall.Height)
-                            {
-                                TaskDialog.Show("Contoso", "输入的参数从超出了剪力墙的尺寸范围！");
-                                return Result.Failed;
-                            }
-                        }
-
-                        List<FamilyInstance> familyInstances = null;
-
-                        using (Transaction transaction = new Transaction(familyDoc, "放置预埋件实例"))
-                        {
-                            transaction.Start();
-
-                            Family family1 = null;
-
-                            // The switch reads the same Settings object the dialog edited, so the
-                            // category is the one chosen in the dialog.
-                            switch (putBoxViewModel.Settings.FamilyCategory)
-                            {
-                                case FamilyCategory.Box86:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "86Box", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.S31:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "S31凹-INS", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.S32:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "S32凹", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.HangNail:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "pcqj吊钉", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.S19:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "S19凹-INS", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.SingleHandHole:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "手孔", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.DoubleHandHole:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "手孔", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.D20Hole:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "圆洞", FamilyPath + RevitVersion);
-                                    break;
-                                case FamilyCategory.U42:
-                                    family1 = FamilyTools.GetFamily(familyDoc, "U42", FamilyPath + RevitVersion);
-                                    break;
-                            }
-
-                            // Only the first symbol is used unless the category below picks
-                            // another; First() throws when the loaded family has no types.
-                            List<FamilySymbol> familySymbols = family1
-                                .GetFamilySymbolIds()
-                                .Select(a => familyDoc.GetElement(a))
-                                .Cast<FamilySymbol>()
-                                .ToList();
-
-                            FamilySymbol familySymbol = familySymbols.First();
-
-                            if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.SingleHandHole)
-                            {
-                                familySymbol = familySymbols.Where(a => a.Name.Contains("单线盒手孔")).FirstOrDefault();
-                            }
-                            else if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.DoubleHandHole)
-                            {
-                                familySymbol = familySymbols.Where(a => a.Name.Contains("双线盒手孔")).FirstOrDefault();
-                            }
-                            else if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.D20Hole)
-                            {
-                                // The round-hole type is keyed by its diameter, so each diameter
-                                // gets its own type. A diameter of 20 looks for a type named 圆洞20
-                                // and creates it by duplicating the first type when it is missing.
-                                string familySymbolName = $"圆洞{putBoxViewModel.Settings.RoundHoleDiameter}";
-
-                                familySymbol = familySymbols.Where(a => a.Name == familySymbolName).FirstOrDefault();
-
-                                if (familySymbol == null)
-                                {
-                                    familySymbol = familySymbols.First().Duplicate(familySymbolName) as FamilySymbol;
-                                }
-                            }
-
-                            // A null symbol (no matching hand-hole type) places nothing, and
-                            // familyInstances stays null.
-                            if (familySymbol != null)
-                            {
-                                // An inactive symbol must be activated before NewFamilyInstance
-                                // can use it.
-                                if (!familySymbol.IsActive)
-                                {
-                                    familySymbol.Activate();
-                                }
-
-                                if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.HangNail)
-                                {
-                                    familyInstances = PutHangNail(familyDoc, familySymbol, viewModel, syveniaWall);
-                                }
-                                else
-                                {
-                                    familyInstances = PutBox(familyDoc, familySymbol, viewModel,
-                                        syveniaWall);
-                                }
-                            }
-
-                            transaction.Commit();
-                        }
-
-                        FilteredElementCollector filteredElementCollector = new FilteredElementCollector(familyDoc);
-
-                        List<Level> levels = filteredElementCollector.OfClass(typeof(Level)).Cast<Level>().ToList();
-
-                        Level level = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
-
-                        // The schedule-level parameter is set only when a level named 参照标高 exists
-                        // in the family. Each instance gets its own transaction inside the group.
-                        if (level != null && familyInstances != null)
-                        {
-                            foreach (var familyInstance in familyInstances)
-                            {
-                                using (Transaction transaction = new Transaction(familyDoc, "预埋件剪切实体"))
-                                {
-                                    transaction.Start();
-
-                                    //设置预埋件路径标高
-                                    familyInstance.LookupParameter("明细表标高").Set(level.Id);
-
-                                    familyDoc.Regenerate();
-
-                                    transaction.Commit();
-                                }
-                            }
-                        }
-
-                        // When the wall was picked in a project, the edited family is loaded back
-                        // and its document closed without saving. family now refers to the
-                        // reloaded family, so the data below is written to the project's copy.
-                        if (!this.ActiveDocument.IsFamilyDocument)
-                        {
-                            family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-
-                            familyDoc.Close(false);
-                        }
-
-                        using (Transaction transaction = new Transaction(ActiveDocument, "保存数据"))
-                        {
-                            transaction.Start();
-
-                            //保存配置到族
-                            family.SetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData", syveniaWall);
-
-                            transaction.Commit();
+                            return Result.Failed;
                         }
 
                         // Assimilate merges all the inner transactions into one undo step named
@@ -425,6 +233,211 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
                     message = e.Message;
                     transGroup.RollBack();
                 }
+            }
+
+            return Result.Succeeded;
+        }
+
+        /// <summary>
+        /// 窗口确定后：保存配置，检查定位，放置预埋件并设置标高，载入族后写回剪力墙数据
+        /// </summary>
+        private Result PutEmbeddedParts(PutBoxViewModel putBoxViewModel, PutBoxViewModel viewModel, SYVENIAWall syveniaWall, Family family, Document familyDoc)
+        {
+            Transaction transSaveConfig = new Transaction(ActiveDocument, "保存配置");
+
+            try
+            {
+                transSaveConfig.Start();
+
+                this.ActiveDocument.SetData<PutBoxModel>(strGuid, this.GetType().Name, viewModel.Settings);
+
+                transSaveConfig.Commit();
+            }
+            catch (Exception)
+            {
+                if (transSaveConfig.HasStarted())
+                {
+                    transSaveConfig.RollBack();
+                }
+            }
+
+            if (viewModel.Settings.FamilyCategory == FamilyCategory.U42)
+            {
+                // U42 inputs are checked against the outer leaf size, and other parts
+                // against the wall. Only the lower bound and the left and bottom
+                // inputs are checked. The check runs after the settings have been
+                // saved, so values that fail still persist.
+                if (viewModel.LeftDistance < 0 || viewModel.LeftDistance > syveniaWall.OutSlab.OutSalbLength)
+                {
+                    TaskDialog.Show("Contoso", "输入的参数从超出了外叶板的尺寸范围！");
+                    return Result.Failed;
+                }
+
+                if (viewModel.BottomDistance < 0
+                    || viewModel.BottomDistance > syveniaWall.OutSlab.OutSlabHeight)
+                {
+                    TaskDialog.Show("Contoso", "输入的参数从超出了外叶板的尺寸范围！");
+                    return Result.Failed;
+                }
+            }
+            else
+            {
+                if (viewModel.LeftDistance < 0 || viewModel.LeftDistance > syveniaWall.Length)
+                {
+                    TaskDialog.Show("Contoso", "输入的参数从超出了剪力墙的尺寸范围！");
+                    return Result.Failed;
+                }
+
+                if (viewModel.BottomDistance < 0 || viewModel.BottomDistance > syveniaWall.Height)
+                {
+                    TaskDialog.Show("Contoso", "输入的参数从超出了剪力墙的尺寸范围！");
+                    return Result.Failed;
+                }
+            }
+
+            List<FamilyInstance> familyInstances = null;
+
+            using (Transaction transaction = new Transaction(familyDoc, "放置预埋件实例"))
+            {
+                transaction.Start();
+
+                Family family1 = null;
+
+                // The switch reads the same Settings object the dialog edited, so the
+                // category is the one chosen in the dialog.
+                switch (putBoxViewModel.Settings.FamilyCategory)
+                {
+                    case FamilyCategory.Box86:
+                        family1 = FamilyTools.GetFamily(familyDoc, "86Box", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.S31:
+                        family1 = FamilyTools.GetFamily(familyDoc, "S31凹-INS", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.S32:
+                        family1 = FamilyTools.GetFamily(familyDoc, "S32凹", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.HangNail:
+                        family1 = FamilyTools.GetFamily(familyDoc, "pcqj吊钉", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.S19:
+                        family1 = FamilyTools.GetFamily(familyDoc, "S19凹-INS", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.SingleHandHole:
+                        family1 = FamilyTools.GetFamily(familyDoc, "手孔", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.DoubleHandHole:
+                        family1 = FamilyTools.GetFamily(familyDoc, "手孔", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.D20Hole:
+                        family1 = FamilyTools.GetFamily(familyDoc, "圆洞", FamilyPath + RevitVersion);
+                        break;
+                    case FamilyCategory.U42:
+                        family1 = FamilyTools.GetFamily(familyDoc, "U42", FamilyPath + RevitVersion);
+                        break;
+                }
+
+                // Only the first symbol is used unless the category below picks
+                // another; First() throws when the loaded family has no types.
+                List<FamilySymbol> familySymbols = family1
+                    .GetFamilySymbolIds()
+                    .Select(a => familyDoc.GetElement(a))
+                    .Cast<FamilySymbol>()
+                    .ToList();
+
+                FamilySymbol familySymbol = familySymbols.First();
+
+                if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.SingleHandHole)
+                {
+                    familySymbol = familySymbols.Where(a => a.Name.Contains("单线盒手孔")).FirstOrDefault();
+                }
+                else if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.DoubleHandHole)
+                {
+                    familySymbol = familySymbols.Where(a => a.Name.Contains("双线盒手孔")).FirstOrDefault();
+                }
+                else if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.D20Hole)
+                {
+                    // The round-hole type is keyed by its diameter, so each diameter
+                    // gets its own type. A diameter of 20 looks for a type named 圆洞20
+                    // and creates it by duplicating the first type when it is missing.
+                    string familySymbolName = $"圆洞{putBoxViewModel.Settings.RoundHoleDiameter}";
+
+                    familySymbol = familySymbols.Where(a => a.Name == familySymbolName).FirstOrDefault();
+
+                    if (familySymbol == null)
+                    {
+                        familySymbol = familySymbols.First().Duplicate(familySymbolName) as FamilySymbol;
+                    }
+                }
+
+                // A null symbol (no matching hand-hole type) places nothing, and
+                // familyInstances stays null.
+                if (familySymbol != null)
+                {
+                    // An inactive symbol must be activated before NewFamilyInstance
+                    // can use it.
+                    if (!familySymbol.IsActive)
+                    {
+                        familySymbol.Activate();
+                    }
+
+                    if (putBoxViewModel.Settings.FamilyCategory == FamilyCategory.HangNail)
+                    {
+                        familyInstances = PutHangNail(familyDoc, familySymbol, viewModel, syveniaWall);
+                    }
+                    else
+                    {
+                        familyInstances = PutBox(familyDoc, familySymbol, viewModel,
+                            syveniaWall);
+                    }
+                }
+
+                transaction.Commit();
+            }
+
+            FilteredElementCollector filteredElementCollector = new FilteredElementCollector(familyDoc);
+
+            List<Level> levels = filteredElementCollector.OfClass(typeof(Level)).Cast<Level>().ToList();
+
+            Level level = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
+
+            // The schedule-level parameter is set only when a level named 参照标高 exists
+            // in the family. Each instance gets its own transaction inside the group.
+            if (level != null && familyInstances != null)
+            {
+                foreach (var familyInstance in familyInstances)
+                {
+                    using (Transaction transaction = new Transaction(familyDoc, "预埋件剪切实体"))
+                    {
+                        transaction.Start();
+
+                        //设置预埋件路径标高
+                        familyInstance.LookupParameter("明细表标高").Set(level.Id);
+
+                        familyDoc.Regenerate();
+
+                        transaction.Commit();
+                    }
+                }
+            }
+
+            // When the wall was picked in a project, the edited family is loaded back
+            // and its document closed without saving. family now refers to the
+            // reloaded family, so the data below is written to the project's copy.
+            if (!this.ActiveDocument.IsFamilyDocument)
+            {
+                family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+
+                familyDoc.Close(false);
+            }
+
+            using (Transaction transaction = new Transaction(ActiveDocument, "保存数据"))
+            {
+                transaction.Start();
+
+                //保存配置到族
+                family.SetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData", syveniaWall);
+
+                transaction.Commit();
             }
 
             return Result.Succeeded;

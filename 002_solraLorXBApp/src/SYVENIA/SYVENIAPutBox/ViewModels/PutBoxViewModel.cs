@@ -15,29 +15,35 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox.ViewModels
         private double _bottomDistance = 300;
 
         [Browsable(false)]
-        public SYVENIAWall SyveniaWall { get; set; }
+        public SYVENIAWall SyveniaWall { get; set; } = new SYVENIAWall();
 
         [Browsable(false)]
         public PutBoxModel Settings { get; set; } = new PutBoxModel();
 
+        [Category("定位")]
+        [DisplayName("距左边距离")]
         public double LeftDistance
         {
             get => _leftDistance;
             set { _leftDistance = value; Notify(() => LeftDistance); }
         }
 
+        [Browsable(false)]
         public double RightDistance
         {
             get => _rightDistance;
             set { _rightDistance = value; Notify(() => RightDistance); }
         }
 
+        [Browsable(false)]
         public double TopDistance
         {
             get => _topDistance;
             set { _topDistance = value; Notify(() => TopDistance); }
         }
 
+        [Category("定位")]
+        [DisplayName("距下边距离")]
         public double BottomDistance
         {
             get => _bottomDistance;

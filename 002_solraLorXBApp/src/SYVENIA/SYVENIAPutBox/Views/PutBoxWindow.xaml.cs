@@ -29,5 +29,10 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox.Views
             }
             else this.DataContext = new PutBoxViewModel();
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
     }
 }
