@@ -217,6 +217,47 @@ namespace XB.Tests.SYVENIA
             Assert.Equal(new[] { "左侧边小口", "右侧边小口" }, wall.AntiShearGrooves.Select(g => g.Name));
         }
 
+        [Fact]
+        public void InsulationBarsStopAtTheLeafsEndsWhereTheSpacingDividesItExactly()
+        {
+            // a 2400 × 200 × 2650 wall, 30 above a 2900 level
+            SYVENIAWall wall = Wall();
+            wall.Length = 2400;
+            wall.Height = 2650;
+            wall.BottomOffset = 30;
+            wall.LevelHeight = 2900;
+            wall.OutSlab = new SYVENIAOutSlab();
+            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-7"), wall);
+            var command = new SYVENIAInsulationWallCommand();
+            // as Invoke fills it, with the spacing and the leaf's length the user gives in the window
+            var viewModel = new InsulationWallViewModel { SyveniaWall = wall };
+            viewModel.Settings.OutSlabBottomOffset = 30;
+            viewModel.Settings.OutSlabHeight = 2900 - 30;
+            viewModel.Settings.OutSlabLength = 2480;
+            viewModel.Settings.OutSlabRebarSpacing = 200;
+            typeof(SYVENIAInsulationWallCommand).GetField("_viewModel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, viewModel);
+
+            using (var t = new Transaction(familyDoc, "设置夹心保温"))
+            {
+                t.Start();
+                var points = (List<XYZ>)Call(command, "GetOutSlabPoints", wall);
+                List<PlanarFace> faces = command.CreateOutSlab(familyDoc, wall, points).Last().GetFaces<PlanarFace>();
+                Family rebarFamily = familyDoc.GetFamily("PC筋族", command.FamilyPath + "2020");
+                command.CreateHorizontalRebars(rebarFamily, faces.GetFace(XYZ.BasisZ), wall);
+                command.CreateVerticalRebars(rebarFamily, faces.GetFace(XYZ.BasisY), wall, points);
+                t.Commit();
+            }
+
+            // 2870 high less 35 at each end is 14 spacings of 200: 15 bars, the lowest 35 above the leaf's bottom at 30
+            var zs = wall.StraightRebars.Where(b => b.Name == "夹心保温水平分布筋").Select(b => b.Center.Z.FeetToMm(2)).ToList();
+            Assert.Equal(15, zs.Count);
+            Assert.Equal(65, zs.Min());
+            // 2480 long less 40 at each end is 12 spacings of 200: 13 bars, the last 40 short of the leaf's end at 2380
+            var xs = wall.StraightRebars.Where(b => b.Name == "夹心保温竖直分布筋").Select(b => b.Center.X.FeetToMm(2)).ToList();
+            Assert.Equal(13, xs.Count);
+            Assert.Equal(2340, xs.Max());
+        }
+
         private static DxfModel DrawAndRead(string path)
         {
             using (SaveDialog.AnswerWith("剪力墙出图", path))

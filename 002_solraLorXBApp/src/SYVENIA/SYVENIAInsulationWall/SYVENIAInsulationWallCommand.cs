@@ -475,7 +475,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             //分布钢筋间距拼接不足部分
             int surplus1 = (model.OutSlabHeight - 2 * offset - rebbetDepth) / model.OutSlabRebarSpacing;
             int surplus2 = (model.OutSlabHeight - 2 * offset - rebbetDepth) % model.OutSlabRebarSpacing;
-            for (int i = 1; i < surplus1 + 2; i++)
+            for (int i = 1; i < surplus1 + (surplus2 != 0 ? 2 : 1); i++)
             {
                 XYZ p1 = loc_p1.Add(-XYZ.BasisZ * i * model.OutSlabRebarSpacing.MmToFeet());
                 XYZ p2 = loc_p2.Add(-XYZ.BasisZ * i * model.OutSlabRebarSpacing.MmToFeet());
@@ -583,7 +583,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             //分布钢筋间距拼接不足部分
             int surplus1 = (model.OutSlabLength - 2 * offset) / model.OutSlabRebarSpacing;
             int surplus2 = (model.OutSlabLength - 2 * offset) % model.OutSlabRebarSpacing;
-            for (int i = 1; i < surplus1 + 2; i++)
+            for (int i = 1; i < surplus1 + (surplus2 != 0 ? 2 : 1); i++)
             {
                 //拼接不足点
                 if (i >= surplus1 && surplus2 != 0)
