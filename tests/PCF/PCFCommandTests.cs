@@ -79,6 +79,17 @@ namespace XB.Tests.PCF
         }
 
         [Fact]
+        public void HorizontalBarsEndAtTheTopOfTheSpanWhereTheSpacingDividesItExactly()
+        {
+            PcWall wall = Make(new PCFModel { OutSlabLength = 3000, OutSlabHeight = 2900, IsSetTopRabbet = true }, out Document doc);
+
+            // 2900 less 35 at each end and the 30 rabbet is 14 spacings of 200: 15 bars from 20 + 35 up to 2855
+            var zs = wall.StraightRebars.Where(r => r.Name == "夹心保温水平分布筋").Select(r => r.Center.Z.FeetToMm(2)).ToList();
+            Assert.Equal(15, Placed(doc, "PCF水平分布筋"));
+            Assert.Equal(new[] { 55, 2855 }, new[] { zs.Min(), zs.Max() });
+        }
+
+        [Fact]
         public void ACornerPanelTurnsAReturnAtBothEndsWithBarsATrussAndTheGrooveOnEach()
         {
             PcWall wall = Make(new PCFModel { IsSetCornerEdge = true, CornerTy = CornerType.Both }, out Document doc);

@@ -128,6 +128,12 @@ namespace solraLor.XB.App.PCF
                                settings.OutSlabRebarSpacing;
                 var addSpacing = (settings.OutSlabHeight - 2 * offset - rabbetDepth) %
                                  settings.OutSlabRebarSpacing;
+                // When the span divides exactly, its last full spacing is the leftover.
+                if (addSpacing == 0)
+                {
+                    numRebar--;
+                    addSpacing = settings.OutSlabRebarSpacing;
+                }
                 // On side borders every bar except the last is raised by one diameter, and the
                 // last is lowered by one diameter. Top bars are not shifted.
                 int dec = 0;
@@ -145,15 +151,8 @@ namespace solraLor.XB.App.PCF
                     var newStart = start.Add(XYZ.BasisZ * ((i * settings.OutSlabRebarSpacing + dec).MmToFeet()));
                     if (i == (numRebar + 1))
                     {
-                        if (addSpacing != 0)
-                        {
-                            newStart = start.Add(XYZ.BasisZ *
-                                                 ((i - 1) * settings.OutSlabRebarSpacing + addSpacing - dec).MmToFeet());
-                        }
-                        else
-                        {
-                            newStart = start.Add(XYZ.BasisZ * ((i) * settings.OutSlabRebarSpacing - dec).MmToFeet());
-                        }
+                        newStart = start.Add(XYZ.BasisZ *
+                                             ((i - 1) * settings.OutSlabRebarSpacing + addSpacing - dec).MmToFeet());
                     }
 
                     var newEnd = newStart.Add(line.Direction *
