@@ -307,6 +307,33 @@ namespace XB.Tests.SYVENIA
         }
 
         [Fact]
+        public void TheUpdaterKeepsAnEmbeddedBoxsHeightAboveTheWallsBottom()
+        {
+            SYVENIAWall wall = Wall();
+            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-8"), wall);
+            var viewModel = new PutBoxViewModel
+            {
+                SyveniaWall = wall, LeftDistance = 400, BottomDistance = 1100,
+                Settings = new PutBoxModel { FamilyCategory = FamilyCategory.Box86, PutCount = 3, PutSpacing = "600,450", PutDirection = PutDirection.Right }
+            };
+
+            Put(familyDoc, "86Box", viewModel);
+            // the command keeps the wall's data with the family; then the family is edited again
+            familyDoc.OwnerFamily.SetData(Resources.PcqWallGuid, "pcWallData", wall);
+            using (var t = new Transaction(familyDoc, "竖向钢筋"))
+            {
+                t.Start();
+                PlaceBar(familyDoc, "SYVENIA_VRebar1", Mm(800, 150, 1000), XYZ.BasisZ, 900, 1900);
+                t.Commit();
+            }
+
+            // the updater rebuilds the boxes from the family's instances
+            SYVENIAWall stored = familyDoc.OwnerFamily.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData");
+            Assert.Equal(new[] { 400, 1000, 1450 }, stored.ElectricalBoxs.Select(b => b.Left).OrderBy(x => x));
+            Assert.All(stored.ElectricalBoxs, b => Assert.Equal(1100, b.Bottom));
+        }
+
+        [Fact]
         public void TheUpdaterRebuildsTheStoredBarsFromTheFamilysRebarInstances()
         {
             SYVENIAWall wall = Wall();

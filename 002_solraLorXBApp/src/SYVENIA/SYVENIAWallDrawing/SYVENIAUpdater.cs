@@ -544,7 +544,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "86Box",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2),position.Y.FeetToMm(2),position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
@@ -566,7 +566,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "单线盒手孔",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2), position.Y.FeetToMm(2), position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
@@ -588,7 +588,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "双线盒手孔",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2), position.Y.FeetToMm(2), position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
@@ -613,7 +613,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "S19凹-INS",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2), position.Y.FeetToMm(2), position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
@@ -635,7 +635,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "S32凹",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2), position.Y.FeetToMm(2), position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
@@ -657,7 +657,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "S31凹-INS",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2), position.Y.FeetToMm(2), position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
@@ -679,7 +679,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                         ID = item.Id.IntegerValue.ToString(),
                         Name = "圆洞",
                         Left = Convert.ToInt32(location.Point.X.FeetToMm(2)),
-                        Bottom = Convert.ToInt32(location.Point.X.FeetToMm(2) - syveNiaWall.BottomOffset),
+                        Bottom = Convert.ToInt32(location.Point.Z.FeetToMm(2) - syveNiaWall.BottomOffset),
                         Location = new DbXYZ(position.X.FeetToMm(2), position.Y.FeetToMm(2), position.Z.FeetToMm(2)),
                         HostfaceNormal = normal
                     };
