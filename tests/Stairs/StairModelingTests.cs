@@ -98,6 +98,17 @@ namespace XB.Tests.Stairs
         }
 
         [Fact]
+        public void AWidthTheSpacingFitsExactlyTakesTheFarEdgeBarOnce()
+        {
+            var (_, stair, _) = Model(new StairModelingModel { StairWidth = 1250 }, "LT-6");
+
+            // 1250 wide: the 1# bars @150 from 25 to 1225 (9), and the hoops beside them (2 × 9 + 1)
+            Assert.Equal(new[] { 9, 2 * 9 + 1 }, new[] { stair.Rebar1s.Count, stair.HoopRebars.Count });
+            Assert.Equal(9, stair.Rebar1s.Select(r => r.Center.Y.FeetToMm(2)).Distinct().Count());
+            Assert.Equal(1225, stair.Rebar1s.Max(r => r.Center.Y).FeetToMm(2));
+        }
+
+        [Fact]
         public void APlatformUnder100MakesNoStairBody()
         {
             Host.Start();

@@ -690,11 +690,11 @@ namespace solraLor.XB.App.PCB.StairModeling
                 // Example: width 1200, spacing 200, cover 20 and a 12 mm bar give 26, 226 … 1026
                 // mm. Then 1174 is appended, so the last gap can be shorter than the spacing.
                 var b1 = k2 + (j) * ss;
-                if (b1 < maxk) { YPoints.Add(b1); }
+                if (b1 < maxk - 0.000001) { YPoints.Add(b1); }
                 else { break; }
             }
-            // The far edge bar is always added, even when the loop stopped exactly on maxk, which
-            // would give a duplicate position.
+            // The far edge bar is always added; a position that falls on maxk (within rounding)
+            // stops the loop, so the edge bar is not doubled.
             YPoints.Add(maxk);
 
             XYZ normal1 = XYZ.BasisX;
