@@ -59,6 +59,33 @@ namespace XB.Tests.SlabEditing
         }
 
         [Fact]
+        public void ATrussTheNotchOnlyClipsAtItsEdgeIsRebuiltOnItsOwnLine()
+        {
+            Slab slab = Make("DBS-C2");
+            // the truss at Y 310 and 100 wide: a 400 × 300 notch at the right corner meets its edge (Y 260), not its line
+            FamilyInstance truss = slab.Bars("参数化桁架筋").Single();
+            truss.Location = new LocationCurve { Curve = Line.CreateBound(Mm(100, 310), Mm(2900, 310)) };
+            truss.LookupParameter("桁架筋总宽").Set(100.0.MmToFeet());
+            var command = Command<FloorCutChipCommand>(slab);
+            var chip = new CutChipData { MarkPosition = "RightTop", DistanceToLeft = 3000 - 400, Length = 400, Width = 300, ChipMode = CutChipMode.Truncation };
+            var edges = slab.Body.GetFaces().ToList().GetFace(-XYZ.BasisZ).GetFaceEdges().OfType<Line>().ToList();
+
+            using (var t = new Transaction(slab.FamilyDoc, "楼板缺口"))
+            {
+                t.Start();
+                chip.NeedCurves = ((Extrusion)Call(command, "CreateExtrusion", slab.FamilyDoc, chip, edges, 60)).GetExtrusionProfiles();
+                var cutEdges = PcbFloorUitils.GetCutedExtrusionProfiles(slab.Body.GetExtrusionProfiles().OfType<Line>().ToList(), chip.NeedCurves.OfType<Line>().ToList());
+                Call(command, "DealTrussRebars", slab.FamilyDoc, chip.NeedCurves, cutEdges);
+                t.Commit();
+            }
+
+            // the piece left of the notch, from 100 to 2600, on the truss's line
+            var line = (Line)((LocationCurve)slab.Bars("参数化桁架筋").Single().Location).Curve;
+            Assert.True(line.GetEndPoint(0).IsAlmostEqualTo(Mm(100, 310)) && line.GetEndPoint(1).IsAlmostEqualTo(Mm(2600, 310)));
+            Assert.Equal(310, slab.Data.TrussRebars.Single().Center.Y.FeetToMm(2));
+        }
+
+        [Fact]
         public void The86BoxIsPlacedOnTheSlabAtItsDistancesAndKeptInTheSlabData()
         {
             Slab slab = Make("DBS-B1");

@@ -1195,8 +1195,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip
                     {
                         locationLine = locationLine.CreateReversed() as Line;
                     }
-                    // When a side offset was used, the line is shifted back by half the width
-                    // toward the centreline.
+                    // When a side offset was used, the line (and below, each cut piece) is shifted
+                    // back by half the width toward the centreline.
                     if (direction1.IsAlmostEqualTo(locationLine.Direction) == false)
                     {
                         var su1 = locationLine.GetEndPoint(0).Add(-direction1 * diameter / 2.0);
@@ -1222,6 +1222,10 @@ namespace solraLor.XB.App.PCB.FloorCutChip
                     foreach (var oldLine in oldLines)
                     {
                         var newenLine = oldLine;
+                        if (direction1.IsAlmostEqualTo(locationLine.Direction) == false)
+                        {
+                            newenLine = Line.CreateBound(oldLine.GetEndPoint(0).Add(-direction1 * diameter / 2.0), oldLine.GetEndPoint(1).Add(-direction1 * diameter / 2.0));
+                        }
                         var Spacing = oldLine.ApproximateLength.FeetToMm(2);
                         // Piece lengths are trimmed to a whole multiple of 100 mm and centred. A
                         // 1250 mm piece starts 25 mm in and ends up 1200 mm long.
