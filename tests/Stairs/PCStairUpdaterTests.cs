@@ -42,5 +42,38 @@ namespace XB.Tests.Stairs
             Assert.Equal(new[] { 100, 6, 10 }, new[] { rebuilt.Length, rebuilt.Diameter, rebuilt.Center.Z.FeetToMm(2) });
             Assert.Empty(stored.Rebar3s);
         }
+
+        [Fact]
+        public void TurningAStairRebuildsItsDataOnlyFromItsOwnFamilysDocument()
+        {
+            Family stair = StairModelingTests.Model(new StairModelingModel(), "LT-U2").family;
+            Family other = StairModelingTests.Model(new StairModelingModel(), "LT-U3").family;
+            // an LT-U2 placed in the project
+            var instance = new FamilyInstance((FamilySymbol)Host.Document.GetElement(stair.GetFamilySymbolIds().First()));
+            using (var t = new Transaction(Host.Document, "放置"))
+            {
+                t.Start();
+                t.Commit();
+            }
+            // LT-U3's family edited and not loaded: all its bars deleted
+            Document otherDoc = Host.Document.EditFamily(other);
+            using (var t = new Transaction(otherDoc, "删除钢筋"))
+            {
+                t.Start();
+                otherDoc.Delete(new FilteredElementCollector(otherDoc).OfClass(typeof(FamilyInstance)).ToElementIds());
+                t.Commit();
+            }
+
+            using (var t = new Transaction(Host.Document, "旋转"))
+            {
+                t.Start();
+                instance.Location = new LocationPoint { Point = XYZ.Zero, Rotation = System.Math.PI / 2 };
+                t.Commit();
+            }
+
+            // LT-U2 keeps the 40 bars and 15 ties it was modelled with
+            PCStair stored = stair.GetData<PCStair>(Resources.PcStairGuid, "pcStairData");
+            Assert.Equal(new[] { 40, 15 }, new[] { stored.Rebar3s.Count, stored.Rebar6s.Count });
+        }
     }
 }

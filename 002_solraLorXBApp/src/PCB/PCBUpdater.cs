@@ -43,7 +43,8 @@ namespace solraLor.XB.App.PCB
             //标准项目中的处理
             Document curDoc = data.GetDocument();
             // A project document means the family editor has just loaded the family back. The
-            // family document recorded earlier is then read once more and cleared.
+            // family document recorded earlier is then read once more, for an instance of that
+            // family only, and cleared.
             if (!curDoc.IsFamilyDocument)
             {
                 // When no family document has been recorded, project edits are ignored.
@@ -62,7 +63,7 @@ namespace solraLor.XB.App.PCB
                                 var family = familyIns.Symbol.Family;
                                 //用于更新族数据以及叠合板数据
                                 PCSlab pcSlab = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
-                                if (pcSlab != null)
+                                if (pcSlab != null && _familyDoc.Title == family.Name)
                                 {
                                     //获取族文档中所有族实例
                                     var familyInsCollector = new FilteredElementCollector(_familyDoc);

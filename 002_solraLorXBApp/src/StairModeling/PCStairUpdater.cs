@@ -46,7 +46,8 @@ namespace solraLor.XB.App.StairModeling
             {
 
                 // Project-side changes are only acted on after a family-side change has stored a
-                // family document. Otherwise there are no edited family instances to read from.
+                // family document, and only for an instance of that family. Otherwise there are no
+                // edited family instances to read from.
                 if (_familyDoc != null)
                 {
                     List<ElementId> ids = data.GetModifiedElementIds().ToList();
@@ -64,7 +65,7 @@ namespace solraLor.XB.App.StairModeling
                                 Family ownerFamily = familyIns.Symbol.Family;
                                 //获取预制楼梯数据
                                 PCStair pcStair = ownerFamily.GetData<PCStair>(Properties.Resources.PcStairGuid, "pcStairData");
-                                if (pcStair != null)
+                                if (pcStair != null && _familyDoc.Title == ownerFamily.Name)
                                 {
                                     //公共空间中族对象
                                     FilteredElementCollector fileter = new FilteredElementCollector(_familyDoc);
