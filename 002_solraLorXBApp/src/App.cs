@@ -118,7 +118,15 @@ namespace solraLor.XB.App
             RibbonRegisterUtils.Register(ribbon);
         }
 
-        protected override Result OnShutdown(UIControlledApplication application) => Result.Succeeded;
+        protected override Result OnShutdown(UIControlledApplication application)
+        {
+            // 注销启动时注册的更新器（各更新器的编号固定）
+            new PCColumnUpdater(application.ActiveAddInId).UnregisterUpdater();
+            new PcbUpdater(application.ActiveAddInId).UnregisterUpdater();
+            new PCStairUpdater(application.ActiveAddInId).UnregisterUpdater();
+            new SYVENIAUpdater(application.ActiveAddInId).UnregisterUpdater();
+            return Result.Succeeded;
+        }
 
         protected override void BeforeStartup(UIControlledApplication application)
         {

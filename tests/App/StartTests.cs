@@ -5,6 +5,10 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using solraLor.XB.App.About;
 using solraLor.XB.App.Base;
+using solraLor.XB.App.Properties;
+using solraLor.XB.DB;
+using solraLor.XB.Utilities.Extension;
+using XB.Tests.SlabEditing;
 using XB.Tests.Support;
 using Xunit;
 
@@ -45,6 +49,32 @@ namespace XB.Tests.App
             Assert.Same(Host.Application, BaseApplication.Application);
             // The ribbon is a WPF control: under Mono, which has no WPF, the start ends there.
             NoWpf.AssertReached(thrown);
+        }
+
+        [Fact]
+        public void AfterShutdownACommittedEditOfASlabFamilyNoLongerRunsTheSlabUpdater()
+        {
+            Slab slab = Slab.Make("DBS-S1");
+            slab.FamilyDoc.OwnerFamily.SetData(Resources.ExternalGuid, "pcFloorData", slab.Data);
+            IExternalApplication app = new solraLor.XB.App.App();
+            app.OnShutdown(new UIControlledApplication(Host.Application));
+            try
+            {
+                using (var t = new Transaction(slab.FamilyDoc, "删除底筋"))
+                {
+                    t.Start();
+                    slab.FamilyDoc.Delete(slab.Bars()[0].Id);
+                    t.Commit();
+                }
+
+                // the updater would have rebuilt the family's data from its 7 bars left
+                Assert.Equal(8, slab.FamilyDoc.OwnerFamily.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").Rebars.Count);
+            }
+            finally
+            {
+                // started again for the other tests, as Revit starts it (under Mono the start ends at the ribbon)
+                Record.Exception(() => app.OnStartup(new UIControlledApplication(Host.Application)));
+            }
         }
 
         [Fact]
