@@ -175,7 +175,7 @@ namespace XB.Tests.SYVENIA
         public void NothingIsPlacedBeyondTheWall()
         {
             SYVENIAWall wall = Wall();
-            Family family = PlaceAndPick(wall, "SYQ-3");
+            Family family = PlaceAndPick(wall, "SYQ-10");
             Document familyDoc = EditWall(family, wall);
             var command = new SYVENIAPutBoxCommand();
             ((ICommand)command).Execute(null);
@@ -370,16 +370,16 @@ namespace XB.Tests.SYVENIA
         public void TheUpdaterKeepsAnEmbeddedBoxsHeightAboveTheWallsBottom()
         {
             SYVENIAWall wall = Wall();
-            Document familyDoc = EditWall(PlaceAndPick(wall, "SYQ-8"), wall);
+            Family family = PlaceAndPick(wall, "SYQ-8");
             var viewModel = new PutBoxViewModel
             {
                 SyveniaWall = wall, LeftDistance = 400, BottomDistance = 1100,
                 Settings = new PutBoxModel { FamilyCategory = FamilyCategory.Box86, PutCount = 3, PutSpacing = "600,450", PutDirection = PutDirection.Right }
             };
 
-            Put(familyDoc, "86Box", viewModel);
+            Put(family, EditWall(family, wall), "86Box", viewModel);
             // the command keeps the wall's data with the family; then the family is edited again
-            familyDoc.OwnerFamily.SetData(Resources.PcqWallGuid, "pcWallData", wall);
+            Document familyDoc = Host.Document.EditFamily(family);
             using (var t = new Transaction(familyDoc, "竖向钢筋"))
             {
                 t.Start();
