@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
 using Autodesk.Revit.DB;
 using Newtonsoft.Json;
 using solraLor.XB.App.PCB;
@@ -19,29 +20,17 @@ namespace XB.Tests.SlabEditing
     public class FloorOpeningTests
     {
         /// <summary>
-        /// What FloorOpeningCommand does once its window hands back the view model, in its order: the
-        /// opening's void extrusion on the slab's bottom edges, then the bars and the truss it
-        /// crosses cut. Returns the extrusion, or null where none was made.
+        /// FloorOpeningCommand clicked as the ribbon does (under Mono its Invoke, which names its window,
+        /// stops there once it has taken the project document), then its work after the window with the
+        /// view model the window hands back. Returns the opening's void extrusion, or null where none was made.
         /// </summary>
         private static Extrusion Open(Slab slab, FloorOpeningModel settings, double left, double bottom)
         {
             var command = Command<FloorOpeningCommand>(slab);
+            ((ICommand)command).Execute(null);
             var vm = new FloorOpeningViewModel { PcSlab = slab.Data, Settings = settings, LeftDistance = left, BottomDistance = bottom };
-            var edges = slab.Body.GetFaces().ToList().GetFace(-XYZ.BasisZ).GetFaceEdges().OfType<Line>().ToList();
-            using (var t = new Transaction(slab.FamilyDoc, "开洞"))
-            {
-                t.Start();
-                var opening = (Extrusion)Call(command, "CreateExtrusion", slab.FamilyDoc, vm, edges);
-                if (opening != null)
-                {
-                    List<Curve> hole = opening.GetExtrusionProfiles();
-                    var cutEdges = Call(command, "GetCutedExtrusionProfiles", slab.Body.GetExtrusionProfiles().OfType<Line>().ToList(), hole.OfType<Line>().ToList());
-                    Call(command, "CutBottomRebars", slab.FamilyDoc, hole, cutEdges);
-                    Call(command, "CutTrussRebars", slab.FamilyDoc, hole, cutEdges);
-                }
-                t.Commit();
-                return opening;
-            }
+            Call(command, "CreateOpening", slab.FamilyDoc, slab.Family, vm, vm);
+            return new FilteredElementCollector(slab.FamilyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().SingleOrDefault(e => !e.IsSolid);
         }
 
         private static List<Line> Lines(Slab slab, string family) => slab.Bars(family).Select(b =>
@@ -55,25 +44,30 @@ namespace XB.Tests.SlabEditing
         public void ARectangularOpeningCutsTheBarsAndTheTrussItCrossesAndIsKeptInTheSlabData()
         {
             Slab slab = Make("DBS-O1");
+            var settings = new FloorOpeningModel { RectangleSize = { Length = 300, Width = 300 } };
 
             // 300 × 300 from (1300, 400): the X bar at Y 600, the Y bar at X 1500 and the truss at Y 450 cross it
-            Extrusion opening = Open(slab, new FloorOpeningModel { RectangleSize = { Length = 300, Width = 300 } }, 1300, 400);
+            Extrusion opening = Open(slab, settings, 1300, 400);
 
             Assert.False(opening.IsSolid);
-            RectangleOpening kept = Assert.Single(slab.Data.RectangleOpenings);
+            // the slab data is stored on the family loaded back, the settings on the document under the command's name
+            PCSlab stored = slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
+            RectangleOpening kept = Assert.Single(stored.RectangleOpenings);
             Assert.Equal((opening.Id.ToString(), 1300, 400, 300, 300), (kept.ID, kept.Left, kept.Bottom, kept.Length, kept.Width));
             Assert.Equal(kept.ID, opening.GetData<RectangleOpening>(Resources.OpeningGuid, "OpeningData").ID);
-            // each crossed bar becomes two, ending the cover short of the hole; none passes through it
+            Assert.Equal(JsonConvert.SerializeObject(settings), JsonConvert.SerializeObject(Host.Document.GetData<FloorOpeningModel>(Resources.FloorOpeningGuid, nameof(FloorOpeningCommand))));
+            // each crossed bar becomes two, ending the cover short of the hole; none passes through it; two 12 mm bars run along each side
             List<Line> bars = Lines(slab, "叠合板底筋钢筋族");
-            Assert.Equal(10, bars.Count);
-            Assert.Equal(bars.Count, slab.Data.Rebars.Count);
+            Assert.Equal(10 + 8, bars.Count);
+            Assert.Equal(8, slab.Bars().Count(b => b.LookupParameter("钢筋半径").AsDouble().FeetToMm() == 6));
+            Assert.Equal(bars.Count, stored.Rebars.Count);
             Assert.DoesNotContain(bars, b => PcbFloorUitils.IsInPolygon(b.CenterPoint(), opening.GetExtrusionProfiles().LineToPoints()));
             Assert.Contains(bars, b => b.GetEndPoint(1).IsAlmostEqualTo(Mm(1300 - 15, 600, 20)));
-            // the truss is cut in two at the hole, each piece a whole number of 100 mm
+            // the truss is cut in two at the hole, each piece a whole number of 100 mm; two more are added beside the hole
             List<Line> trusses = Lines(slab, "参数化桁架筋");
-            Assert.Equal(2, trusses.Count);
+            Assert.Equal(2 + 2, trusses.Count);
             Assert.All(trusses, t => Assert.Equal(0, t.Length.FeetToMm() % 100));
-            Assert.Equal(2, slab.Data.TrussRebars.Count);
+            Assert.Equal(trusses.Count, stored.TrussRebars.Count);
         }
 
         [Fact]
@@ -81,7 +75,7 @@ namespace XB.Tests.SlabEditing
         {
             Slab slab = Make("DBS-O2");
 
-            Extrusion opening = Open(slab, new FloorOpeningModel { OpeningType = ShapeType.Circle, CircleSize = { Radius = 100 } }, 1150, 500);
+            Extrusion opening = Open(slab, new FloorOpeningModel { OpeningType = ShapeType.Circle, CircleSize = { Radius = 100 }, NeedEnhance = false }, 1150, 500);
 
             CircleOpening kept = Assert.Single(slab.Data.CircleOpenings);
             Assert.Empty(slab.Data.RectangleOpenings);
@@ -102,18 +96,6 @@ namespace XB.Tests.SlabEditing
 
             Assert.Empty(slab.Data.RectangleOpenings);
             Assert.Equal(8, slab.Bars().Count);
-        }
-
-        [Fact]
-        public void TheLastSettingsComeBackFromTheDocumentUnderTheCommandsName()
-        {
-            Host.Start();
-            var kept = new FloorOpeningModel { OpeningType = ShapeType.Circle, CircleSize = { Radius = 75 }, IsCutRebar = false };
-
-            Host.Document.SetData(Resources.FloorOpeningGuid, nameof(FloorOpeningCommand), kept);
-            var read = Host.Document.GetData<FloorOpeningModel>(Resources.FloorOpeningGuid, nameof(FloorOpeningCommand));
-
-            Assert.Equal(JsonConvert.SerializeObject(kept), JsonConvert.SerializeObject(read));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Input;
 using Point = System.Windows.Point;
 using Autodesk.Revit.DB;
 using solraLor.XB.App.PCB;
@@ -10,6 +11,7 @@ using solraLor.XB.App.PCB.FloorCutChip;
 using solraLor.XB.App.PCB.FloorCutChip.ViewModel;
 using solraLor.XB.App.PCB.FloorPutBox;
 using solraLor.XB.App.PCB.FloorPutBox.ViewModel;
+using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
@@ -31,28 +33,24 @@ namespace XB.Tests.SlabEditing
         {
             Slab slab = Make("DBS-C1");
             var command = Command<FloorCutChipCommand>(slab);
-            // the right corner at Y 0, 600 × 400, as the command fills it from the window's settings
-            var chip = new CutChipData { MarkPosition = "RightTop", DistanceToLeft = 3000 - 600, Length = 600, Width = 400, ChipMode = CutChipMode.Truncation };
-            var edges = slab.Body.GetFaces().ToList().GetFace(-XYZ.BasisZ).GetFaceEdges().OfType<Line>().ToList();
+            ((ICommand)command).Execute(null);
 
-            using (var t = new Transaction(slab.FamilyDoc, "楼板缺口"))
-            {
-                t.Start();
-                var notch = (Extrusion)Call(command, "CreateExtrusion", slab.FamilyDoc, chip, edges, 60);
-                chip.NeedCurves = notch.GetExtrusionProfiles();
-                var cutEdges = PcbFloorUitils.GetCutedExtrusionProfiles(slab.Body.GetExtrusionProfiles().OfType<Line>().ToList(), chip.NeedCurves.OfType<Line>().ToList());
-                Call(command, "DealBottomRebars", slab.FamilyDoc, chip.NeedCurves, cutEdges, chip.ChipMode, chip.ExtendLength, slab.Data.ProtectiveLayerThickness);
-                t.Commit();
+            // the right corner at Y 0, 600 × 400, its bars cut off, as the window hands it back
+            Call(command, "CutChips", new FloorCutChipViewModel { PcSlab = slab.Data, Settings = { RightTopShow = true, RightTopLength = 600, RightTopWidth = 400 } }, slab.FamilyDoc, slab.Family);
 
-                Assert.False(notch.IsSolid);
-                Assert.Equal(60, notch.EndOffset.FeetToMm());
-                Assert.Equal(new[] { 2400, 3000 }, notch.GetExtrusionProfiles().Select(c => c.GetEndPoint(0).X.FeetToMm()).Distinct().OrderBy(x => x));
-            }
+            Extrusion notch = new FilteredElementCollector(slab.FamilyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(e => !e.IsSolid);
+            Assert.Equal("RightTop", notch.GetData<string>(Resources.CutChipGuid, "CutChipData"));
+            Assert.Equal(60, notch.EndOffset.FeetToMm());
+            Assert.Equal(new[] { 2400, 3000 }, notch.GetExtrusionProfiles().Select(c => c.GetEndPoint(0).X.FeetToMm()).Distinct().OrderBy(x => x));
+            // the slab data, with the notch, is stored on the family loaded back
+            PCSlab stored = slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
+            RectangleOpening kept = Assert.Single(stored.RectangleOpenings);
+            Assert.Equal((notch.Id.ToString(), 2400, 0, 600, 400), (kept.ID, kept.Left, kept.Bottom, kept.Length, kept.Width));
 
             // the X bar at Y 300 and the Y bar at X 2500 are shortened; the six others stand as they were
             List<FamilyInstance> bars = slab.Bars();
             Assert.Equal(8, bars.Count);
-            Assert.Equal(8, slab.Data.Rebars.Count);
+            Assert.Equal(8, stored.Rebars.Count);
             Assert.Contains(bars, b => Start(b).IsAlmostEqualTo(Mm(15, 300, 20)) && End(b).IsAlmostEqualTo(Mm(2400 - 15, 300, 20)));
             Assert.Contains(bars, b => Start(b).IsAlmostEqualTo(Mm(2500, 400 + 15, 28)) && End(b).IsAlmostEqualTo(Mm(2500, 1185, 28)));
             Assert.Equal(6, bars.Count(b => new[] { 1485, 585 }.Contains(b.LookupParameter("左侧长度").AsDouble().FeetToMm())));

@@ -166,574 +166,7 @@ namespace solraLor.XB.App.PCB.FloorCutChip
                         }
 
 
-                        #region 收集信息
-                        //根据洞口数据进行重建
-                        FilteredElementCollector collector = new FilteredElementCollector(familyDoc);
-                        List<Extrusion> extrusions = collector.OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
-                        List<CutChipData> cutChips = new List<CutChipData>();
-                        // Each corner gets at most one entry. A checked corner gets its new size;
-                        // an unchecked corner that still has a tagged notch extrusion gets a
-                        // zero-size entry, so the old notch is removed and no new one is cut.
-                        if (viewMOdel.Settings.LeftTopShow)
-                        {
-                            CutChipData cutChipData = new CutChipData()
-                            {
-                                MarkPosition = "LeftTop",
-                                DistanceToLeft = 0,
-                                DistanceToBottom = 0,
-                                Length = Convert.ToInt32(viewMOdel.Settings.LeftTopLength),
-                                Width = Convert.ToInt32(viewMOdel.Settings.LeftTopWidth),
-                                IsNeedEnhance = viewMOdel.Settings.LeftTopNeedEnhance,
-                                ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftTopExtendLength),
-                                ChipMode = viewMOdel.Settings.LeftTopCutMode
-                            };
-                            cutChips.Add(cutChipData);
-                        }
-                        else
-                        {
-                            // The extrusion tag holds the corner name, which is how a previous
-                            // notch at this corner is found.
-                            foreach (var extrusion in extrusions)
-                            {
-                                var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
-                                if (position == "LeftTop")
-                                {
-                                    CutChipData cutChipData = new CutChipData()
-                                    {
-                                        MarkPosition = "LeftTop",
-                                        DistanceToLeft = 0,
-                                        DistanceToBottom = 0,
-                                        Length = 0,
-                                        Width = 0,
-                                        IsNeedEnhance = viewMOdel.Settings.LeftTopNeedEnhance,
-                                        ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftTopExtendLength),
-                                        ChipMode = viewMOdel.Settings.LeftTopCutMode
-                                    };
-                                    cutChips.Add(cutChipData);
-                                }
-                            }
-                        }
-                        if (viewMOdel.Settings.LeftBottomShow)
-                        {
-                            CutChipData cutChipData = new CutChipData()
-                            {
-                                MarkPosition = "LeftBottom",
-                                DistanceToLeft = 0,
-                                DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.LeftBottomWidth),
-                                Length = Convert.ToInt32(viewMOdel.Settings.LeftBottomLength),
-                                Width = Convert.ToInt32(viewMOdel.Settings.LeftBottomWidth),
-                                IsNeedEnhance = viewMOdel.Settings.LeftBottomNeedEnhance,
-                                ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftBottomExtendLength),
-                                ChipMode = viewMOdel.Settings.LeftBottomCutMode
-                            };
-                            cutChips.Add(cutChipData);
-                        }
-                        else
-                        {
-                            foreach (var extrusion in extrusions)
-                            {
-                                var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
-                                if (position == "LeftBottom")
-                                {
-                                    CutChipData cutChipData = new CutChipData()
-                                    {
-                                        MarkPosition = "LeftBottom",
-                                        DistanceToLeft = 0,
-                                        DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.LeftBottomWidth),
-                                        Length = 0,
-                                        Width = 0,
-                                        IsNeedEnhance = viewMOdel.Settings.LeftBottomNeedEnhance,
-                                        ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftBottomExtendLength),
-                                        ChipMode = viewMOdel.Settings.LeftBottomCutMode
-                                    };
-                                    cutChips.Add(cutChipData);
-                                }
-                            }
-                        }
-                        if (viewMOdel.Settings.RightTopShow)
-                        {
-                            CutChipData cutChipData = new CutChipData()
-                            {
-                                MarkPosition = "RightTop",
-                                DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightTopLength),
-                                DistanceToBottom = 0,
-                                Length = Convert.ToInt32(viewMOdel.Settings.RightTopLength),
-                                Width = Convert.ToInt32(viewMOdel.Settings.RightTopWidth),
-                                IsNeedEnhance = viewMOdel.Settings.RightTopNeedEnhance,
-                                ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightTopExtendLength),
-                                ChipMode = viewMOdel.Settings.RightTopCutMode
-                            };
-                            cutChips.Add(cutChipData);
-                        }
-                        else
-                        {
-                            foreach (var extrusion in extrusions)
-                            {
-                                var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
-                                if (position == "RightTop")
-                                {
-                                    CutChipData cutChipData = new CutChipData()
-                                    {
-                                        MarkPosition = "RightTop",
-                                        DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightTopLength),
-                                        DistanceToBottom = 0,
-                                        Length = 0,
-                                        Width = 0,
-                                        IsNeedEnhance = viewMOdel.Settings.RightTopNeedEnhance,
-                                        ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightTopExtendLength),
-                                        ChipMode = viewMOdel.Settings.RightTopCutMode
-                                    };
-                                    cutChips.Add(cutChipData);
-                                }
-                            }
-                        }
-                        if (viewMOdel.Settings.RightBottomShow)
-                        {
-                            CutChipData cutChipData = new CutChipData()
-                            {
-                                MarkPosition = "RightBottom",
-                                DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightBottomLength),
-                                DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.RightBottomWidth),
-                                Length = Convert.ToInt32(viewMOdel.Settings.RightBottomLength),
-                                Width = Convert.ToInt32(viewMOdel.Settings.RightBottomWidth),
-                                IsNeedEnhance = viewMOdel.Settings.RightBottomNeedEnhance,
-                                ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightBottomExtendLength),
-                                ChipMode = viewMOdel.Settings.RightBottomCutMode
-                            };
-                            cutChips.Add(cutChipData);
-                        }
-                        else
-                        {
-                            foreach (var extrusion in extrusions)
-                            {
-                                var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
-                                if (position == "RightBottom")
-                                {
-                                    CutChipData cutChipData = new CutChipData()
-                                    {
-                                        MarkPosition = "RightBottom",
-                                        DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightBottomLength),
-                                        DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.RightBottomWidth),
-                                        Length = 0,
-                                        Width = 0,
-                                        IsNeedEnhance = viewMOdel.Settings.RightBottomNeedEnhance,
-                                        ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightBottomExtendLength),
-                                        ChipMode = viewMOdel.Settings.RightBottomCutMode
-                                    };
-                                    cutChips.Add(cutChipData);
-                                }
-                            }
-                        }
-
-                        // The first solid extrusion is taken as the slab body. Its downward-facing
-                        // face supplies the edge lines that locate the corners.
-                        var solidExtrusion = extrusions.Where(a => a.IsSolid).FirstOrDefault();
-                        var faces = PcbFloorUitils.GetFaces(solidExtrusion).ToList();
-                        var face = GeometryUtils.GetFace(faces, -XYZ.BasisZ);
-                        var faceEdges = GeometryUtils.GetFaceEdges(face).Where(a => a is Line).Cast<Line>().ToList();
-                        #endregion
-
-                        #region 创建缺口
-                        // A single transaction creates all the new voids and removes the old
-                        // notches, together with the bars those old notches had trimmed.
-                        using (var t = new Transaction(familyDoc, "楼板缺口"))
-                        {
-                            t.Start();
-                            CombinableElementArray combinableElements = new CombinableElementArray();
-                            foreach (var cutChip in cutChips)
-                            {
-                                ///如果值不为0则创建
-                                if (cutChip.Width != 0 && cutChip.Length != 0)
-                                {
-                                    var cutElement = CreateExtrusion(familyDoc, cutChip, faceEdges, _pcSlab.Thickness);
-                                    List<Curve> profilesCurves = PcbFloorUitils.GetExtrusionProfiles(cutElement);
-                                    cutChip.NeedCurves = profilesCurves;
-                                    var lines = profilesCurves.Where(a => a is Line).Cast<Line>().ToList();
-                                    var points = LineUtils.GetLinePoints(lines);
-                                    // The opening location is the average of the void's profile
-                                    // vertices. Later runs test this point against an old notch
-                                    // outline to find which opening record to drop.
-                                    var center = points.Aggregate((a, b) => a + b) / points.Count;
-                                    var newOpening = new RectangleOpening();
-                                    newOpening.ID = cutElement.Id.ToString();
-                                    newOpening.Left = cutChip.DistanceToLeft;
-                                    newOpening.Bottom = cutChip.DistanceToBottom;
-                                    newOpening.Length = cutChip.Length;
-                                    newOpening.Width = cutChip.Width;
-                                    newOpening.Location = new DbXYZ(center.X, center.Y, center.Z);
-                                    _pcSlab.RectangleOpenings.Add(newOpening);
-                                    // Tags the void with its corner name so a later run can find
-                                    // it and replace it.
-                                    cutElement.SetData(Resources.CutChipGuid, "CutChipData", cutChip.MarkPosition);
-                                    combinableElements.Append(cutElement);
-                                }
-
-                                //删除相交的楼板桁架筋等
-                                foreach (var oldExtrusion in extrusions)
-                                {
-                                    var oldProfiles = PcbFloorUitils.GetExtrusionProfiles(oldExtrusion);
-                                    var oldPosition = oldExtrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
-                                    // Only the previous notch extrusion at the same corner is
-                                    // processed. Extrusions without a tag are skipped.
-                                    if (oldPosition != null && oldPosition == cutChip.MarkPosition)
-                                    {
-                                        var newPosition = PcbFloorUitils.LineToPoints(oldProfiles);
-                                        //碰撞的洞口删除
-                                        foreach (var opening in _pcSlab.RectangleOpenings)
-                                        {
-                                            var location = new XYZ(opening.Location.X, opening.Location.Y, opening.Location.Z);
-                                            // Removes the single opening record whose stored
-                                            // centre lies inside the old notch. The loop breaks at
-                                            // once because the list is being changed while it is
-                                            // enumerated.
-                                            if (PcbFloorUitils.IsInPolygon(location, newPosition))
-                                            {
-                                                _pcSlab.RectangleOpenings.Remove(opening);
-                                                break;
-                                            }
-                                        }
-
-                                        FilteredElementCollector elementCollector = new FilteredElementCollector(familyDoc);
-                                        List<FamilyInstance> familyInstances = elementCollector.OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
-                                        var trussRebars = familyInstances.Where(a => a.Symbol.FamilyName == "参数化桁架筋").ToList();
-                                        var bottomRebars = familyInstances.Where(a => a.Symbol.FamilyName == "叠合板底筋钢筋族").ToList();
-                                        // Bottom bars are grouped by direction. The longest bar in
-                                        // each group serves as the full-length template used to
-                                        // restore bars that the old notch had shortened.
-                                        var rebarGroups = bottomRebars.GroupBy(a => a.HandOrientation.ToString());
-                                        foreach (var rebarGroup in rebarGroups)
-                                        {
-                                            var maxLength = rebarGroup.Max(a => GetRebarLength(a));
-                                            var bottomRebar = rebarGroup.Where(a => GetRebarLength(a).CompareTo(maxLength) == 0).FirstOrDefault();
-                                            var bottomRebarId = bottomRebar.GetData<string>(Resources.RebarGuid, "RebarData");
-                                            var bottomOldRebar = _pcSlab.Rebars.Where(a => a.ID == bottomRebarId || a.ID == bottomRebar.Id.IntegerValue.ToString()).FirstOrDefault();
-
-                                            var rebarLocation = bottomRebar.Location as LocationPoint;
-
-                                            var leftLength = bottomRebar.LookupParameter("左侧长度").AsDouble();
-                                            var rightLength = bottomRebar.LookupParameter("右侧长度").AsDouble();
-                                            XYZ defectCenter = rebarLocation.Point;
-                                            var defaultLeft = defectCenter.Add(-bottomRebar.HandOrientation * leftLength);
-                                            var defaultRight = defectCenter.Add(bottomRebar.HandOrientation * rightLength);
-                                            var defaultBottomRebarLine = Line.CreateBound(defaultLeft, defaultRight);
-
-                                            foreach (var instance in rebarGroup)
-                                            {
-                                                rebarLocation = instance.Location as LocationPoint;
-                                                leftLength = instance.LookupParameter("左侧长度").AsDouble();
-                                                rightLength = instance.LookupParameter("右侧长度").AsDouble();
-                                                defectCenter = rebarLocation.Point;
-                                                var defaultLeftSmall = defectCenter.Add(-instance.HandOrientation * leftLength);
-                                                var defaultRightSmall = defectCenter.Add(instance.HandOrientation * rightLength);
-                                                var defaultBottomRebarLineSmall = Line.CreateBound(defaultLeftSmall, defaultRightSmall);
-
-                                                // The bar line is offset sideways and extended by
-                                                // the slab length at both ends, so it reaches the
-                                                // old notch outline wherever the bar sits.
-                                                Line offsetLine = defaultBottomRebarLineSmall.CreateOffset(defaultBottomRebarLineSmall.GetEndPoint(0).Z, defaultBottomRebarLineSmall.Direction.CrossProduct(XYZ.BasisZ)) as Line;
-                                                var su1 = offsetLine.GetEndPoint(0).Add(-defaultBottomRebarLineSmall.Direction * _pcSlab.Length.MmToFeet());
-                                                var su2 = offsetLine.GetEndPoint(1).Add(defaultBottomRebarLineSmall.Direction * _pcSlab.Length.MmToFeet());
-                                                offsetLine = Line.CreateBound(su1, su2);//加长直线与凹槽相交
-
-                                                XYZ intersectPoint = PcbFloorUitils.GetIntersectionPoints(offsetLine, oldProfiles).FirstOrDefault();
-                                                if (intersectPoint != null)//小钢筋与凹槽相交
-                                                {
-                                                    //删除碰撞的钢筋，用简化线创建新钢筋
-                                                    if (Math.Abs(defaultBottomRebarLineSmall.Length - maxLength) > 0.01)
-                                                    {
-                                                        if (bottomRebar != null)
-                                                        {
-                                                            // The copied record keeps the template's data; only
-                                                            // its ID, centre and direction are updated below.
-                                                            var newbottomOldRebar = PcbFloorUitils.XmlDeepCopy(bottomOldRebar);
-                                                            var rebarCurve = LineUtils.GetCurveCenter(defaultBottomRebarLineSmall);
-                                                            // The copy is shifted from the template by the
-                                                            // perpendicular distance to the short bar, so it
-                                                            // lands on the short bar's line.
-                                                            var distance = defaultBottomRebarLine.Distance(rebarCurve);
-                                                            var cha = defaultBottomRebarLineSmall.Direction.CrossProduct(XYZ.BasisZ);
-                                                            // The sign of the shift depends on the bar direction
-                                                            // and on which side the notch sits: along X it
-                                                            // depends on whether the notch is at a Bottom
-                                                            // corner, otherwise on whether it is at a Left
-                                                            // corner.
-                                                            if (defaultBottomRebarLineSmall.Direction.IsAlmostEqualTo(XYZ.BasisX))
-                                                            {
-                                                                if (cutChip.MarkPosition.Contains("Bottom"))
-                                                                {
-                                                                    var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, -cha * distance);
-                                                                    foreach (var movedElementId in movedElementIds)
-                                                                    {
-                                                                        var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                        movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                        var movedFace = movedElement.Location as LocationPoint;
-                                                                        newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                        newbottomOldRebar.Center = movedFace.Point;
-                                                                        newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
-                                                                    }
-                                                                }
-                                                                else
-                                                                {
-                                                                    var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, cha * distance);
-                                                                    foreach (var movedElementId in movedElementIds)
-                                                                    {
-                                                                        var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                        movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                        var movedFace = movedElement.Location as LocationPoint;
-                                                                        newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                        newbottomOldRebar.Center = movedFace.Point;
-                                                                        newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
-                                                                    }
-                                                                }
-                                                            }
-                                                            else
-                                                            {
-                                                                if (cutChip.MarkPosition.Contains("Left"))
-                                                                {
-                                                                    var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, -cha * distance);
-                                                                    foreach (var movedElementId in movedElementIds)
-                                                                    {
-                                                                        var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                        movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                        var movedFace = movedElement.Location as LocationPoint;
-                                                                        newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                        newbottomOldRebar.Center = movedFace.Point;
-                                                                        newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
-                                                                    }
-                                                                }
-                                                                else
-                                                                {
-                                                                    var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, cha * distance);
-                                                                    foreach (var movedElementId in movedElementIds)
-                                                                    {
-                                                                        var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                        movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                        var movedFace = movedElement.Location as LocationPoint;
-                                                                        newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                        newbottomOldRebar.Center = movedFace.Point;
-                                                                        newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
-                                                                    }
-                                                                }
-                                                            }
-
-                                                            var oldRebarId = instance.GetData<string>(Resources.RebarGuid, "RebarData");
-                                                            var oldRebar = _pcSlab.Rebars.Where(a => a.ID == oldRebarId || a.ID == instance.Id.IntegerValue.ToString()).FirstOrDefault();
-                                                            // The short bar instance is deleted and its record
-                                                            // swapped for the copy only when a matching record
-                                                            // is found.
-                                                            if (oldRebar != null)
-                                                            {
-                                                                _pcSlab.Rebars.Add(newbottomOldRebar);
-                                                                _pcSlab.Rebars.Remove(oldRebar);
-                                                                familyDoc.Delete(instance.Id);
-                                                            }
-                                                        }
-                                                    }
-
-                                                }
-                                            }
-
-                                        }
-
-                                        Line maxLengthLine = null;
-                                        double zOffset = 0;
-                                        FamilyInstance maxLengthTrussRebar = null;
-                                        // The longest truss girder becomes the template for
-                                        // restoring truss girders that the old notch had
-                                        // shortened.
-                                        foreach (var trussRebar in trussRebars)
-                                        {
-                                            LocationCurve locationCurve = trussRebar.Location as LocationCurve;
-                                            zOffset = locationCurve.Curve.GetEndPoint(0).Z;
-                                            var length1 = maxLengthLine?.Length ?? 0;
-                                            if (locationCurve.Curve.ApproximateLength.CompareTo(length1) > 0)
-                                            {
-                                                maxLengthLine = locationCurve.Curve as Line;
-                                                maxLengthTrussRebar = trussRebar;
-                                            }
-                                        }
-                                        var maxLengthTrussRebarId = maxLengthTrussRebar.GetData<string>(Resources.RebarGuid, "RebarData");
-                                        var trussOldRebar = _pcSlab.TrussRebars.Where(a => a.ID == maxLengthTrussRebarId || a.ID == maxLengthTrussRebar.Id.IntegerValue.ToString()).FirstOrDefault();
-                                        foreach (var trussRebar in trussRebars)
-                                        {
-                                            LocationCurve locationCurve = trussRebar.Location as LocationCurve;
-                                            Line line = locationCurve.Curve as Line;
-                                            // The girder line is extended by the slab length at
-                                            // both ends so the intersection test reaches the old
-                                            // notch outline.
-                                            var su1 = line.GetEndPoint(0).Add(-line.Direction * _pcSlab.Length.MmToFeet());
-                                            var su2 = line.GetEndPoint(1).Add(line.Direction * _pcSlab.Length.MmToFeet());
-                                            var offsetLine = Line.CreateBound(su1, su2);
-                                            XYZ intersectPoint = PcbFloorUitils.GetIntersectionPoints(offsetLine, oldProfiles).FirstOrDefault();
-                                            if (intersectPoint != null)
-                                            {
-                                                //删除碰撞的钢筋，用简化线创建新钢筋
-                                                if (maxLengthLine.ApproximateLength.CompareTo(line.ApproximateLength) > 0)
-                                                {
-                                                    var rebarCurve = LineUtils.GetCurveCenter(line);
-                                                    var distance = maxLengthLine.Distance(rebarCurve);
-                                                    var cha = line.Direction.CrossProduct(XYZ.BasisZ);
-                                                    var newTrussOldRebar = PcbFloorUitils.XmlDeepCopy(trussOldRebar);
-                                                    if (line.Direction.IsAlmostEqualTo(XYZ.BasisX))
-                                                    {
-                                                        if (cutChip.MarkPosition.Contains("Bottom"))
-                                                        {
-                                                            var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, -cha * distance);
-                                                            foreach (var movedElementId in movedElementIds)
-                                                            {
-                                                                var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
-                                                                Line lineNewTruss = locationCurveTruss.Curve as Line;
-                                                                newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                newTrussOldRebar.Center = lineNewTruss.CenterPoint();
-                                                                newTrussOldRebar.Normal = lineNewTruss.Direction;
-                                                            }
-                                                        }
-                                                        else
-                                                        {
-                                                            var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, cha * distance);
-                                                            foreach (var movedElementId in movedElementIds)
-                                                            {
-                                                                var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
-                                                                Line lineNewTruss = locationCurveTruss.Curve as Line;
-                                                                newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                newTrussOldRebar.Center = lineNewTruss.CenterPoint();
-                                                                newTrussOldRebar.Normal = lineNewTruss.Direction;
-                                                            }
-                                                        }
-                                                    }
-                                                    else
-                                                    {
-                                                        // The Left/Right sign here is the opposite of the
-                                                        // bottom-bar case above, and it must stay in step
-                                                        // with the truss family's orientation.
-                                                        if (cutChip.MarkPosition.Contains("Left"))
-                                                        {
-                                                            var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, cha * distance);
-                                                            foreach (var movedElementId in movedElementIds)
-                                                            {
-                                                                var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
-                                                                Line lineNewTruss = locationCurveTruss.Curve as Line;
-                                                                newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                newTrussOldRebar.Center = lineNewTruss.CenterPoint();
-                                                                newTrussOldRebar.Normal = lineNewTruss.Direction;
-                                                            }
-                                                        }
-                                                        else
-                                                        {
-                                                            var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, -cha * distance);
-                                                            foreach (var movedElementId in movedElementIds)
-                                                            {
-                                                                var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
-                                                                movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
-                                                                LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
-                                                                Line lineNewTruss = locationCurveTruss.Curve as Line;
-                                                                newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
-                                                                newTrussOldRebar.Center = lineNewTruss.CenterPoint();
-                                                                newTrussOldRebar.Normal = lineNewTruss.Direction;
-                                                            }
-                                                        }
-                                                    }
-
-                                                    var rebarId = trussRebar.GetData<string>(Resources.RebarGuid, "RebarData");
-                                                    var oldRebar = _pcSlab.TrussRebars.Where(a => a.ID == rebarId || a.ID == trussRebar.Id.IntegerValue.ToString()).FirstOrDefault();
-                                                    if (oldRebar != null)
-                                                    {
-                                                        _pcSlab.TrussRebars.Add(newTrussOldRebar);
-                                                        _pcSlab.TrussRebars.Remove(oldRebar);
-                                                        familyDoc.Delete(trussRebar.Id);
-                                                    }
-                                                }
-                                            }
-                                        }
-
-
-                                        // The old notch is removed from the list before it is
-                                        // deleted, so the combine step below never receives a
-                                        // deleted element. The break ends the search after the
-                                        // single notch found for this corner.
-                                        extrusions.Remove(oldExtrusion);
-                                        familyDoc.Delete(oldExtrusion.Id);
-                                        break;
-                                    }
-                                }
-                            }
-
-                            // Remaining extrusions are joined with the new voids only when at
-                            // least one void was created. Otherwise CombineElements would receive
-                            // only solids.
-                            if (combinableElements.Size > 0)
-                            {
-                                foreach (var remanning in extrusions)
-                                {
-                                    combinableElements.Append(remanning);
-
-                                }
-
-                                var union = familyDoc.CombineElements(combinableElements);
-                            }
-
-                            t.Commit();
-                        }
-
-
-
-                        #endregion
-
-                        #region 处理钢筋
-                        List<Curve> allNeedCurves = new List<Curve>();
-                        foreach (var cutChip in cutChips)
-                        {
-                            allNeedCurves.AddRange(cutChip.NeedCurves);
-                        }
-
-                        var profilesLines = PcbFloorUitils.GetExtrusionProfiles(solidExtrusion).Where(a => a is Line).Cast<Line>().ToList();
-                        List<Line> allNeedCurvesLine = allNeedCurves.Where(a => a is Line).Cast<Line>().ToList();
-                        // The outline of the cut slab is computed once from every notch, before
-                        // any bars are processed, so each notch trims against the final shape.
-                        var allCutEdgeLines = PcbFloorUitils.GetCutedExtrusionProfiles(profilesLines, allNeedCurvesLine).ToList();
-                        foreach (var cutChip in cutChips)
-                        {
-                            // Each notch is processed and committed on its own. The collectors
-                            // inside the helpers therefore see the bars that earlier notches
-                            // created.
-                            using (var t = new Transaction(familyDoc, "处理钢筋"))
-                            {
-                                t.Start();
-                                DealBottomRebars(familyDoc, cutChip.NeedCurves, allCutEdgeLines, cutChip.ChipMode, cutChip.ExtendLength, _pcSlab.ProtectiveLayerThickness);
-                                DealTrussRebars(familyDoc, cutChip.NeedCurves, allCutEdgeLines);
-
-                                if (cutChip.IsNeedEnhance)
-                                {
-                                    AddStraightRebars(familyDoc, cutChip.NeedCurves, _pcSlab);
-                                }
-                                // Regenerating before commit updates the geometry of newly placed
-                                // instances before the next notch reads their locations.
-                                familyDoc.Regenerate();
-                                t.Commit();
-                            }
-                        }
-
-                        // Outside a family document the edited family is loaded back into the
-                        // project, and the family document is closed without saving. The slab data
-                        // is then written to the reloaded family.
-                        if (!ActiveDocument.IsFamilyDocument)
-                        {
-                            targetFamily = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                            familyDoc.Close(false);
-                        }
-                        using (var t = new Transaction(ActiveDocument, "保存数据"))
-                        {
-                            t.Start();
-                            targetFamily.SetData(Resources.ExternalGuid, "pcFloorData", _pcSlab);
-                            t.Commit();
-                        }
-                        #endregion
+                        CutChips(viewMOdel, familyDoc, targetFamily);
                         // Assimilate merges every transaction into one undo step.
                         transGroup.Assimilate();
                     }
@@ -746,6 +179,580 @@ namespace solraLor.XB.App.PCB.FloorCutChip
                 }
             }
             return Result.Succeeded;
+        }
+        /// <summary>
+        /// 按窗口返回的设置切各角缺口并处理钢筋，载入项目并保存板数据
+        /// </summary>
+        private void CutChips(FloorCutChipViewModel viewMOdel, Document familyDoc, Family targetFamily)
+        {
+            #region 收集信息
+            //根据洞口数据进行重建
+            FilteredElementCollector collector = new FilteredElementCollector(familyDoc);
+            List<Extrusion> extrusions = collector.OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
+            List<CutChipData> cutChips = new List<CutChipData>();
+            // Each corner gets at most one entry. A checked corner gets its new size;
+            // an unchecked corner that still has a tagged notch extrusion gets a
+            // zero-size entry, so the old notch is removed and no new one is cut.
+            if (viewMOdel.Settings.LeftTopShow)
+            {
+                CutChipData cutChipData = new CutChipData()
+                {
+                    MarkPosition = "LeftTop",
+                    DistanceToLeft = 0,
+                    DistanceToBottom = 0,
+                    Length = Convert.ToInt32(viewMOdel.Settings.LeftTopLength),
+                    Width = Convert.ToInt32(viewMOdel.Settings.LeftTopWidth),
+                    IsNeedEnhance = viewMOdel.Settings.LeftTopNeedEnhance,
+                    ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftTopExtendLength),
+                    ChipMode = viewMOdel.Settings.LeftTopCutMode
+                };
+                cutChips.Add(cutChipData);
+            }
+            else
+            {
+                // The extrusion tag holds the corner name, which is how a previous
+                // notch at this corner is found.
+                foreach (var extrusion in extrusions)
+                {
+                    var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
+                    if (position == "LeftTop")
+                    {
+                        CutChipData cutChipData = new CutChipData()
+                        {
+                            MarkPosition = "LeftTop",
+                            DistanceToLeft = 0,
+                            DistanceToBottom = 0,
+                            Length = 0,
+                            Width = 0,
+                            IsNeedEnhance = viewMOdel.Settings.LeftTopNeedEnhance,
+                            ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftTopExtendLength),
+                            ChipMode = viewMOdel.Settings.LeftTopCutMode
+                        };
+                        cutChips.Add(cutChipData);
+                    }
+                }
+            }
+            if (viewMOdel.Settings.LeftBottomShow)
+            {
+                CutChipData cutChipData = new CutChipData()
+                {
+                    MarkPosition = "LeftBottom",
+                    DistanceToLeft = 0,
+                    DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.LeftBottomWidth),
+                    Length = Convert.ToInt32(viewMOdel.Settings.LeftBottomLength),
+                    Width = Convert.ToInt32(viewMOdel.Settings.LeftBottomWidth),
+                    IsNeedEnhance = viewMOdel.Settings.LeftBottomNeedEnhance,
+                    ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftBottomExtendLength),
+                    ChipMode = viewMOdel.Settings.LeftBottomCutMode
+                };
+                cutChips.Add(cutChipData);
+            }
+            else
+            {
+                foreach (var extrusion in extrusions)
+                {
+                    var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
+                    if (position == "LeftBottom")
+                    {
+                        CutChipData cutChipData = new CutChipData()
+                        {
+                            MarkPosition = "LeftBottom",
+                            DistanceToLeft = 0,
+                            DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.LeftBottomWidth),
+                            Length = 0,
+                            Width = 0,
+                            IsNeedEnhance = viewMOdel.Settings.LeftBottomNeedEnhance,
+                            ExtendLength = Convert.ToInt32(viewMOdel.Settings.LeftBottomExtendLength),
+                            ChipMode = viewMOdel.Settings.LeftBottomCutMode
+                        };
+                        cutChips.Add(cutChipData);
+                    }
+                }
+            }
+            if (viewMOdel.Settings.RightTopShow)
+            {
+                CutChipData cutChipData = new CutChipData()
+                {
+                    MarkPosition = "RightTop",
+                    DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightTopLength),
+                    DistanceToBottom = 0,
+                    Length = Convert.ToInt32(viewMOdel.Settings.RightTopLength),
+                    Width = Convert.ToInt32(viewMOdel.Settings.RightTopWidth),
+                    IsNeedEnhance = viewMOdel.Settings.RightTopNeedEnhance,
+                    ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightTopExtendLength),
+                    ChipMode = viewMOdel.Settings.RightTopCutMode
+                };
+                cutChips.Add(cutChipData);
+            }
+            else
+            {
+                foreach (var extrusion in extrusions)
+                {
+                    var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
+                    if (position == "RightTop")
+                    {
+                        CutChipData cutChipData = new CutChipData()
+                        {
+                            MarkPosition = "RightTop",
+                            DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightTopLength),
+                            DistanceToBottom = 0,
+                            Length = 0,
+                            Width = 0,
+                            IsNeedEnhance = viewMOdel.Settings.RightTopNeedEnhance,
+                            ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightTopExtendLength),
+                            ChipMode = viewMOdel.Settings.RightTopCutMode
+                        };
+                        cutChips.Add(cutChipData);
+                    }
+                }
+            }
+            if (viewMOdel.Settings.RightBottomShow)
+            {
+                CutChipData cutChipData = new CutChipData()
+                {
+                    MarkPosition = "RightBottom",
+                    DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightBottomLength),
+                    DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.RightBottomWidth),
+                    Length = Convert.ToInt32(viewMOdel.Settings.RightBottomLength),
+                    Width = Convert.ToInt32(viewMOdel.Settings.RightBottomWidth),
+                    IsNeedEnhance = viewMOdel.Settings.RightBottomNeedEnhance,
+                    ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightBottomExtendLength),
+                    ChipMode = viewMOdel.Settings.RightBottomCutMode
+                };
+                cutChips.Add(cutChipData);
+            }
+            else
+            {
+                foreach (var extrusion in extrusions)
+                {
+                    var position = extrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
+                    if (position == "RightBottom")
+                    {
+                        CutChipData cutChipData = new CutChipData()
+                        {
+                            MarkPosition = "RightBottom",
+                            DistanceToLeft = _pcSlab.Length - Convert.ToInt32(viewMOdel.Settings.RightBottomLength),
+                            DistanceToBottom = _pcSlab.Width - Convert.ToInt32(viewMOdel.Settings.RightBottomWidth),
+                            Length = 0,
+                            Width = 0,
+                            IsNeedEnhance = viewMOdel.Settings.RightBottomNeedEnhance,
+                            ExtendLength = Convert.ToInt32(viewMOdel.Settings.RightBottomExtendLength),
+                            ChipMode = viewMOdel.Settings.RightBottomCutMode
+                        };
+                        cutChips.Add(cutChipData);
+                    }
+                }
+            }
+
+            // The first solid extrusion is taken as the slab body. Its downward-facing
+            // face supplies the edge lines that locate the corners.
+            var solidExtrusion = extrusions.Where(a => a.IsSolid).FirstOrDefault();
+            var faces = PcbFloorUitils.GetFaces(solidExtrusion).ToList();
+            var face = GeometryUtils.GetFace(faces, -XYZ.BasisZ);
+            var faceEdges = GeometryUtils.GetFaceEdges(face).Where(a => a is Line).Cast<Line>().ToList();
+            #endregion
+
+            #region 创建缺口
+            // A single transaction creates all the new voids and removes the old
+            // notches, together with the bars those old notches had trimmed.
+            using (var t = new Transaction(familyDoc, "楼板缺口"))
+            {
+                t.Start();
+                CombinableElementArray combinableElements = new CombinableElementArray();
+                foreach (var cutChip in cutChips)
+                {
+                    ///如果值不为0则创建
+                    if (cutChip.Width != 0 && cutChip.Length != 0)
+                    {
+                        var cutElement = CreateExtrusion(familyDoc, cutChip, faceEdges, _pcSlab.Thickness);
+                        List<Curve> profilesCurves = PcbFloorUitils.GetExtrusionProfiles(cutElement);
+                        cutChip.NeedCurves = profilesCurves;
+                        var lines = profilesCurves.Where(a => a is Line).Cast<Line>().ToList();
+                        var points = LineUtils.GetLinePoints(lines);
+                        // The opening location is the average of the void's profile
+                        // vertices. Later runs test this point against an old notch
+                        // outline to find which opening record to drop.
+                        var center = points.Aggregate((a, b) => a + b) / points.Count;
+                        var newOpening = new RectangleOpening();
+                        newOpening.ID = cutElement.Id.ToString();
+                        newOpening.Left = cutChip.DistanceToLeft;
+                        newOpening.Bottom = cutChip.DistanceToBottom;
+                        newOpening.Length = cutChip.Length;
+                        newOpening.Width = cutChip.Width;
+                        newOpening.Location = new DbXYZ(center.X, center.Y, center.Z);
+                        _pcSlab.RectangleOpenings.Add(newOpening);
+                        // Tags the void with its corner name so a later run can find
+                        // it and replace it.
+                        cutElement.SetData(Resources.CutChipGuid, "CutChipData", cutChip.MarkPosition);
+                        combinableElements.Append(cutElement);
+                    }
+
+                    //删除相交的楼板桁架筋等
+                    foreach (var oldExtrusion in extrusions)
+                    {
+                        var oldProfiles = PcbFloorUitils.GetExtrusionProfiles(oldExtrusion);
+                        var oldPosition = oldExtrusion.GetData<string>(Resources.CutChipGuid, "CutChipData");
+                        // Only the previous notch extrusion at the same corner is
+                        // processed. Extrusions without a tag are skipped.
+                        if (oldPosition != null && oldPosition == cutChip.MarkPosition)
+                        {
+                            var newPosition = PcbFloorUitils.LineToPoints(oldProfiles);
+                            //碰撞的洞口删除
+                            foreach (var opening in _pcSlab.RectangleOpenings)
+                            {
+                                var location = new XYZ(opening.Location.X, opening.Location.Y, opening.Location.Z);
+                                // Removes the single opening record whose stored
+                                // centre lies inside the old notch. The loop breaks at
+                                // once because the list is being changed while it is
+                                // enumerated.
+                                if (PcbFloorUitils.IsInPolygon(location, newPosition))
+                                {
+                                    _pcSlab.RectangleOpenings.Remove(opening);
+                                    break;
+                                }
+                            }
+
+                            FilteredElementCollector elementCollector = new FilteredElementCollector(familyDoc);
+                            List<FamilyInstance> familyInstances = elementCollector.OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
+                            var trussRebars = familyInstances.Where(a => a.Symbol.FamilyName == "参数化桁架筋").ToList();
+                            var bottomRebars = familyInstances.Where(a => a.Symbol.FamilyName == "叠合板底筋钢筋族").ToList();
+                            // Bottom bars are grouped by direction. The longest bar in
+                            // each group serves as the full-length template used to
+                            // restore bars that the old notch had shortened.
+                            var rebarGroups = bottomRebars.GroupBy(a => a.HandOrientation.ToString());
+                            foreach (var rebarGroup in rebarGroups)
+                            {
+                                var maxLength = rebarGroup.Max(a => GetRebarLength(a));
+                                var bottomRebar = rebarGroup.Where(a => GetRebarLength(a).CompareTo(maxLength) == 0).FirstOrDefault();
+                                var bottomRebarId = bottomRebar.GetData<string>(Resources.RebarGuid, "RebarData");
+                                var bottomOldRebar = _pcSlab.Rebars.Where(a => a.ID == bottomRebarId || a.ID == bottomRebar.Id.IntegerValue.ToString()).FirstOrDefault();
+
+                                var rebarLocation = bottomRebar.Location as LocationPoint;
+
+                                var leftLength = bottomRebar.LookupParameter("左侧长度").AsDouble();
+                                var rightLength = bottomRebar.LookupParameter("右侧长度").AsDouble();
+                                XYZ defectCenter = rebarLocation.Point;
+                                var defaultLeft = defectCenter.Add(-bottomRebar.HandOrientation * leftLength);
+                                var defaultRight = defectCenter.Add(bottomRebar.HandOrientation * rightLength);
+                                var defaultBottomRebarLine = Line.CreateBound(defaultLeft, defaultRight);
+
+                                foreach (var instance in rebarGroup)
+                                {
+                                    rebarLocation = instance.Location as LocationPoint;
+                                    leftLength = instance.LookupParameter("左侧长度").AsDouble();
+                                    rightLength = instance.LookupParameter("右侧长度").AsDouble();
+                                    defectCenter = rebarLocation.Point;
+                                    var defaultLeftSmall = defectCenter.Add(-instance.HandOrientation * leftLength);
+                                    var defaultRightSmall = defectCenter.Add(instance.HandOrientation * rightLength);
+                                    var defaultBottomRebarLineSmall = Line.CreateBound(defaultLeftSmall, defaultRightSmall);
+
+                                    // The bar line is offset sideways and extended by
+                                    // the slab length at both ends, so it reaches the
+                                    // old notch outline wherever the bar sits.
+                                    Line offsetLine = defaultBottomRebarLineSmall.CreateOffset(defaultBottomRebarLineSmall.GetEndPoint(0).Z, defaultBottomRebarLineSmall.Direction.CrossProduct(XYZ.BasisZ)) as Line;
+                                    var su1 = offsetLine.GetEndPoint(0).Add(-defaultBottomRebarLineSmall.Direction * _pcSlab.Length.MmToFeet());
+                                    var su2 = offsetLine.GetEndPoint(1).Add(defaultBottomRebarLineSmall.Direction * _pcSlab.Length.MmToFeet());
+                                    offsetLine = Line.CreateBound(su1, su2);//加长直线与凹槽相交
+
+                                    XYZ intersectPoint = PcbFloorUitils.GetIntersectionPoints(offsetLine, oldProfiles).FirstOrDefault();
+                                    if (intersectPoint != null)//小钢筋与凹槽相交
+                                    {
+                                        //删除碰撞的钢筋，用简化线创建新钢筋
+                                        if (Math.Abs(defaultBottomRebarLineSmall.Length - maxLength) > 0.01)
+                                        {
+                                            if (bottomRebar != null)
+                                            {
+                                                // The copied record keeps the template's data; only
+                                                // its ID, centre and direction are updated below.
+                                                var newbottomOldRebar = PcbFloorUitils.XmlDeepCopy(bottomOldRebar);
+                                                var rebarCurve = LineUtils.GetCurveCenter(defaultBottomRebarLineSmall);
+                                                // The copy is shifted from the template by the
+                                                // perpendicular distance to the short bar, so it
+                                                // lands on the short bar's line.
+                                                var distance = defaultBottomRebarLine.Distance(rebarCurve);
+                                                var cha = defaultBottomRebarLineSmall.Direction.CrossProduct(XYZ.BasisZ);
+                                                // The sign of the shift depends on the bar direction
+                                                // and on which side the notch sits: along X it
+                                                // depends on whether the notch is at a Bottom
+                                                // corner, otherwise on whether it is at a Left
+                                                // corner.
+                                                if (defaultBottomRebarLineSmall.Direction.IsAlmostEqualTo(XYZ.BasisX))
+                                                {
+                                                    if (cutChip.MarkPosition.Contains("Bottom"))
+                                                    {
+                                                        var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, -cha * distance);
+                                                        foreach (var movedElementId in movedElementIds)
+                                                        {
+                                                            var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                            movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                            var movedFace = movedElement.Location as LocationPoint;
+                                                            newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                            newbottomOldRebar.Center = movedFace.Point;
+                                                            newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, cha * distance);
+                                                        foreach (var movedElementId in movedElementIds)
+                                                        {
+                                                            var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                            movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                            var movedFace = movedElement.Location as LocationPoint;
+                                                            newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                            newbottomOldRebar.Center = movedFace.Point;
+                                                            newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
+                                                        }
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    if (cutChip.MarkPosition.Contains("Left"))
+                                                    {
+                                                        var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, -cha * distance);
+                                                        foreach (var movedElementId in movedElementIds)
+                                                        {
+                                                            var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                            movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                            var movedFace = movedElement.Location as LocationPoint;
+                                                            newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                            newbottomOldRebar.Center = movedFace.Point;
+                                                            newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, bottomRebar.Id, cha * distance);
+                                                        foreach (var movedElementId in movedElementIds)
+                                                        {
+                                                            var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                            movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                            var movedFace = movedElement.Location as LocationPoint;
+                                                            newbottomOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                            newbottomOldRebar.Center = movedFace.Point;
+                                                            newbottomOldRebar.Normal = defaultBottomRebarLineSmall.Direction;
+                                                        }
+                                                    }
+                                                }
+
+                                                var oldRebarId = instance.GetData<string>(Resources.RebarGuid, "RebarData");
+                                                var oldRebar = _pcSlab.Rebars.Where(a => a.ID == oldRebarId || a.ID == instance.Id.IntegerValue.ToString()).FirstOrDefault();
+                                                // The short bar instance is deleted and its record
+                                                // swapped for the copy only when a matching record
+                                                // is found.
+                                                if (oldRebar != null)
+                                                {
+                                                    _pcSlab.Rebars.Add(newbottomOldRebar);
+                                                    _pcSlab.Rebars.Remove(oldRebar);
+                                                    familyDoc.Delete(instance.Id);
+                                                }
+                                            }
+                                        }
+
+                                    }
+                                }
+
+                            }
+
+                            Line maxLengthLine = null;
+                            double zOffset = 0;
+                            FamilyInstance maxLengthTrussRebar = null;
+                            // The longest truss girder becomes the template for
+                            // restoring truss girders that the old notch had
+                            // shortened.
+                            foreach (var trussRebar in trussRebars)
+                            {
+                                LocationCurve locationCurve = trussRebar.Location as LocationCurve;
+                                zOffset = locationCurve.Curve.GetEndPoint(0).Z;
+                                var length1 = maxLengthLine?.Length ?? 0;
+                                if (locationCurve.Curve.ApproximateLength.CompareTo(length1) > 0)
+                                {
+                                    maxLengthLine = locationCurve.Curve as Line;
+                                    maxLengthTrussRebar = trussRebar;
+                                }
+                            }
+                            var maxLengthTrussRebarId = maxLengthTrussRebar.GetData<string>(Resources.RebarGuid, "RebarData");
+                            var trussOldRebar = _pcSlab.TrussRebars.Where(a => a.ID == maxLengthTrussRebarId || a.ID == maxLengthTrussRebar.Id.IntegerValue.ToString()).FirstOrDefault();
+                            foreach (var trussRebar in trussRebars)
+                            {
+                                LocationCurve locationCurve = trussRebar.Location as LocationCurve;
+                                Line line = locationCurve.Curve as Line;
+                                // The girder line is extended by the slab length at
+                                // both ends so the intersection test reaches the old
+                                // notch outline.
+                                var su1 = line.GetEndPoint(0).Add(-line.Direction * _pcSlab.Length.MmToFeet());
+                                var su2 = line.GetEndPoint(1).Add(line.Direction * _pcSlab.Length.MmToFeet());
+                                var offsetLine = Line.CreateBound(su1, su2);
+                                XYZ intersectPoint = PcbFloorUitils.GetIntersectionPoints(offsetLine, oldProfiles).FirstOrDefault();
+                                if (intersectPoint != null)
+                                {
+                                    //删除碰撞的钢筋，用简化线创建新钢筋
+                                    if (maxLengthLine.ApproximateLength.CompareTo(line.ApproximateLength) > 0)
+                                    {
+                                        var rebarCurve = LineUtils.GetCurveCenter(line);
+                                        var distance = maxLengthLine.Distance(rebarCurve);
+                                        var cha = line.Direction.CrossProduct(XYZ.BasisZ);
+                                        var newTrussOldRebar = PcbFloorUitils.XmlDeepCopy(trussOldRebar);
+                                        if (line.Direction.IsAlmostEqualTo(XYZ.BasisX))
+                                        {
+                                            if (cutChip.MarkPosition.Contains("Bottom"))
+                                            {
+                                                var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, -cha * distance);
+                                                foreach (var movedElementId in movedElementIds)
+                                                {
+                                                    var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                    movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                    LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
+                                                    Line lineNewTruss = locationCurveTruss.Curve as Line;
+                                                    newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                    newTrussOldRebar.Center = lineNewTruss.CenterPoint();
+                                                    newTrussOldRebar.Normal = lineNewTruss.Direction;
+                                                }
+                                            }
+                                            else
+                                            {
+                                                var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, cha * distance);
+                                                foreach (var movedElementId in movedElementIds)
+                                                {
+                                                    var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                    movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                    LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
+                                                    Line lineNewTruss = locationCurveTruss.Curve as Line;
+                                                    newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                    newTrussOldRebar.Center = lineNewTruss.CenterPoint();
+                                                    newTrussOldRebar.Normal = lineNewTruss.Direction;
+                                                }
+                                            }
+                                        }
+                                        else
+                                        {
+                                            // The Left/Right sign here is the opposite of the
+                                            // bottom-bar case above, and it must stay in step
+                                            // with the truss family's orientation.
+                                            if (cutChip.MarkPosition.Contains("Left"))
+                                            {
+                                                var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, cha * distance);
+                                                foreach (var movedElementId in movedElementIds)
+                                                {
+                                                    var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                    movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                    LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
+                                                    Line lineNewTruss = locationCurveTruss.Curve as Line;
+                                                    newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                    newTrussOldRebar.Center = lineNewTruss.CenterPoint();
+                                                    newTrussOldRebar.Normal = lineNewTruss.Direction;
+                                                }
+                                            }
+                                            else
+                                            {
+                                                var movedElementIds = ElementTransformUtils.CopyElement(familyDoc, maxLengthTrussRebar.Id, -cha * distance);
+                                                foreach (var movedElementId in movedElementIds)
+                                                {
+                                                    var movedElement = familyDoc.GetElement(movedElementId) as FamilyInstance;
+                                                    movedElement.SetData(Resources.RebarGuid, "RebarData", movedElement.Id.IntegerValue.ToString());
+                                                    LocationCurve locationCurveTruss = movedElement.Location as LocationCurve;
+                                                    Line lineNewTruss = locationCurveTruss.Curve as Line;
+                                                    newTrussOldRebar.ID = movedElement.Id.IntegerValue.ToString();
+                                                    newTrussOldRebar.Center = lineNewTruss.CenterPoint();
+                                                    newTrussOldRebar.Normal = lineNewTruss.Direction;
+                                                }
+                                            }
+                                        }
+
+                                        var rebarId = trussRebar.GetData<string>(Resources.RebarGuid, "RebarData");
+                                        var oldRebar = _pcSlab.TrussRebars.Where(a => a.ID == rebarId || a.ID == trussRebar.Id.IntegerValue.ToString()).FirstOrDefault();
+                                        if (oldRebar != null)
+                                        {
+                                            _pcSlab.TrussRebars.Add(newTrussOldRebar);
+                                            _pcSlab.TrussRebars.Remove(oldRebar);
+                                            familyDoc.Delete(trussRebar.Id);
+                                        }
+                                    }
+                                }
+                            }
+
+
+                            // The old notch is removed from the list before it is
+                            // deleted, so the combine step below never receives a
+                            // deleted element. The break ends the search after the
+                            // single notch found for this corner.
+                            extrusions.Remove(oldExtrusion);
+                            familyDoc.Delete(oldExtrusion.Id);
+                            break;
+                        }
+                    }
+                }
+
+                // Remaining extrusions are joined with the new voids only when at
+                // least one void was created. Otherwise CombineElements would receive
+                // only solids.
+                if (combinableElements.Size > 0)
+                {
+                    foreach (var remanning in extrusions)
+                    {
+                        combinableElements.Append(remanning);
+
+                    }
+
+                    var union = familyDoc.CombineElements(combinableElements);
+                }
+
+                t.Commit();
+            }
+
+
+
+            #endregion
+
+            #region 处理钢筋
+            List<Curve> allNeedCurves = new List<Curve>();
+            foreach (var cutChip in cutChips)
+            {
+                allNeedCurves.AddRange(cutChip.NeedCurves);
+            }
+
+            var profilesLines = PcbFloorUitils.GetExtrusionProfiles(solidExtrusion).Where(a => a is Line).Cast<Line>().ToList();
+            List<Line> allNeedCurvesLine = allNeedCurves.Where(a => a is Line).Cast<Line>().ToList();
+            // The outline of the cut slab is computed once from every notch, before
+            // any bars are processed, so each notch trims against the final shape.
+            var allCutEdgeLines = PcbFloorUitils.GetCutedExtrusionProfiles(profilesLines, allNeedCurvesLine).ToList();
+            foreach (var cutChip in cutChips)
+            {
+                // Each notch is processed and committed on its own. The collectors
+                // inside the helpers therefore see the bars that earlier notches
+                // created.
+                using (var t = new Transaction(familyDoc, "处理钢筋"))
+                {
+                    t.Start();
+                    DealBottomRebars(familyDoc, cutChip.NeedCurves, allCutEdgeLines, cutChip.ChipMode, cutChip.ExtendLength, _pcSlab.ProtectiveLayerThickness);
+                    DealTrussRebars(familyDoc, cutChip.NeedCurves, allCutEdgeLines);
+
+                    if (cutChip.IsNeedEnhance)
+                    {
+                        AddStraightRebars(familyDoc, cutChip.NeedCurves, _pcSlab);
+                    }
+                    // Regenerating before commit updates the geometry of newly placed
+                    // instances before the next notch reads their locations.
+                    familyDoc.Regenerate();
+                    t.Commit();
+                }
+            }
+
+            // Outside a family document the edited family is loaded back into the
+            // project, and the family document is closed without saving. The slab data
+            // is then written to the reloaded family.
+            if (!ActiveDocument.IsFamilyDocument)
+            {
+                targetFamily = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                familyDoc.Close(false);
+            }
+            using (var t = new Transaction(ActiveDocument, "保存数据"))
+            {
+                t.Start();
+                targetFamily.SetData(Resources.ExternalGuid, "pcFloorData", _pcSlab);
+                t.Commit();
+            }
+            #endregion
         }
         /// <summary>
         /// Builds a void rectangle at a notch position. Offsets and sizes are in mm and are

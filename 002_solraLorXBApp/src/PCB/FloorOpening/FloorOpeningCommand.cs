@@ -130,141 +130,8 @@ namespace solraLor.XB.App.PCB.FloorOpening
                             return Result.Cancelled;
                         }
                         var veiwModel = floorOpeningWindow.DataContext as FloorOpeningViewModel;
-                        #region 保存本次配置数据
-                        using (Transaction transaction = new Transaction(ActiveDocument, "读取配置"))
-                        {
-                            try
-                            {
-                                transaction.Start();
-                                ActiveDocument.SetData(Resources.FloorOpeningGuid, GetType().Name, veiwModel.Settings);
-                                transaction.Commit();
-                            }
-                            catch (Exception ex)
-                            {
-                                if (transaction.HasStarted())
-                                {
-                                    transaction.RollBack();
-                                }
-                            }
-                        }
                         #endregion
-                        #endregion
-
-                        #region 开洞
-                        FilteredElementCollector collector = new FilteredElementCollector(familyDoc);
-                        var extrusions = collector.OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
-                        var extrusion = extrusions.Where(a => a.IsSolid).FirstOrDefault();
-                        var faces = extrusion.GetFaces().ToList();
-                        //获取上表面
-                        var face = faces.GetFace(-XYZ.BasisZ);
-                        //获取面的边线
-                        var extrusionProfiles = face.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
-                        List<Extrusion> createSuccessExtrusion = new List<Extrusion>();
-                        using (Transaction transaction = new Transaction(familyDoc, "开洞"))
-                        {
-                            transaction.Start();
-                            Extrusion extr = this.CreateExtrusion(familyDoc, veiwModel, extrusionProfiles);
-                            if (extr != null)
-                            {
-                                CombinableElementArray combinableElementArray = new CombinableElementArray();
-                                foreach (var item in extrusions)
-                                {
-                                    combinableElementArray.Append(item);
-                                }
-                                combinableElementArray.Append(extr);
-                                // Joining the new opening extrusion with every existing extrusion
-                                // makes the void cut the slab solid.
-                                familyDoc.CombineElements(combinableElementArray);
-                                createSuccessExtrusion.Add(extr);
-                                var extrusionCurves = new List<Curve>();
-                                foreach (var item in createSuccessExtrusion)
-                                {
-                                    extrusionCurves.AddRange(item.GetExtrusionProfiles());
-                                }
-                                // The slab outline is rebuilt with the opening edges that fall on
-                                // it, giving the edge list used to decide where cut bars meet the
-                                // slab edge.
-                                var extrusionLines = extrusion.GetExtrusionProfiles().Where(a => a is Line).Cast<Line>().ToList();
-                                var cutProfileLines = extrusionCurves.Where(a => a is Line).Cast<Line>().ToList();
-                                var cutExtrusionLines = GetCutedExtrusionProfiles(extrusionLines, cutProfileLines).ToList();
-                                var openingExtrProfiles = extr.GetExtrusionProfiles();
-                                bool needCut = false;
-                                if (veiwModel.Settings.OpeningType == ShapeType.Circle)
-                                {
-                                    // Only circles of radius 50 mm or more, or rectangles with a
-                                    // side of 100 mm or more, cut the reinforcement; smaller
-                                    // openings only cut the concrete.
-                                    if (veiwModel.Settings.CircleSize.Radius >= 50)
-                                    {
-                                        needCut = true;
-                                    }
-                                }
-                                else
-                                {
-                                    int width = veiwModel.Settings.RectangleSize.Width;
-                                    int length = veiwModel.Settings.RectangleSize.Length;
-                                    if (width >= 100 || length >= 100)
-                                    {
-                                        needCut = true;
-                                    }
-                                }
-                                if (needCut)
-                                {
-                                    //切底筋
-                                    if (windowVeiwModel.Settings.IsCutRebar)
-                                    {
-                                        this.CutBottomRebars(familyDoc, openingExtrProfiles, cutExtrusionLines);
-                                        //切桁架筋
-                                        this.CutTrussRebars(familyDoc, openingExtrProfiles, cutExtrusionLines);
-                                        if (veiwModel.Settings.NeedEnhance)
-                                        {
-                                            //添加加强筋
-                                            this.AddStraightRebars(familyDoc, veiwModel, openingExtrProfiles);
-                                            int left = Convert.ToInt32(windowVeiwModel.LeftDistance);
-                                            int bottom = Convert.ToInt32(windowVeiwModel.BottomDistance);
-                                            int width = windowVeiwModel.Settings.RectangleSize.Width;
-                                            int length = windowVeiwModel.Settings.RectangleSize.Length;
-                                            // Reinforcing trusses are added only when the
-                                            // rectangle does not sit in any of the four slab
-                                            // corners, checked by its left and bottom distances
-                                            // against the slab length and width.
-                                            if (((!(left == 0 && bottom == 0) && (!(left == (this._pcSlab.Length - length) && bottom == 0) && !(left == (this._pcSlab.Length - length) && bottom == this._pcSlab.Width - width))) && !(left == 0 && bottom == this._pcSlab.Width - width)))
-                                            {
-                                                //添加桁架筋
-                                                this.AddTrussRebars(familyDoc, veiwModel, openingExtrProfiles);
-                                            }
-                                        }
-                                    }
-
-                                }
-                            }
-                            transaction.Commit();
-                        }
-                        #endregion
-
-                        #region 将族文档载入项目文档并在族文档中添加钢筋信息
-                        // When run from a project, the edited family is loaded back, replacing the
-                        // original, and its document closed without saving; when run inside the
-                        // family, the active document is already the target.
-                        if (!ActiveDocument.IsFamilyDocument)
-                        {                          
-                            family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-                            #region 关闭族文档
-                            familyDoc.Close(false);
-                            #endregion
-                        }
-                        #region 添加外部数据保存
-                        using (Transaction transaction = new Transaction(ActiveDocument, "保存数据"))
-                        {
-                            transaction.Start();
-                            // The slab data, now holding the new opening and rebuilt bars, is
-                            // written back onto the family so later commands read the updated
-                            // state.
-                            family.SetData(Resources.ExternalGuid, "pcFloorData", this._pcSlab);
-                            transaction.Commit();
-                        }
-                        #endregion
-                        #endregion
+                        CreateOpening(familyDoc, family, windowVeiwModel, veiwModel);
                         // Assimilate merges all inner transactions into one undo step named for
                         // the command.
                         transactionStatus = transactionGroup.Assimilate();
@@ -279,6 +146,146 @@ namespace solraLor.XB.App.PCB.FloorOpening
                 }
             }
             return Result.Succeeded;
+        }
+        /// <summary>
+        /// 开洞：保存本次配置，在族文档中创建洞口并处理钢筋，载入项目并保存板数据
+        /// </summary>
+        private void CreateOpening(Document familyDoc, Family family, FloorOpeningViewModel windowVeiwModel, FloorOpeningViewModel veiwModel)
+        {
+            #region 保存本次配置数据
+            using (Transaction transaction = new Transaction(ActiveDocument, "读取配置"))
+            {
+                try
+                {
+                    transaction.Start();
+                    ActiveDocument.SetData(Resources.FloorOpeningGuid, GetType().Name, veiwModel.Settings);
+                    transaction.Commit();
+                }
+                catch (Exception ex)
+                {
+                    if (transaction.HasStarted())
+                    {
+                        transaction.RollBack();
+                    }
+                }
+            }
+            #endregion
+
+            #region 开洞
+            FilteredElementCollector collector = new FilteredElementCollector(familyDoc);
+            var extrusions = collector.OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
+            var extrusion = extrusions.Where(a => a.IsSolid).FirstOrDefault();
+            var faces = extrusion.GetFaces().ToList();
+            //获取上表面
+            var face = faces.GetFace(-XYZ.BasisZ);
+            //获取面的边线
+            var extrusionProfiles = face.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
+            List<Extrusion> createSuccessExtrusion = new List<Extrusion>();
+            using (Transaction transaction = new Transaction(familyDoc, "开洞"))
+            {
+                transaction.Start();
+                Extrusion extr = this.CreateExtrusion(familyDoc, veiwModel, extrusionProfiles);
+                if (extr != null)
+                {
+                    CombinableElementArray combinableElementArray = new CombinableElementArray();
+                    foreach (var item in extrusions)
+                    {
+                        combinableElementArray.Append(item);
+                    }
+                    combinableElementArray.Append(extr);
+                    // Joining the new opening extrusion with every existing extrusion
+                    // makes the void cut the slab solid.
+                    familyDoc.CombineElements(combinableElementArray);
+                    createSuccessExtrusion.Add(extr);
+                    var extrusionCurves = new List<Curve>();
+                    foreach (var item in createSuccessExtrusion)
+                    {
+                        extrusionCurves.AddRange(item.GetExtrusionProfiles());
+                    }
+                    // The slab outline is rebuilt with the opening edges that fall on
+                    // it, giving the edge list used to decide where cut bars meet the
+                    // slab edge.
+                    var extrusionLines = extrusion.GetExtrusionProfiles().Where(a => a is Line).Cast<Line>().ToList();
+                    var cutProfileLines = extrusionCurves.Where(a => a is Line).Cast<Line>().ToList();
+                    var cutExtrusionLines = GetCutedExtrusionProfiles(extrusionLines, cutProfileLines).ToList();
+                    var openingExtrProfiles = extr.GetExtrusionProfiles();
+                    bool needCut = false;
+                    if (veiwModel.Settings.OpeningType == ShapeType.Circle)
+                    {
+                        // Only circles of radius 50 mm or more, or rectangles with a
+                        // side of 100 mm or more, cut the reinforcement; smaller
+                        // openings only cut the concrete.
+                        if (veiwModel.Settings.CircleSize.Radius >= 50)
+                        {
+                            needCut = true;
+                        }
+                    }
+                    else
+                    {
+                        int width = veiwModel.Settings.RectangleSize.Width;
+                        int length = veiwModel.Settings.RectangleSize.Length;
+                        if (width >= 100 || length >= 100)
+                        {
+                            needCut = true;
+                        }
+                    }
+                    if (needCut)
+                    {
+                        //切底筋
+                        if (windowVeiwModel.Settings.IsCutRebar)
+                        {
+                            this.CutBottomRebars(familyDoc, openingExtrProfiles, cutExtrusionLines);
+                            //切桁架筋
+                            this.CutTrussRebars(familyDoc, openingExtrProfiles, cutExtrusionLines);
+                            if (veiwModel.Settings.NeedEnhance)
+                            {
+                                //添加加强筋
+                                this.AddStraightRebars(familyDoc, veiwModel, openingExtrProfiles);
+                                int left = Convert.ToInt32(windowVeiwModel.LeftDistance);
+                                int bottom = Convert.ToInt32(windowVeiwModel.BottomDistance);
+                                int width = windowVeiwModel.Settings.RectangleSize.Width;
+                                int length = windowVeiwModel.Settings.RectangleSize.Length;
+                                // Reinforcing trusses are added only when the
+                                // rectangle does not sit in any of the four slab
+                                // corners, checked by its left and bottom distances
+                                // against the slab length and width.
+                                if (((!(left == 0 && bottom == 0) && (!(left == (this._pcSlab.Length - length) && bottom == 0) && !(left == (this._pcSlab.Length - length) && bottom == this._pcSlab.Width - width))) && !(left == 0 && bottom == this._pcSlab.Width - width)))
+                                {
+                                    //添加桁架筋
+                                    this.AddTrussRebars(familyDoc, veiwModel, openingExtrProfiles);
+                                }
+                            }
+                        }
+
+                    }
+                }
+                transaction.Commit();
+            }
+            #endregion
+
+            #region 将族文档载入项目文档并在族文档中添加钢筋信息
+            // When run from a project, the edited family is loaded back, replacing the
+            // original, and its document closed without saving; when run inside the
+            // family, the active document is already the target.
+            if (!ActiveDocument.IsFamilyDocument)
+            {                          
+                family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                #region 关闭族文档
+                familyDoc.Close(false);
+                #endregion
+            }
+            #region 添加外部数据保存
+            using (Transaction transaction = new Transaction(ActiveDocument, "保存数据"))
+            {
+                transaction.Start();
+                // The slab data, now holding the new opening and rebuilt bars, is
+                // written back onto the family so later commands read the updated
+                // state.
+                family.SetData(Resources.ExternalGuid, "pcFloorData", this._pcSlab);
+                transaction.Commit();
+            }
+            #endregion
+            #endregion
         }
         /// <summary>
         /// 创建模型挤出
