@@ -12,7 +12,8 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.MultiValueConverter
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (values != null)
+            // Before the window's data context is set the bound values are unset: nothing is placed.
+            if (values != null && Array.IndexOf(values, DependencyProperty.UnsetValue) < 0)
             {
                 var whichCombine = values[0].ToString();
                 if (whichCombine == "leftDim")

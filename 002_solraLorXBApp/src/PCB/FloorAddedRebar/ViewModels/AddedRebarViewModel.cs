@@ -44,7 +44,8 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.ViewModels
         [Description("配筋区域 - 距左边距离")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public double LeftDistance { get; set; }
+        public double LeftDistance { get => _leftDistance; set => SetProperty(ref _leftDistance, value); }
+        private double _leftDistance;
 
         /// <summary>
         /// 配筋区域 - 距下边距离
@@ -55,29 +56,32 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.ViewModels
         [Description("配筋区域 - 距下边距离")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public double BottomDistance { get; set; }
+        public double BottomDistance { get => _bottomDistance; set => SetProperty(ref _bottomDistance, value); }
+        private double _bottomDistance;
 
         /// <summary>
-        /// 配筋区域 - 距右边距离
+        /// 配筋区域 - 右边距板左边距离
         /// </summary>
         [Browsable(true)]
         [Category("配筋区域")]
-        [DisplayName("距右边距离")]
-        [Description("配筋区域 - 距右边距离")]
+        [DisplayName("右边距左边距离")]
+        [Description("配筋区域 - 右边距板左边距离")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public double RightDistance { get; set; }
+        public double RightDistance { get => _rightDistance; set => SetProperty(ref _rightDistance, value); }
+        private double _rightDistance;
 
         /// <summary>
-        /// 配筋区域 - 距上边距离
+        /// 配筋区域 - 上边距板下边距离
         /// </summary>
         [Browsable(true)]
         [Category("配筋区域")]
-        [DisplayName("距上边距离")]
-        [Description("配筋区域 - 距上边距离")]
+        [DisplayName("上边距下边距离")]
+        [Description("配筋区域 - 上边距板下边距离")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public double TopDistance { get; set; }
+        public double TopDistance { get => _topDistance; set => SetProperty(ref _topDistance, value); }
+        private double _topDistance;
         #endregion
     }
 }

@@ -35,5 +35,10 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.Views {
                 DataContext = new AddedRebarViewModel();
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

@@ -15,7 +15,23 @@ namespace solraLor.XB.App.PCB.FloorCutChip.Shapes
     {
         public static readonly DependencyProperty SettingsProperty =
             DependencyProperty.Register("Settings", typeof(FloorCutChipModel), typeof(SlabShape),
-                new FrameworkPropertyMetadata(new FloorCutChipModel(), FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsRender));
+                new FrameworkPropertyMetadata(new FloorCutChipModel(), FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsRender, OnSettingsChanged));
+
+        /// <summary>
+        /// The grid edits the settings in place: the notches are drawn again on each change.
+        /// </summary>
+        private static void OnSettingsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var shape = (SlabShape)d;
+            if (e.NewValue is FloorCutChipModel settings)
+            {
+                settings.PropertyChanged += (s, a) =>
+                {
+                    shape.InvalidateMeasure();
+                    shape.InvalidateVisual();
+                };
+            }
+        }
 
         public FloorCutChipModel Settings
         {

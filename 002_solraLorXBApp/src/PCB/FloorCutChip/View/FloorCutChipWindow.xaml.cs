@@ -39,5 +39,10 @@ namespace solraLor.XB.App.PCB.FloorCutChip.View
                 this.DataContext = new FloorCutChipViewModel();
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

@@ -1,12 +1,13 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using DevExpress.Mvvm;
 
 namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
 {
     /// <summary>
     /// 板角缺口设置：四个角各自的缺口尺寸与钢筋处理，属性表编辑的对象
     /// </summary>
-    public class FloorCutChipModel
+    public class FloorCutChipModel : BindableBase
     {
         #region 属性
         /// <summary>
@@ -17,7 +18,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [DisplayName("缺口")]
         [Description("左上角 - 是否在左上角切缺口")]
         [ReadOnly(false)]
-        public bool LeftTopShow { get; set; }
+        public bool LeftTopShow { get => _leftTopShow; set => SetProperty(ref _leftTopShow, value); }
+        private bool _leftTopShow;
 
         /// <summary>
         /// 左上角 - 长度
@@ -28,7 +30,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("左上角 - 缺口沿X方向的长度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int LeftTopLength { get; set; } = 200;
+        public int LeftTopLength { get => _leftTopLength; set => SetProperty(ref _leftTopLength, value); }
+        private int _leftTopLength = 200;
 
         /// <summary>
         /// 左上角 - 宽度
@@ -39,7 +42,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("左上角 - 缺口沿Y方向的宽度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int LeftTopWidth { get; set; } = 200;
+        public int LeftTopWidth { get => _leftTopWidth; set => SetProperty(ref _leftTopWidth, value); }
+        private int _leftTopWidth = 200;
 
         /// <summary>
         /// 左上角 - 钢筋处理
@@ -80,7 +84,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [DisplayName("缺口")]
         [Description("左下角 - 是否在左下角切缺口")]
         [ReadOnly(false)]
-        public bool LeftBottomShow { get; set; }
+        public bool LeftBottomShow { get => _leftBottomShow; set => SetProperty(ref _leftBottomShow, value); }
+        private bool _leftBottomShow;
 
         /// <summary>
         /// 左下角 - 长度
@@ -91,7 +96,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("左下角 - 缺口沿X方向的长度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int LeftBottomLength { get; set; } = 200;
+        public int LeftBottomLength { get => _leftBottomLength; set => SetProperty(ref _leftBottomLength, value); }
+        private int _leftBottomLength = 200;
 
         /// <summary>
         /// 左下角 - 宽度
@@ -102,7 +108,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("左下角 - 缺口沿Y方向的宽度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int LeftBottomWidth { get; set; } = 200;
+        public int LeftBottomWidth { get => _leftBottomWidth; set => SetProperty(ref _leftBottomWidth, value); }
+        private int _leftBottomWidth = 200;
 
         /// <summary>
         /// 左下角 - 钢筋处理
@@ -143,7 +150,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [DisplayName("缺口")]
         [Description("右上角 - 是否在右上角切缺口")]
         [ReadOnly(false)]
-        public bool RightTopShow { get; set; }
+        public bool RightTopShow { get => _rightTopShow; set => SetProperty(ref _rightTopShow, value); }
+        private bool _rightTopShow;
 
         /// <summary>
         /// 右上角 - 长度
@@ -154,7 +162,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("右上角 - 缺口沿X方向的长度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int RightTopLength { get; set; } = 200;
+        public int RightTopLength { get => _rightTopLength; set => SetProperty(ref _rightTopLength, value); }
+        private int _rightTopLength = 200;
 
         /// <summary>
         /// 右上角 - 宽度
@@ -165,7 +174,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("右上角 - 缺口沿Y方向的宽度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int RightTopWidth { get; set; } = 200;
+        public int RightTopWidth { get => _rightTopWidth; set => SetProperty(ref _rightTopWidth, value); }
+        private int _rightTopWidth = 200;
 
         /// <summary>
         /// 右上角 - 钢筋处理
@@ -206,7 +216,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [DisplayName("缺口")]
         [Description("右下角 - 是否在右下角切缺口")]
         [ReadOnly(false)]
-        public bool RightBottomShow { get; set; }
+        public bool RightBottomShow { get => _rightBottomShow; set => SetProperty(ref _rightBottomShow, value); }
+        private bool _rightBottomShow;
 
         /// <summary>
         /// 右下角 - 长度
@@ -217,7 +228,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("右下角 - 缺口沿X方向的长度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int RightBottomLength { get; set; } = 200;
+        public int RightBottomLength { get => _rightBottomLength; set => SetProperty(ref _rightBottomLength, value); }
+        private int _rightBottomLength = 200;
 
         /// <summary>
         /// 右下角 - 宽度
@@ -228,7 +240,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.ViewModel
         [Description("右下角 - 缺口沿Y方向的宽度")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int RightBottomWidth { get; set; } = 200;
+        public int RightBottomWidth { get => _rightBottomWidth; set => SetProperty(ref _rightBottomWidth, value); }
+        private int _rightBottomWidth = 200;
 
         /// <summary>
         /// 右下角 - 钢筋处理

@@ -33,5 +33,10 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                 this.DataContext = new FloorOpeningViewModel();
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

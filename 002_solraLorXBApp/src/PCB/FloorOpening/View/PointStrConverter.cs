@@ -14,7 +14,8 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            if (values != null)
+            // Before the window's data context is set the bound values are unset: nothing is placed.
+            if (values != null && Array.IndexOf(values, DependencyProperty.UnsetValue) < 0)
             {
                 string status = values[0].ToString();
                 // For leftDim the Y is half the rectangle width or the circle radius above

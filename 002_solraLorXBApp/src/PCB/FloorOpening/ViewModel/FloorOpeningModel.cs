@@ -1,12 +1,13 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using DevExpress.Mvvm;
 
 namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
 {
     /// <summary>
     /// 开洞设置：属性表编辑的对象，命令以文档数据保存上一次的值
     /// </summary>
-    public class FloorOpeningModel
+    public class FloorOpeningModel : BindableBase
     {
         #region 属性
         /// <summary>
@@ -17,7 +18,8 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
         [DisplayName("洞口类型")]
         [Description("洞口设置 - 洞口类型")]
         [ReadOnly(false)]
-        public ShapeType OpeningType { get; set; } = ShapeType.Rectangle;
+        public ShapeType OpeningType { get => _openingType; set => SetProperty(ref _openingType, value); }
+        private ShapeType _openingType = ShapeType.Rectangle;
 
         /// <summary>
         /// 洞口设置 - 矩形尺寸
@@ -66,21 +68,23 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
     /// <summary>
     /// 矩形洞口尺寸
     /// </summary>
-    public class RectangleOpeningSize
+    public class RectangleOpeningSize : BindableBase
     {
         [Browsable(true)]
         [DisplayName("长度")]
         [Description("矩形尺寸 - 长度")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public int Length { get; set; } = 300;
+        public int Length { get => _length; set => SetProperty(ref _length, value); }
+        private int _length = 300;
 
         [Browsable(true)]
         [DisplayName("宽度")]
         [Description("矩形尺寸 - 宽度")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public int Width { get; set; } = 300;
+        public int Width { get => _width; set => SetProperty(ref _width, value); }
+        private int _width = 300;
 
         public override string ToString() => Length + "×" + Width;
     }
@@ -88,14 +92,15 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
     /// <summary>
     /// 圆形洞口尺寸
     /// </summary>
-    public class CircleOpeningSize
+    public class CircleOpeningSize : BindableBase
     {
         [Browsable(true)]
         [DisplayName("半径")]
         [Description("圆形尺寸 - 半径")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public int Radius { get; set; } = 100;
+        public int Radius { get => _radius; set => SetProperty(ref _radius, value); }
+        private int _radius = 100;
 
         public override string ToString() => "R" + Radius;
     }

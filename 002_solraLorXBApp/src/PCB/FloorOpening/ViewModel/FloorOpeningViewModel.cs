@@ -32,7 +32,8 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
         [Description("洞口定位 - 距左边距离")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public double LeftDistance { get; set; }
+        public double LeftDistance { get => _leftDistance; set => SetProperty(ref _leftDistance, value); }
+        private double _leftDistance;
 
         /// <summary>
         /// 洞口定位 - 距下边距离
@@ -43,7 +44,8 @@ namespace solraLor.XB.App.PCB.FloorOpening.ViewModel
         [Description("洞口定位 - 距下边距离")]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [ReadOnly(false)]
-        public double BottomDistance { get; set; }
+        public double BottomDistance { get => _bottomDistance; set => SetProperty(ref _bottomDistance, value); }
+        private double _bottomDistance;
         #endregion
     }
 }

@@ -37,7 +37,9 @@ namespace solraLor.XB.App.PCB.FloorPutBox.Shapes
             geometry.FillRule = FillRule.EvenOdd;
             using (StreamGeometryContext innerContext = geometry.Open())
             {
-                if (PcSlab.Profiles != null)
+                // The default slab, drawn before a window's data context is set, has no profiles
+                // and draws nothing.
+                if (PcSlab.Profiles != null && PcSlab.Profiles.Count > 0)
                 {
                     var profiles = PcSlab.Profiles;
                     // Keeps only profile curves starting at Z == 0 (exact comparison), so only the
