@@ -160,227 +160,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
                             return Result.Cancelled;
                         }
 
-                        // 保存参数设置信息
-                        Transaction setDataTransaction = new Transaction(ActiveDocument, "保存配置");
-                        try
-                        {
-                            setDataTransaction.Start();
-                            // Settings are saved before the model is built, so they persist even
-                            // if the build fails later.
-                            ActiveDocument.SetData<PCQTWallModel>(strGuid, this.GetType().Name, _pcqtViewModel.Settings);
-                            setDataTransaction.Commit();
-                        }
-                        catch (Exception exception)
-                        {
-                            if (setDataTransaction.HasStarted())
-                            {
-                                setDataTransaction.RollBack();
-                            }
-                        }
-
-                        _horizontal_U_Rebar_Positions = new List<XYZ>();
-                        _vertical_U_Rebar_Positions = new List<XYZ>();
-
-                        _pcqtDataModel = _pcqtViewModel.Settings;
-
-                        //创建计算书模型
-                        PCQTWall pcqtWall = new PCQTWall()
-                        {
-                            Name = _pcqtDataModel.WallName,
-                            Length = _pcqtDataModel.WallLength,
-                            TotalHeight = _pcqtDataModel.TotalHeight,
-                            LevelHeight = _pcqtDataModel.LevelHeight,
-                            Prefix = _pcqtDataModel.Prefix,
-                            Width = _pcqtDataModel.WallWidth,
-                            ProtectiveLayerThickness = _pcqtDataModel.ProtectionThickness,
-                            ConcreteGrade = _pcqtDataModel.ConcreteGrade,
-                            SeismicRating = _pcqtDataModel.SeismicRating,
-                            RebarGrade = _pcqtDataModel.RebarGrade,
-                            BottomOffset = _pcqtDataModel.BottomOffset,
-
-                            BeamWidth = _pcqtDataModel.BeamWidth,
-                            BeamHeight = _pcqtDataModel.BeamHeight,
-                            BeamOverLevelHeight = _pcqtDataModel.BeamOverLevelHeight,
-
-                            LeftSideLength = _pcqtDataModel.LeftSideLength,
-                            RightSideLength = _pcqtDataModel.RightSideLength,
-
-                            Profiles = new List<Line>()
-                        };
-
-                        #region 创建族文件各个顶级构件（族实例）
-                        List<FamilyInstance> grooveFamilyInstances = new List<FamilyInstance>();
-                        List<FamilyInstance> rabbetFamilyInstances = new List<FamilyInstance>();
-                        //3.1.1.放置PC剪力墙族文档各个构件
-                        using (Transaction tran = new Transaction(familyDoc, "创建PCQT剪力墙族"))
-                        {
-                            tran.Start();
-
-                            //柔性材料族，凹槽族
-                            Family grooveFamily = familyDoc.GetFamily("剪力墙侧边凹槽", FamilyPath + RevitVersion);
-
-                            //梁板下部分布箍筋族
-                            Family vRebarFamily = familyDoc.GetFamily("PC筋族", FamilyPath + RevitVersion);
-
-                            //闭口箍族
-                            Family stirrupFamily = familyDoc.GetFamily("楼梯箍筋", FamilyPath + RevitVersion);
-
-                            // u形钢筋族
-                            Family uRebarFamily = familyDoc.GetFamily("U型钢筋族-基于面", FamilyPath + RevitVersion);
-
-                            // 侧端小垂直分布筋
-                            Family sRebarFamily = familyDoc.GetFamily("填充墙竖直钢筋", FamilyPath + RevitVersion);
-
-                            //梁螺纹盲孔族
-                            Family luoWenFamily = familyDoc.GetFamily("螺纹盲孔", FamilyPath + RevitVersion);
-
-                            #region 墙板
-                            // 3.创建focus Extrusion（墙板）
-                            if (_pcqtDataModel.LeftSideLength > 0)
-                            {
-                                // The side blocks are glass-material boxes next to the main wall.
-                                // They are built only for lengths greater than 0.
-                                CreateLeftWallExtrusion(familyDoc, pcqtWall);
-                            }
-                            if (_pcqtDataModel.RightSideLength > 0)
-                            {
-                                CreateRightWallExtrusion(familyDoc, pcqtWall);
-                            }
-
-                            //企口
-                            Extrusion mianExtrusion = CreateMainWallExtrusion(familyDoc, pcqtWall);
-                            #endregion
-                            #region 墙板面
-                            List<PlanarFace> planarFaceList = mianExtrusion.GetFaces().ToList();
-
-                            // The faces of the main extrusion are used as hosts for the face-based
-                            // rebar and groove families.
-                            PlanarFace leftPlanarFace = planarFaceList.GetFace(XYZ.BasisX);
-                            PlanarFace rightPlanarFace = planarFaceList.GetFace(-XYZ.BasisX);
-                            PlanarFace innerPlanarFace = planarFaceList.GetFace(XYZ.BasisY);
-                            PlanarFace topPlanarFace = planarFaceList.GetFace(XYZ.BasisZ);
-                            PlanarFace bottomPlanarFace = planarFaceList.GetFace(-XYZ.BasisZ);
-                            PlanarFace outPlanarFace = planarFaceList.GetFace(-XYZ.BasisY);
-                            #endregion
-
-                            //5.创建focus FamilyInstance
-                            //5.1.放置分布筋
-                            CreateHorizontalRebars(familyDoc, innerPlanarFace, vRebarFamily, pcqtWall);
-                            // The vertical rebars must be created before the U-bars and the pull
-                            // rebars, which read the position lists filled here.
-                            CreateVerticalRebars(familyDoc, innerPlanarFace, outPlanarFace, sRebarFamily, pcqtWall);
-
-                            //5.2.放置拉结筋
-                            if(_pcqtDataModel.IsSetConnectRebar)
-                            {
-                                List<XYZ> locationList = CreateConnectionRebars(familyDoc, innerPlanarFace, vRebarFamily, pcqtWall);
-                                rabbetFamilyInstances = CreateLuoWenMangKong(familyDoc, outPlanarFace, luoWenFamily, locationList, pcqtWall);
-                            }
-
-                            // 放置构件经过的钢筋（8个）
-                            CreateHorizontal_U_Rebars(familyDoc, topPlanarFace, uRebarFamily, pcqtWall);
-                            CreateVertical_Left_U_Rebars(familyDoc, leftPlanarFace, uRebarFamily, pcqtWall);
-                            CreateVertical_Right_U_Rebars(familyDoc, rightPlanarFace, uRebarFamily, pcqtWall);
-
-                            //5.3.梁构件设置
-                            CreateBeamStirrupBars(familyDoc, topPlanarFace, rightPlanarFace, uRebarFamily, stirrupFamily, pcqtWall);
-                            CreateWallPullRebars(familyDoc, topPlanarFace, vRebarFamily, pcqtWall);
-
-                            if (_pcqtDataModel.IsSetFlexibleMaterial)
-                            {
-                                CreateWallGroove(familyDoc, leftPlanarFace, rightPlanarFace, grooveFamily, pcqtWall, grooveFamilyInstances);
-                            }
-                            CreateBeamGroove(familyDoc, leftPlanarFace, rightPlanarFace, grooveFamily, pcqtWall, grooveFamilyInstances);
-
-                            tran.Commit();
-                        }
-                        #endregion
-                        #region 将主体实例设置到技术楼层
-                        // 4.将主体实例设置到技术楼层
-                        FilteredElementCollector levelCollector = new FilteredElementCollector(familyDoc);
-                        List<Level> levelList = levelCollector.OfClass(typeof(Level)).Cast<Level>().ToList();
-                        Level level = levelList.Where(a => a.Name == "参照标高").FirstOrDefault();
-                        using (Transaction t = new Transaction(familyDoc, "凹槽剪切oc墙"))
-                        {
-                            t.Start();
-
-                            // 开洞设置到明细表标高下。
-                            foreach (var f in grooveFamilyInstances)
-                            {
-                                // The level parameter is set in a second transaction, so the
-                                // instances are already created and committed.
-                                f.LookupParameter("明细表标高").Set(level.Id);
-                            }
-
-
-                            foreach (var r in rabbetFamilyInstances)
-                            {
-                                r.LookupParameter("明细表标高").Set(level.Id);
-                            }
-
-                            t.Commit();
-                        }
-                        #endregion
-                        // 6.保存PC墙板族文档
-                        // 6.1.载入族
-                        Family family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-
-                        // The family document is discarded after loading. All edits were carried
-                        // into the project by LoadFamily.
-                        familyDoc.Close(false);
-
-                        // 7.创建族实例
-                        using (Transaction transaction = new Transaction(ActiveDocument, "创建PC剪力墙族实例"))
-                        {
-                            transaction.Start();
-                            var symbolList = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
-                            FamilySymbol symbol = symbolList.First();
-                            // Hour format hh is 12-hour, so two runs twelve hours apart give the
-                            // same suffix.
-                            string sufix = DateTime.Now.ToString("yyyyMMddhhmmss");
-                            //7.1.1.为族及实例命名
-                            try
-                            {
-                                if (!string.IsNullOrEmpty(pcqtWall.Name))
-                                {
-                                    family.Name = pcqtWall.Prefix + pcqtWall.Name;
-                                    symbol.Name = pcqtWall.Prefix + pcqtWall.Name;
-                                }
-                                else
-                                {
-                                    family.Name = pcqtWall.Prefix + sufix;
-                                    symbol.Name = pcqtWall.Prefix + sufix;
-                                }
-                            }
-                            catch
-                            {
-                                // If the name is already taken, the family falls back to prefix +
-                                // timestamp.
-                                TaskDialog.Show("提示", "输入的名称已存在，无法命名");
-                                family.Name = pcqtWall.Prefix + sufix;
-                                symbol.Name = pcqtWall.Prefix + sufix;
-                            }
-                            #region 7.2.设置PC赘述信息
-                            if (!symbol.IsActive)
-                            {
-                                symbol.Activate();
-                            }
-                            //把填充墙的所有数据模型存放在族上
-                            family.SetData(Properties.Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
-
-                            transaction.Commit();
-                            #endregion
-                            #region 7.3.放置PC剪力墙族实例
-                            try
-                            {
-                                //放置构件
-                                ActiveUIDocument.PromptForFamilyInstancePlacement(symbol);
-                            }
-                            catch
-                            {
-                            }
-                            #endregion
-                        }
+                        CreatePCQTWall(familyDoc, _pcqtViewModel.Settings);
 
                         // Assimilate merges all inner transactions into one undo step.
                         transactionGroup.Assimilate();
@@ -395,6 +175,236 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
                 }
 
                 return Result.Succeeded;
+            }
+        }
+
+        /// <summary>
+        /// 窗口确定后的工作：保存参数设置，建PCQT填充墙族，载入项目并放置实例
+        /// </summary>
+        /// <param name="familyDoc">由公制常规模型创建的族文档</param>
+        /// <param name="settings">窗口返回的参数</param>
+        private void CreatePCQTWall(Document familyDoc, PCQTWallModel settings)
+        {
+            // 保存参数设置信息
+            Transaction setDataTransaction = new Transaction(ActiveDocument, "保存配置");
+            try
+            {
+                setDataTransaction.Start();
+                // Settings are saved before the model is built, so they persist even
+                // if the build fails later.
+                ActiveDocument.SetData<PCQTWallModel>(strGuid, this.GetType().Name, settings);
+                setDataTransaction.Commit();
+            }
+            catch (Exception exception)
+            {
+                if (setDataTransaction.HasStarted())
+                {
+                    setDataTransaction.RollBack();
+                }
+            }
+
+            _horizontal_U_Rebar_Positions = new List<XYZ>();
+            _vertical_U_Rebar_Positions = new List<XYZ>();
+
+            _pcqtDataModel = settings;
+
+            //创建计算书模型
+            PCQTWall pcqtWall = new PCQTWall()
+            {
+                Name = _pcqtDataModel.WallName,
+                Length = _pcqtDataModel.WallLength,
+                TotalHeight = _pcqtDataModel.TotalHeight,
+                LevelHeight = _pcqtDataModel.LevelHeight,
+                Prefix = _pcqtDataModel.Prefix,
+                Width = _pcqtDataModel.WallWidth,
+                ProtectiveLayerThickness = _pcqtDataModel.ProtectionThickness,
+                ConcreteGrade = _pcqtDataModel.ConcreteGrade,
+                SeismicRating = _pcqtDataModel.SeismicRating,
+                RebarGrade = _pcqtDataModel.RebarGrade,
+                BottomOffset = _pcqtDataModel.BottomOffset,
+
+                BeamWidth = _pcqtDataModel.BeamWidth,
+                BeamHeight = _pcqtDataModel.BeamHeight,
+                BeamOverLevelHeight = _pcqtDataModel.BeamOverLevelHeight,
+
+                LeftSideLength = _pcqtDataModel.LeftSideLength,
+                RightSideLength = _pcqtDataModel.RightSideLength,
+
+                Profiles = new List<Line>()
+            };
+
+            #region 创建族文件各个顶级构件（族实例）
+            List<FamilyInstance> grooveFamilyInstances = new List<FamilyInstance>();
+            List<FamilyInstance> rabbetFamilyInstances = new List<FamilyInstance>();
+            //3.1.1.放置PC剪力墙族文档各个构件
+            using (Transaction tran = new Transaction(familyDoc, "创建PCQT剪力墙族"))
+            {
+                tran.Start();
+
+                //柔性材料族，凹槽族
+                Family grooveFamily = familyDoc.GetFamily("剪力墙侧边凹槽", FamilyPath + RevitVersion);
+
+                //梁板下部分布箍筋族
+                Family vRebarFamily = familyDoc.GetFamily("PC筋族", FamilyPath + RevitVersion);
+
+                //闭口箍族
+                Family stirrupFamily = familyDoc.GetFamily("楼梯箍筋", FamilyPath + RevitVersion);
+
+                // u形钢筋族
+                Family uRebarFamily = familyDoc.GetFamily("U型钢筋族-基于面", FamilyPath + RevitVersion);
+
+                // 侧端小垂直分布筋
+                Family sRebarFamily = familyDoc.GetFamily("填充墙竖直钢筋", FamilyPath + RevitVersion);
+
+                //梁螺纹盲孔族
+                Family luoWenFamily = familyDoc.GetFamily("螺纹盲孔", FamilyPath + RevitVersion);
+
+                #region 墙板
+                // 3.创建focus Extrusion（墙板）
+                if (_pcqtDataModel.LeftSideLength > 0)
+                {
+                    // The side blocks are glass-material boxes next to the main wall.
+                    // They are built only for lengths greater than 0.
+                    CreateLeftWallExtrusion(familyDoc, pcqtWall);
+                }
+                if (_pcqtDataModel.RightSideLength > 0)
+                {
+                    CreateRightWallExtrusion(familyDoc, pcqtWall);
+                }
+
+                //企口
+                Extrusion mianExtrusion = CreateMainWallExtrusion(familyDoc, pcqtWall);
+                #endregion
+                #region 墙板面
+                List<PlanarFace> planarFaceList = mianExtrusion.GetFaces().ToList();
+
+                // The faces of the main extrusion are used as hosts for the face-based
+                // rebar and groove families.
+                PlanarFace leftPlanarFace = planarFaceList.GetFace(XYZ.BasisX);
+                PlanarFace rightPlanarFace = planarFaceList.GetFace(-XYZ.BasisX);
+                PlanarFace innerPlanarFace = planarFaceList.GetFace(XYZ.BasisY);
+                PlanarFace topPlanarFace = planarFaceList.GetFace(XYZ.BasisZ);
+                PlanarFace bottomPlanarFace = planarFaceList.GetFace(-XYZ.BasisZ);
+                PlanarFace outPlanarFace = planarFaceList.GetFace(-XYZ.BasisY);
+                #endregion
+
+                //5.创建focus FamilyInstance
+                //5.1.放置分布筋
+                CreateHorizontalRebars(familyDoc, innerPlanarFace, vRebarFamily, pcqtWall);
+                // The vertical rebars must be created before the U-bars and the pull
+                // rebars, which read the position lists filled here.
+                CreateVerticalRebars(familyDoc, innerPlanarFace, outPlanarFace, sRebarFamily, pcqtWall);
+
+                //5.2.放置拉结筋
+                if(_pcqtDataModel.IsSetConnectRebar)
+                {
+                    List<XYZ> locationList = CreateConnectionRebars(familyDoc, innerPlanarFace, vRebarFamily, pcqtWall);
+                    rabbetFamilyInstances = CreateLuoWenMangKong(familyDoc, outPlanarFace, luoWenFamily, locationList, pcqtWall);
+                }
+
+                // 放置构件经过的钢筋（8个）
+                CreateHorizontal_U_Rebars(familyDoc, topPlanarFace, uRebarFamily, pcqtWall);
+                CreateVertical_Left_U_Rebars(familyDoc, leftPlanarFace, uRebarFamily, pcqtWall);
+                CreateVertical_Right_U_Rebars(familyDoc, rightPlanarFace, uRebarFamily, pcqtWall);
+
+                //5.3.梁构件设置
+                CreateBeamStirrupBars(familyDoc, topPlanarFace, rightPlanarFace, uRebarFamily, stirrupFamily, pcqtWall);
+                CreateWallPullRebars(familyDoc, topPlanarFace, vRebarFamily, pcqtWall);
+
+                if (_pcqtDataModel.IsSetFlexibleMaterial)
+                {
+                    CreateWallGroove(familyDoc, leftPlanarFace, rightPlanarFace, grooveFamily, pcqtWall, grooveFamilyInstances);
+                }
+                CreateBeamGroove(familyDoc, leftPlanarFace, rightPlanarFace, grooveFamily, pcqtWall, grooveFamilyInstances);
+
+                tran.Commit();
+            }
+            #endregion
+            #region 将主体实例设置到技术楼层
+            // 4.将主体实例设置到技术楼层
+            FilteredElementCollector levelCollector = new FilteredElementCollector(familyDoc);
+            List<Level> levelList = levelCollector.OfClass(typeof(Level)).Cast<Level>().ToList();
+            Level level = levelList.Where(a => a.Name == "参照标高").FirstOrDefault();
+            using (Transaction t = new Transaction(familyDoc, "凹槽剪切oc墙"))
+            {
+                t.Start();
+
+                // 开洞设置到明细表标高下。
+                foreach (var f in grooveFamilyInstances)
+                {
+                    // The level parameter is set in a second transaction, so the
+                    // instances are already created and committed.
+                    f.LookupParameter("明细表标高").Set(level.Id);
+                }
+
+
+                foreach (var r in rabbetFamilyInstances)
+                {
+                    r.LookupParameter("明细表标高").Set(level.Id);
+                }
+
+                t.Commit();
+            }
+            #endregion
+            // 6.保存PC墙板族文档
+            // 6.1.载入族
+            Family family = familyDoc.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+
+            // The family document is discarded after loading. All edits were carried
+            // into the project by LoadFamily.
+            familyDoc.Close(false);
+
+            // 7.创建族实例
+            using (Transaction transaction = new Transaction(ActiveDocument, "创建PC剪力墙族实例"))
+            {
+                transaction.Start();
+                var symbolList = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
+                FamilySymbol symbol = symbolList.First();
+                // Hour format hh is 12-hour, so two runs twelve hours apart give the
+                // same suffix.
+                string sufix = DateTime.Now.ToString("yyyyMMddhhmmss");
+                //7.1.1.为族及实例命名
+                try
+                {
+                    if (!string.IsNullOrEmpty(pcqtWall.Name))
+                    {
+                        family.Name = pcqtWall.Prefix + pcqtWall.Name;
+                        symbol.Name = pcqtWall.Prefix + pcqtWall.Name;
+                    }
+                    else
+                    {
+                        family.Name = pcqtWall.Prefix + sufix;
+                        symbol.Name = pcqtWall.Prefix + sufix;
+                    }
+                }
+                catch
+                {
+                    // If the name is already taken, the family falls back to prefix +
+                    // timestamp.
+                    TaskDialog.Show("提示", "输入的名称已存在，无法命名");
+                    family.Name = pcqtWall.Prefix + sufix;
+                    symbol.Name = pcqtWall.Prefix + sufix;
+                }
+                #region 7.2.设置PC赘述信息
+                if (!symbol.IsActive)
+                {
+                    symbol.Activate();
+                }
+                //把填充墙的所有数据模型存放在族上
+                family.SetData(Properties.Resources.PCQTWallGuid, "PCQTWallData", pcqtWall);
+
+                transaction.Commit();
+                #endregion
+                #region 7.3.放置PC剪力墙族实例
+                try
+                {
+                    //放置构件
+                    ActiveUIDocument.PromptForFamilyInstancePlacement(symbol);
+                }
+                catch
+                {
+                }
+                #endregion
             }
         }
 
