@@ -6,12 +6,14 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes
 {
     /// <summary>
     /// Base WPF shape for the wall dialog's previews; each view's shapes read the same wall sizes
-    /// (mm) and draw their own part from them, starting leftOffset/topOffset in from the canvas.
+    /// (mm), bound to the view model, and draw their own part from them with y up (AutoFitCanvas
+    /// flips it), from the origin PointStrConverter places the dimensions by: the wall's left end
+    /// (the section's wall face) at leftOffset, the floor at topOffset.
     /// </summary>
     public abstract class PCQTWallShape : Shape
     {
-        protected double leftOffset = 50;
-        protected double topOffset = 50;
+        protected double leftOffset = 500;
+        protected double topOffset = 200;
 
         private static DependencyProperty Register(string name, object defaultValue) =>
             DependencyProperty.Register(name, defaultValue.GetType(), typeof(PCQTWallShape),
@@ -173,9 +175,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes
         }
 
         /// <summary>
-        /// 标高（mm，楼面为0）在预览中的Y值：层高线在topOffset处
+        /// 标高（mm，楼面为0）在预览中的Y值：楼面在topOffset处，向上为正
         /// </summary>
-        protected double Y(double elevation) => topOffset + LevelHeight - elevation;
+        protected double Y(double elevation) => topOffset + elevation;
 
         /// <summary>
         /// 梁宽于墙时墙相对梁外侧的偏移：外侧对齐偏移全部宽差，中心对齐偏移一半，内侧对齐不偏移

@@ -1,13 +1,14 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using solraLor.XB.DB;
+using solraLor.XB.Utilities.UI;
 
 namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
 {
     /// <summary>
-    /// PCQT填充墙族设置（尺寸单位mm），上次的设置存于项目文档
+    /// PCQT填充墙族设置（尺寸单位mm），上次的设置存于项目文档；窗口预览所画的尺寸改动时通知
     /// </summary>
-    public class PCQTWallModel
+    public class PCQTWallModel : PropertyChangedNotify
     {
         public PCQTWallModel()
         {
@@ -61,6 +62,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [DisplayFormat(NullDisplayText = "点击输入")]
         public string WallName { get; set; }
 
+        int _wallLength;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("长度")]
@@ -68,8 +70,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(500, 5000)]
-        public int WallLength { get; set; }
+        public int WallLength { get => _wallLength; set { _wallLength = value; Notify(() => WallLength); } }
 
+        int _wallWidth;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("厚度")]
@@ -77,8 +80,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(80, 5000)]
-        public int WallWidth { get; set; }
+        public int WallWidth { get => _wallWidth; set { _wallWidth = value; Notify(() => WallWidth); } }
 
+        int _totalHeight;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("总高度")]
@@ -86,8 +90,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(500, 5000)]
-        public int TotalHeight { get; set; }
+        public int TotalHeight { get => _totalHeight; set { _totalHeight = value; Notify(() => TotalHeight); } }
 
+        int _bottomOffset;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("底部偏移")]
@@ -95,8 +100,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 200)]
-        public int BottomOffset { get; set; }
+        public int BottomOffset { get => _bottomOffset; set { _bottomOffset = value; Notify(() => BottomOffset); } }
 
+        int _levelHeight;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("层高")]
@@ -104,7 +110,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(500, 5000)]
-        public int LevelHeight { get; set; }
+        public int LevelHeight { get => _levelHeight; set { _levelHeight = value; Notify(() => LevelHeight); } }
 
         [Browsable(true)]
         [Category("总体设置")]
@@ -170,6 +176,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [Range(5, 200)]
         public int RabbetDepth { get; set; }
 
+        int _leftSideLength;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("左侧现浇长度")]
@@ -177,8 +184,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 1000)]
-        public int LeftSideLength { get; set; }
+        public int LeftSideLength { get => _leftSideLength; set { _leftSideLength = value; Notify(() => LeftSideLength); } }
 
+        int _rightSideLength;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("右侧现浇长度")]
@@ -186,7 +194,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 1000)]
-        public int RightSideLength { get; set; }
+        public int RightSideLength { get => _rightSideLength; set { _rightSideLength = value; Notify(() => RightSideLength); } }
 
         [Browsable(true)]
         [Category("总体设置")]
@@ -224,14 +232,16 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         #endregion
 
         #region 梁设置
+        int _beamHeight;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁高")]
         [Description("梁设置 - 梁高")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int BeamHeight { get; set; }
+        public int BeamHeight { get => _beamHeight; set { _beamHeight = value; Notify(() => BeamHeight); } }
 
+        int _beamOverLevelHeight;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁顶标高位置")]
@@ -239,8 +249,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(-300, 300)]
-        public int BeamOverLevelHeight { get; set; }
+        public int BeamOverLevelHeight { get => _beamOverLevelHeight; set { _beamOverLevelHeight = value; Notify(() => BeamOverLevelHeight); } }
 
+        int _beamWidth;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁宽")]
@@ -248,14 +259,15 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(50, 1000)]
-        public int BeamWidth { get; set; }
+        public int BeamWidth { get => _beamWidth; set { _beamWidth = value; Notify(() => BeamWidth); } }
 
+        BeamLocaltionTypes _beamLocaltionType;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁位置")]
         [Description("梁设置 - 梁位置")]
         [ReadOnly(false)]
-        public BeamLocaltionTypes BeamLocaltionType { get; set; }
+        public BeamLocaltionTypes BeamLocaltionType { get => _beamLocaltionType; set { _beamLocaltionType = value; Notify(() => BeamLocaltionType); } }
 
         [Browsable(true)]
         [Category("梁设置")]
@@ -282,6 +294,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [Range(50, 500)]
         public int StirrupNotDenseSpacing { get; set; }
 
+        int _beamGrooveDistanceToBeamBottom;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("抗剪槽距梁底")]
@@ -289,7 +302,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 1000)]
-        public int BeamGrooveDistanceToBeamBottom { get; set; }
+        public int BeamGrooveDistanceToBeamBottom { get => _beamGrooveDistanceToBeamBottom; set { _beamGrooveDistanceToBeamBottom = value; Notify(() => BeamGrooveDistanceToBeamBottom); } }
         #endregion
     }
 }

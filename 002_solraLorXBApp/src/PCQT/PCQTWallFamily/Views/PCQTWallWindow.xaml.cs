@@ -29,8 +29,8 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // The property grid binds to DataContext, which is set here on Loaded rather than in
-            // the constructor. A null model falls back to a new default one.
+            // The property grid and the previews bind to DataContext, which is set here on Loaded
+            // rather than in the constructor. A null model falls back to a new default one.
             if (_viewModel != null)
             {
                 DataContext = _viewModel;
@@ -39,6 +39,8 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
             {
                 DataContext = new PCQTWallViewModel();
             }
+            // 视图模型的确定、取消关闭此窗口，切换抗震等级时改此属性表的箍筋形式
+            ((PCQTWallViewModel)DataContext).LoadedCmd.Execute(new object[] { this, propertyGridControl });
         }
     }
 }

@@ -13,7 +13,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.FrontView
             {
                 GeometryGroup gg = new GeometryGroup();
                 double top = LevelHeight + BeamOverLevelHeight;
-                gg.Children.Add(Rectangle(leftOffset, Y(top), LeftSideLength + WallLength + RightSideLength, BeamHeight));
+                gg.Children.Add(Rectangle(leftOffset - LeftSideLength, Y(top - BeamHeight), LeftSideLength + WallLength + RightSideLength, BeamHeight));
                 return gg;
             }
         }

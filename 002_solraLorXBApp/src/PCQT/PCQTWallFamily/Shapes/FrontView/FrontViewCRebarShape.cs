@@ -12,7 +12,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.FrontView
             get
             {
                 GeometryGroup gg = new GeometryGroup();
-                double left = leftOffset + LeftSideLength;
+                double left = leftOffset;
                 double bottom = LevelHeight - (750 - 260);
                 foreach (double x in new[] { left + LeftDistance, left + WallLength - RightDistance })
                 {

@@ -3,7 +3,7 @@ using System.Windows.Media;
 namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.FrontView
 {
     /// <summary>
-    /// Elevation of the precast wall: WallLength wide, from BottomOffset up TotalHeight.
+    /// Elevation of the precast wall: WallLength wide from the origin, from BottomOffset up TotalHeight.
     /// </summary>
     public class FrontViewWallShape : PCQTWallShape
     {
@@ -12,7 +12,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.FrontView
             get
             {
                 GeometryGroup gg = new GeometryGroup();
-                gg.Children.Add(Rectangle(leftOffset + LeftSideLength, Y(BottomOffset + TotalHeight), WallLength, TotalHeight));
+                gg.Children.Add(Rectangle(leftOffset, Y(BottomOffset), WallLength, TotalHeight));
                 return gg;
             }
         }

@@ -16,7 +16,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.RightView
                 double height = (BeamHeight - (LevelHeight - BottomOffset - TotalHeight) - BeamGrooveDistanceToBeamBottom) * 0.5;
                 if (height > 0)
                 {
-                    gg.Children.Add(Rectangle(leftOffset + 50, Y(beamBottom + BeamGrooveDistanceToBeamBottom + height), BeamWidth - 2 * 50, height));
+                    gg.Children.Add(Rectangle(leftOffset - WallShift() + 50, Y(beamBottom + BeamGrooveDistanceToBeamBottom), BeamWidth - 2 * 50, height));
                 }
                 return gg;
             }

@@ -3,7 +3,7 @@ using System.Windows.Media;
 namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.RightView
 {
     /// <summary>
-    /// Section of the beam: BeamWidth × BeamHeight, its top at LevelHeight + BeamOverLevelHeight.
+    /// Section of the beam: BeamWidth × BeamHeight, its top at LevelHeight + BeamOverLevelHeight, WallShift() out from the wall.
     /// </summary>
     public class RightViewBeamShape : PCQTWallShape
     {
@@ -12,7 +12,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.RightView
             get
             {
                 GeometryGroup gg = new GeometryGroup();
-                gg.Children.Add(Rectangle(leftOffset, Y(LevelHeight + BeamOverLevelHeight), BeamWidth, BeamHeight));
+                gg.Children.Add(Rectangle(leftOffset - WallShift(), Y(LevelHeight + BeamOverLevelHeight - BeamHeight), BeamWidth, BeamHeight));
                 return gg;
             }
         }

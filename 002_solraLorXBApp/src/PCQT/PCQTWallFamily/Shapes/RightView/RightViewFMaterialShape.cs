@@ -13,7 +13,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.RightView
             {
                 GeometryGroup gg = new GeometryGroup();
                 double height = LevelHeight - BeamHeight - BottomOffset + BeamOverLevelHeight;
-                gg.Children.Add(Rectangle(leftOffset + WallShift() + (WallWidth - 50) / 2, Y(BottomOffset + height), 50, height));
+                gg.Children.Add(Rectangle(leftOffset + (WallWidth - 50) / 2, Y(BottomOffset), 50, height));
                 return gg;
             }
         }

@@ -3,7 +3,7 @@ using System.Windows.Media;
 namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.RightView
 {
     /// <summary>
-    /// Section of the precast wall: WallWidth wide, from BottomOffset up TotalHeight, WallShift() in from the beam's outer edge.
+    /// Section of the precast wall: WallWidth wide from the origin, from BottomOffset up TotalHeight.
     /// </summary>
     public class RightViewWallShape : PCQTWallShape
     {
@@ -12,7 +12,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Shapes.RightView
             get
             {
                 GeometryGroup gg = new GeometryGroup();
-                gg.Children.Add(Rectangle(leftOffset + WallShift(), Y(BottomOffset + TotalHeight), WallWidth, TotalHeight));
+                gg.Children.Add(Rectangle(leftOffset, Y(BottomOffset), WallWidth, TotalHeight));
                 return gg;
             }
         }
