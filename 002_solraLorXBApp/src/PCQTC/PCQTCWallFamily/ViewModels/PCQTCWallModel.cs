@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities.CommonUtils;
+using solraLor.XB.Utilities.UI;
 using System.Windows;
 
 namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
@@ -10,9 +11,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
     /// <summary>
     /// Settings for the infill wall family shown in a property grid. Sizes are whole millimetres.
     /// Setters throw when the height rules fail, so callers that assign values must handle the
-    /// exception.
+    /// exception. The sizes the window's previews draw from raise PropertyChanged.
     /// </summary>
-    public class PCQTCWallModel
+    public class PCQTCWallModel : PropertyChangedNotify
     {
         public PCQTCWallModel()
         {
@@ -79,6 +80,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [DisplayFormat(NullDisplayText = "点击输入")]
         public string WallName { get; set; }
 
+        int _wallLength;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("长度")]
@@ -86,8 +88,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(500, 5000)]
-        public int WallLength { get; set; }
+        public int WallLength { get => _wallLength; set { _wallLength = value; Notify(() => WallLength); } }
 
+        int _wallWidth;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("厚度")]
@@ -95,7 +98,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(80, 5000)]
-        public int WallWidth { get; set; }
+        public int WallWidth { get => _wallWidth; set { _wallWidth = value; Notify(() => WallWidth); } }
 
         /// <summary>
         /// The constructor always overwrites this initial value with 2700.
@@ -114,6 +117,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             set
             {
                 _totalHeight = value;
+                Notify(() => TotalHeight);
                 // The value is stored before this check, so after the exception the model still
                 // holds the rejected height. With the defaults the limit is 2850 - 20 = 2830, and
                 // 2700 passes.
@@ -138,6 +142,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             set
             {
                 _bottomOffset = value;
+                Notify(() => BottomOffset);
                 // A larger offset lowers the allowed height. This setter rejects an offset that no
                 // longer fits under the current TotalHeight.
                 if (TotalHeight > (LevelHeight - _bottomOffset))
@@ -165,6 +170,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             set
             {
                 _levelHeight = value;
+                Notify(() => LevelHeight);
                 // A smaller level height is rejected here when the current TotalHeight plus
                 // BottomOffset no longer fits under it.
                 if (TotalHeight > (_levelHeight - BottomOffset))
@@ -251,6 +257,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [Range(5, 200)]
         public int RabbetDepth { get; set; }
 
+        int _leftSideLength;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("左侧现浇长度")]
@@ -258,8 +265,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 1000)]
-        public int LeftSideLength { get; set; }
+        public int LeftSideLength { get => _leftSideLength; set { _leftSideLength = value; Notify(() => LeftSideLength); } }
 
+        int _rightSideLength;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("右侧现浇长度")]
@@ -267,14 +275,15 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 1000)]
-        public int RightSideLength { get; set; }
+        public int RightSideLength { get => _rightSideLength; set { _rightSideLength = value; Notify(() => RightSideLength); } }
 
+        bool _isSetConnectRebar;
         [Browsable(true)]
         [Category("总体设置")]
         [DisplayName("竖向连接筋")]
         [Description("总体设置 - 竖向连接筋")]
         [ReadOnly(false)]
-        public bool IsSetConnectRebar { get; set; }
+        public bool IsSetConnectRebar { get => _isSetConnectRebar; set { _isSetConnectRebar = value; Notify(() => IsSetConnectRebar); } }
         #endregion
 
         #region 梁设置
@@ -282,14 +291,16 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         /// Unlike the other sizes, BeamHeight has no Range. The only rule that uses it is the
         /// groove distance check, and that check does not run when BeamHeight changes.
         /// </summary>
+        int _beamHeight;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁高")]
         [Description("梁设置 - 梁高")]
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
-        public int BeamHeight { get; set; }
+        public int BeamHeight { get => _beamHeight; set { _beamHeight = value; Notify(() => BeamHeight); } }
 
+        int _beamOverLevelHeight;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁顶标高位置")]
@@ -297,8 +308,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(-300, 300)]
-        public int BeamOverLevelHeight { get; set; }
+        public int BeamOverLevelHeight { get => _beamOverLevelHeight; set { _beamOverLevelHeight = value; Notify(() => BeamOverLevelHeight); } }
 
+        int _beamWidth;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁宽")]
@@ -306,14 +318,15 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(50, 1000)]
-        public int BeamWidth { get; set; }
+        public int BeamWidth { get => _beamWidth; set { _beamWidth = value; Notify(() => BeamWidth); } }
 
+        BeamLocaltionTypes _beamLocaltionType;
         [Browsable(true)]
         [Category("梁设置")]
         [DisplayName("梁位置")]
         [Description("梁设置 - 梁位置")]
         [ReadOnly(false)]
-        public BeamLocaltionTypes BeamLocaltionType { get; set; }
+        public BeamLocaltionTypes BeamLocaltionType { get => _beamLocaltionType; set { _beamLocaltionType = value; Notify(() => BeamLocaltionType); } }
 
         [Browsable(true)]
         [Category("梁设置")]
@@ -362,6 +375,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
                 int _beamLocation = Convert.ToInt32((BeamHeight + BeamOverLevelHeight - _topOffest - value) * 0.5);
                 // As with the height setters, the value is kept even when the check below throws.
                 _beamGrooveDistanceToBeamBottom = value;
+                Notify(() => BeamGrooveDistanceToBeamBottom);
                 // This check runs only when this property is set. Later changes to BeamHeight,
                 // BeamOverLevelHeight or the level and height values do not check it again.
                 if (!(_beamLocation > 0))
@@ -373,6 +387,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         #endregion
 
         #region 窗洞口设置
+        int _windowWidth;
         [Browsable(true)]
         [Category("窗洞口设置")]
         [DisplayName("窗洞口宽度")]
@@ -380,8 +395,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(100, 5000)]
-        public int WindowWidth { get; set; }
+        public int WindowWidth { get => _windowWidth; set { _windowWidth = value; Notify(() => WindowWidth); } }
 
+        int _windowHeight;
         [Browsable(true)]
         [Category("窗洞口设置")]
         [DisplayName("窗洞口高度")]
@@ -389,8 +405,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(100, 5000)]
-        public int WindowHeight { get; set; }
+        public int WindowHeight { get => _windowHeight; set { _windowHeight = value; Notify(() => WindowHeight); } }
 
+        int _windowDistanceToLeft;
         [Browsable(true)]
         [Category("窗洞口设置")]
         [DisplayName("窗洞口距左")]
@@ -398,8 +415,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 5000)]
-        public int WindowDistanceToLeft { get; set; }
+        public int WindowDistanceToLeft { get => _windowDistanceToLeft; set { _windowDistanceToLeft = value; Notify(() => WindowDistanceToLeft); } }
 
+        int _windowDistanceToBeamBottom;
         [Browsable(true)]
         [Category("窗洞口设置")]
         [DisplayName("窗洞口距梁底")]
@@ -407,7 +425,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
         [ReadOnly(false)]
         [DisplayFormat(ApplyFormatInEditMode = false, DataFormatString = "0 mm", NullDisplayText = "点击输入数值")]
         [Range(0, 5000)]
-        public int WindowDistanceToBeamBottom { get; set; }
+        public int WindowDistanceToBeamBottom { get => _windowDistanceToBeamBottom; set { _windowDistanceToBeamBottom = value; Notify(() => WindowDistanceToBeamBottom); } }
 
         [Browsable(true)]
         [Category("窗洞口设置")]

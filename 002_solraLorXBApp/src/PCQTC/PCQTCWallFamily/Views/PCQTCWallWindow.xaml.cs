@@ -37,5 +37,10 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
                 this.DataContext = new PCQTCWallViewModel();
             }
         }
+
+        private void Submit_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -10,17 +11,34 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Shapes.FrontView
     /// </summary>
     public class FrontViewWallShape : Shape
     {
+        /// <summary>
+        /// 窗口的视图模型；窗口设置数据上下文前绑定为空，取默认的
+        /// </summary>
         public static readonly DependencyProperty ViewModelProperty =
             DependencyProperty.Register("ViewModel",
                 typeof(PCQTCWallViewModel),
                 typeof(FrontViewWallShape),
                 new FrameworkPropertyMetadata(new PCQTCWallViewModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                                      | FrameworkPropertyMetadataOptions.AffectsRender));
+                                                                      | FrameworkPropertyMetadataOptions.AffectsRender,
+                    (d, e) => Follow((Shape)d, e.NewValue), (d, value) => value ?? new PCQTCWallViewModel()));
 
         public PCQTCWallViewModel ViewModel
         {
             get => (PCQTCWallViewModel)GetValue(ViewModelProperty);
             set => SetValue(ViewModelProperty, value);
+        }
+
+        /// <summary>
+        /// 视图模型的距离或参数改动时重绘图形（立面、侧面、平面的图形共用）
+        /// </summary>
+        internal static void Follow(Shape shape, object viewModel)
+        {
+            if (viewModel is PCQTCWallViewModel model)
+            {
+                PropertyChangedEventHandler redraw = (s, e) => { shape.InvalidateMeasure(); shape.InvalidateVisual(); };
+                model.PropertyChanged += redraw;
+                model.Settings.PropertyChanged += redraw;
+            }
         }
 
         protected PCQTCWallModel Settings => ViewModel.Settings;

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using solraLor.XB.App.PCQTC.PCQTCWallFamily.Shapes.FrontView;
 using solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels;
 
 namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Shapes.RightView
@@ -11,12 +12,16 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Shapes.RightView
     /// </summary>
     public class RightViewWallShape : Shape
     {
+        /// <summary>
+        /// 窗口的视图模型；窗口设置数据上下文前绑定为空，取默认的
+        /// </summary>
         public static readonly DependencyProperty ViewModelProperty =
             DependencyProperty.Register("ViewModel",
                 typeof(PCQTCWallViewModel),
                 typeof(RightViewWallShape),
                 new FrameworkPropertyMetadata(new PCQTCWallViewModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                                      | FrameworkPropertyMetadataOptions.AffectsRender));
+                                                                      | FrameworkPropertyMetadataOptions.AffectsRender,
+                    (d, e) => FrontViewWallShape.Follow((Shape)d, e.NewValue), (d, value) => value ?? new PCQTCWallViewModel()));
 
         public PCQTCWallViewModel ViewModel
         {
