@@ -19,9 +19,10 @@ namespace XB.Tests.PCQT
     {
         /// <summary>
         /// Runs the command as the ribbon does (under Mono it stops at Invoke, which names the
-        /// window's view model, a WPF type), then the work after the window (CreatePCQTWall) with the
-        /// settings the window hands back, on a family document made from the template as Invoke
-        /// makes it. The connection bars are left out: they read that view model.
+        /// window's view model, a WPF type; the add-in's external event keeps the failure), then the
+        /// work after the window (CreatePCQTWall) with the settings the window hands back, on a
+        /// family document made from the template as Invoke makes it. The connection bars are left
+        /// out: they read that view model.
         /// </summary>
         internal static (Document familyDoc, PCQTWall wall) Model(PCQTWallModel settings)
         {
