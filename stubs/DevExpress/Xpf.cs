@@ -1,7 +1,8 @@
 // Small working replacement for DevExpress's WPF property grid and editors, written for XB: not
 // that library. PropertyGridControl shows SelectedObject's browsable properties, each under its
 // Display name, grouped by its category, with an editor bound two-way (a text box, a check box for
-// bool, a combo box for enums). ButtonEdit is a text box with ButtonInfo buttons raising Click.
+// bool, a combo box for enums); CellValueChanged is raised when an editor posts its value (a text
+// box when it loses the focus). ButtonEdit is a text box with ButtonInfo buttons raising Click.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,7 +24,12 @@ namespace DevExpress.Xpf.PropertyGrid
     {
         public static readonly DependencyProperty SelectedObjectProperty = DependencyProperty.Register(
             nameof(SelectedObject), typeof(object), typeof(PropertyGridControl),
-            new PropertyMetadata(null, (d, e) => ((PropertyGridControl)d).InvalidateData()));
+            new PropertyMetadata(null, (d, e) => ((PropertyGridControl)d).Build()));
+
+        private readonly List<Action> _refreshes = new List<Action>();
+
+        /// <summary>Raised when an editor has written its value to SelectedObject.</summary>
+        public event EventHandler CellValueChanged;
 
         public object SelectedObject
         {
@@ -41,9 +47,13 @@ namespace DevExpress.Xpf.PropertyGrid
             InvalidateData();
         }
 
-        /// <summary>Builds the rows again from SelectedObject's browsable properties.</summary>
-        public void InvalidateData()
+        /// <summary>Shows SelectedObject's current values in the rows.</summary>
+        public void InvalidateData() => _refreshes.ForEach(refresh => refresh());
+
+        /// <summary>Builds the rows from SelectedObject's browsable properties.</summary>
+        private void Build()
         {
+            _refreshes.Clear();
             var panel = new StackPanel();
             if (SelectedObject != null)
             {
@@ -89,8 +99,11 @@ namespace DevExpress.Xpf.PropertyGrid
             {
                 Source = SelectedObject,
                 Mode = property.IsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay,
-                UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                UpdateSourceTrigger = editor is TextBox ? UpdateSourceTrigger.LostFocus : UpdateSourceTrigger.PropertyChanged,
+                NotifyOnSourceUpdated = true
             });
+            editor.SourceUpdated += (s, e) => CellValueChanged?.Invoke(this, EventArgs.Empty);
+            _refreshes.Add(() => editor.GetBindingExpression(target)?.UpdateTarget());
             editor.GotFocus += (s, e) => SelectedPropertyPath = property.Name;
             row.Children.Add(editor);
             return row;

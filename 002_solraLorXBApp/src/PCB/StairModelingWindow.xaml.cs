@@ -31,6 +31,10 @@ namespace solraLor.XB.App.PCB {
             (this.DataContext as StairModelingViewModel).LoadedCmd.Execute(new object[] { this, this.propertyGridControl });
         }
 
+        private void PropertyGridControl_CellValueChanged(object sender, System.EventArgs e) {
+            (this.DataContext as StairModelingViewModel).RefreshSelectedObjectCmd.Execute();
+        }
+
         private void ButtonInfo_Click(object sender, RoutedEventArgs e) {
             // The click comes from a ButtonInfo inside the FileEditTemplate, so walk up to the
             // owning ButtonEdit; writing EditValue pushes the path into the bound property.

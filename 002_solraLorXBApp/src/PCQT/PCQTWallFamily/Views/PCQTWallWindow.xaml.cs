@@ -42,5 +42,10 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
             // 视图模型的确定、取消关闭此窗口，切换抗震等级时改此属性表的箍筋形式
             ((PCQTWallViewModel)DataContext).LoadedCmd.Execute(new object[] { this, propertyGridControl });
         }
+
+        private void PropertyGridControl_CellValueChanged(object sender, System.EventArgs e)
+        {
+            ((PCQTWallViewModel)DataContext).RefreshSelectedObjectCmd.Execute();
+        }
     }
 }
