@@ -11,7 +11,7 @@ namespace Autodesk.Revit.DB
     {
         /// <summary>
         /// A floor of the closed profile (lines in plan): its top at the level's elevation plus the
-        /// offset, the thickness below it; its parameters 标高, 厚度 and 自标高的高度偏移.
+        /// offset, the thickness below it; on the level, its parameters 标高, 厚度 and 自标高的高度偏移.
         /// </summary>
         public Floor(Document document, CurveArray profile, Level level, double thickness, double offset = 0) : base(document)
         {
@@ -38,6 +38,7 @@ namespace Autodesk.Revit.DB
             foreach (Face face in faces)
                 face.Reference = new Reference(this, face);
             Geometry.Add(new Solid(faces));
+            LevelId = level.Id;
             AddParameter("标高").Set(level.Id);
             AddParameter("厚度").Set(thickness);
             AddParameter("自标高的高度偏移").Set(offset);

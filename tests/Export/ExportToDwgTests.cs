@@ -8,6 +8,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using solraLor.XB.App.Export;
+using solraLor.XB.App.PCBatchFloor;
 using solraLor.XB.App.PCLevel;
 using solraLor.XB.Utilities.Extension;
 using WW.Cad.Drawing;
@@ -16,6 +17,7 @@ using WW.Cad.Model;
 using WW.Cad.Model.Entities;
 using WW.Cad.Model.Tables;
 using WW.Math;
+using XB.Tests.Import;
 using XB.Tests.Support;
 using Xunit;
 
@@ -87,6 +89,31 @@ namespace XB.Tests.Export
             DxfInsert insert = Assert.Single(model.Entities.OfType<DxfInsert>());
             Assert.Equal("A-门", insert.Layer.Name);
             Assert.Equal("单扇门-M1", insert.Block.Name);
+        }
+
+        /// <summary>
+        /// floors.txt imported (模型导入) on a level of its own: the precast slab B1, a family from the
+        /// generic model template, and the cast-in-place floor XB1, 1000 × 1200 at 0, 0.
+        /// </summary>
+        [Fact]
+        public void ExportsAnImportedSlabOnTheLayerOfItsCategoryAndTheCastInPlaceFloorWithIt()
+        {
+            Host.Start();
+            var level = new Level(Host.Document) { Name = "F3" };
+            new View(Host.Document) { Name = "F3 平面", LevelId = level.Id };
+            Importer.ImportFloors<FloorShapeModeling>("floors.txt", level);
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
+
+            Assert.Equal(Result.Succeeded, Export(level, path));
+
+            DxfModel model;
+            using (var file = File.OpenRead(path))
+                model = new DwgReader(file).Read();
+            // no layer is mapped for 常规模型 (Generic Models): the slab's layer takes the category's name
+            DxfInsert slab = Assert.Single(model.Entities.OfType<DxfInsert>());
+            Assert.Equal(("常规模型", "B1-B1"), (slab.Layer.Name, slab.Block.Name));
+            var corners = model.Entities.OfType<DxfLwPolyline>().SelectMany(p => p.Vertices).Select(v => (Math.Round(v.X, 6), Math.Round(v.Y, 6))).Distinct().OrderBy(c => c);
+            Assert.Equal(new[] { (0.0, 0.0), (0.0, 1200.0), (1000.0, 0.0), (1000.0, 1200.0) }, corners);
         }
 
         [Fact]

@@ -32,13 +32,14 @@ namespace XB.Tests.Import
             var level = new Level(Host.Document) { Name = "二层板" };
             Importer.ImportFloors<FloorShapeModeling>("floors.txt", level);
 
-            Floor floor = new FilteredElementCollector(Host.Document).OfClass(typeof(Floor)).Cast<Floor>().Single(f => f.FloorType?.Name == "FloorThick-120-Structural");
+            Floor floor = new FilteredElementCollector(Host.Document).OfClass(typeof(Floor)).Cast<Floor>().Single(f => f.LevelId == level.Id);
+            Assert.Equal("FloorThick-120-Structural", floor.FloorType.Name);
             Assert.Equal(level.Id, floor.LookupParameter("标高").AsElementId());
             Assert.Equal(new[] { 120, 3000 }, new[] { floor.LookupParameter("厚度").AsDouble().FeetToMm(), floor.LookupParameter("自标高的高度偏移").AsDouble().FeetToMm() });
 
-            Family family = Family("B1");
-            FamilyInstance instance = new FilteredElementCollector(Host.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.Symbol.Family == family);
-            Assert.Equal(level.Id, instance.Level.Id);
+            FamilyInstance instance = new FilteredElementCollector(Host.Document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single(i => i.LevelId == level.Id);
+            Family family = instance.Symbol.Family;
+            Assert.Equal("B1", family.Name);
             XYZ at = ((LocationPoint)instance.Location).Point;
             Assert.Equal(new[] { 1000, 0, 2870 }, new[] { at.X.FeetToMm(), at.Y.FeetToMm(), instance.LookupParameter("偏移量").AsDouble().FeetToMm() });
 

@@ -73,7 +73,8 @@ namespace solraLor.XB.App.Export
 						}
 					}
 				}
-				list = list.OrderBy((Line o) => getCenter(o)).ToList();
+				// XYZ has no order of its own: the lines go by their midpoints' X, then Y.
+				list = list.OrderBy((Line o) => getCenter(o).X).ThenBy((Line o) => getCenter(o).Y).ToList();
 				double halfWidth = item.Key.ConstantWidth / 2.0;
 				while (list.Count > 0)
 				{
