@@ -5,11 +5,13 @@ using Newtonsoft.Json;
 using solraLor.XB.App.PCB;
 using solraLor.XB.App.PCB.FloorOpening;
 using solraLor.XB.App.PCB.FloorOpening.ViewModel;
+using solraLor.XB.App.PCB.FloorSpliting.ViewModel;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
 using solraLor.XB.Utilities;
 using solraLor.XB.Utilities.Extension;
 using solraLor.XB.Utilities.FamilyUtils;
+using XB.Tests.SlabMaking;
 using XB.Tests.Support;
 using Xunit;
 using static XB.Tests.SlabEditing.Slab;
@@ -74,6 +76,38 @@ namespace XB.Tests.SlabEditing
             Assert.Equal(2, trusses.Count);
             Assert.All(trusses, t => Assert.Equal(0, t.Length.FeetToMm() % 100));
             Assert.Equal(2, slab.Data.TrussRebars.Count);
+        }
+
+        /// <summary>
+        /// 楼板拆分 of a 3000 × 1200 floor makes one 3020 × 1220 slab: X bars 19 above its bottom, Y bars
+        /// 27 (8 mm), trusses 3000 long at Y 310 and 910. The opening, 300 × 300 from (1300, 200), cuts
+        /// the truss at 310; with 添加加强筋 it gets 12 mm bars round it and a truss 300 above it.
+        /// </summary>
+        [Fact]
+        public void AnOpeningInASplitSlabGetsItsBarsAtTheBottomBarsHeightsAndATrussAsLongAsTheLongest()
+        {
+            Family family = SlabMakingTests.Split(SlabMakingTests.PickedFloor(3000, 1200), new SplitViewModel()).Single();
+            Document doc = Host.Document.EditFamily(family);
+            var slab = new Slab { Family = family, FamilyDoc = doc, Data = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData") };
+            slab.Body = new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(e => e.IsSolid);
+            var settings = new FloorOpeningModel { NeedEnhance = true };
+            List<Curve> hole = Open(slab, settings, 1300, 200).GetExtrusionProfiles();
+            var command = Command<FloorOpeningCommand>(slab);
+            var vm = new FloorOpeningViewModel { PcSlab = slab.Data, Settings = settings, LeftDistance = 1300, BottomDistance = 200 };
+            using (var t = new Transaction(doc, "开洞"))
+            {
+                t.Start();
+                Call(command, "AddStraightRebars", doc, vm, hole);
+                Call(command, "AddTrussRebars", doc, vm, hole);
+                t.Commit();
+            }
+
+            // the X layer below the Y layer: the 12 mm bars keep to its face, (12 - 8) / 2 lower, the Y bars' (12 - 8) / 2 higher
+            var added = slab.Data.Rebars.Where(r => r.Name.EndsWith("辅强钢筋")).Select(r => (r.Name, r.Center.Z.FeetToMm())).Distinct();
+            Assert.Equal(new[] { ("X方向辅强钢筋", 19 - 2), ("Y方向辅强钢筋", 27 + 2) }, added.OrderBy(a => a.Name));
+            // the new truss 100 and its width (80) above the hole, as long as the longest truss, not the cut one's pieces
+            TrussRebar truss = slab.Data.TrussRebars.Last();
+            Assert.Equal((500 + 100 + 80, 3000), (truss.Center.Y.FeetToMm(), truss.Length));
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace XB.Tests.SlabMaking
         private static XYZ Mm(double x, double y) => new XYZ(x.MmToFeet(), y.MmToFeet(), 0);
 
         /// <summary>A floor length × width (mm, along X and Y), 120 thick, on a level of its own; picked.</summary>
-        private static Floor PickedFloor(int length, int width)
+        internal static Floor PickedFloor(int length, int width)
         {
             Host.Start();
             Document doc = Host.Document;
@@ -55,7 +55,7 @@ namespace XB.Tests.SlabMaking
         /// catch takes), then the work after the window with the settings the window hands back, on
         /// the floor's bottom edges as the command reads them. Returns the slab families made.
         /// </summary>
-        private static List<Family> Split(Floor floor, SplitViewModel settings)
+        internal static List<Family> Split(Floor floor, SplitViewModel settings)
         {
             var before = SlabFamilies();
             var command = new PCSlabSplitCommand();
