@@ -112,6 +112,7 @@ namespace XB.Tests.Export
             // no layer is mapped for 常规模型 (Generic Models): the slab's layer takes the category's name
             DxfInsert slab = Assert.Single(model.Entities.OfType<DxfInsert>());
             Assert.Equal(("常规模型", "B1-B1"), (slab.Layer.Name, slab.Block.Name));
+            // the cast-in-place floor, on the level with the slab, drawn by its edges
             var corners = model.Entities.OfType<DxfLwPolyline>().SelectMany(p => p.Vertices).Select(v => (Math.Round(v.X, 6), Math.Round(v.Y, 6))).Distinct().OrderBy(c => c);
             Assert.Equal(new[] { (0.0, 0.0), (0.0, 1200.0), (1000.0, 0.0), (1000.0, 1200.0) }, corners);
         }
