@@ -85,22 +85,14 @@ namespace XB.Tests.SlabEditing
             var slab = new Slab { Family = family, FamilyDoc = doc, Data = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData") };
             slab.Body = new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(e => e.IsSolid);
             var settings = new FloorOpeningModel { NeedEnhance = true };
-            List<Curve> hole = Open(slab, settings, 1300, 200).GetExtrusionProfiles();
-            var command = Command<FloorOpeningCommand>(slab);
-            var vm = new FloorOpeningViewModel { PcSlab = slab.Data, Settings = settings, LeftDistance = 1300, BottomDistance = 200 };
-            using (var t = new Transaction(doc, "开洞"))
-            {
-                t.Start();
-                Call(command, "AddStraightRebars", doc, vm, hole);
-                Call(command, "AddTrussRebars", doc, vm, hole);
-                t.Commit();
-            }
+            Open(slab, settings, 1300, 200);
+            PCSlab stored = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
 
             // the X layer below the Y layer: the 12 mm bars keep to its face, (12 - 8) / 2 lower, the Y bars' (12 - 8) / 2 higher
-            var added = slab.Data.Rebars.Where(r => r.Name.EndsWith("辅强钢筋")).Select(r => (r.Name, r.Center.Z.FeetToMm())).Distinct();
+            var added = stored.Rebars.Where(r => r.Name.EndsWith("辅强钢筋")).Select(r => (r.Name, r.Center.Z.FeetToMm())).Distinct();
             Assert.Equal(new[] { ("X方向辅强钢筋", 19 - 2), ("Y方向辅强钢筋", 27 + 2) }, added.OrderBy(a => a.Name));
             // the new truss 100 and its width (80) above the hole, as long as the longest truss, not the cut one's pieces
-            TrussRebar truss = slab.Data.TrussRebars.Last();
+            TrussRebar truss = stored.TrussRebars.Last();
             Assert.Equal((500 + 100 + 80, 3000), (truss.Center.Y.FeetToMm(), truss.Length));
         }
 
