@@ -42,7 +42,7 @@ namespace XB.Tests.PCQTC
         public void DrawsThePickedWallsShopDrawingToAFile()
         {
             // 2400 long, the 1200 × 1300 window 200 from the left end
-            Pick(new PCQTCWallModel { WallName = "T1", WallLength = 2400, WindowDistanceToLeft = 200 });
+            Pick(new PCQTCWallModel { WallName = "T1", WallLength = 2400, WindowWidth = 1200, WindowHeight = 1300, WindowDistanceToLeft = 200 });
 
             DxfModel model = Draw();
 
