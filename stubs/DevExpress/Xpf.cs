@@ -1,8 +1,8 @@
 // Small working replacement for DevExpress's WPF property grid and editors, written for XB: not
 // that library. PropertyGridControl shows SelectedObject's browsable properties, each under its
 // Display name, grouped by its category, with an editor bound two-way (a text box, a check box for
-// bool, a combo box for enums); CellValueChanged is raised when an editor posts its value (a text
-// box when it loses the focus). ButtonEdit is a text box with ButtonInfo buttons raising Click.
+// bool, a combo box for enums); CellValueChanged is raised when an editor has written its value.
+// ButtonEdit is a text box with ButtonInfo buttons raising Click.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -99,11 +99,12 @@ namespace DevExpress.Xpf.PropertyGrid
             {
                 Source = SelectedObject,
                 Mode = property.IsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay,
-                UpdateSourceTrigger = editor is TextBox ? UpdateSourceTrigger.LostFocus : UpdateSourceTrigger.PropertyChanged,
+                UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 NotifyOnSourceUpdated = true
             });
             editor.SourceUpdated += (s, e) => CellValueChanged?.Invoke(this, EventArgs.Empty);
-            _refreshes.Add(() => editor.GetBindingExpression(target)?.UpdateTarget());
+            // the editor being typed in keeps its text
+            _refreshes.Add(() => { if (!editor.IsKeyboardFocusWithin) editor.GetBindingExpression(target)?.UpdateTarget(); });
             editor.GotFocus += (s, e) => SelectedPropertyPath = property.Name;
             row.Children.Add(editor);
             return row;
