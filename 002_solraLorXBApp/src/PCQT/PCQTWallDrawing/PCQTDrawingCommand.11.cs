@@ -141,7 +141,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
         #endregion
 
         #region 线框 材料表
-        private void DrawWireframe(ModelBase modelBase, Point2D origin)
+        internal static void DrawWireframe(ModelBase modelBase, Point2D origin)
         {
             // The A2 frame block is scaled to 0.2 in X and Y.
             var wireframe = new DxfInsert(modelBase.GetBlock(XBConfig.PCA2), (Point3D)origin)

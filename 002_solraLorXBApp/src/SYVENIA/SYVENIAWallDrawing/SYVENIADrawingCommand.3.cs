@@ -104,7 +104,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
             DrawView_E(syveniaWall, modelBase, ecutOrigin);
             DrawView_F(syveniaWall, modelBase, fcutOrigin);
             DrawLevel(syveniaWall, modelBase, frontOrigin, frontOrigin.X - syveniaWall.HRebar_LeftExtendedLength - 500, rightOrigin.X + syveniaWall.Width + 1500);
-            DrawWireframe(modelBase, frameOrigin);
+            PCQTDrawingCommand.DrawWireframe(modelBase, frameOrigin);
             var pointMaterial = DrawMaterialTable(syveniaWall, modelBase, frameOrigin);
             // 钢筋表格为预制填充墙出图的（其按填充墙的钢筋名称列行），引线标注在配筋图与E、C、D断面图处
             var pointSchedule = PCQTDrawingCommand.DrawRebarTable(new PCQTWall
@@ -139,36 +139,16 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         {
             modelBase.AddEntity(origin, new DxfLwPolyline(syveniaWall.GetFront()[0]) { Layer = modelBase.GetLayer(XBConfig.PCBoundary), Closed = true });
 
-            foreach (var rebar in syveniaWall.StraightRebars.Where(x => x.Center != null && x.Normal != null))
-            {
-                // Bars along Y show as their section, the others lengthwise at their direction.
-                var alongY = System.Math.Abs(rebar.Normal.Y) > 0.99;
-                var block = modelBase.GetBlock(rebar.GetBlockName() + (alongY ? "-Side" : "-Front"));
-                var direction = rebar.Normal.TransformToFront();
-                modelBase.AddEntity(origin, new DxfInsert(block, rebar.Center.TransformToFront())
-                {
-                    Layer = modelBase.GetLayer(System.Math.Abs(rebar.Normal.Z) > 0.99 ? "PC 墙 柱主筋" : XBConfig.PCRebarX),
-                    Rotation = alongY ? 0 : System.Math.Atan2(direction.Y, direction.X)
-                });
-            }
+            // Bars along Y show as their section, the others lengthwise at their direction.
+            DrawRebars(modelBase, origin, syveniaWall.StraightRebars, x => x.TransformToFront(), XYZ.BasisY, "-Side", "-Front",
+                x => System.Math.Abs(x.Normal.Y) > 0.99 ? 0 : Angle(x.Normal.TransformToFront()));
 
             foreach (var sleeve in syveniaWall.Sleeves.Where(x => x.Location != null))
             {
                 modelBase.AddEntity(origin, new DxfInsert(modelBase.GetBlock(sleeve.GetBlockName() + "-Front"), sleeve.Location.TransformToFront()) { Layer = modelBase.GetLayer("PC 套筒") });
             }
 
-            foreach (var box in syveniaWall.ElectricalBoxs.Where(x => x.HostfaceNormal != null && x.HostfaceNormal.Y < 0.99))
-            {
-                var location = box.Location.TransformToFront();
-                if (BoxBlocks.TryGetValue(box.Name, out string blockName))
-                {
-                    modelBase.AddEntity(origin, new DxfInsert(modelBase.GetBlock(blockName), location) { Layer = modelBase.GetLayer(XBConfig.PCElectricalBox) });
-                }
-                else
-                {
-                    modelBase.AddEntity(origin, new DxfCircle(location, 10) { Layer = modelBase.GetLayer(XBConfig.PCElectricalBox) });
-                }
-            }
+            DrawBoxes(modelBase, origin, syveniaWall.ElectricalBoxs.Where(x => x.HostfaceNormal != null && x.HostfaceNormal.Y < 0.99), x => x.TransformToFront());
 
             modelBase.AddEntity(origin, syveniaWall.GetFrontDims(modelBase));
             modelBase.AddEntity(origin, DrawEx.AlignedDimension(new Point2D(0, 0), new Point2D(syveniaWall.Length, 0), -450, modelBase.DimStyle, modelBase.GetLayer(XBConfig.PCDim)));

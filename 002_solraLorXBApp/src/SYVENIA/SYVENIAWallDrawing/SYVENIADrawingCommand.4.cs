@@ -34,13 +34,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
             }
             DrawRebars(modelBase, origin, syveniaWall.StraightRebars, x => x.TransformToBack(), XYZ.BasisY, "-Side", "-Front", x => Angle(x.Normal.TransformToBack()));
             modelBase.AddEntity(origin, syveniaWall.Sleeves.Select(x => new DxfInsert(modelBase.GetBlock(x.GetBlockName() + "-Front"), x.Location.TransformToBack()) { Layer = modelBase.GetLayer("PC 套筒") }).ToList());
-            foreach (var box in syveniaWall.ElectricalBoxs.Where(x => x.HostfaceNormal != null && x.HostfaceNormal.Y > 0.99))
-            {
-                var location = box.Location.TransformToBack();
-                modelBase.AddEntity(origin, BoxBlocks.TryGetValue(box.Name, out string blockName)
-                    ? new DxfInsert(modelBase.GetBlock(blockName), location) { Layer = modelBase.GetLayer(XBConfig.PCElectricalBox) }
-                    : (DxfEntity)new DxfCircle(location, 10) { Layer = modelBase.GetLayer(XBConfig.PCElectricalBox) });
-            }
+            DrawBoxes(modelBase, origin, syveniaWall.ElectricalBoxs.Where(x => x.HostfaceNormal != null && x.HostfaceNormal.Y > 0.99), x => x.TransformToBack());
             modelBase.AddEntity(origin, syveniaWall.GetBackViewDims(modelBase));
             DrawTitle(modelBase, "外视图", origin + new Vector2D(-syveniaWall.Length * 0.5, -900));
         }
@@ -146,6 +140,20 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
                     Layer = modelBase.GetLayer(Math.Abs(rebar.Normal.Z) > 0.99 ? "PC 墙 柱主筋" : XBConfig.PCRebarX),
                     Rotation = rotation(rebar)
                 });
+            }
+        }
+
+        /// <summary>
+        /// 视图中的预埋件：有图块的画其图块，其余画一小圆
+        /// </summary>
+        private void DrawBoxes(ModelBase modelBase, Point2D origin, IEnumerable<ElectricalBox> boxes, Func<DbXYZ, Point3D> transform)
+        {
+            foreach (var box in boxes)
+            {
+                var location = transform(box.Location);
+                modelBase.AddEntity(origin, BoxBlocks.TryGetValue(box.Name, out string blockName)
+                    ? new DxfInsert(modelBase.GetBlock(blockName), location) { Layer = modelBase.GetLayer(XBConfig.PCElectricalBox) }
+                    : (DxfEntity)new DxfCircle(location, 10) { Layer = modelBase.GetLayer(XBConfig.PCElectricalBox) });
             }
         }
 

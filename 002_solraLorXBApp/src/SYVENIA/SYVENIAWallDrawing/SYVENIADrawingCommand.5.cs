@@ -121,17 +121,6 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
 
         #region 线框 材料表 详图
 
-        private void DrawWireframe(ModelBase modelBase, Point2D origin)
-        {
-            // The A2 frame block is scaled to 0.2 in X and Y, as PCQT's sheet.
-            var wireframe = new DxfInsert(modelBase.GetBlock(XBConfig.PCA2), (Point3D)origin)
-            {
-                Layer = modelBase.GetLayer(XBConfig.PCDrawing),
-                ScaleFactor = new Vector3D(0.2, 0.2, 0)
-            };
-            modelBase.AddEntity(Point2D.Zero, wireframe);
-        }
-
         /// <summary>
         /// 材料表：表头在图框右上角，其下为各预埋件一行（DrawMaterials）；返回表下的点，钢筋表格由此接着画
         /// </summary>
