@@ -1,7 +1,5 @@
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using System.Windows.Shapes;
 
 namespace solraLor.XB.App.PCB.StairModeling.Shapes
 {
@@ -9,37 +7,8 @@ namespace solraLor.XB.App.PCB.StairModeling.Shapes
     /// Front view of the stair in millimetres: the upper (left) platform, the steps, the lower
     /// (right) platform and the sloped underside, drawn from the stair settings.
     /// </summary>
-    public class StairShape : Shape
+    public class StairShape : StairViewShape
     {
-        public static readonly DependencyProperty SettingsProperty =
-            DependencyProperty.Register("Settings",
-                typeof(StairModelingModel),
-                typeof(StairShape),
-                new FrameworkPropertyMetadata(new StairModelingModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                                         | FrameworkPropertyMetadataOptions.AffectsRender, OnSettingsChanged));
-
-        /// <summary>
-        /// 设置中的尺寸在属性表中改变时重画
-        /// </summary>
-        private static void OnSettingsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var shape = (StairShape)d;
-            if (e.OldValue is StairModelingModel oldSettings) oldSettings.PropertyChanged -= shape.Redraw;
-            if (e.NewValue is StairModelingModel newSettings) newSettings.PropertyChanged += shape.Redraw;
-        }
-
-        private void Redraw(object sender, PropertyChangedEventArgs e)
-        {
-            InvalidateMeasure();
-            InvalidateVisual();
-        }
-
-        public StairModelingModel Settings
-        {
-            get => (StairModelingModel)GetValue(SettingsProperty);
-            set => SetValue(SettingsProperty, value);
-        }
-
         protected override Geometry DefiningGeometry
         {
             get

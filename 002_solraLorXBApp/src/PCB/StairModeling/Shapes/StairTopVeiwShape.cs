@@ -1,7 +1,5 @@
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using System.Windows.Shapes;
 
 namespace solraLor.XB.App.PCB.StairModeling.Shapes
 {
@@ -9,37 +7,8 @@ namespace solraLor.XB.App.PCB.StairModeling.Shapes
     /// Top view of the stair in millimetres: the stair outline, its step edges and the joining
     /// plate beside the lower (right) platform on the side the settings name.
     /// </summary>
-    public class StairTopVeiwShape : Shape
+    public class StairTopVeiwShape : StairViewShape
     {
-        public static readonly DependencyProperty SettingsProperty =
-            DependencyProperty.Register("Settings",
-                typeof(StairModelingModel),
-                typeof(StairTopVeiwShape),
-                new FrameworkPropertyMetadata(new StairModelingModel(), FrameworkPropertyMetadataOptions.AffectsMeasure
-                                                                         | FrameworkPropertyMetadataOptions.AffectsRender, OnSettingsChanged));
-
-        /// <summary>
-        /// 设置中的尺寸在属性表中改变时重画
-        /// </summary>
-        private static void OnSettingsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            var shape = (StairTopVeiwShape)d;
-            if (e.OldValue is StairModelingModel oldSettings) oldSettings.PropertyChanged -= shape.Redraw;
-            if (e.NewValue is StairModelingModel newSettings) newSettings.PropertyChanged += shape.Redraw;
-        }
-
-        private void Redraw(object sender, PropertyChangedEventArgs e)
-        {
-            InvalidateMeasure();
-            InvalidateVisual();
-        }
-
-        public StairModelingModel Settings
-        {
-            get => (StairModelingModel)GetValue(SettingsProperty);
-            set => SetValue(SettingsProperty, value);
-        }
-
         protected override Geometry DefiningGeometry
         {
             get
