@@ -105,7 +105,7 @@ namespace XB.Tests.Export
             Assert.Equal(500, circle.Radius, 6);
             DxfLwPolyline arc = Assert.Single(model.Entities.OfType<DxfLwPolyline>(), p => p.Layer.Name == "A-家具");
             Assert.Equal(new[] { 8500.0, 0, 8000, 500 }, arc.Vertices.SelectMany(v => new[] { Math.Round(v.X, 6), Math.Round(v.Y, 6) }));
-            Assert.Equal(0.5, arc.Vertices[0].Bulge, 6);
+            Assert.Equal(Math.Tan(Math.PI / 8), arc.Vertices[0].Bulge, 6);
             DxfInsert insert = Assert.Single(model.Entities.OfType<DxfInsert>());
             Assert.Equal("A-门", insert.Layer.Name);
             Assert.Equal("单扇门-M1", insert.Block.Name);

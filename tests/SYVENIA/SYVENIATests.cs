@@ -354,6 +354,29 @@ namespace XB.Tests.SYVENIA
         }
 
         [Fact]
+        public void SYVENIADrawingDetailsOnlyTheAntiShearGroovesAndClearOfTheViews()
+        {
+            SYVENIAWall wall = DrawnWall();
+            // the outer leaf's side slots are grooves too, but no view takes them
+            foreach (var (name, x) in new[] { ("左侧边小口", 0), ("右侧边小口", 3000) })
+                wall.AntiShearGrooves.Add(new AntiShearGroove
+                {
+                    Name = name, ExternalWidth = 15, ExternalHeight = 2830, Depth = 10, SlopeWidth = 5,
+                    Location = Mm(x, 270, 20), HostfaceNormal = x == 0 ? -XYZ.BasisX : XYZ.BasisX, Normal = x == 0 ? XYZ.BasisX : -XYZ.BasisX
+                });
+            PlaceAndPick(wall, "SYQ-9");
+
+            DxfModel model = DrawAndRead(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg"));
+
+            var titles = model.Entities.OfType<DxfText>().Where(t => t.Layer.Name == XBConfig.PCText).ToList();
+            var details = titles.Where(t => t.Text == "a部详图" || t.Text == "b部详图").Select(t => t.Position).ToList();
+            Assert.Equal(2, details.Count);
+            // each detail's frame (1500 wide, 1700 high, its title 400 below its middle) holds no bar of the views
+            foreach (var bar in model.Entities.OfType<DxfInsert>().Where(i => i.Block.Name.Contains("#") || i.Block.Name.StartsWith("夹心保温")))
+                Assert.DoesNotContain(details, d => System.Math.Abs(bar.InsertionPoint.X - d.X) < 750 && System.Math.Abs(bar.InsertionPoint.Y - d.Y - 400) < 850);
+        }
+
+        [Fact]
         public void SYVENIADrawingPassesOverAnInstanceThatIsNotASYVENIAWall()
         {
             Family family = PlaceAndPick(DrawnWall(), "SYQ-6");

@@ -270,7 +270,7 @@ namespace solraLor.XB.App.Export
 				}
 				// The single bulge approximates the ellipse as a circular arc through its two end
 				// points.
-				double bulge = num / Math.PI;
+				double bulge = Math.Tan(num / 4.0);
 				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
 				dxfLwPolyline.Vertices.Add(point2D);
 				dxfLwPolyline.Vertices.Add(point2D2);
@@ -304,8 +304,7 @@ namespace solraLor.XB.App.Export
 				{
 					num = Math.PI * 2.0 + num;
 				}
-				// This bulge is the sweep divided by π, e.g. a quarter arc gives 0.5.
-				double bulge = num / Math.PI;
+				double bulge = Math.Tan(num / 4.0);
 				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
 				dxfLwPolyline.Vertices.Add(point2D);
 				dxfLwPolyline.Vertices.Add(point2D2);

@@ -63,7 +63,7 @@ namespace solraLor.XB.App.PCB
                                 var family = familyIns.Symbol.Family;
                                 //用于更新族数据以及叠合板数据
                                 PCSlab pcSlab = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
-                                if (pcSlab != null && _familyDoc.Title == family.Name)
+                                if (pcSlab != null && (_familyDoc.Title == family.Name || _familyDoc.Title == family.Name + ".rfa"))
                                 {
                                     //获取族文档中所有族实例
                                     var familyInsCollector = new FilteredElementCollector(_familyDoc);

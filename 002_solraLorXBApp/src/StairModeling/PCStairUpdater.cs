@@ -65,7 +65,7 @@ namespace solraLor.XB.App.StairModeling
                                 Family ownerFamily = familyIns.Symbol.Family;
                                 //获取预制楼梯数据
                                 PCStair pcStair = ownerFamily.GetData<PCStair>(Properties.Resources.PcStairGuid, "pcStairData");
-                                if (pcStair != null && _familyDoc.Title == ownerFamily.Name)
+                                if (pcStair != null && (_familyDoc.Title == ownerFamily.Name || _familyDoc.Title == ownerFamily.Name + ".rfa"))
                                 {
                                     //公共空间中族对象
                                     FilteredElementCollector fileter = new FilteredElementCollector(_familyDoc);

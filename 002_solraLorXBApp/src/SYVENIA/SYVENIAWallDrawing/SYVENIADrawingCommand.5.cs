@@ -138,13 +138,13 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         private void DrawDetailPart(SYVENIAWall syveniaWall, ModelBase modelBase, Point2D pointSchedule)
         {
             modelBase.AddEntity(pointSchedule, new DxfInsert(modelBase.GetBlock("SYVENIA-Common_details")) { Layer = modelBase.GetLayer(XBConfig.PCText) });
-            // Each detail frame is 1500 wide and 1700 high about its origin; they are set side by side.
+            // Each detail frame is 1500 wide and 1700 high about its origin; they are set one below another.
             var point = pointSchedule + new Vector2D(-750, -1015 - 1700);
-            foreach (var groove in syveniaWall.AntiShearGrooves.GroupBy(x => x.GetBlockName()).Select(x => x.First()))
+            foreach (var groove in syveniaWall.AntiShearGrooves.Where(x => x.Name == "抗剪槽").GroupBy(x => x.GetBlockName()).Select(x => x.First()))
             {
                 modelBase.AddEntity(point, syveniaWall.GetAntiShearGrooveDetails(groove, modelBase));
                 DrawTitle(modelBase, "a部详图", point + new Vector2D(0, -400));
-                point += new Vector2D(-1700, 0);
+                point += new Vector2D(0, -1700);
             }
             if (syveniaWall.IsSetRabbet)
             {
