@@ -1,7 +1,9 @@
 // Small working replacement for DevExpress's WPF property grid and editors, written for XB: not
 // that library. PropertyGridControl shows SelectedObject's browsable properties, each under its
-// Display name, grouped by its category, with an editor bound two-way (a text box, a check box for
-// bool, a combo box for enums); CellValueChanged is raised when an editor has written its value.
+// Display name, grouped by its category, with an editor bound two-way (a text box, written when it
+// loses focus and on Enter, a check box for bool, a combo box for enums); a property with an
+// ExpandableObjectConverter shows its object's browsable properties as rows edited on that object.
+// CellValueChanged is raised when an editor has written its value.
 // ButtonEdit is a text box with ButtonInfo buttons raising Click.
 using System;
 using System.Collections.Generic;
@@ -12,6 +14,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
 
@@ -62,15 +65,24 @@ namespace DevExpress.Xpf.PropertyGrid
                 {
                     panel.Children.Add(new TextBlock { Text = group.Key, FontWeight = FontWeights.Bold });
                     foreach (var property in group)
-                        panel.Children.Add(Row(property));
+                        panel.Children.Add(Row(property, SelectedObject));
                 }
             }
             Content = new ScrollViewer { Content = panel };
         }
 
-        private FrameworkElement Row(PropertyDescriptor property)
+        private FrameworkElement Row(PropertyDescriptor property, object source)
         {
             var display = property.Attributes.OfType<DisplayAttribute>().FirstOrDefault();
+            // an expandable object: its own browsable properties, one row each, edited on that object
+            var value = property.Converter is ExpandableObjectConverter ? property.GetValue(source) : null;
+            if (value != null)
+            {
+                var rows = new StackPanel { Margin = new Thickness(12, 0, 0, 0) };
+                foreach (var inner in TypeDescriptor.GetProperties(value).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable))
+                    rows.Children.Add(Row(inner, value));
+                return new StackPanel { Children = { new TextBlock { Text = display?.GetName() ?? property.DisplayName }, rows } };
+            }
             var row = new DockPanel();
             var label = new TextBlock { Text = display?.GetName() ?? property.DisplayName, Width = 140 };
             DockPanel.SetDock(label, Dock.Left);
@@ -93,13 +105,15 @@ namespace DevExpress.Xpf.PropertyGrid
             {
                 editor = new TextBox();
                 target = TextBox.TextProperty;
+                // Enter writes the value before a default button acts on the key
+                editor.PreviewKeyDown += (s, e) => { if (e.Key == Key.Enter) ((TextBox)s).GetBindingExpression(TextBox.TextProperty)?.UpdateSource(); };
             }
             editor.IsEnabled = !property.IsReadOnly;
             editor.SetBinding(target, new Binding(property.Name)
             {
-                Source = SelectedObject,
+                Source = source,
                 Mode = property.IsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay,
-                UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
+                UpdateSourceTrigger = editor is TextBox ? UpdateSourceTrigger.LostFocus : UpdateSourceTrigger.PropertyChanged,
                 NotifyOnSourceUpdated = true
             });
             editor.SourceUpdated += (s, e) => CellValueChanged?.Invoke(this, EventArgs.Empty);
