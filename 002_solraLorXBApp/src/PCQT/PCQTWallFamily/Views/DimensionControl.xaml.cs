@@ -141,6 +141,8 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
         public DimensionControl()
         {
             this.InitializeComponent();
+            // Enter stays in the box (the window's default button does not take it); KeyUp applies it.
+            TextBox.KeyDown += (s, e) => { if (e.Key == Key.Return) e.Handled = true; };
         }
 
         /// <summary>

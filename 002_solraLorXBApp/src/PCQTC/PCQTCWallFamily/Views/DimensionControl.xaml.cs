@@ -138,6 +138,8 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 		public DimensionControl()
 		{
 			InitializeComponent();
+			// Enter stays in the box (the window's default button does not take it); KeyUp applies it.
+			TextBox.KeyDown += (s, e) => { if (e.Key == Key.Return) e.Handled = true; };
 		}
 
 		private void Label_MouseDown(object sender, MouseButtonEventArgs e)
