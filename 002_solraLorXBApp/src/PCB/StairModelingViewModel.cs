@@ -75,8 +75,8 @@ namespace solraLor.XB.App.PCB
             // downward.
             YVector = new Vector(0, -1); //调整PropertyGridControl控件的Segoe UI Symbol字体显示方向
             // A relative URI is resolved against the application's base URI at load time, not
-            // against this file.
-            ImagePath = new BitmapImage(new Uri("../Images/stairRebar.png", UriKind.Relative)); //加载界面说明图片        
+            // against this file; Revit is the application, so the URI names the add-in.
+            ImagePath = new BitmapImage(new Uri("pack://application:,,,/solraLor.XB.Addin;component/Images/stairRebar.png")); //加载界面说明图片        
         }
 
 
