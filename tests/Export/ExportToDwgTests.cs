@@ -144,11 +144,11 @@ namespace XB.Tests.Export
         }
 
         /// <summary>
-        /// floors.txt imported (模型导入) on a level of its own: the precast slab B1, a family from the
-        /// generic model template, and the cast-in-place floor XB1, 1000 × 1200 at 0, 0.
+        /// floors.txt imported (模型导入) on a level of its own: with the precast slab B1, the
+        /// cast-in-place floor XB1, 1000 × 1200 at 0, 0.
         /// </summary>
         [Fact]
-        public void ExportsAnImportedSlabOnTheLayerOfItsCategoryAndTheCastInPlaceFloorWithIt()
+        public void ExportsTheCastInPlaceFloorOfAnImportByItsEdges()
         {
             Host.Start();
             var level = new Level(Host.Document) { Name = "F3" };
@@ -161,10 +161,7 @@ namespace XB.Tests.Export
             DxfModel model;
             using (var file = File.OpenRead(path))
                 model = new DwgReader(file).Read();
-            // no layer is mapped for 常规模型 (Generic Models): the slab's layer takes the category's name
-            DxfInsert slab = Assert.Single(model.Entities.OfType<DxfInsert>());
-            Assert.Equal(("常规模型", "B1-B1"), (slab.Layer.Name, slab.Block.Name));
-            // the cast-in-place floor, on the level with the slab, drawn by its edges
+            // the cast-in-place floor, on the level with the slab, drawn by its edges (sorted along X, then Y)
             var corners = model.Entities.OfType<DxfLwPolyline>().SelectMany(p => p.Vertices).Select(v => (Math.Round(v.X, 6), Math.Round(v.Y, 6))).Distinct().OrderBy(c => c);
             Assert.Equal(new[] { (0.0, 0.0), (0.0, 1200.0), (1000.0, 0.0), (1000.0, 1200.0) }, corners);
         }

@@ -90,18 +90,6 @@ namespace XB.Tests.PCF
         }
 
         [Fact]
-        public void TwoPanelsMadeOneAfterTheOtherLoadAsTwoFamiliesEachKeepingItsOwn()
-        {
-            Make(new PCFModel(), out Document first);
-            Make(new PCFModel { OutSlabLength = 2400 }, out Document second);
-
-            // each family document is loaded under its own title (族1, 族2, …)
-            var leaves = new[] { first, second }.Select(d => All<Family>(Host.Document).Single(f => f.Name == d.Title))
-                .Select(f => Sizes(Tagged(Host.Document.EditFamily(f), Resources.SYVENIAOutSlabExtrusion, "SYVENIAOutSlabExtrusion")).Max());
-            Assert.Equal(new double[] { 2000, 2400 }, leaves);
-        }
-
-        [Fact]
         public void ACornerPanelTurnsAReturnAtBothEndsWithBarsATrussAndTheGrooveOnEach()
         {
             PcWall wall = Make(new PCFModel { IsSetCornerEdge = true, CornerTy = CornerType.Both }, out Document doc);

@@ -15,7 +15,7 @@ namespace XB.Tests.SlabEditing
         public void TurningASlabRebuildsItsDataOnlyFromItsOwnFamilysDocument()
         {
             Slab pcb1 = Make("PCB1"), pcb5 = Make("PCB5");
-            // PCB5 placed in the project
+            // both placements committed first, so that PCB5's turn below is the only change the project's commit reports
             using (var t = new Transaction(Host.Document, "放置"))
             {
                 t.Start();

@@ -125,8 +125,6 @@ namespace solraLor.XB.App.PCBatchFloor
                             return Result.Cancelled;
                         }
 
-                        // Floor types must be committed before any floor uses them, so they get
-                        // their own transaction.
                         CreateCastInPlaceFloors(mainInfo);
 
                         try
@@ -171,6 +169,8 @@ namespace solraLor.XB.App.PCBatchFloor
         {
             List<FloorType> floortypes = new List<FloorType>();
 
+            // Floor types must be committed before any floor uses them, so they get
+            // their own transaction.
             // create floorType
             using (Transaction ct = new Transaction(ActiveDocument, "创建楼板类型"))
             {

@@ -133,94 +133,94 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
         /// </summary>
         private void SetInsulationLayer(Family family, Document document, SYVENIAWall syveniaWall)
         {
-        var t1 = new Transaction(this.ActiveDocument, "保存配置");
-        try
-        {
-            t1.Start();
-            this.ActiveDocument.SetData(strGuid, this.GetType().Name, _viewModel.Settings);
-            t1.Commit();
-        }
-        catch (Exception)
-        {
-            if (t1.HasStarted())
+            var t1 = new Transaction(this.ActiveDocument, "保存配置");
+            try
             {
-                t1.RollBack();
+                t1.Start();
+                this.ActiveDocument.SetData(strGuid, this.GetType().Name, _viewModel.Settings);
+                t1.Commit();
             }
-        }
-
-        //获取外叶板边界线
-        List<XYZ> myPoints = this.GetOutSlabPoints(syveniaWall);
-
-        syveniaWall.OutSlab = new SYVENIAOutSlab
-        {
-            OutSalbLength = _viewModel.Settings.OutSlabLength,
-            OutSlabHeight = _viewModel.Settings.OutSlabHeight,
-            DisToInnerSlabLeft = _viewModel.Settings.DisToInnerSlabLeft,
-            OutSlabBottomOffset = _viewModel.Settings.OutSlabBottomOffset,
-            LeftEdge = _viewModel.Settings.LeftEdge,
-            IsSetLeftEdge = _viewModel.Settings.IsSetLeftEdge,
-            IsSetRightEdge = _viewModel.Settings.IsSetRightEdge,
-            IsSetBottomEdge = _viewModel.Settings.IsSetBottomEdge,
-            IsSetTopEdge = _viewModel.Settings.IsSetTopEdge,
-            RightEdge = _viewModel.Settings.RightEdge,
-            TopEdge = _viewModel.Settings.TopEdge,
-            BottomEdge = _viewModel.Settings.BottomEdge,
-            OutSlabThickness = _viewModel.Settings.OutSlabThickness,
-            InsulationLayerThickness = _viewModel.Settings.InsulationLayerThickness,
-            Profiles = new List<Line>()
-        };
-        using (Transaction toInsulationLayer = new Transaction(document, "设置夹心保温"))
-        {
-            toInsulationLayer.Start();
-
-            Family rebarFamily = document.GetFamily("PC筋族", this.FamilyPath + this.RevitVersion);
-            //创建保温层
-            Extrusion insulationLayer = this.CreateInsulationLayerWall(document, syveniaWall);
-            //创建外叶板
-            List<Extrusion> outSlabExtrusions = this.CreateOutSlab(document, syveniaWall, myPoints);
-            Extrusion outSlabExtrusion = outSlabExtrusions.Last();
-            // 获取外叶板平面
-            List<PlanarFace> facesOfOutSlab = outSlabExtrusion.GetFaces().ToList();
-
-            PlanarFace slabFace = facesOfOutSlab.GetFace(XYZ.BasisZ);
-            PlanarFace wallFace = facesOfOutSlab.GetFace(XYZ.BasisY);
-
-            //创建水平方向的分布筋
-            this.CreateHorizontalRebars(rebarFamily, slabFace, syveniaWall);
-
-            //创建竖直方向的分布筋
-            this.CreateVerticalRebars(rebarFamily, wallFace, syveniaWall, myPoints);
-
-            //创建外叶板两侧与内部剪力墙结合面的抗剪槽
-            List<Extrusion> antiShearGrooves = this.CreateSideGrooves(document, syveniaWall, outSlabExtrusion);
-
-            Revit.DB.CombinableElementArray cea = new Revit.DB.CombinableElementArray();
-            //将外叶板合并
-            foreach (var item in outSlabExtrusions)
+            catch (Exception)
             {
-                cea.Append(item);
+                if (t1.HasStarted())
+                {
+                    t1.RollBack();
+                }
             }
-            //将抗剪槽合并
-            foreach (var item in antiShearGrooves)
+
+            //获取外叶板边界线
+            List<XYZ> myPoints = this.GetOutSlabPoints(syveniaWall);
+
+            syveniaWall.OutSlab = new SYVENIAOutSlab
             {
-                cea.Append(item);
+                OutSalbLength = _viewModel.Settings.OutSlabLength,
+                OutSlabHeight = _viewModel.Settings.OutSlabHeight,
+                DisToInnerSlabLeft = _viewModel.Settings.DisToInnerSlabLeft,
+                OutSlabBottomOffset = _viewModel.Settings.OutSlabBottomOffset,
+                LeftEdge = _viewModel.Settings.LeftEdge,
+                IsSetLeftEdge = _viewModel.Settings.IsSetLeftEdge,
+                IsSetRightEdge = _viewModel.Settings.IsSetRightEdge,
+                IsSetBottomEdge = _viewModel.Settings.IsSetBottomEdge,
+                IsSetTopEdge = _viewModel.Settings.IsSetTopEdge,
+                RightEdge = _viewModel.Settings.RightEdge,
+                TopEdge = _viewModel.Settings.TopEdge,
+                BottomEdge = _viewModel.Settings.BottomEdge,
+                OutSlabThickness = _viewModel.Settings.OutSlabThickness,
+                InsulationLayerThickness = _viewModel.Settings.InsulationLayerThickness,
+                Profiles = new List<Line>()
+            };
+            using (Transaction toInsulationLayer = new Transaction(document, "设置夹心保温"))
+            {
+                toInsulationLayer.Start();
+
+                Family rebarFamily = document.GetFamily("PC筋族", this.FamilyPath + this.RevitVersion);
+                //创建保温层
+                Extrusion insulationLayer = this.CreateInsulationLayerWall(document, syveniaWall);
+                //创建外叶板
+                List<Extrusion> outSlabExtrusions = this.CreateOutSlab(document, syveniaWall, myPoints);
+                Extrusion outSlabExtrusion = outSlabExtrusions.Last();
+                // 获取外叶板平面
+                List<PlanarFace> facesOfOutSlab = outSlabExtrusion.GetFaces().ToList();
+
+                PlanarFace slabFace = facesOfOutSlab.GetFace(XYZ.BasisZ);
+                PlanarFace wallFace = facesOfOutSlab.GetFace(XYZ.BasisY);
+
+                //创建水平方向的分布筋
+                this.CreateHorizontalRebars(rebarFamily, slabFace, syveniaWall);
+
+                //创建竖直方向的分布筋
+                this.CreateVerticalRebars(rebarFamily, wallFace, syveniaWall, myPoints);
+
+                //创建外叶板两侧与内部剪力墙结合面的抗剪槽
+                List<Extrusion> antiShearGrooves = this.CreateSideGrooves(document, syveniaWall, outSlabExtrusion);
+
+                Revit.DB.CombinableElementArray cea = new Revit.DB.CombinableElementArray();
+                //将外叶板合并
+                foreach (var item in outSlabExtrusions)
+                {
+                    cea.Append(item);
+                }
+                //将抗剪槽合并
+                foreach (var item in antiShearGrooves)
+                {
+                    cea.Append(item);
+                }
+                document.CombineElements(cea);
+                toInsulationLayer.Commit();
             }
-            document.CombineElements(cea);
-            toInsulationLayer.Commit();
-        }
 
-        if (!this.ActiveDocument.IsFamilyDocument)
-        {
-            family = document.LoadFamily(ActiveDocument, new FamilyLoadOptions());
-            document.Close(false);
-        }
+            if (!this.ActiveDocument.IsFamilyDocument)
+            {
+                family = document.LoadFamily(ActiveDocument, new FamilyLoadOptions());
+                document.Close(false);
+            }
 
-        using (Transaction t2 = new Transaction(ActiveDocument, "保存数据"))
-        {
-            t2.Start();
-            family.SetData(Properties.Resources.PcqWallGuid, "pcWallData", syveniaWall);
-            t2.Commit();
-        }
+            using (Transaction t2 = new Transaction(ActiveDocument, "保存数据"))
+            {
+                t2.Start();
+                family.SetData(Properties.Resources.PcqWallGuid, "pcWallData", syveniaWall);
+                t2.Commit();
+            }
         }
 
         /// <summary>
