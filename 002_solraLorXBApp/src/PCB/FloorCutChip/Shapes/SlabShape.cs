@@ -46,8 +46,8 @@ namespace solraLor.XB.App.PCB.FloorCutChip.Shapes
             double l = PcSlab.Length;
             double w = PcSlab.Width;
             var s = Settings;
-            // Y runs down as on the canvas, so the top corners lie at Y = 0, as the command measures
-            // them; a notched corner becomes three points stepping round the notch.
+            // The top corners lie at Y = 0, as the command measures them (the model's Y = 0 edge, which
+            // the window's AutoFitCanvas turns to the bottom); a notched corner becomes three points.
             var points = new List<Point>();
             if (s.LeftTopShow) points.AddRange(new[] { new Point(0, s.LeftTopWidth), new Point(s.LeftTopLength, s.LeftTopWidth), new Point(s.LeftTopLength, 0) });
             else points.Add(new Point(0, 0));
