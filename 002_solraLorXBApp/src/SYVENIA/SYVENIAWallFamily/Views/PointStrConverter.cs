@@ -461,6 +461,49 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallFamily.Views
 
                     return new Point(rebarRightLength + totalLength - temp, -50);
                 }
+                // 放置预埋件的内视图（PutBoxWindow）：墙左端在水平钢筋较长的伸出长度处，墙底在BottomOffset处，
+                // 预埋件距墙左端LeftDistance、距墙底BottomDistance；values依次为标注名、左右伸出长度、底部偏移、墙长、墙高、
+                // LeftDistance与BottomDistance
+                else if (name == "leftDim" || name == "rightDim" || name == "topDim" || name == "bottomDim"
+                    || name == "lengthDim" || name == "heightDim")
+                {
+                    int leftExtended = 0;
+                    int.TryParse(values[1].ToString(), out leftExtended);
+                    int rightExtended = 0;
+                    int.TryParse(values[2].ToString(), out rightExtended);
+                    int bottomOffset = 0;
+                    int.TryParse(values[3].ToString(), out bottomOffset);
+                    int length = 0;
+                    int.TryParse(values[4].ToString(), out length);
+                    int height = 0;
+                    int.TryParse(values[5].ToString(), out height);
+                    double leftDistance = 0;
+                    double.TryParse(values[6].ToString(), out leftDistance);
+                    double bottomDistance = 0;
+                    double.TryParse(values[7].ToString(), out bottomDistance);
+                    int left = Math.Max(leftExtended, rightExtended);
+                    switch (name)
+                    {
+                        // 距左边：墙左端至预埋件，向右
+                        case "leftDim":
+                            return new Point(left, bottomOffset + bottomDistance);
+                        // 距右边：墙右端至预埋件，向左
+                        case "rightDim":
+                            return new Point(left + length, bottomOffset + bottomDistance);
+                        // 距上边：墙顶至预埋件，向下
+                        case "topDim":
+                            return new Point(left + leftDistance, bottomOffset + height);
+                        // 距下边：墙底至预埋件，向上
+                        case "bottomDim":
+                            return new Point(left + leftDistance, bottomOffset);
+                        // 墙长：沿墙顶边，向右
+                        case "lengthDim":
+                            return new Point(left, bottomOffset + height);
+                        // 墙高：沿墙右边，向上
+                        default:
+                            return new Point(left + length, bottomOffset);
+                    }
+                }
             }
 
             // With no values, the input array itself is returned, not a Point.
