@@ -15,17 +15,19 @@ namespace solraLor.XB.App.PCB.StairModeling.Shapes
             {
                 var s = Settings;
                 double platLength = (s.StairLength - s.StepFloorWidth * s.StepFloorNumber) * 0.5;
+                // 左连接板在宽度起点一侧：楼梯上移其长度，图形自0起（AutoFitCanvas按图形自原点的尺寸适配）
+                double y0 = s.PlatformJoinLength > 0 && s.PlatformJoinMode != PlatformJoinOptions.Right ? s.PlatformJoinLength : 0;
                 GeometryGroup geometryGroup = new GeometryGroup();
-                geometryGroup.Children.Add(new RectangleGeometry(new Rect(0, 0, s.StairLength, s.StairWidth)));
+                geometryGroup.Children.Add(new RectangleGeometry(new Rect(0, y0, s.StairLength, s.StairWidth)));
                 for (int i = 0; i <= s.StepFloorNumber; i++)
                 {
                     double x = platLength + i * s.StepFloorWidth;
-                    geometryGroup.Children.Add(new LineGeometry(new Point(x, 0), new Point(x, s.StairWidth)));
+                    geometryGroup.Children.Add(new LineGeometry(new Point(x, y0), new Point(x, y0 + s.StairWidth)));
                 }
                 if (s.PlatformJoinLength > 0)
                 {
                     // 左连接在宽度起点一侧，右连接在宽度终点一侧
-                    double y = s.PlatformJoinMode == PlatformJoinOptions.Right ? s.StairWidth : -s.PlatformJoinLength;
+                    double y = s.PlatformJoinMode == PlatformJoinOptions.Right ? s.StairWidth : 0;
                     geometryGroup.Children.Add(new RectangleGeometry(new Rect(s.StairLength - platLength, y, platLength, s.PlatformJoinLength)));
                 }
                 return geometryGroup;

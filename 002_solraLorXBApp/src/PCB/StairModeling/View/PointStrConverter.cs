@@ -24,6 +24,7 @@ namespace solraLor.XB.App.PCB.StairModeling.View {
             // 平台板长度与每阶踏步高度，与StairShape相同
             var platLength = (length - stepWidth * stepNumber) * 0.5;
             var stepHeight = (height - platThickness) / (stepNumber + 1);
+            var right = values[8] is PlatformJoinOptions mode && mode == PlatformJoinOptions.Right;
             switch(values[0].ToString()) {
                 // 楼梯长度：沿图形顶边
                 case "lengthDim":
@@ -45,12 +46,12 @@ namespace solraLor.XB.App.PCB.StairModeling.View {
                 // 踏步宽度：第一阶踏面
                 case "stepWidthDim":
                     return new Point(platLength, height - stepHeight);
-                // 楼梯宽度：俯视图左边
+                // 楼梯宽度：俯视图左边（左连接时楼梯在连接板之上，与StairTopVeiwShape相同）
                 case "stairWidthDim":
-                    return new Point(0, 0);
+                    return new Point(0, right || joinLength <= 0 ? 0 : joinLength);
                 // 平台连接长度：俯视连接板中部，自其靠楼梯一侧（右连接）或外侧（左连接）向上
                 case "platformJoinLengthDim":
-                    return new Point(length - platLength / 2, values[8] is PlatformJoinOptions mode && mode == PlatformJoinOptions.Right ? width : -joinLength);
+                    return new Point(length - platLength / 2, right ? width : 0);
             }
             return targetType == typeof(Vector) ? (object)new Vector(1, 0) : new Point();
         }
