@@ -35,6 +35,8 @@ namespace solraLor.XB.App.PCB.StairModeling.View {
                     // Divides by scale so strokes stay one device pixel thick after scaling.
                     sh.StrokeThickness = 1 / scale;
                 }
+                // 数据未到时图形为空、缩放为0，变换不可逆：标注文字不变换（同其他AutoFitCanvas）
+                if(transform.Inverse != null)
                 foreach(var ct in this.InternalChildren.OfType<Control>()) {
                     var invertTransform = new TransformGroup();
                     invertTransform.Children.Add(new TranslateTransform((arrangeSize.Width - (maxX * scale)) / 2, ((arrangeSize.Height + (maxY * scale))) / 2));
