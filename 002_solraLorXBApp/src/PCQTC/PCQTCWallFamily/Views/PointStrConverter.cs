@@ -9,7 +9,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 {
 	/// <summary>
 	/// 标注文字的位置（mm，与各视图图形同一坐标：X向右、Y向上，楼面左端为原点）：values[0]为标注名，其后为该标注量取的参数。
-	/// 水平标注放在所量边的中点，竖向标注放在所量边（或其外侧）的中点
+	/// 水平标注放在所量边的中点，竖向标注放在所量边（或其外侧）的中点；绑定长度（double）时返回两参数之差的标注长度
 	/// </summary>
 	public class PointStrConverter : IMultiValueConverter
 	{
@@ -19,7 +19,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 			// 窗口设数据上下文前参数未到，不计算
 			if (values == null || Array.IndexOf(values, DependencyProperty.UnsetValue) >= 0 || Array.IndexOf(values, null) >= 0)
 			{
-				return new Point();
+				return targetType == typeof(double) ? (object)0.0 : new Point();
 			}
 			var key = values[0].ToString();
 			var v = new double[values.Length];
@@ -34,6 +34,24 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 				{
 					double.TryParse(values[i].ToString(), out v[i]);
 				}
+			}
+
+			if (targetType == typeof(double))
+			{
+				switch (key)
+				{
+					//墙顶至层顶：LevelHeight - BottomOffset - TotalHeight
+					case "frontViewTotalToLevelTHeightDim":
+					case "rightViewTotalToLevelHeightDim":
+						return v[1] - v[2] - v[3];
+					//窗底至墙底：LevelHeight - BeamHeight + BeamOverLevelHeight - WindowDistanceToBeamBottom - WindowHeight - BottomOffset
+					case "frontViewWindowDisToWallBottomDim":
+						return v[1] - v[2] + v[3] - v[4] - v[5] - v[6];
+					//窗距右端：WallLength - WindowDistanceToLeft - WindowWidth
+					case "frontViewWindowDistanceRightDim":
+						return v[1] - v[2] - v[3];
+				}
+				return 0.0;
 			}
 
 			//左侧标注文字在图形左端外的距离
@@ -60,6 +78,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 					//层高：图形左端外楼面至层顶的中点
 					case "frontViewLevelHeightDim":
 						return new Point(-outside, level / 2);
+					//墙顶至层顶：墙右端墙顶至层顶的中点
+					case "frontViewTotalToLevelTHeightDim":
+						return new Point(left + length, (bottom + height + level) / 2);
 					//梁高：梁右边中点
 					case "frontViewBeamHeightDim":
 						return new Point(left + length, beamBottom + v[6] / 2);
@@ -75,6 +96,12 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 					//窗距左端：墙左端至窗左边的中点，窗高的一半处
 					case "frontViewWindowDistanceLeftDim":
 						return new Point(left + v[8] / 2, windowBottom + v[11] / 2);
+					//窗底至墙底：两者之间的中点
+					case "frontViewWindowDisToWallBottomDim":
+						return new Point(windowLeft + v[9] / 2, (bottom + windowBottom) / 2);
+					//窗距右端：窗右边至墙右端的中点，窗高的一半处
+					case "frontViewWindowDistanceRightDim":
+						return new Point((windowLeft + v[9] + left + length) / 2, windowBottom + v[11] / 2);
 				}
 			}
 			else
@@ -97,6 +124,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 					//右视底部偏移：墙外边楼面至墙底的中点
 					case "rightViewBottomOffsetDim":
 						return new Point(wallWidth, v[4] / 2);
+					//右视墙顶至层顶：墙外边墙顶至层顶的中点
+					case "rightViewTotalToLevelHeightDim":
+						return new Point(wallWidth, (v[4] + v[5] + v[6]) / 2);
 					//右视梁高：梁外边中点
 					case "rightViewBeamHeightDim":
 						return new Point(beamLeft + beamWidth, v[6] + v[8] - v[7] / 2);
