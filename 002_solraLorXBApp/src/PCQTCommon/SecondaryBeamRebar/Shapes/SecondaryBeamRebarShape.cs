@@ -49,18 +49,20 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar.Shapes
         /// <summary>
         /// 所选次梁：名称"次梁N"取第N个梁上洞口，其他名称取第一个；没有时为空
         /// </summary>
-        protected RectangleOpening SBeam
+        protected RectangleOpening SBeam => FindSBeam(Wall, Settings.SecondaryBeamName);
+
+        /// <summary>
+        /// 墙上名为name的次梁（窗口标注的转换器同样取用）
+        /// </summary>
+        internal static RectangleOpening FindSBeam(PCQTWall wall, string name)
         {
-            get
+            name = name ?? "";
+            int number = 1;
+            if (name.Contains("次梁"))
             {
-                var name = Settings.SecondaryBeamName ?? "";
-                int number = 1;
-                if (name.Contains("次梁"))
-                {
-                    int.TryParse(name.Replace("次梁", "").Trim(), out number);
-                }
-                return number >= 1 && number <= Wall.BeamOpenings.Count ? Wall.BeamOpenings[number - 1] : null;
+                int.TryParse(name.Replace("次梁", "").Trim(), out number);
             }
+            return number >= 1 && number <= wall.BeamOpenings.Count ? wall.BeamOpenings[number - 1] : null;
         }
 
         /// <summary>
