@@ -122,7 +122,52 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.Shapes
         /// </summary>
         protected IEnumerable<StraightRebar> PlacedMainRebars => Wall.StraightRebars.Where(a => a.Name == "次梁主筋");
 
-        protected override Geometry DefiningGeometry => Wall == null ? Geometry.Empty : Drawing();
+        /// <summary>
+        /// 各视图只画其标注所在坐标中不小于0的部分（AutoFitCanvas按原点以上适配），立面、侧面即梁及其下的一段墙
+        /// </summary>
+        protected BeamBottomRebarShape()
+        {
+            Clip = new RectangleGeometry(new Rect(0, 0, 1e6, 1e6));
+        }
+
+        /// <summary>
+        /// 各视图在标注（BeamMiddleRebar的PointStrConverter）坐标中的平移：立面梁底在层高−墙总高+梁顶高出层高处、
+        /// 侧面梁底在层高−墙总高处且横向右移墙梁宽差，平面横向平移使梁外侧不小于0
+        /// </summary>
+        protected Vector Offset
+        {
+            get
+            {
+                var view = GetType().Namespace;
+                if (view.EndsWith(".TopView")) return new Vector(0, -Math.Min(0, BeamSideY));
+                if (view.EndsWith(".RightView")) return new Vector(Math.Abs(Wall.Width - Wall.BeamWidth), Wall.BeamHeight - Wall.TotalHeight - Wall.BeamOverLevelHeight);
+                return new Vector(0, Wall.BeamHeight - Wall.TotalHeight);
+            }
+        }
+
+        /// <summary>
+        /// 侧面无转换器键的标注起点（与图形同一坐标）：左距自梁左侧、右距自居中的底筋，均在底筋中心高度；钢筋距箍筋底L自箍筋底边，在梁右侧外30
+        /// </summary>
+        internal Point DimensionStart(string name)
+        {
+            if (Wall == null) return new Point();
+            switch (name)
+            {
+                case "rightView_leftDim": return new Point(BeamSideY, BarZ) + Offset;
+                case "rightView_rightDim": return new Point(BeamSideY + ViewModel.LeftDistance, BarZ) + Offset;
+                default: return new Point(BeamSideY + Wall.BeamWidth + 30, Stirrup.z) + Offset;
+            }
+        }
+
+        protected override Geometry DefiningGeometry
+        {
+            get
+            {
+                if (Wall == null) return Geometry.Empty;
+                var offset = Offset;
+                return new GeometryGroup { Children = { Drawing() }, Transform = new TranslateTransform(offset.X, offset.Y) };
+            }
+        }
 
         protected abstract Geometry Drawing();
 
