@@ -19,7 +19,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         /// Entries of the form "x,y" give the multiplier for diameter &lt;= 25 first and for larger
         /// diameters second. A single value applies to every diameter.
         /// </summary>
-        private static readonly string[,] _arrLa = { { "39", "34,0", "30,0", "28,0", "25,0", "24,0", "23,0", "22,0", "21,0" }, { "38", "33,0", "29,0", "27,0", "25,0", "23,0", "22,0", "22,0", "21,0" }, { "0", "40,44", "35,39", "32,35", "29,32", "28,31", "27,30", "26,26", "25,28" }, { "0", "48,53", "43,47", "39,43", "36,40", "34,37", "32,35", "31,34", "30,33" } };
+        private static readonly string[,] _arrLa = { { "39", "34,0", "30,0", "28,0", "25,0", "24,0", "23,0", "22,0", "21,0" }, { "38", "33,0", "29,0", "27,0", "25,0", "23,0", "22,0", "22,0", "21,0" }, { "0", "40,44", "35,39", "32,35", "29,32", "28,31", "27,30", "26,29", "25,28" }, { "0", "48,53", "43,47", "39,43", "36,40", "34,37", "32,35", "31,34", "30,33" } };
         /// <summary>
         /// Entries of the form "x,y" give the multiplier for seismic grades one and two first and
         /// for grade three second. Diameter does not select between them.
