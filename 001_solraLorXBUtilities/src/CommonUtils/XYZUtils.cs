@@ -19,11 +19,10 @@ namespace solraLor.XB.Utilities.CommonUtils
                 dCenterX += points[i].X;
                 dCenterY += points[i].Y;
             }
-            // The sums are truncated to whole numbers before dividing, and the integer sum is
-            // divided by an int count, so the centre is floor-like: sums of 7.9 and 3 points give
-            // 7/3 = 2, not 2.63. An empty list divides by zero here.
-            double x = (int)dCenterX / points.Count;
-            double y = (int)dCenterY / points.Count;
+            // The centre is the mean of the coordinates: sums of 7.9 and 3 points give 2.63.
+            // An empty list gives NaN here and leaves nothing to sort.
+            double x = dCenterX / points.Count;
+            double y = dCenterY / points.Count;
             ptCenter = new XYZ(x, y, 0.0);
 
             // Bubble sort swaps whenever PointCmp is true, so a point moves later when PointCmp
@@ -43,15 +42,17 @@ namespace solraLor.XB.Utilities.CommonUtils
         }
         private static bool PointCmp(XYZ a, XYZ b, XYZ center)
         {
-            // Points with non-negative X always sort after points with negative X, whatever the
-            // centre; this test uses the raw X, not X relative to the centre.
-            if (a.X >= 0 && b.X < 0)
+            // Points with non-negative X relative to the centre always sort after points with
+            // negative X relative to the centre.
+            if (a.X - center.X >= 0 && b.X - center.X < 0)
                 return true;
-            if (a.X == 0 && b.X == 0)
+            if (a.X - center.X < 0 && b.X - center.X >= 0)
+                return false;
+            if (a.X - center.X == 0 && b.X - center.X == 0)
                 return a.Y > b.Y;
-            // The cross product is truncated to an int, so any value between -1 and 1 counts as
-            // zero and falls through to the distance tie-break.
-            int det = Convert.ToInt32((a.X - center.X) * (b.Y - center.Y) - (b.X - center.X) * (a.Y - center.Y));
+            // The cross product decides the order; only an exact zero falls through to the
+            // distance tie-break.
+            double det = (a.X - center.X) * (b.Y - center.Y) - (b.X - center.X) * (a.Y - center.Y);
             if (det < 0)
                 return true;
             if (det > 0)
@@ -250,7 +251,7 @@ namespace solraLor.XB.Utilities.CommonUtils
             double dBxSinCos = Math.Sqrt(x1 * x1 + y1 * y1);
             // Result is in degrees, 0 to 180, in the XY plane only; a point equal to cen gives
             // NaN.
-            return Math.Acos(dAngelCos / (dAxSinCos * dBxSinCos)) * 180 / Math.PI;
+            return Math.Acos(Math.Max(-1.0, Math.Min(1.0, dAngelCos / (dAxSinCos * dBxSinCos)))) * 180 / Math.PI;
         }
 
         public static List<XYZ> DeWeighting(List<XYZ> xyzs)
