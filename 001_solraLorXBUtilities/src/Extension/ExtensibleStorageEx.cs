@@ -18,16 +18,20 @@ namespace solraLor.XB.Utilities.Extension
         {
             try
             {
-                // The schema is rebuilt on every call, so the same GUID must always be paired with
-                // the same field name and schema name.
-                SchemaBuilder builder = new SchemaBuilder(new Guid(guid));
-                builder.SetReadAccessLevel(AccessLevel.Public);
-                builder.SetWriteAccessLevel(AccessLevel.Public);
-                builder.SetSchemaName("solraLor");
+                // The schema is built on the first call for a GUID and reused afterwards, so the same
+                // GUID must always be paired with the same field name and schema name.
+                Schema schema = Schema.Lookup(new Guid(guid));
+                if (schema == null)
+                {
+                    SchemaBuilder builder = new SchemaBuilder(new Guid(guid));
+                    builder.SetReadAccessLevel(AccessLevel.Public);
+                    builder.SetWriteAccessLevel(AccessLevel.Public);
+                    builder.SetSchemaName("solraLor");
 
-                builder.AddSimpleField(name, typeof(string));
+                    builder.AddSimpleField(name, typeof(string));
 
-                Schema schema = builder.Finish();
+                    schema = builder.Finish();
+                }
 
                 Entity entity = new Entity(schema);
 
