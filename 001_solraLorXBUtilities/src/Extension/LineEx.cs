@@ -119,6 +119,7 @@ namespace solraLor.XB.Utilities.Extension
             {
                 pDefault = p1;
             }
+            pDefault = new XYZ(pDefault.X, pDefault.Y, 0);
 
             int pm = 1;
             int pm_y = 1;
