@@ -15,7 +15,7 @@ namespace solraLor.XB.Utilities
             var planarFaces = new List<T>();
             foreach (var solid in solids)
             {
-                foreach (T face in solid.Faces)
+                foreach (T face in solid.Faces.OfType<T>())
                 {
                     if (face != null)
                     {
@@ -204,7 +204,7 @@ namespace solraLor.XB.Utilities
             double length = Int32.MaxValue;
             double width = Int32.MaxValue;
 
-            if (edgeCurvers.Any(x => x is Line))
+            if (edgeCurvers.Any() && edgeCurvers.All(x => x is Line))
             {
                 var unionCurve =
                     LineUtils.JoinLines(edgeCurvers.Cast<Line>().ToList(), 0.016404199475065617);
@@ -228,7 +228,9 @@ namespace solraLor.XB.Utilities
                 double ymin = Int32.MaxValue;
                 double ymax = Int32.MinValue;
 
-                var unionCurve = edgeCurvers.OrderByDescending(m => m.Length).First() as Line;
+                var longestCurve = edgeCurvers.OrderByDescending(m => m.Length).First();
+                var unionCurve = longestCurve as Line ??
+                                 Line.CreateBound(longestCurve.GetEndPoint(0), longestCurve.GetEndPoint(1));
                 var transform = Transform.Identity;
                 var center = pickface.Evaluate((pickface.GetBoundingBox().Min + pickface.GetBoundingBox().Max) / 2);
 
