@@ -17,7 +17,7 @@ namespace solraLor.XB.App.ApiChange
             // used.
             var systemTypeId = new FilteredElementCollector(document)
                 .WherePasses(new ElementCategoryFilter(BuiltInCategory.OST_DuctSystem))
-                .WherePasses(new ElementClassFilter(typeof(MechanicalSystem)))
+                .WherePasses(new ElementClassFilter(typeof(MechanicalSystemType)))
                 .ToElementIds()
                 .First();
             // The duct goes on the active view's level, so the active view must have one.
@@ -29,7 +29,7 @@ namespace solraLor.XB.App.ApiChange
                 .WherePasses(new ElementCategoryFilter(BuiltInCategory.OST_DuctSystem))
                 .WherePasses(new ElementClassFilter(typeof(MechanicalSystem)))
                 .ToElementIds()
-                .First();
+                .FirstOrDefault();
             return Duct.Create(document, ductType.Id, document.ActiveView.LevelId, connector, point);
         }
     }
