@@ -62,10 +62,9 @@ namespace solraLor.XB.App.Base
         {
             AssemblyName assemblyName = new AssemblyName(args.Name);
             string invokerFilePath = Path.Combine(AssemblyPath, string.Format("{0}.dll", assemblyName.Name));
-            // A DLL found in the add-in folder is loaded from there. Otherwise this returns the
-            // requesting assembly, not null, so the runtime treats that assembly as the resolved
-            // one.
-            return File.Exists(invokerFilePath) ? Assembly.LoadFrom(invokerFilePath) : args.RequestingAssembly;
+            // A DLL found in the add-in folder is loaded from there. Otherwise this returns null,
+            // so the runtime continues with its normal handling.
+            return File.Exists(invokerFilePath) ? Assembly.LoadFrom(invokerFilePath) : null;
         }
 
         public static UIApplication Application { get; private set; }
