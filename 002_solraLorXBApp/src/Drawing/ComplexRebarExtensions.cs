@@ -498,10 +498,9 @@ namespace solraLor.XB.App.Drawing
 
             var startBend = complexShapeRebar.StartHook?.Angle ?? 0;
             var endBend = complexShapeRebar.EndHook?.Angle ?? 0;
-            // Because the view is mirrored, the left-hand hook takes its angle from EndHook while
-            // its radius and length come from StartHook. Both hooks must be present for this
-            // branch to run.
-            if (complexShapeRebar.StartHook != null && endBend != 0)
+            // Because the view is mirrored, the left-hand hook takes its angle, radius and length
+            // from EndHook.
+            if (complexShapeRebar.EndHook != null && endBend != 0)
             {
                 var end_bulge = endBend / 180 * Math.PI;
                 var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
@@ -514,25 +513,25 @@ namespace solraLor.XB.App.Drawing
                 DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
                 if (end_bulge < 0)
                 {
-                    p -= new Vector2D(0, complexShapeRebar.StartHook.Radius) +
-                         dxfLwPolyline_14_1 * complexShapeRebar.StartHook.Radius;
+                    p -= new Vector2D(0, complexShapeRebar.EndHook.Radius) +
+                         dxfLwPolyline_14_1 * complexShapeRebar.EndHook.Radius;
                     DxfLwPolyline_13.Add(p);
-                    p -= -dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                    p -= -dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
                     DxfLwPolyline_13.Add(p);
                     p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
                     DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                    p -= dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
                 }
                 else
                 {
-                    p += new Vector2D(0, complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter);
+                    p += new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter) +
+                         dxfLwPolyline_14_1 * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter);
                     DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                    p += dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
                     DxfLwPolyline_13.Add(p);
                     p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
                     DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                    p -= dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
                 }
 
                 var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
@@ -549,9 +548,9 @@ namespace solraLor.XB.App.Drawing
             }
 
 
-            // The right-hand hook uses StartHook's angle with EndHook's radius and length,
-            // mirroring the left-hand hook.
-            if (complexShapeRebar.EndHook != null && startBend != 0)
+            // The right-hand hook uses StartHook's angle, radius and length, mirroring the
+            // left-hand hook.
+            if (complexShapeRebar.StartHook != null && startBend != 0)
             {
                 var end_bulge = startBend / 180 * Math.PI;
                 var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
@@ -565,27 +564,27 @@ namespace solraLor.XB.App.Drawing
                 if (end_bulge < 0)
                 {
                     DxfLinearPolyline_16 -= new Vector2D(0,
-                                                complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter) +
+                                                complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter) +
                                             dxfLwPolyline_16_1 *
-                                            (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter);
+                                            (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter);
                     DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
                     DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
                     DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
                     DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
                 }
                 else
                 {
                     DxfLinearPolyline_16 += new Vector2D(0,
-                                                complexShapeRebar.EndHook.Radius) +
-                                            dxfLwPolyline_16_1 * complexShapeRebar.EndHook.Radius;
+                                                complexShapeRebar.StartHook.Radius) +
+                                            dxfLwPolyline_16_1 * complexShapeRebar.StartHook.Radius;
                     DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
                     DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
                     DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
                     DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
                 }
 
                 var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
@@ -915,14 +914,14 @@ namespace solraLor.XB.App.Drawing
                 // Each hook adds its tail length plus its arc length (PI * angle * R / 180), minus
                 // d + R that are already counted in Length. For example, a 90 degree hook with R =
                 // 48, a tail of 100 and d = 12 adds 100 + 75.40 - 60 = 115.40 mm.
-                quality += density * (complexShapeRebar.StartHook.Length + Math.PI * complexShapeRebar.StartHook.Angle *
+                quality += density * (complexShapeRebar.StartHook.Length + Math.PI * Math.Abs(complexShapeRebar.StartHook.Angle) *
                                       complexShapeRebar.StartHook.Radius / 180 - complexShapeRebar.Diameter -
                                       complexShapeRebar.StartHook.Radius);
             }
 
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                quality += density * (complexShapeRebar.EndHook.Length + Math.PI * complexShapeRebar.EndHook.Angle *
+                quality += density * (complexShapeRebar.EndHook.Length + Math.PI * Math.Abs(complexShapeRebar.EndHook.Angle) *
                                       complexShapeRebar.EndHook.Radius / 180 - complexShapeRebar.Diameter -
                                       complexShapeRebar.EndHook.Radius);
             }
