@@ -204,6 +204,7 @@ namespace solraLor.XB.App.Drawing
                         // Openings are drawn as circles. Their boundary path is built in sheet
                         // coordinates, like the outline paths above.
                         boundaryHole.Edges.Add(DxfHatch.BoundaryPath.ArcEdge.CreateCircle((Point2D)circle.Location.GetPoint3D() + new Vector2D(originForLib.X, originForLib.Y), circle.Radius));
+                        hatch.BoundaryPaths.Add(boundaryHole);
                     }
 
                     //预制构件箭头
@@ -313,7 +314,7 @@ namespace solraLor.XB.App.Drawing
                         var rebars = new List<StraightRebar>();
 
                         //筋沿着x方向(竖向筋)
-                        var groupRebarsX = groupRebars.ElementAt(i).Where(x => x.Normal.X == 1);
+                        var groupRebarsX = groupRebars.ElementAt(i).Where(x => Math.Abs(x.Normal.X) > 0.99);
                         if (groupRebarsX.Any())
                         {
                             rebars.AddRange(groupRebarsX.ToList());
@@ -351,7 +352,7 @@ namespace solraLor.XB.App.Drawing
                             modelBase.AddEntity(originForBottomLib, bubble);
                         }
 
-                        var groupRebarsY = groupRebars.ElementAt(i).Where(x => x.Normal.Y == 1);
+                        var groupRebarsY = groupRebars.ElementAt(i).Where(x => Math.Abs(x.Normal.Y) > 0.99);
                         if (groupRebarsY.Any())
                         {
                             rebars.AddRange(groupRebarsY.ToList());
