@@ -354,9 +354,8 @@ namespace solraLor.XB.App.Drawing
 					double num5 = ((double)list4[k] - num4) / list5[k - 1];
 					if (num5 > 1.0)
 					{
-						// The diameter comes from the first bar in this direction, not from the
-						// smaller-diameter bars being dimensioned.
-						DxfText dxfText = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, pCSlab.Rebars.First((StraightRebar x) => x.Normal.Y == 1.0).Diameter, list5[k - 1]), new Point3D((double)list4[k] - num4, (double)(pCSlab.Width + 500), 0.0), 90.0);
+						// The diameter is that of the smaller-diameter bars being dimensioned.
+						DxfText dxfText = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, topMind, list5[k - 1]), new Point3D((double)list4[k] - num4, (double)(pCSlab.Width + 500), 0.0), 90.0);
 						dxfText.Layer = modelBase.GetLayer(XBConfig.PCDim);
 						dxfText.Style = modelBase.DimTextStyle;
 						dxfText.HorizontalAlignment = TextHorizontalAlignment.Center;
@@ -444,7 +443,7 @@ namespace solraLor.XB.App.Drawing
 					if (num10 > 1.0)
 					{
 						Vector2D vector2D = Vector2D.YAxis;
-						DxfText dxfText3 = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, pCSlab.Rebars.First((StraightRebar x) => x.Normal.X == 1.0).Diameter, list9[m - 1]), new Point3D(-500.0, (double)list8[m] - num9, 0.0), 90.0);
+						DxfText dxfText3 = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, leftMind, list9[m - 1]), new Point3D(-500.0, (double)list8[m] - num9, 0.0), 90.0);
 						dxfText3.Layer = modelBase.GetLayer(XBConfig.PCDim);
 						dxfText3.Style = modelBase.DimTextStyle;
 						dxfText3.HorizontalAlignment = TextHorizontalAlignment.Center;
@@ -573,18 +572,16 @@ namespace solraLor.XB.App.Drawing
 													 select x).ToList<StraightRebar>();
 						if (list3.Count > 0)
 						{
-							// The two OrderBy calls are not chained with ThenBy, so the second
-							// sort replaces the first and the longest bar in the band is chosen.
-							// The inside-this-stretch key only breaks ties, because the sort is
-							// stable.
-							StraightRebar straightRebar = list3.OrderBy(delegate (StraightRebar x)
+							// Bars inside this stretch are preferred, and the longest of them is
+							// chosen.
+							StraightRebar straightRebar = list3.OrderByDescending(delegate (StraightRebar x)
 							{
 								if (x.Center.X.Feet2Mm(2) > intersections[i].X && x.Center.X.Feet2Mm(2) < intersections[i + 1].X)
 								{
 									return 0;
 								}
 								return 1;
-							}).OrderBy((StraightRebar x) => x.Length).Last<StraightRebar>();
+							}).ThenBy((StraightRebar x) => x.Length).Last<StraightRebar>();
 							num2 = straightRebar.Center.Y.Feet2Mm(2);
 							string name = straightRebar.GetBlockName() + "-Front";
 							DxfBlock block = modelBase.GetBlock(name);
@@ -831,16 +828,16 @@ namespace solraLor.XB.App.Drawing
 													 select x).ToList<StraightRebar>();
 						if (list3.Count > 0)
 						{
-							// As in the horizontal case, the longest bar is chosen. The second
-							// OrderBy overrides the in-stretch preference except for ties.
-							StraightRebar straightRebar = list3.OrderBy(delegate (StraightRebar x)
+							// As in the horizontal case, bars inside this stretch are preferred,
+							// and the longest of them is chosen.
+							StraightRebar straightRebar = list3.OrderByDescending(delegate (StraightRebar x)
 							{
 								if (x.Center.Y.Feet2Mm(2) > intersections[i].Y && x.Center.Y.Feet2Mm(2) < intersections[i + 1].Y)
 								{
 									return 0;
 								}
 								return 1;
-							}).OrderBy((StraightRebar x) => x.Length).Last<StraightRebar>();
+							}).ThenBy((StraightRebar x) => x.Length).Last<StraightRebar>();
 							num2 = straightRebar.Center.X.Feet2Mm(2);
 							string name = straightRebar.GetBlockName() + "-Front";
 							DxfBlock block = modelBase.GetBlock(name);
