@@ -240,12 +240,13 @@ namespace solraLor.XB.App.Drawing
                     var xGroupXTemp = subGroup.First().Center.X.Feet2Mm(2) - subGroup.First().Length * 0.2; // 取x方向的钢筋点位的x值
                     // Picks the free line nearest to a point 20% of a bar length left of the
                     // group's first bar. Each candidate is paired with its distance and sorted by
-                    // that distance. First() throws if every line is already used.
+                    // that distance. If every line is already used, the target point itself is
+                    // taken.
                     var xTouple = yLines.Select(x => new Point2D(x, Math.Abs(x - xGroupXTemp))).OrderBy(x => x.Y).ToList(); // 差值匹配最近线组
-                    var xGroupX = xTouple.First().X; // 匹配点
+                    var xGroupX = xTouple.Any() ? xTouple.First().X : xGroupXTemp; // 匹配点
                     // Each line is taken out once a group uses it, so two groups never share one
                     // leader line.
-                    yLines.Remove((int)xTouple.First().X);
+                    if (xTouple.Any()) yLines.Remove((int)xTouple.First().X);
                     // 添加线
                     foreach (var item in subGroup)
                     {
@@ -280,8 +281,8 @@ namespace solraLor.XB.App.Drawing
                     // Same matching for Y bars against the midlines between X rows. The target is
                     // shifted by 20% of the bar length, and the chosen line is removed after use.
                     var yTouple = xLines.Select(x => new Point2D(x, Math.Abs(x - yGroupYTemp))).OrderBy(x => x.Y).ToList(); // 差值匹配最近线组
-                    var yGroupY = yTouple.First().X; // 匹配点
-                    xLines.Remove((int)yTouple.First().X);
+                    var yGroupY = yTouple.Any() ? yTouple.First().X : yGroupYTemp; // 匹配点
+                    if (yTouple.Any()) xLines.Remove((int)yTouple.First().X);
                     // 添加线
                     foreach (var item in subGroupY)
                     {
