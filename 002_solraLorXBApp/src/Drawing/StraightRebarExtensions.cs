@@ -217,7 +217,7 @@ namespace solraLor.XB.App.Drawing
                 v[1] = v[1] - new Vector2D(straightRebar.EndHook.Radius + straightRebar.Diameter / 2.0, 0);
 
                 var p3 = v[1];
-                var radiusAngle = Vector2D.FromAngle(angle - 0.5 * Math.PI);
+                var radiusAngle = Vector2D.FromAngle(angle / 180.0 * Math.PI - 0.5 * Math.PI);
                 var hookAngle = Vector2D.FromAngle(radiusAngle.GetAngle() + 0.5 * Math.PI);
                 p3 = p3 + new Vector2D(0, radius + straightRebar.Diameter / 2.0) + radiusAngle * (radius + straightRebar.Diameter / 2.0);
                 p3 = p3 + hookAngle * length;
@@ -306,12 +306,12 @@ namespace solraLor.XB.App.Drawing
             {
                 // Hook allowance is straight leg + arc length (π·Angle·Radius/180) - Diameter -
                 // Radius. For example, Length 100, Angle 90, Radius 20 and Diameter 10 give 100 +
-                // 31.42 - 10 - 20 = 101.42. A negative angle makes the arc term negative.
-                length += baseQuality * (straightRebar.StartHook.Length + Math.PI * straightRebar.StartHook.Angle * straightRebar.StartHook.Radius / 180 - straightRebar.Diameter - straightRebar.StartHook.Radius);
+                // 31.42 - 10 - 20 = 101.42. The arc term uses the angle's magnitude, so the bend direction does not change it.
+                length += baseQuality * (straightRebar.StartHook.Length + Math.PI * Math.Abs(straightRebar.StartHook.Angle) * straightRebar.StartHook.Radius / 180 - straightRebar.Diameter - straightRebar.StartHook.Radius);
             }
             if (straightRebar.EndHook.Angle != 0)
             {
-                length += baseQuality * (straightRebar.EndHook.Length + Math.PI * straightRebar.EndHook.Angle * straightRebar.EndHook.Radius / 180 - straightRebar.Diameter - straightRebar.EndHook.Radius);
+                length += baseQuality * (straightRebar.EndHook.Length + Math.PI * Math.Abs(straightRebar.EndHook.Angle) * straightRebar.EndHook.Radius / 180 - straightRebar.Diameter - straightRebar.EndHook.Radius);
             }
             return length;
         }
