@@ -72,15 +72,15 @@ namespace solraLor.XB.App.Drawing
             double k = 0.001;
             double quality = XBConfig.RebarQuality[trussRebar.BottomDiameter] * trussRebar.Length * k * 2 +
                 XBConfig.RebarQuality[trussRebar.TopDiameter] * trussRebar.Length * k;
-            // Each diagonal segment covers 100 along the truss, half the width across it, and the
-            // full height. For example, Width 80 and Height 70 give L = sqrt(100² + 40² + 70²) ≈
-            // 128.45.
-            int Dx = 100; 
+            // Each diagonal segment covers half the wave length along the truss, half the width
+            // across it, and the full height. For example, WaveLength 200, Width 80 and Height 70
+            // give L = sqrt(100² + 40² + 70²) ≈ 128.45.
+            int Dx = (int)trussRebar.WaveLength / 2; 
             double Dy = 0.5 * trussRebar.Width;
             double L = System.Math.Sqrt(Dx * Dx + Dy * Dy + trussRebar.Height * trussRebar.Height);
-            // Length / 100 is the number of diagonal segments in one bar. The factor 2 accounts
+            // Length / Dx is the number of diagonal segments in one bar. The factor 2 accounts
             // for the two diagonal bars.
-            quality += XBConfig.RebarQuality[trussRebar.ObliqueDiameter] * (trussRebar.Length / 100) * L * 2 * k;
+            quality += XBConfig.RebarQuality[trussRebar.ObliqueDiameter] * (trussRebar.Length / Dx) * L * 2 * k;
             return quality;
         }
 
