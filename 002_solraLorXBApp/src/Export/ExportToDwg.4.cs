@@ -85,7 +85,7 @@ namespace solraLor.XB.App.Export
             }
 
             //merge start
-            Matrix4D mainViewportMatrix4D = viewportListSortedBySquaure[viewportListSortedBySquaure.Count - 1].GetTransform();
+            Matrix4D mainViewportMatrix4D = viewportListSortedBySquaure.Count > 0 ? viewportListSortedBySquaure[viewportListSortedBySquaure.Count - 1].GetTransform() : Matrix4D.Identity;
             int mainViewportScale = (int)System.Math.Round(1 / System.Math.Sqrt(mainViewportMatrix4D.GetDeterminant()));
             Vector3D mainTranslate = -mainViewportMatrix4D.GetTranslation() * mainViewportScale;
 
