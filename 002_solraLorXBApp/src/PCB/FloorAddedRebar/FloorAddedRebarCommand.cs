@@ -61,8 +61,8 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar
         /// <inheritdoc />
         protected override Result Invoke(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
-            // Set by Assimilate but never read; the method returns Succeeded even after the group
-            // is rolled back, with the exception text left in message.
+            // Set by Assimilate but never read; the method returns Failed when the group is
+            // rolled back, with the exception text left in message.
             var status = TransactionStatus.Pending;
 
             using (var transactionGroup = new TransactionGroup(ActiveDocument, "添加楼板辅强筋"))
@@ -273,6 +273,7 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar
                 {
                     message = e.Message;
                     transactionGroup.RollBack();
+                    return Result.Failed;
                 }
             }
 
