@@ -18,8 +18,9 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.MultiValueConverter
                 var whichCombine = values[0].ToString();
                 if (whichCombine == "leftDim")
                 {
-                    // A direct cast, so this slot must hold a boxed double or an
-                    // InvalidCastException is thrown.
+                    // This slot must hold a boxed double; until it does, no value is produced.
+                    if (!(values[1] is double))
+                        return DependencyProperty.UnsetValue;
                     var value = (double)values[1];
 
                     int v;
