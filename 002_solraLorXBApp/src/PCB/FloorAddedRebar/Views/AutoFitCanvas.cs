@@ -15,9 +15,9 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.Views
     {
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            // Throws if there are children but none is a Shape, because Max over an empty sequence
+            // Only runs when at least one child is a Shape, because Max over an empty sequence
             // throws.
-            if (InternalChildren.OfType<UIElement>().Any())
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 var maxWidth = InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
                 var maxHeight = InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Height);
@@ -70,8 +70,16 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.Views
                         var gp = new TransformGroup();
                         gp.Children.Add(new TranslateTransform((arrangeSize.Width - maxWidth * rate) / 2, (arrangeSize.Height + maxHeight * rate) / 2));
                         gp.Children.Add(transformGroup.Inverse as Transform);
-                        control.GetChildrenOfType<Label>().RenderTransform = gp;
-                        control.GetChildrenOfType<TextBox>().RenderTransform = gp;
+                        var label = control.GetChildrenOfType<Label>();
+                        if (label != null)
+                        {
+                            label.RenderTransform = gp;
+                        }
+                        var textBox = control.GetChildrenOfType<TextBox>();
+                        if (textBox != null)
+                        {
+                            textBox.RenderTransform = gp;
+                        }
                     }
                 }
             }
