@@ -144,6 +144,7 @@ namespace solraLor.XB.App.PCB.FloorModeling.Shapes
                     additionalLocationX += ProtectiveLayerThickness;
                     additionalLocationX += TopExtendLength;
                     SlabYLength += BottomExtendLength;
+                    SlabYLength -= ProtectiveLayerThickness;
                 }
                 else
                 {
