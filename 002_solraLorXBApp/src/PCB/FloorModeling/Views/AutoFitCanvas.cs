@@ -14,8 +14,8 @@ namespace solraLor.XB.App.PCB.FloorModeling.Views
     {
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            // The block runs only when there are children. Max throws if none of them is a Shape.
-            if (InternalChildren.OfType<UIElement>().Any())
+            // The block runs only when at least one child is a Shape, so Max has values to compare.
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 //(1)获得图形的宽，高
                 var xMax = InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
@@ -56,11 +56,11 @@ namespace solraLor.XB.App.PCB.FloorModeling.Views
                 var transform = new TransformGroup();
 
                 // (6.1) 通过计算获得最优的放大倍数
-                var multiple1 = x / xMax < 1d ? x / xMax : xMax / x;
-                // For positive sizes each ratio is at most 1, so the shapes are only ever shrunk.
-                // Continuing the example with 300x100: 300/466.7 = 0.643 and 100/266.7 = 0.375, so
-                // multiple = 0.375.
-                var multiple2 = y / yMax < 1d ? y / yMax : yMax / y;
+                var multiple1 = x / xMax;
+                // Each ratio is the space over the drawing size, so the shapes are shrunk or enlarged to fit.
+                // Continuing the example with 300x100: 466.7/300 = 1.556 and 266.7/100 = 2.667, so
+                // multiple = 1.556.
+                var multiple2 = y / yMax;
                 var multiple = multiple2 < multiple1 ? multiple2 : multiple1;
 
                 //(6.2)加入缩放
@@ -100,8 +100,10 @@ namespace solraLor.XB.App.PCB.FloorModeling.Views
                         controlTransform.Children.Add(new TranslateTransform((arrangeSize.Width - xMax * multiple) / 2,
                                 (arrangeSize.Height + yMax * multiple) / 2));
                         controlTransform.Children.Add(transform.Inverse as Transform);
-                        control.GetChildrenOfType<Label>().RenderTransform = controlTransform;
-                        control.GetChildrenOfType<TextBox>().RenderTransform = controlTransform;
+                        var label = control.GetChildrenOfType<Label>();
+                        if (label != null) label.RenderTransform = controlTransform;
+                        var textBox = control.GetChildrenOfType<TextBox>();
+                        if (textBox != null) textBox.RenderTransform = controlTransform;
                     }
                 }
             }
