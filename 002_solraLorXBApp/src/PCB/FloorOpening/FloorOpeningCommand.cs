@@ -321,17 +321,17 @@ namespace solraLor.XB.App.PCB.FloorOpening
             int width = Convert.ToInt32(windowVeiwModel.Settings.RectangleSize.Width);
             int length = Convert.ToInt32(windowVeiwModel.Settings.RectangleSize.Length);
             int rdius = Convert.ToInt32(windowVeiwModel.Settings.CircleSize.Radius);
-            // Distances outside the slab, or a non-positive radius, return null so no opening is
-            // made; a rectangle therefore still needs a positive radius value in its settings.
-            if (left < 0 || left > verticalLine.Length.FeetToMm(2))
+            // Distances outside the slab, or a non-positive radius for a circle, return null so
+            // no opening is made.
+            if (left < 0 || left > (verticalDirection.IsAlmostEqualTo(XYZ.BasisY) ? horizontalLine : verticalLine).Length.FeetToMm(2))
             {
                 return null;
             }
-            if (bottom < 0 || bottom > horizontalLine.Length.FeetToMm(2))
+            if (bottom < 0 || bottom > (verticalDirection.IsAlmostEqualTo(XYZ.BasisY) ? verticalLine : horizontalLine).Length.FeetToMm(2))
             {
                 return null;
             }
-            if (rdius <= 0)
+            if (rdius <= 0 && windowVeiwModel.Settings.OpeningType == ShapeType.Circle)
             {
                 return null;
             }
@@ -1262,9 +1262,9 @@ namespace solraLor.XB.App.PCB.FloorOpening
                     Name = "桁架筋",
                     Normal = line.Direction,
                     WaveLength = waveLength.FeetToMm(2),
-                    BottomDiameter = bottomRadius.FeetToMm(2),
-                    ObliqueDiameter = obliqueRadius.FeetToMm(2),
-                    TopDiameter = topRadius.FeetToMm(2),
+                    BottomDiameter = 2 * bottomRadius.FeetToMm(2),
+                    ObliqueDiameter = 2 * obliqueRadius.FeetToMm(2),
+                    TopDiameter = 2 * topRadius.FeetToMm(2),
                     Center = line.CenterPoint(),
                     Height = totalHeight.FeetToMm(2),
                     Length = line.Length.FeetToMm(2),
