@@ -13,7 +13,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
     {
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            if (InternalChildren.OfType<UIElement>().Any())
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 // Width and height are taken separately, so they may come from different shapes;
                 // together they form the bounding size that gets fitted.
@@ -46,8 +46,8 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                 TransformGroup transformGroup = new TransformGroup();
 
                 //计算缩放倍数
-                double widthScaling = spaceWidth / width < 1.0 ? spaceWidth / width : width / spaceWidth;
-                double heightScaling = spaceHeight / height < 1.0 ? spaceHeight / height : height / spaceHeight;
+                double widthScaling = spaceWidth / width;
+                double heightScaling = spaceHeight / height;
                 // The smaller of the two factors is used, so the same scale applies to both axes
                 // and the aspect ratio is preserved.
                 double scaling = heightScaling < widthScaling ? heightScaling : widthScaling;
