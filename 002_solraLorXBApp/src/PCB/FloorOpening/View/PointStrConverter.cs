@@ -64,9 +64,9 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                         xOffset = circleOpeningSize.Radius;
                     }
 
-                    // Unlike the left case, the X here starts from leftBuildingMinX, not from the
-                    // opening minimum.
-                    return new Point(leftBuildingMinX + xOffset, 0);
+                    // As in the left case, the X here starts from the opening minimum
+                    // leftOpenMinX.
+                    return new Point(leftOpenMinX + xOffset, 0);
                 }
                 else if (status == "lengthDim")
                 {
