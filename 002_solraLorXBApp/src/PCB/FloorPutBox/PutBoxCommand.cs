@@ -176,10 +176,11 @@ namespace solraLor.XB.App.PCB.FloorPutBox
                 {
                     message = e.Message;
                     transactionGroup.RollBack();
+                    status = TransactionStatus.RolledBack;
                 }
             }
-            // Succeeded is returned even after an exception, with the error text only in message.
-            return Result.Succeeded;
+            // Failed is returned when the group was not committed, with any error text in message.
+            return status == TransactionStatus.Committed ? Result.Succeeded : Result.Failed;
         }
 
         /// <summary>
