@@ -67,19 +67,19 @@ namespace solraLor.XB.App.PCB.FloorPutBox.Shapes
                     // One zigzag segment per 100 mm along the bar, rounded; e.g. a length of 2450
                     // gives 24 segments.
                     var num = System.Convert.ToInt32(rebar.Length / 100);
-                    // Exact comparison: only a Normal of exactly +X gets zigzags along X; every
-                    // other direction, including -X, steps along +Y.
+                    // Both branches step along the bar's own normal and across along its
+                    // perpendicular, whatever the bar direction.
                     if (rebar.Normal.X == 1)
                     {
                         // Each step advances 100 mm and moves half the width across; alternating
                         // the two vectors produces the zigzag.
-                        offsetV1 = new Vector(100, -rebar.Width / 2);
-                        offsetV2 = new Vector(100, rebar.Width / 2);
+                        offsetV1 = normal * 100 + vdirect * (rebar.Width / 2);
+                        offsetV2 = normal * 100 - vdirect * (rebar.Width / 2);
                     }
                     else
                     {
-                        offsetV1 = new Vector(rebar.Width / 2, 100);
-                        offsetV2 = new Vector(-rebar.Width / 2, 100);
+                        offsetV1 = normal * 100 + vdirect * (rebar.Width / 2);
+                        offsetV2 = normal * 100 - vdirect * (rebar.Width / 2);
                     }
 
                     innerContext.BeginFigure(p3, isFilled: true, isClosed: false);
