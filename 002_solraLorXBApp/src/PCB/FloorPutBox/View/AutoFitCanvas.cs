@@ -15,8 +15,8 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
         /// </summary>
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            // Max over shapes throws if the children include other elements but no shapes.
-            if (this.InternalChildren.OfType<UIElement>().Any())
+            // Max over shapes throws if there are no shapes, so only arrange when shapes exist.
+            if (this.InternalChildren.OfType<Shape>().Any())
             {
                 var maxWidth = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
                 var maxHeight = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Height);
@@ -75,8 +75,17 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
                     // Labels and text boxes get the inverse of the canvas transform, so text is
                     // neither mirrored nor scaled.
                     transform2.Children.Add(transform.Inverse as Transform);
-                    conttrol.GetChildrenOfType<Label>().RenderTransform = transform2;
-                    conttrol.GetChildrenOfType<TextBox>().RenderTransform = transform2;
+                    var label = conttrol.GetChildrenOfType<Label>();
+                    if (label != null)
+                    {
+                        label.RenderTransform = transform2;
+                    }
+
+                    var textBox = conttrol.GetChildrenOfType<TextBox>();
+                    if (textBox != null)
+                    {
+                        textBox.RenderTransform = transform2;
+                    }
                 }
             }
 
