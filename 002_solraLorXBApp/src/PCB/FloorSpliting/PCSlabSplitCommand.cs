@@ -176,9 +176,11 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 {
                     message = ex.Message;
                     transGroup.RollBack();
+                    return Autodesk.Revit.UI.Result.Failed;
                 }
             }
-            // Succeeded is returned even after a rollback; the error text is in message.
+            // Succeeded is returned when no exception occurred; after a rollback Failed is returned
+            // with the error text in message.
             return Autodesk.Revit.UI.Result.Succeeded;
         }
 
@@ -934,9 +936,9 @@ namespace solraLor.XB.App.PCB.FloorSpliting
             FamilyInstance pcbInstanse = ActiveDocument.Create.NewFamilyInstance(position, familySymbol, level,
                 StructuralType.NonStructural);
 
-            // The instance is moved down by the floor thickness plus the absolute level offset, so
-            // its top meets the floor's position.
-            double offset = offsetDepth + Math.Abs(fromLevelOffset);
+            // The instance is offset from the level by the floor's level offset less the floor
+            // thickness, so its top meets the floor's position.
+            double offset = offsetDepth - fromLevelOffset;
             Parameter paramOffset = pcbInstanse.LookupParameter("偏移量");
             if (paramOffset == null)
             {
