@@ -216,9 +216,6 @@ namespace solraLor.XB.App.PCB
                 if (elemSolid != null)
                 {
                     solids.Add(elemSolid);
-                    // The same solid is added twice, so GetFaces(Element) returns every face
-                    // twice.
-                    solids.Add(elemSolid);
                 }
                 return solids;
             }
