@@ -154,10 +154,11 @@ namespace solraLor.XB.App.PCB.StairModeling
                     message = ex.Message;
                     // Rolling back the group also undoes the settings save and the family load.
                     transactionGroup.RollBack();
+                    return Result.Failed;
                 }
             }
-            // Succeeded is returned even after the catch rolled back. The error text goes only
-            // into message.
+            // Reached only when no exception was thrown. A failure returns from the catch with
+            // the error text in message.
             return Result.Succeeded;
         }
 
@@ -1045,9 +1046,9 @@ namespace solraLor.XB.App.PCB.StairModeling
             double slopeThickness = pcStair.StairThickness.MmToFeet() - bottomOffset - topOffset;
             double halfThickness = (pcStair.StairThickness.MmToFeet() - _ProtectiveLayerThickness * 2) * 0.5;
             // Tie rows are taken every pullStep distribution bars, so their spacing is the largest
-            // multiple of the bar spacing not over 600 mm. Example: 200 mm spacing gives pullStep
-            // 3, rows at i = 1, 4, 7 …, 600 mm apart.
-            int pullStep = 600 / pcStair.SteelBar_Num3_AT;
+            // multiple of the bar spacing not over 600 mm, or one spacing when the spacing is
+            // larger. Example: 200 mm spacing gives pullStep 3, rows at i = 1, 4, 7 …, 600 mm apart.
+            int pullStep = Math.Max(1, 600 / pcStair.SteelBar_Num3_AT);
             int pullSpacing = pullStep * pcStair.SteelBar_Num3_AT;
             StairInfo.SteelBar_Num6_AT = pullSpacing;
             List<XYZ> pullRebarPoints = new List<XYZ>();
@@ -1061,7 +1062,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                     slopePoints.Add(new XYZ(bottomPoint.X, _ProtectiveLayerThickness, bottomPoint.Y));
                     XYZ topPoint = bottomPoint.Add(_MarkLineOffNormal * -slopeThickness);
                     slopePoints.Add(new XYZ(topPoint.X, _ProtectiveLayerThickness, topPoint.Y));
-                    if (i % pullStep == 1)
+                    if (i % pullStep == 1 % pullStep)
                     {
                         XYZ pullPoint = pullRebarStart.Add(slopeDirection * (i * rebarSpacing));
                         pullPoint = pullPoint.Add(_MarkLineOffNormal * -halfThickness);
