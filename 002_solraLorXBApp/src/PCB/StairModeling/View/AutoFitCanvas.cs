@@ -11,7 +11,7 @@ namespace solraLor.XB.App.PCB.StairModeling.View {
     /// </summary>
     public class AutoFitCanvas : Canvas {
         protected override Size ArrangeOverride(Size arrangeSize) {
-            if(this.InternalChildren.OfType<UIElement>().Any()) {
+            if(this.InternalChildren.OfType<Shape>().Any()) {
                 // Extent is the largest shape size, not a union of positions.
                 var maxX = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
                 var maxY = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Height);
