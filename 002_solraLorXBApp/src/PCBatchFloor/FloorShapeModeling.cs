@@ -137,13 +137,14 @@ namespace solraLor.XB.App.PCBatchFloor
                             ProgressStatusUI OprogressStatus = new ProgressStatusUI();
                             OprogressStatus.ContentRendered += new EventHandler(ProgressBarUI_ContentRendered);
                             // Slab creation runs from ContentRendered, so the progress window is
-                            // visible before the work starts. Errors inside are only reported
-                            // through message.
+                            // visible before the work starts. Errors inside undo the whole run.
                             OprogressStatus.ShowDialog();
                         }
                         catch (Exception ex)
                         {
                             message = ex.Message + "\n" + ex.StackTrace;
+                            groupTransaction.RollBack();
+                            return Result.Failed;
                         }
                         // Cleared only after the progress dialog closes, because the handler reads
                         // the selected level.
@@ -152,10 +153,12 @@ namespace solraLor.XB.App.PCBatchFloor
                     // Assimilate merges all inner transactions into one undo step.
                     TransactionStatus_Floor = groupTransaction.Assimilate();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     // Any exception undoes every floor and slab created in this run.
                     groupTransaction.RollBack();
+                    message = ex.Message + "\n" + ex.StackTrace;
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
