@@ -106,17 +106,21 @@ namespace solraLor.XB.App.PCBatchFloor
             catch (Exception ex)
             {
               message = ex.Message + "\n" + ex.StackTrace;
+              transactionGroup.RollBack();
+              return Result.Failed;
             }
             this.viewModel = (LevelViewModel) null;
           }
           // Assimilate merges every inner transaction into one undo step named after the group.
           transactionGroup.Assimilate();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
           // Any exception thrown outside the inner progress try block undoes everything this
-          // command changed. The method still reports Succeeded.
+          // command changed. The method reports Failed with the error message.
+          message = ex.Message;
           transactionGroup.RollBack();
+          return Result.Failed;
         }
       }
       return Result.Succeeded;
@@ -269,11 +273,11 @@ namespace solraLor.XB.App.PCBatchFloor
         Extrusion extrusion = this.CreateExtrusion(document, slabProfile, shapeModel);
         if (extrusion == null)
           return;
-        extrusion.SetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion", floorModelingModel);
         pcSlab.Length = xlen;
         pcSlab.Width = ylen;
         floorModelingModel.FloorLength = xlen;
         floorModelingModel.FloorWidth = ylen;
+        extrusion.SetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion", floorModelingModel);
         List<PlanarFace> faces = PcbFloorUitils.GetFaces((Element) extrusion).ToList<PlanarFace>();
         PlanarFace lowerFace = faces.GetFace(-XYZ.BasisZ);
         List<Line> bottomLines = lowerFace.GetFaceEdges().Where<Curve>((Func<Curve, bool>) (a => a is Line)).Cast<Line>().ToList<Line>();
