@@ -139,10 +139,11 @@ namespace solraLor.XB.App.PCBatchFloor
                         }
                         catch (Exception ex)
                         {
-                            // A failure inside the progress window is reported through the message
-                            // only. Slabs placed before it stay in the group, which is still
-                            // assimilated.
+                            // A failure inside the progress window is reported through the message,
+                            // and everything placed in the group so far is rolled back.
                             message = ex.Message + "\n" + ex.StackTrace;
+                            transG.RollBack();
+                            return Result.Failed;
                         }
                         // viewModel is cleared only after the dialog closes, because the callback
                         // reads SelectedLevelId for every slab.
@@ -152,11 +153,13 @@ namespace solraLor.XB.App.PCBatchFloor
                     // group.
                     transG.Assimilate();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     // Any exception before this point undoes every floor type, floor and slab
-                    // created so far. The command still returns Succeeded.
+                    // created so far. The command reports the failure.
+                    message = ex.Message;
                     transG.RollBack();
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
