@@ -158,6 +158,7 @@ namespace solraLor.XB.App.PCBatchFloor
                         catch (Exception ex)
                         {
                             message = ex.Message + "\n" + ex.StackTrace;
+                            throw;
                         }
                         // The view model is cleared only after the modal progress window has
                         // closed, because the handler reads SelectedLevelId for every slab.
@@ -167,9 +168,11 @@ namespace solraLor.XB.App.PCBatchFloor
                     // Merges every committed inner transaction into one named undo entry.
                     TransactionStatus status = tractionGroup.Assimilate();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     tractionGroup.RollBack();
+                    message = ex.Message + "\n" + ex.StackTrace;
+                    return Result.Failed;
                 }
 
                 return Result.Succeeded;
@@ -610,8 +613,14 @@ namespace solraLor.XB.App.PCBatchFloor
                 XYZ ePoint = new XYZ(eX, eY, 0);
                 var dir = (ePoint - sPoint).Normalize();
                 #region X方向
-                if (dir.X > 0.99) //X方向
+                if (Math.Abs(dir.X) > 0.99) //X方向
                 {
+                    if (dir.X < 0)
+                    {
+                        var swapPoint = sPoint;
+                        sPoint = ePoint;
+                        ePoint = swapPoint;
+                    }
                     // This shifts a bar whose diameter differs from the layer's nominal X diameter
                     // by half the difference, and direction sets which way it moves. For example,
                     // with high 19, a 10 mm bar and an 8 mm nominal gives 19 - 1 = 18 when
