@@ -151,7 +151,8 @@ namespace solraLor.XB.App.PCBatchFloor
                         catch (Exception ex)
                         {
                             message = ex.Message + "\n" + ex.StackTrace;
-
+                            tx.RollBack();
+                            return Result.Failed;
                         }
 
                         viewModel = null;
@@ -160,9 +161,11 @@ namespace solraLor.XB.App.PCBatchFloor
                     // the whole group is rolled back.
                     transactionStatus = tx.Assimilate();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     tx.RollBack();
+                    message = ex.Message;
+                    returnStatus = Result.Failed;
                 }
             }
             return returnStatus;
@@ -588,10 +591,16 @@ namespace solraLor.XB.App.PCBatchFloor
                 var rebarEndPoint = new XYZ(rebarEndX, rebarEndY, 0);
 
                 #region X向钢筋
-                // A bar counts as an X bar only if its unit direction has X > 0.99. Every other
+                // A bar counts as an X bar only if its unit direction has |X| > 0.99. Every other
                 // bar, including diagonals, takes the Y branch.
-                if ((rebarEndPoint - rebarStartPonit).Normalize().X > 0.99)
+                if (Math.Abs((rebarEndPoint - rebarStartPonit).Normalize().X) > 0.99)
                 {
+                    if (rebarEndPoint.X < rebarStartPonit.X)
+                    {
+                        var swapPoint = rebarStartPonit;
+                        rebarStartPonit = rebarEndPoint;
+                        rebarEndPoint = swapPoint;
+                    }
                     // Bars whose diameter differs from the nominal X diameter are shifted so that
                     // they stay in the same layer, with rebarDir choosing the sign. For example,
                     // cover 15, X diameter 10 and force in X give a depth of 20. A 12 mm bar then
