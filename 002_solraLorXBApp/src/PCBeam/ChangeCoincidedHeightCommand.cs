@@ -112,7 +112,7 @@ namespace solraLor.XB.App.PCBeam
                 }
             }
 
-            return Result.Succeeded;
+            return trans == TransactionStatus.Committed ? Result.Succeeded : Result.Failed;
         }
 
         /// <summary>
