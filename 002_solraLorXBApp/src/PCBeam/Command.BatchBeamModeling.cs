@@ -124,6 +124,9 @@ namespace solraLor.XB.App.PCBeam
                         catch (Exception ex)
                         {
                             message = ex.Message + "\n" + ex.StackTrace;
+                            viewModel = null;
+                            transGroup.RollBack();
+                            return Result.Failed;
                         }
                         viewModel = null;
                     }
@@ -815,7 +818,7 @@ namespace solraLor.XB.App.PCBeam
 
                 var diameter = item.Rebar.Diameter;
                 var symbol = symbols
-                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().FeetToMm(2) == (diameter / 2)).FirstOrDefault();
+                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().Feet2Mm(2) == (diameter / 2.0)).FirstOrDefault();
                 //意味着符号都没有创建成功，因此可以跳过该次循环
                 if (symbol == null)
                     continue;
@@ -972,7 +975,7 @@ namespace solraLor.XB.App.PCBeam
             {
                 var diameter = item.Rebar.Diameter;
                 var symbol = symbols
-                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().FeetToMm(2) == diameter / 2).FirstOrDefault();
+                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().Feet2Mm(2) == diameter / 2.0).FirstOrDefault();
                 //意味着符号都没有创建成功，因此可以跳过该次循环
                 if (symbol == null)
                     continue;
