@@ -113,8 +113,8 @@ namespace solraLor.XB.App.PCF
             // the extrusion needs a closed loop.
             List<Line> topList = new List<Line>() { Line.CreateBound(start, topP2), Line.CreateBound(topP2, topP3), Line.CreateBound(topP3, topP4), Line.CreateBound(topP4, start) };//横向小口轮廓线；
             List<Line> bottomList = new List<Line>() { Line.CreateBound(end, bottomP2), Line.CreateBound(bottomP2, bottomP3), Line.CreateBound(bottomP3, bottomP4), Line.CreateBound(bottomP4, end) };//横向小口轮廓线；
-            // The grooves are extruded through the full slab height.
-            double e = model.OutSlabHeight.MmToFeet();//加上基础的偏移高度；
+            // The grooves are extruded from zero up to the slab top, including the bottom offset.
+            double e = (model.OutSlabHeight + model.OutSlabBottomOffset).MmToFeet();//加上基础的偏移高度；
             // isSolid is false, so both grooves are void extrusions that cut the panel.
             Extrusion extrusionTop = CreateExtrusion(familyDoc, topList, false, e, XYZ.BasisZ);//上边侧面小口；
             Extrusion extrusionBottom = CreateExtrusion(familyDoc, bottomList, false, e, XYZ.BasisZ);//下边侧面小口；
