@@ -11,7 +11,7 @@ namespace solraLor.XB.App.PCF.Views
         protected override Size ArrangeOverride(Size arrangeSize)
         {
             // 修改缩放比和平移的变换
-            if (InternalChildren.OfType<UIElement>().Any())
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 // 假定所有元素都是 Shape
                 var width = InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
@@ -68,7 +68,7 @@ namespace solraLor.XB.App.PCF.Views
                     {
                         var transGroup2 = new TransformGroup();
                         // The Y flip is undone on the labels and text boxes so their text stays
-                        // upright. Both lookups are used without a null check.
+                        // upright. Each lookup is checked before it is used.
                         transGroup2.Children.Add(new TranslateTransform(
                             (arrangeSize.Width - width * radio) / 2,
                             (arrangeSize.Height + height * radio) / 2));
@@ -76,8 +76,10 @@ namespace solraLor.XB.App.PCF.Views
                         var textLabel = DependencyObjectHelper.GetChildrenOfType<Label>(i);
                         var textBox = DependencyObjectHelper.GetChildrenOfType<TextBox>(i);
 
-                        textLabel.RenderTransform = transGroup2;
-                        textBox.RenderTransform = transGroup2;
+                        if (textLabel != null)
+                            textLabel.RenderTransform = transGroup2;
+                        if (textBox != null)
+                            textBox.RenderTransform = transGroup2;
                     }
                 }
             }
