@@ -22,6 +22,8 @@ namespace solraLor.XB.App.PCF.Views
                     int.TryParse(values[1].ToString(), out height);
                     int.TryParse(values[2].ToString(), out wallThick);
                     var wall = values[3] as PcWall;
+                    if (wall == null)
+                        return Binding.DoNothing;
                     // The absolute value keeps the shown length positive whichever of the two is
                     // larger.
                     double value = wallThick - height - wall.Length;
