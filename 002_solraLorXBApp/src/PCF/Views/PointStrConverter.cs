@@ -312,16 +312,16 @@ namespace solraLor.XB.App.PCF.Views
                     double wallWidth = wall.Width;
                     int isSameCorners = 0;
                     int isTop = 0;
-                    // Slot 4 is read both as a bool and as a number: the cast throws unless it
-                    // holds a bool, and TryParse of "True" or "False" fails, so heights is always
-                    // 0 here and the Max branch decides.
+                    // Slot 4 holds the roof flag and the cast throws unless it holds a bool; the
+                    // slab selector is read from slot 5, and when it is neither 1 nor 2 the Max
+                    // branch decides.
                     bool isRoof = (bool)values[4];
                     int heights = 0;
                     int outSlabLength2 = 0;
                     int outSlabLength1 = 0;
                     int.TryParse(values[2].ToString(), out isSameCorners);
                     int.TryParse(values[3].ToString(), out isTop);
-                    int.TryParse(values[4].ToString(), out heights);
+                    int.TryParse(values[5].ToString(), out heights);
                     int.TryParse(values[6].ToString(), out outSlabLength2);
                     int.TryParse(values[7].ToString(), out outSlabLength1);
 
@@ -357,7 +357,7 @@ namespace solraLor.XB.App.PCF.Views
                     int outSlabLength1 = 0;
                     int.TryParse(values[2].ToString(), out isSameCorners);
                     int.TryParse(values[3].ToString(), out isTop);
-                    int.TryParse(values[4].ToString(), out heights);
+                    int.TryParse(values[5].ToString(), out heights);
                     int.TryParse(values[6].ToString(), out outSlabLength2);
                     int.TryParse(values[7].ToString(), out outSlabLength1);
 
@@ -390,11 +390,10 @@ namespace solraLor.XB.App.PCF.Views
                     int zA = 0;
                     int.TryParse(values[2].ToString(), out isSameCorners);
                     int.TryParse(values[3].ToString(), out isTop);
-                    int.TryParse(values[4].ToString(), out heights);
+                    int.TryParse(values[5].ToString(), out heights);
                     int.TryParse(values[6].ToString(), out outSlabLength2);
                     int.TryParse(values[7].ToString(), out outSlabLength1);
-                    // Slot 8 moves the right corner line sideways; slot 5 is not read by any of
-                    // these three kinds.
+                    // Slot 8 moves the right corner line sideways.
                     int.TryParse(values[8].ToString(), out zA);
 
                     int outSlabLength = 0;
