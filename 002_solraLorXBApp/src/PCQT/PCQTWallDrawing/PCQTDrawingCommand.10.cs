@@ -304,8 +304,8 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
 
 
-            // First() throws if no U bar named 填充墙U型钢筋 has a normal of exactly +Z, so the drawing
-            // requires at least one. It is lowered by a full diameter, unlike the open stirrup.
+            // The first U bar named 填充墙U型钢筋 whose normal is exactly +Z is drawn, if there is one.
+            // It is lowered by a full diameter, unlike the open stirrup.
             var insertU = pcqtWall.URears.Where(x => x.Name == "填充墙U型钢筋" && x.Normal.Z == 1)
                 .Select(x =>
                 {
@@ -318,10 +318,11 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                         { Layer = modelBase.GetLayer("PC 墙 柱主筋"), Rotation = XYZ.BasisX.GetRotation() };
 
                     return insert;
-                }).First();
+                }).FirstOrDefault();
 
 
-            modelBase.AddEntity(origin, insertU);
+            if (insertU != null)
+                modelBase.AddEntity(origin, insertU);
 
 
             //套筒预留孔洞
