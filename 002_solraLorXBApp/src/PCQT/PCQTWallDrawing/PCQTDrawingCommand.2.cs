@@ -215,8 +215,8 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     correspondOrigin = beamOrigin;
                 }
                 // Only grooves whose host face points along -X, within 0.99 of it, face this view.
-                // One insert is drawn per groove name.
-                modelBase.AddEntity(correspondOrigin, groove.Where(x => x.HostfaceNormal.X < -0.99).Select(x =>
+                // At most one insert is drawn per groove name.
+                var grooveInsert = groove.Where(x => x.HostfaceNormal.X < -0.99).Select(x =>
                 {
                     var blockName = $"{x.GetBlockName()}-Front"; ;
 
@@ -227,7 +227,11 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                         Rotation = x.Normal.GetRotation()
                     };
                     return antiShearGrooveInsert;
-                }).First());
+                }).FirstOrDefault();
+                if (grooveInsert != null)
+                {
+                    modelBase.AddEntity(correspondOrigin, grooveInsert);
+                }
             }
 
             // 套筒
