@@ -1433,20 +1433,20 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 var startPoint = lt1 + new Vector2D(4 * par, 0);
                 details.Add(DrawEx.AlignedDimension(lt1, startPoint, -200, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), 0.25));
 
-                details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D(rabbetObliqueWidth * 4, 0), -300,
+                details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D(antiShearGroove.SlopeWidth * 4, 0), -300,
                                      modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), 0.25));
 
-                startPoint = startPoint + new Vector2D(rabbetObliqueWidth * 4, 0);
+                startPoint = startPoint + new Vector2D(antiShearGroove.SlopeWidth * 4, 0);
 
-                details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D(4 * (antiShearGroove.ExternalWidth - 2 * rabbetObliqueWidth), 0), -200,
+                details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D(4 * (antiShearGroove.ExternalWidth - 2 * antiShearGroove.SlopeWidth), 0), -200,
                                      modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), 0.25));
 
-                startPoint = startPoint + new Vector2D(4 * (antiShearGroove.ExternalWidth - 2 * rabbetObliqueWidth), 0);
-                details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D((rabbetObliqueWidth * 4), 0),
+                startPoint = startPoint + new Vector2D(4 * (antiShearGroove.ExternalWidth - 2 * antiShearGroove.SlopeWidth), 0);
+                details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D((antiShearGroove.SlopeWidth * 4), 0),
                                      -300,
                                      modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), 0.25));
 
-                startPoint = startPoint + new Vector2D((rabbetObliqueWidth * 4), 0);
+                startPoint = startPoint + new Vector2D((antiShearGroove.SlopeWidth * 4), 0);
                 details.Add(DrawEx.AlignedDimension(startPoint, startPoint + new Vector2D(4 * par, 0), -200, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), 0.25));
 
                 startPoint = startPoint + new Vector2D(4 * par, 0);
