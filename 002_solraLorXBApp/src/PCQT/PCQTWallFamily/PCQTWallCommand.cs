@@ -169,9 +169,10 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
                 catch (Exception e)
                 {
                     message = e.Message;
-                    // Any failure undoes the whole group; the method still returns Succeeded with
-                    // the message set.
+                    // Any failure undoes the whole group; the method returns Failed with the
+                    // message set.
                     transactionGroup.RollBack();
+                    return Result.Failed;
                 }
 
                 return Result.Succeeded;
