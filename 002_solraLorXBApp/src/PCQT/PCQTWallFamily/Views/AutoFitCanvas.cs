@@ -20,9 +20,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
         /// </summary>
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            // With no children, the canvas skips the transforms and arranges as a plain Canvas.
-            // Max below would throw if children existed but none were Shapes.
-            if (InternalChildren.OfType<UIElement>().Any())
+            // With no Shape children, the canvas skips the transforms and arranges as a plain Canvas.
+            // Max below needs at least one Shape.
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 //获取图形边界宽度最大值
                 var maxWidth = InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
@@ -39,7 +39,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
                 //调整界面的宽高，防出界
                 if (arrangeSize.Width - (reserveWidth) <= 0) { arrangeSize.Width = arrangeSize.Width + reserveWidth; }
                 // A panel 50 units or smaller in either axis is grown by 50. This keeps aimWidth
-                // and aimHeight positive, so the scale ratios never come out as zero or negative.
+                // and aimHeight from going negative; a panel of size 0 still gets 0, so the scale is 0.
                 if (arrangeSize.Height - (reserveHeight) <= 0) { arrangeSize.Height = arrangeSize.Height + reserveHeight; }
 
                 //界面有效绘制宽度
@@ -68,7 +68,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
                 if (arrangeSize.Height.CompareTo(maxHeight) > 0)
                 {
                     //边界最大高度相对界面缩小的倍数 ，因高度过大，这个缩小倍数一定是大于1的
-                    scaleYr_min = Math.Max(aimHeight / maxHeight, maxHeight / aimHeight);
+                    scaleYr_min = Math.Max(aimHeight / maxHeight, aimHeight / maxHeight);
                 }
 
                 //边界宽度超过高度时以宽度为基准，反之以高度为基准
@@ -102,7 +102,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
                 {
                     // The stroke is divided by the scale, so lines keep roughly one device unit of
                     // width at any zoom. For example, multiple 4 gives StrokeThickness 0.25.
-                    i.StrokeThickness = 1.0 / multiple;
+                    if (multiple > 0) { i.StrokeThickness = 1.0 / multiple; }
                 }
 
                 //保持文字大小，使各尺寸在缩放时各文字大小不变
@@ -132,6 +132,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
                 var txbs = InternalChildren.OfType<TextBlock>().ToList();
                 foreach (var item in txbs)
                 {
+                    if (transformGroup.Inverse == null) { break; }
                     //正视平面剪力墙内洞口尺寸标注
                     if (item.Name== "frontView_Inner")
                     {
