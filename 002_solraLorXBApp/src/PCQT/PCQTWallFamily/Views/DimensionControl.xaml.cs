@@ -174,19 +174,20 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
                 var diff = double.Parse(TextBox.Text) - Length;
                 Length = double.Parse(TextBox.Text);
                 TextBox.Visibility = Visibility.Collapsed;
-                Vector.Normalize();
+                var unit = Vector;
+                unit.Normalize();
 
                 // Example with Vector (1,0), Length 100 and entered 120, so diff is 20: End shifts
-                // StartPoint by (20,0) and Both by (-10,0). The shift scales with Vector's length.
+                // StartPoint by (20,0) and Both by (-10,0). The shift follows Vector's direction only.
                 switch (Move)
                 {
                     case MoveMode.Start:
                         break;
                     case MoveMode.End:
-                        StartPoint += Vector * diff;
+                        StartPoint += unit * diff;
                         break;
                     case MoveMode.Both:
-                        StartPoint -= (Vector * diff) / 2;
+                        StartPoint -= (unit * diff) / 2;
                         break;
                 }
             }
