@@ -14,13 +14,16 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
         #region IMultiValueConverter 成员
         /// <summary>
         /// Rotates by the angle from vector to +x about startPoint. The sign follows
-        /// Vector.AngleBetween. The casts throw if the values are not a Vector and a Point, for
-        /// example DependencyProperty.UnsetValue during binding setup.
+        /// Vector.AngleBetween. If the values are not a Vector and a Point, for
+        /// example DependencyProperty.UnsetValue during binding setup, UnsetValue is returned.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             if (values != null)
             {
+                if (!(values[0] is Vector) || !(values[1] is Point))
+                    return DependencyProperty.UnsetValue;
+
                 //方向向量
                 var vector = (Vector)(values[0]);
 
