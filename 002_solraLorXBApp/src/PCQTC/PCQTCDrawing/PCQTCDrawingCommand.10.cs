@@ -299,9 +299,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
             }
 
            
-            // First() throws when no vertical-normal U bar exists, so this view assumes every wall
-            // has one. It is lowered by a full diameter, unlike the beam bars.
-            modelBase.AddEntity(location, pcqtcWall.URears.Where(x => x.Name == "填充墙U型钢筋" && x.Normal.Z == 1)
+            // Only the first vertical-normal U bar is drawn, none when the wall has none. It is
+            // lowered by a full diameter, unlike the beam bars.
+            modelBase.AddEntity(location, pcqtcWall.URears.Where(x => x.Name == "填充墙U型钢筋" && x.Normal.IsAlmostEqualTo(XYZ.BasisZ))
                 .Select(x =>
                 {
                     string blockName = x.GetBlockName() + "-Side";
@@ -314,7 +314,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     };
 
                     return insert;
-                }).First());
+                }).Take(1));
 
             // U bars whose normal lies along X are seen in plan and so use the Top block.
             modelBase.AddEntity(location, pcqtcWall.URears.Where(x => x.Name == "填充墙U型钢筋" && x.Normal.IsAlmostEqualTo(XYZ.BasisX))
