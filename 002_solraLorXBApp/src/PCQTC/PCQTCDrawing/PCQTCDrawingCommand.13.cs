@@ -107,7 +107,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
             {
                 // One row is drawn per distinct OutDiameter. For example, four plates at one
                 // diameter and two at another give two rows, with counts 4 and 2.
-                foreach (var item in pcqtcWall.AnchorSlabs.GroupBy(a => a.OutDiameter))
+                foreach (var item in pcqtcWall.AnchorSlabs.Where(x => x.Name == "锚固板").GroupBy(a => a.OutDiameter))
                 {
                     modelBase.AddEntity(pointMaterial, Drawing.DrawEx.Addtext("解决钢筋拥堵", new WW.Math.Point2D(-2575, -150), 90, modelBase.GetLayer(Drawing.XBConfig.PCText), modelBase.DimTextStyle));
                     modelBase.AddEntity(pointMaterial, Drawing.DrawEx.Addtext("锚固板", new WW.Math.Point2D(-3250, -150), 90, modelBase.GetLayer(Drawing.XBConfig.PCText), modelBase.DimTextStyle));
