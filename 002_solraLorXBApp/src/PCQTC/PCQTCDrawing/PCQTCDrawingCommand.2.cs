@@ -262,6 +262,11 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     pt2 = rightViewOrigin;
                 }
 
+                if (!wallSlotsByDir.Any(x => x.HostfaceNormal.X < -0.99))
+                {
+                    continue;
+                }
+
                 modelBase.AddEntity(pt2,
                     wallSlotsByDir.Where(x => x.HostfaceNormal.X < -0.99).Select(x =>
                     {
