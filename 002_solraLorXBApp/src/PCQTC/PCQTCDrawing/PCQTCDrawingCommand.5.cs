@@ -188,10 +188,10 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     //DxfBlock 不需要区分钢筋类型
                     DxfBlock blk = modelBase.GetBlock(modelBaseName);
 
-                    // Every group uses the same fixed point at minus the wall width, not the bar's
-                    // own location. FirstOrDefault draws one bar per distinct Y. Groups are never
+                    // Each group is placed at its bar's own location. FirstOrDefault draws one
+                    // bar per distinct Y. Groups are never
                     // empty, so it never yields null.
-                    var ent = new DxfInsert(blk, new Point3D(-pcqtcWall.Width, 0, 0))
+                    var ent = new DxfInsert(blk, PCQTCWallExtensions.TransformToLeft(x.Location))
                     {
                         Layer = modelBase.GetLayer("PC 纵向筋"),
                         Rotation = (x.RebarLines.First().Direction.CrossProduct(XYZ.BasisZ)).GetRotation(),
