@@ -203,7 +203,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
             //梁主筋
             foreach (var group in minors.GroupBy(a => a.Center.X))
             {
-                modelBase.AddEntity(pt, group.Select(x =>
+                modelBase.AddEntity(pttop, group.Select(x =>
                  {
                      var blockName = $"{x.GetBlockName()}-TopWithArc";
                      var block = modelBase.GetBlock(blockName);
