@@ -87,9 +87,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
             // panel's left edge.
             foreach (var rebars in pcqtcWall.StraightRebars.Where(a => a.Name == "次梁主筋").GroupBy(a=>a.Center.X))
             {
-                // These inserts are anchored at BackTopViewOrigin rather than pos, so the
-                // negative-offset shift does not apply to the "次梁主筋" bars.
-                modelBase.AddEntity(BackTopViewOrigin, rebars.Select(x => new DxfInsert(
+                // These inserts are anchored at pos, so the negative-offset shift applies to the
+                // "次梁主筋" bars as well.
+                modelBase.AddEntity(pos, rebars.Select(x => new DxfInsert(
                         modelBase.GetBlock(x.GetBlockName() + "-TopWithArc"),
                         (x.Center - XYZ.BasisX * (pcqtcWall.LeftSideLength.MmToFeet())).GetPoint3D() - (Vector2D.XAxis * pcqtcWall.Length))
                     {
