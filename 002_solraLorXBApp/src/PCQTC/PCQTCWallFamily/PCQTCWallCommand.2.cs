@@ -315,8 +315,6 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             CurveArray curve = new CurveArray();
 
             XYZ normal = XYZ.BasisZ;
-            //绘制平面的起点
-            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
             var profiles = new List<Line>();
             // The window top lies WindowDistanceToBeamBottom below the beam underside, and the
             // bottom is WindowHeight lower still. For example, with LevelHeight 3000, BeamHeight
@@ -326,6 +324,8 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
             // panel length is added here.
             var insertPoint = XYZ.Zero.Add(XYZ.BasisX* (_pcqtcDataModel.WindowDistanceToLeft+_pcqtcDataModel.LeftSideLength).MmToFeet());
             insertPoint = insertPoint.Add(XYZ.BasisZ * bottom.MmToFeet());
+            //绘制平面的起点
+            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, insertPoint);
             XYZ first = insertPoint;
             XYZ second = insertPoint.Add(XYZ.BasisY*pcqtcWall.Width.MmToFeet());
             XYZ third = second.Add(XYZ.BasisX * _pcqtcDataModel.WindowWidth.MmToFeet());
