@@ -304,12 +304,13 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
                 var length = l.Length.FeetToMm(2) - topRebarToPoint - legDeep * 6;
                 if (length > la)
                 {
+                    pt2 = pt2.Add(-XYZ.BasisZ * (length - la).MmToFeet());
                     length = la;
                 }
                 else
                 {
                     // The rabbet depth is taken off only when the length was not capped at la. A
-                    // capped bar keeps la and its original top point.
+                    // capped bar keeps la, with its top point lowered to match.
                     if (_pcqtcDataModel.RabbetCategory != ViewModels.RabbetCategory.None)
                     {
                         length -= _pcqtcDataModel.RabbetDepth;
@@ -365,6 +366,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
                 var length = l.Length.FeetToMm(2) - topRebarToPoint - legDeep * 6;
                 if (length > la)
                 {
+                    pt2 = pt2.Add(-XYZ.BasisZ * (length - la).MmToFeet());
                     length = la;
                 }
                 else
