@@ -60,13 +60,13 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily {
                         locations.Add(new XYZ(x,
                                        horizontalLocations2[j].Y, verticalLocations2[i].Z));
                     }
-                    // Scans from the start position and places a tie at position j when the next
+                    // Scans from the position after the start and places a tie at position j when the next
                     // position is at least 600 mm beyond the last placed tie, so spacing stays
                     // under 600 mm without going past the last position. With positions at 0, 300,
                     // 600 and 900 mm, starting at 0: 600 - 0 is not yet 600 at j=1, so a tie goes
                     // at 300 when j=1 looks ahead to 600... only once the look-ahead reaches 600
                     // mm is the current point taken.
-                    for (; j < horizontalLocations2.Count - 1; j++) {
+                    for (j++; j < horizontalLocations2.Count - 1; j++) {
                         double mcp = horizontalLocations2[j + 1].X.FeetToMm(2) - x.FeetToMm(2);
                         if (mcp >= horizontalSpacing) {
                             x = horizontalLocations2[j].X;
