@@ -147,10 +147,10 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily
                 {
                     message = ex.Message;
                     group.RollBack();
+                    return Result.Failed;
                 }
-                // Succeeded is returned even after the catch has rolled the group back and put the
-                // exception text into message, so callers cannot tell a failed run from a
-                // successful one by the result alone.
+                // Succeeded is returned only when no exception reached the catch above; a failed
+                // run rolls the group back, puts the exception text into message and returns Failed.
                 return Result.Succeeded;
             }
         }
