@@ -10,7 +10,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
     {
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            if (InternalChildren.OfType<UIElement>().Any())
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 // Fit is driven by the largest Shape size only; other child types do not count.
                 // With no Shape children Max throws.
