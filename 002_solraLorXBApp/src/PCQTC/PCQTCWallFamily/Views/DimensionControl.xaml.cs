@@ -173,18 +173,19 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
 				double subtractLength = double.Parse(TextBox.Text) - Length;
 				Length = double.Parse(TextBox.Text);
 				TextBox.Visibility = Visibility.Hidden;
-				Vector.Normalize();
-				// Start leaves StartPoint where it is. End adds Vector times the change, so a
-				// change of 200 adds Vector * 200. Both subtracts half of that, Vector * 100.
+				Vector direction = Vector;
+				direction.Normalize();
+				// Start leaves StartPoint where it is. End adds the unit direction times the change, so a
+				// change of 200 adds direction * 200. Both subtracts half of that, direction * 100.
 				switch (Move)
 				{
 					case MoveMode.Start:
 						break;
 					case MoveMode.End:
-						StartPoint = StartPoint + Vector * subtractLength;
+						StartPoint = StartPoint + direction * subtractLength;
 						break;
 					case MoveMode.Both:
-						StartPoint = StartPoint - Vector * subtractLength / 2;
+						StartPoint = StartPoint - direction * subtractLength / 2;
 						break;
 					default:
 						break;
