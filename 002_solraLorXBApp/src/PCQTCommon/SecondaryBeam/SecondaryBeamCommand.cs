@@ -590,16 +590,16 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
             // This is the vertical rise of the bent-up leg: the wall beam height less cover and
             // stirrup at top and bottom and one bar diameter, measured between bar centres.
             var newHeight = beamHeight - 2 * (pcqtWall.ProtectiveLayerThickness + stirrupDiameter) - hangRebarDiameter;
-            // Each sloped leg runs outward by tan(angle) times the rise. At 45 degrees that equals
-            // the rise, and at 60 degrees it is about 1.73 times the rise.
-            var endpt1 = lineX.GetEndPoint(0).Add(-XYZ.BasisX * Math.Tan(angle) * newHeight.MmToFeet());
+            // Each sloped leg runs outward by the rise divided by tan(angle). At 45 degrees that
+            // equals the rise, and at 60 degrees it is about 0.58 times the rise.
+            var endpt1 = lineX.GetEndPoint(0).Add(-XYZ.BasisX * newHeight.MmToFeet() / Math.Tan(angle));
             endpt1 = endpt1.Add(XYZ.BasisZ * newHeight.MmToFeet());
             // The top straight anchorage runs 20 bar diameters past the bend. For a 16 bar that is
             // 320.
             var endpt0 = endpt1.Add(-XYZ.BasisX * symbleSpacing.MmToFeet());
             var line1 = Line.CreateBound(endpt1, lineX.GetEndPoint(0));
             var line2 = Line.CreateBound(endpt0, endpt1);
-            var endpt3 = lineX.GetEndPoint(1).Add(XYZ.BasisX * Math.Tan(angle) * newHeight.MmToFeet());
+            var endpt3 = lineX.GetEndPoint(1).Add(XYZ.BasisX * newHeight.MmToFeet() / Math.Tan(angle));
             endpt3 = endpt3.Add(XYZ.BasisZ * newHeight.MmToFeet());
             var endpt4 = endpt3.Add(XYZ.BasisX * symbleSpacing.MmToFeet());
             var line3 = Line.CreateBound(lineX.GetEndPoint(1), endpt3);
@@ -687,10 +687,9 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
 
             var symbols = profileFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
             // This matches an existing profile type by radius after rounding to 2 decimals in mm.
-            // Integer halving of an odd diameter, such as 25/2 = 12, will not match a 12.5 radius.
-            // A new type is then made, and its name uses the truncated value while its radius gets
-            // the exact half.
-            var symbol = symbols.Where(a => a.LookupParameter("轮廓半径").AsDouble().FeetToMm(2) == hangRebarDiameter / 2).FirstOrDefault();
+            // A new type is otherwise made, and its name uses the truncated value while its radius
+            // gets the exact half.
+            var symbol = symbols.Where(a => a.LookupParameter("轮廓半径").AsDouble().Feet2Mm(2) == hangRebarDiameter / 2.0).FirstOrDefault();
             if (symbol == null)
             {
                 symbol = symbols.First().Duplicate($"钢筋轮廓半径{hangRebarDiameter/2}") as FamilySymbol;
