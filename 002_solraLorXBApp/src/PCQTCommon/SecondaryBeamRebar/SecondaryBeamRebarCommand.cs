@@ -161,6 +161,7 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeamRebar
                 {
                     message = ex.Message;
                     group.RollBack();
+                    return Result.Failed;
                 }
             }
 
