@@ -169,6 +169,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
                 {
                     message = e.Message;
                     transactionGroup.RollBack();
+                    return Result.Failed;
                 }
             }
 
