@@ -168,18 +168,19 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar.Views
                 this.Length = double.Parse(this.TextBox.Text);
                 this.TextBox.Visibility = Visibility.Hidden;
 
-                Vector.Normalize();
+                Vector direction = Vector;
+                direction.Normalize();
 
                 switch (Move)
                 {
                     case MoveMode.Start:
                         break;
                     case MoveMode.End:
-                        StartPoint += Vector * change;
+                        StartPoint += direction * change;
                         break;
                     case MoveMode.Both:
                         // With a change of 200, this moves StartPoint back by 100 times Vector.
-                        StartPoint -= Vector * change / 2.0;
+                        StartPoint -= direction * change / 2.0;
                         break;
                     default:
                         break;
