@@ -383,9 +383,9 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamMiddleRebar.Views
                     if (wall.Profiles != null && wall.Profiles.Any())
                     {
                         // Only profiles whose centre lies above the beam bottom (level minus beam
-                        // height plus overrun) are considered. If none qualify, Min on an empty
-                        // sequence throws.
-                        minCenterZ = wall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > wall.LevelHeight - wall.BeamHeight + wall.BeamOverLevelHeight).Min(a => a.GetEndPoint(0).Y).FeetToMm(2);
+                        // height plus overrun) are considered. If none qualify, the minimum
+                        // stays at 0.
+                        minCenterZ = wall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > wall.LevelHeight - wall.BeamHeight + wall.BeamOverLevelHeight).Select(a => a.GetEndPoint(0).Y).DefaultIfEmpty(0).Min().FeetToMm(2);
                     }
                     double result = 0;
                     // A negative minimum means the wall extends to negative Y. Its magnitude
@@ -406,7 +406,7 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamMiddleRebar.Views
                     double minCenterZ = 0;
                     if (wall.Profiles != null && wall.Profiles.Any())
                     {
-                        minCenterZ = wall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > wall.LevelHeight - wall.BeamHeight + wall.BeamOverLevelHeight).Min(a => a.GetEndPoint(0).Y).FeetToMm(2);
+                        minCenterZ = wall.Profiles.Where(a => a.CenterPoint().Z.FeetToMm(2) > wall.LevelHeight - wall.BeamHeight + wall.BeamOverLevelHeight).Select(a => a.GetEndPoint(0).Y).DefaultIfEmpty(0).Min().FeetToMm(2);
                     }
                     double result = 0;
                     // Only a positive offset is used here, the opposite of the wall-width case, so
