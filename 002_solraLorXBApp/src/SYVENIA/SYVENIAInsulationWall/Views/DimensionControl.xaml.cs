@@ -145,13 +145,13 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall.Views
                     direction.Normalize();
                 }
                 // Start leaves StartPoint alone. With delta 200 and Vector (3,4) normalized to
-                // (0.6,0.8), End moves StartPoint by (120,160) and Both moves it by (-60,-80).
+                // (0.6,0.8), End moves StartPoint by (-120,-160) and Both moves it by (-60,-80).
                 switch (Move)
                 {
                     case MoveMode.Start:
                         break;
                     case MoveMode.End:
-                        StartPoint += direction * deltaLength;
+                        StartPoint -= direction * deltaLength;
                         break;
                     case MoveMode.Both:
                         StartPoint -= direction * deltaLength / 2;
