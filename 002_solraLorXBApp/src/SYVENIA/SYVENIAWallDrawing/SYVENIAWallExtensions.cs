@@ -1138,8 +1138,8 @@ new Point2D(end.X, 0), -150, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.
 
 
             }
-            // First throws when no such bar exists, so this check never sees null.
-            var rebar = syveniaWall.StraightRebars.First(x => x.Name == "2#竖向钢筋");
+            // FirstOrDefault yields null when no such bar exists, so the projection check is skipped.
+            var rebar = syveniaWall.StraightRebars.FirstOrDefault(x => x.Name == "2#竖向钢筋");
 
             if (rebar != null)
             {
