@@ -426,10 +426,10 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallFamily.Views
                     int temp = 0;
                     int compute = totalLength - (leftHeight + minStru);
                     // Leftover of the length after the left part and the 150 minimum, counted in
-                    // half-width steps. A width below 2 makes the divisor zero and throws
-                    // DivideByZeroException. Example: (3000 - (400 + 150)) % 150 = 50, so temp is
+                    // half-width steps. A width below 2 leaves no half-width step, so the
+                    // remainder is 0. Example: (3000 - (400 + 150)) % 150 = 50, so temp is
                     // 200.
-                    int tempRemainder = compute % (width / 2);
+                    int tempRemainder = width / 2 == 0 ? 0 : compute % (width / 2);
                     temp = minStru + tempRemainder;
 
                     return new Point(rebarRightLength + totalLength - temp, -100);
@@ -454,7 +454,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallFamily.Views
 
                     int temp = 0;
                     int compute = totalLength - (leftHeight + minStru);
-                    int tempRemainder = compute % (width / 2);
+                    int tempRemainder = width / 2 == 0 ? 0 : compute % (width / 2);
                     // Same derivation as the top view, so the two views line up. Only the y value
                     // differs.
                     temp = minStru + tempRemainder;
