@@ -550,14 +550,14 @@ namespace solraLor.XB.App.StairModeling
 
             #region 贯通孔手动渲染
 
-            if (pcstair.LeftCircleHoles.Count > 0)
+            if (pcstair.LeftCircleHoles.Any(x => x.HostfaceNormal.Z > 0.99))
             {
                 // Only holes whose host face normal points up (Z > 0.99) are measured, so holes on
                 // other faces stay out of the plan chain.
                 var dimData = pcstair.LeftCircleHoles.Where(x => x.HostfaceNormal.Z > 0.99).
                                                 Select(x => x.Location.Y.FeetToMm(2)).ToList();
                 // Max() on an empty list throws, so at least one up-facing hole is needed. The
-                // Count > 0 check does not filter by normal.
+                // check above filters by normal.
                 var polyHead = dimData.Max();
                 // Both slab edges are added, then the list is sorted and duplicates removed, so a
                 // hole lying on an edge does not produce a zero-length dimension. Example: holes
@@ -609,7 +609,7 @@ namespace solraLor.XB.App.StairModeling
                 }
             }
             #region 贯通孔2手动渲染
-            if (pcstair.RightCircleHoles.Count > 0)
+            if (pcstair.RightCircleHoles.Any(x => x.HostfaceNormal.Z > 0.99))
             {
                 var dimData = pcstair.RightCircleHoles.Where(x => x.HostfaceNormal.Z > 0.99)
                                                       .Select(x => x.Location.Y.FeetToMm(2)).ToList();
@@ -661,8 +661,10 @@ namespace solraLor.XB.App.StairModeling
             // s31横向标注
             var polyData = pcstair.S31s.Where(x => x.HostfaceNormal.Z > 0.99)
                                        .Select(x => x.Location.X.FeetToMm(2)).ToList();
-            // Like the hole chains, Min and Max need at least one up-facing S31 item; no count
-            // check guards this.
+            // Like the hole chains, Min and Max need at least one up-facing S31 item; the S31
+            // dimensions are skipped when there is none.
+            if (polyData.Count > 0)
+            {
             var polyAttaform = polyData.Min();
             var polyAttachpoint = polyData.Max();
             polyData.Add(-pcstair.StairLength);
@@ -703,6 +705,7 @@ namespace solraLor.XB.App.StairModeling
             polyLeader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
             dxfEntities.Add(polyLeader);
             dxfEntities.Add(Addtext("s31(凹)", new Point2D(polyAttaform + horizontalDimOffset, polyYHead + verticalDimOffset) + new Vector2D(150, 50), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
+            }
 
             // 水平标注
             var antiSlideWidth = pcstair.StairWidth;
