@@ -785,7 +785,7 @@ namespace solraLor.XB.App.StairModeling
                 Layer = drawing.GetLayer(XBConfig.PCText)
             };
 
-            Point3D leader_point = pcStair.Rebar1s.First().Center.GetPoint3DFloat();
+            Point3D leader_point = pcStair.Rebar1s.First().Center.GetPoint3DFloat().TransformToFront();
 
             // The arrow lands on the sloped part of the bar. It moves back past the start straight
             // and 30% of the way up the slope.
@@ -1126,7 +1126,7 @@ namespace solraLor.XB.App.StairModeling
             };
             drawing.AddEntity(op, rebar6FrontLeaderText);
 
-            drawing.AddEntity(op, PCStairExtensions.Addtext($"{XBConfig.III}{pcStair.Rebar6s.First().Diameter}@{pcStair.SteelBar_Num6_AT}", new Point2D(leader_dim_point_rebar6.X + 50, leader_dim_point_rebar6.Y + 100), 90, drawing.GetLayer(XBConfig.PCText), drawing.DimTextStyle));
+            drawing.AddEntity(op, PCStairExtensions.Addtext($"{rebar6Leadertext}{pcStair.Rebar6s.First().Diameter}@{pcStair.SteelBar_Num6_AT}", new Point2D(leader_dim_point_rebar6.X + 50, leader_dim_point_rebar6.Y + 100), 90, drawing.GetLayer(XBConfig.PCText), drawing.DimTextStyle));
 
 
             quality += (pcStair.Rebar6s.First().GetQuality() * pcStair.Rebar6s.Count()).Round(2);
