@@ -146,7 +146,7 @@ namespace solraLor.XB.App.StairModeling
 
             xbEntities.Add(DrawEx.AlignedDimension(new Point2D(-stairRebar.StartStraightLength, 0),
                 new Point2D(-stairRebar.StartStraightLength - stairRebar.SlopeHorizontalLength,
-                    stairRebar.SlopeVerticalLength - stairRebar.Diameter * 0.5), 200, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+                    stairRebar.SlopeVerticalLength), 200, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
 
             // Uses the same 10 threshold as the outline, so the end-straight dimension is drawn
             // only when that leg is drawn.
