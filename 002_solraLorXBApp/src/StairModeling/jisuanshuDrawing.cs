@@ -31,7 +31,7 @@ namespace solraLor.XB.App.StairModeling
         /// string names the stair feature; a missing UIApplication tag is treated as enabled so the
         /// check does not block when no context is given.
         /// </summary>
-        protected override bool CanExecute(RibbonItem parameter)
+        protected override bool CanExecute(Autodesk.Windows.RibbonItem parameter)
         {
             if (!base.CanExecute(parameter))
                 return false;
@@ -557,7 +557,7 @@ namespace solraLor.XB.App.StairModeling
                     }).First());
 
             var leader1 = new DxfLeader(model.HeaderStyle) { Layer = model.GetLayer(XBConfig.PCText) };
-            var start = pcStair.Rebar1s.First().Center.GetPoint3DFloat();
+            var start = pcStair.Rebar1s.First().Center.GetPoint3DFloat().TransformToFront();
             // The leader starts 30 percent along the sloped leg from the straight start leg so it
             // lands on the bar, not on a bend.
             var leaderStart = start + new Vector3D(-pcStair.Rebar1s.First().StartStraightLength - pcStair.Rebar1s.First().SlopeHorizontalLength * 0.3, pcStair.Rebar1s.First().SlopeVerticalLength * 0.3, 0);
@@ -670,7 +670,7 @@ namespace solraLor.XB.App.StairModeling
                 model.AddEntity(frontViewPosition, leader3);
                 var text3 = new DxfInsert(model.GetNumHeader($"{HeaderIndex + i}"), new Point3D(end33.X - 50, end33.Y, 0)) { Layer = model.GetLayer(XBConfig.PCText) };
                 model.AddEntity(frontViewPosition, text3);
-                model.AddEntity(frontViewPosition, PCStairExtensions.Addtext($"{XBConfig.III}{pcStair.Rebar3s.First().Diameter}" + "@" + pcStair.SteelBar_Num3_AT, new Point2D(end33.X - 50, end33.Y - 100), 90, model.GetLayer(XBConfig.PCText), model.DimTextStyle));
+                model.AddEntity(frontViewPosition, PCStairExtensions.Addtext($"{XBConfig.III}{straightRebarGroups.ElementAt(i).Key.Diameter}" + "@" + pcStair.SteelBar_Num3_AT, new Point2D(end33.X - 50, end33.Y - 100), 90, model.GetLayer(XBConfig.PCText), model.DimTextStyle));
 
                 sum += (straightRebarGroups.ElementAt(i).First().GetQuality() * straightRebarGroups.ElementAt(i).Count()).Round(2);
 
@@ -743,7 +743,7 @@ namespace solraLor.XB.App.StairModeling
             model.AddEntity(frontViewPosition, leader6);
             var text6 = new DxfInsert(model.GetNumHeader($"{HeaderIndex}"), new Point3D(end66.X + 50, end66.Y, 0)) { Layer = model.GetLayer(XBConfig.PCText) };
             model.AddEntity(frontViewPosition, text6);
-            model.AddEntity(frontViewPosition, PCStairExtensions.Addtext($"{XBConfig.III}{pcStair.Rebar6s.First().Diameter}" + "@" + pcStair.SteelBar_Num6_AT, new Point2D(end66.X + 50, end66.Y + 100), 90, model.GetLayer(XBConfig.PCText), model.DimTextStyle));
+            model.AddEntity(frontViewPosition, PCStairExtensions.Addtext($"{rebar6Grade}{pcStair.Rebar6s.First().Diameter}" + "@" + pcStair.SteelBar_Num6_AT, new Point2D(end66.X + 50, end66.Y + 100), 90, model.GetLayer(XBConfig.PCText), model.DimTextStyle));
 
             sum += (pcStair.Rebar6s.First().GetQuality() * pcStair.Rebar6s.Count()).Round(2);
             SUMIndex += pcStair.Rebar6s.Count();
