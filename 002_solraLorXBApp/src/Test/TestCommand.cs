@@ -44,8 +44,16 @@ namespace solraLor.XB.App.Test
         {
             var reference = ActiveUIDocument.Selection.PickObject(ObjectType.Element, "ddddaa");
             Wall wall = ActiveDocument.GetElement(reference) as Wall;
+            if (wall == null)
+            {
+                return Result.Failed;
+            }
             LocationCurve LC = wall.Location as LocationCurve;
-            Line l = LC.Curve as Line;
+            Line l = LC?.Curve as Line;
+            if (l == null)
+            {
+                return Result.Failed;
+            }
             var point = l.CenterPoint();
             StoreDataInWall(wall, point);
 
@@ -63,6 +71,9 @@ namespace solraLor.XB.App.Test
                 // is attached.
                 t.Start();
                 // schema
+                Schema schema = Schema.Lookup(new Guid("720080CB-DA99-40DC-9415-E53F280AA1F0"));
+                if (schema == null)
+                {
                 SchemaBuilder builder = new SchemaBuilder(new Guid("720080CB-DA99-40DC-9415-E53F280AA1F0"));
                 builder.SetReadAccessLevel(AccessLevel.Public);
                 // Anyone can read the field, but only an add-in registered under the vendor id
@@ -77,7 +88,8 @@ namespace solraLor.XB.App.Test
                 // unit.
                 fieldBuilder.SetUnitType(UnitType.UT_Length);
                 fieldBuilder.SetDocumentation("A stored location value representing a wiring splice in a wall.");
-                Schema schema = builder.Finish();
+                schema = builder.Finish();
+                }
 
                 // Create Enitity (object) of that schema type
                 Entity ent = new Entity(schema);
