@@ -71,6 +71,23 @@ namespace XB.Tests.Utilities
             Assert.Equal(4, GeometryUtils.GetFaceEdges(faces, -XYZ.BasisZ).Count);
         }
 
+        private class CurvedFace : Face
+        {
+            public override double Area => 1;
+            public override XYZ Evaluate(UV params_) => XYZ.Zero;
+            public override XYZ ComputeNormal(UV point) => XYZ.BasisZ;
+            public override BoundingBoxUV GetBoundingBox() => new BoundingBoxUV(0, 0, 1, 1);
+        }
+
+        [Fact]
+        public void GetFacesSkipsFacesOfAnotherKind()
+        {
+            var planar = new PlanarFace(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, new[] { new Curve[] { L(0, 0, 1, 0), L(1, 0, 1, 1), L(1, 1, 0, 0) } });
+            var solid = new Solid(new Face[] { new CurvedFace(), planar });
+
+            Assert.Equal(new[] { planar }, GeometryUtils.GetFaces<PlanarFace>(new List<Solid> { solid }));
+        }
+
         [Fact]
         public void LengthsRoundInMillimetres()
         {
