@@ -15,6 +15,12 @@ namespace XB.Tests.Utilities
         }
 
         [Fact]
+        public void LaOfThickHrb400BarsInC55Is29Diameters()
+        {
+            Assert.Equal(29 * 28, AnchorageLengthUtils.GetRebarOfLa("C55", "HRB400", 28));
+        }
+
+        [Fact]
         public void UnknownGradesGiveZero()
         {
             Assert.Equal(0, AnchorageLengthUtils.GetRebarOfLa("C99", "HRB400", 20));
