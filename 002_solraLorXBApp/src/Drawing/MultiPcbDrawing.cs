@@ -326,11 +326,10 @@ namespace solraLor.XB.App.Drawing
 
                             var groupXsort = xValuesList.Select(x => new Point2D(x, Math.Abs(x - xGroupXTemp)))
                                 .OrderBy(x => x.Y).ToList();
-                            var headerYValue = groupXsort.First().X;
+                            var headerYValue = groupXsort.Any() ? groupXsort.First().X : xGroupXTemp;
                             // The chosen midpoint is removed so that no two groups share a leader
-                            // line. This needs at least one midpoint left for every group that has
-                            // X bars, or First() throws.
-                            xValuesList.Remove((int)groupXsort.First().X);
+                            // line. If every midpoint is already used, the target itself is taken.
+                            if (groupXsort.Any()) xValuesList.Remove((int)groupXsort.First().X);
                             foreach (var x in groupRebarsX)
                             {
                                 var dim = new DxfLeader(modelBase.HeaderStyle)
@@ -361,9 +360,9 @@ namespace solraLor.XB.App.Drawing
                             var yPosTemp = -700;
                             var yGroupYTemp = groupRebarsY.First().Center.Y.Feet2Mm(2) - groupRebarsY.First().Length * 0.2;
                             var groupXsort = yValuesList.Select(x => new Point2D(x, Math.Abs(x - yGroupYTemp))).OrderBy(x => x.Y).ToList();
-                            var headerXValue = groupXsort.First().X;
+                            var headerXValue = groupXsort.Any() ? groupXsort.First().X : yGroupYTemp;
                             // The midpoint is consumed in the same way as for X bars.
-                            yValuesList.Remove((int)groupXsort.First().X);
+                            if (groupXsort.Any()) yValuesList.Remove((int)groupXsort.First().X);
                             foreach (var x in groupRebarsY)
                             {
                                 var dim = new DxfLeader(modelBase.HeaderStyle)
