@@ -142,13 +142,13 @@ namespace solraLor.XB.App.Drawing
             foreach (var hole in slab.CircleOpenings) // 图上孔洞
             {
                 modelBase.AddEntity(offset, new DxfCircle(hole.Location.GetPoint3D(), hole.Radius) {Layer = modelBase.GetLayer(XBConfig.PCBoundary)});
-                // This circular boundary path is built but never added to hatch.BoundaryPaths.
                 var holeEdge = new DxfHatch.BoundaryPath // 孔洞边界线
                 {
                     Type = BoundaryPathType.Polyline | BoundaryPathType.Derived | BoundaryPathType.Outermost,
                     IsOutermost = true
                 };
                 holeEdge.Edges.Add(DxfHatch.BoundaryPath.ArcEdge.CreateCircle(hole.Location.GetPoint3D() + new Vector2D(offset.X, offset.Y), hole.Radius));
+                hatch.BoundaryPaths.Add(holeEdge);
             }
             // 添加箭头
             modelBase.AddEntity(offset, new DxfInsert(modelBase.GetBlock(XBConfig.PCArrow), new Point3D(282, slab.Width - 332, 0)) {Layer = modelBase.GetLayer(XBConfig.PCText)});
@@ -232,7 +232,7 @@ namespace solraLor.XB.App.Drawing
                 };
                 var rebars = new List<StraightRebar>();
                 // 处理x方向的钢筋
-                var subGroup = source.ElementAt(i).Where(x => x.Normal.X == 1);
+                var subGroup = source.ElementAt(i).Where(x => Math.Abs(x.Normal.X) > 0.99);
                 if (subGroup.Any()) // 如果存在 X 方向钢筋
                 {
                     rebars.AddRange(subGroup.ToList());
@@ -272,7 +272,7 @@ namespace solraLor.XB.App.Drawing
                     modelBase.AddEntity(rebarPositonOffset, point);
                 }
 
-                var subGroupY = source.ElementAt(i).Where(x => x.Normal.Y == 1); //添加Y方向的钢筋标注
+                var subGroupY = source.ElementAt(i).Where(x => Math.Abs(x.Normal.Y) > 0.99); //添加Y方向的钢筋标注
                 if (subGroupY.Any()) // 如果存在Y方向剩余钢筋
                 {
                     rebars.AddRange(subGroupY.ToList());
