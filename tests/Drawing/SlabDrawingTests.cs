@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,6 +7,7 @@ using Autodesk.Revit.DB;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.Properties;
 using solraLor.XB.DB;
+using solraLor.XB.DB.Rebar;
 using solraLor.XB.Utilities.Extension;
 using WW.Cad.IO;
 using WW.Cad.Model;
@@ -170,6 +172,64 @@ namespace XB.Tests.Drawing
             var names = model.Entities.OfType<DxfText>().Select(t => t.Text).ToList();
             Assert.Contains("DBS2-1", names);
             Assert.Contains("DBS2-2", names);
+        }
+
+        [Theory]
+        [InlineData(typeof(PcbDrawing))]
+        [InlineData(typeof(MultiPcbDrawing))]
+        public void ACircleOpeningIsLeftOutOfTheTemplateHatch(Type command)
+        {
+            PCSlab slab = Slab();
+            slab.CircleOpenings.Add(new CircleOpening { Location = new DbXYZ(2500.0.MmToFeet(), 800.0.MmToFeet(), 0), Radius = 50 });
+            PlaceAndPick(slab, "DBS3-" + command.Name);
+
+            DxfModel model = DrawAndRead((ICommand)Activator.CreateInstance(command));
+
+            var hatch = model.Entities.OfType<DxfHatch>().Single(h => h.Layer.Name == XBConfig.PCHatch);
+            Assert.Contains(hatch.BoundaryPaths, p => p.Edges.OfType<DxfHatch.BoundaryPath.ArcEdge>().Any());
+        }
+
+        [Theory]
+        [InlineData(typeof(PcbDrawing))]
+        [InlineData(typeof(MultiPcbDrawing))]
+        public void ABarLaidTheOtherWayGetsItsLeaderToo(Type command)
+        {
+            PCSlab slab = Slab();
+            slab.Rebars[0].Normal = -XYZ.BasisX;
+            PlaceAndPick(slab, "DBS4-" + command.Name);
+
+            DxfModel model = DrawAndRead((ICommand)Activator.CreateInstance(command));
+
+            // one leader for each of the 3 X bars, the 2 Y bars and the truss
+            Assert.Equal(6, model.Entities.OfType<DxfLeader>().Count());
+        }
+
+        [Theory]
+        [InlineData(typeof(PcbDrawing))]
+        [InlineData(typeof(MultiPcbDrawing))]
+        public void ASlabWithASingleColumnOfYBarsIsDrawn(Type command)
+        {
+            PCSlab slab = Slab();
+            slab.Rebars.RemoveAt(4);
+            PlaceAndPick(slab, "DBS5-" + command.Name);
+
+            DxfModel model = DrawAndRead((ICommand)Activator.CreateInstance(command));
+
+            Assert.Contains(model.Entities.OfType<DxfInsert>(), i => i.Block.Name == "Header-1");
+        }
+
+        [Fact]
+        public void AHookBentTheOtherWayWeighsTheSame()
+        {
+            StraightRebar Hooked(double angle) => Bar("X", 1500, 300, XYZ.BasisX)
+                .Also(b => b.EndHook = new Hook { Angle = angle, Length = 100, Radius = 20 });
+            ComplexShapeRebar Complex(double angle) => new ComplexShapeRebar
+            {
+                Diameter = 8, Length = 1000, EndHook = new Hook { Angle = angle, Length = 100, Radius = 20 }
+            };
+
+            Assert.Equal(Hooked(90).GetQuality(), Hooked(-90).GetQuality(), 6);
+            Assert.Equal(Complex(90).GetQuality(), Complex(-90).GetQuality(), 6);
         }
     }
 }
