@@ -214,11 +214,11 @@ namespace solraLor.XB.App.Drawing
                 // Hook length is the straight part plus the arc length (π·angle·radius/180), minus
                 // Diameter + Radius for the part already counted in the leg. For a 135° hook with
                 // radius 20, length 50 and diameter 10, that is 50 + 47.1 − 30 = 67.1 mm.
-                m += qpm * (uRear.StartHook.Length + Math.PI * uRear.StartHook.Angle * uRear.StartHook.Radius / 180 - uRear.Diameter - uRear.StartHook.Radius);
+                m += qpm * (uRear.StartHook.Length + Math.PI * Math.Abs(uRear.StartHook.Angle) * uRear.StartHook.Radius / 180 - uRear.Diameter - uRear.StartHook.Radius);
             }
             if (uRear.EndHook != null && uRear.EndHook.Angle != 0)
             {
-                m += qpm * (uRear.EndHook.Length + Math.PI * uRear.EndHook.Angle * uRear.EndHook.Radius / 180 - uRear.Diameter - uRear.EndHook.Radius);
+                m += qpm * (uRear.EndHook.Length + Math.PI * Math.Abs(uRear.EndHook.Angle) * uRear.EndHook.Radius / 180 - uRear.Diameter - uRear.EndHook.Radius);
             }
             return m;
         }
