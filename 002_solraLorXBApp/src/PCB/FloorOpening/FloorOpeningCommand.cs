@@ -143,6 +143,7 @@ namespace solraLor.XB.App.PCB.FloorOpening
                     // Any failure rolls back the whole group, including the opening and any rebar
                     // changes already made.
                     transactionGroup.RollBack();
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
