@@ -150,7 +150,7 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
                         }
 
                         // The whole command becomes one undo step. Any exception rolls back every
-                        // inner transaction, but Succeeded is still returned.
+                        // inner transaction and Failed is returned.
                         status = transGroup.Assimilate();
                     }
                 }
@@ -158,6 +158,7 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
                 {
                     message = ex.Message;
                     transGroup.RollBack();
+                    return Result.Failed;
                 }
             }
 
