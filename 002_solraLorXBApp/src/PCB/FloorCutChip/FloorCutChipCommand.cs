@@ -176,6 +176,7 @@ namespace solraLor.XB.App.PCB.FloorCutChip
                 {
                     message = e.Message;
                     transGroup.RollBack();
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
