@@ -232,6 +232,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
                 {
                     message = e.Message;
                     transGroup.RollBack();
+                    return Result.Failed;
                 }
             }
 
