@@ -135,9 +135,11 @@ namespace solraLor.XB.App.PCBeam
                     // placed so far.
                     transStatus = transGroup.Assimilate();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    message = ex.Message;
                     transGroup.RollBack();
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
