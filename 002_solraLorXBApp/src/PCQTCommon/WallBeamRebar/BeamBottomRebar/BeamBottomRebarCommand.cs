@@ -428,11 +428,10 @@ namespace solraLor.XB.App.PCQTCommon.WallBeamRebar.BeamBottomRebar
                 //  获取钢筋大样
                 List<FamilySymbol> symbols = profileFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
 
-                // A profile type is reused only when its radius, rounded to whole mm, equals
-                // moldDiameter / 2 in integer division. For a 25 mm bar that is 12, while a new
-                // type is given 12.5 mm. So the match can fail, and a duplicate name can collide,
-                // for odd diameters.
-                FamilySymbol symbol = symbols.Where(a => a.LookupParameter("轮廓半径").AsDouble().FeetToMm(2) == moldDiameter / 2).FirstOrDefault();
+                // A profile type is reused when its radius, rounded to 2 decimals in mm, equals
+                // the exact half diameter, the radius a new type is given (12.5 mm for a 25 mm
+                // bar, whose new type is still named after the truncated 12).
+                FamilySymbol symbol = symbols.Where(a => a.LookupParameter("轮廓半径").AsDouble().Feet2Mm(2) == moldDiameter / 2.0).FirstOrDefault();
 
                 if (symbol == null)
                 {
