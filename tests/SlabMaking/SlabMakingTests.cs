@@ -30,8 +30,8 @@ namespace XB.Tests.SlabMaking
 
         private static XYZ Mm(double x, double y) => new XYZ(x.MmToFeet(), y.MmToFeet(), 0);
 
-        /// <summary>A floor length × width (mm, along X and Y), 120 thick, on a level of its own; picked.</summary>
-        internal static Floor PickedFloor(int length, int width)
+        /// <summary>A floor length × width (mm, along X and Y), 120 thick, its top offset from a level of its own; picked.</summary>
+        internal static Floor PickedFloor(int length, int width, int offset = 0)
         {
             Host.Start();
             Document doc = Host.Document;
@@ -42,7 +42,7 @@ namespace XB.Tests.SlabMaking
             var profile = new CurveArray();
             for (int i = 0; i < 4; i++)
                 profile.Append(Line.CreateBound(corners[i], corners[(i + 1) % 4]));
-            var floor = new Floor(doc, profile, level, 120.0.MmToFeet());
+            var floor = new Floor(doc, profile, level, 120.0.MmToFeet(), offset.MmToFeet());
             Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { floor.Id });
             return floor;
         }
@@ -105,6 +105,15 @@ namespace XB.Tests.SlabMaking
             Assert.Equal(2860 + 300, X(InstancesOf(slabs[1]).Single()) - X(InstancesOf(slabs[0]).Single()));
             Assert.True(floor.IsHidden(Host.Document.ActiveView));
             Assert.Equal(2, Host.Document.GetData<SplitViewModel>(Resources.FloorModelingGuid, nameof(PCSlabSplitCommand)).Leve_Start);
+        }
+
+        [Fact]
+        public void ASlabOfAFloorRaisedAboveItsLevelSitsOnTheFloorsBottom()
+        {
+            Family family = Split(PickedFloor(3000, 1200, 100), new SplitViewModel()).Single();
+
+            // the floor's top 100 above the level, its bottom 120 lower
+            Assert.Equal(100 - 120, InstancesOf(family).Single().LookupParameter("偏移量").AsDouble().FeetToMm(2));
         }
 
         [Fact]
