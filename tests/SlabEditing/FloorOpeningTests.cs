@@ -114,6 +114,17 @@ namespace XB.Tests.SlabEditing
         }
 
         [Fact]
+        public void AnOpeningIsMadeInASlabWhoseLongSideRunsAlongY()
+        {
+            Family family = SlabMakingTests.Split(SlabMakingTests.PickedFloor(1200, 3000), new SplitViewModel()).Single();
+            var slab = new Slab { Family = family, FamilyDoc = Host.Document.EditFamily(family), Data = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData") };
+
+            // left is measured along X (1220 across), bottom along Y (3020 long)
+            Assert.NotNull(Open(slab, new FloorOpeningModel { NeedEnhance = false }, 300, 2000));
+            Assert.Single(family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").RectangleOpenings);
+        }
+
+        [Fact]
         public void AnOpeningOffTheSlabMakesNothing()
         {
             Slab slab = Make("DBS-O3");
