@@ -79,6 +79,16 @@ namespace XB.Tests.Stairs
         }
 
         [Fact]
+        public void DistributionBarsOver300ApartStillGetTieRowsOnEachBar()
+        {
+            var (_, stair, _) = Model(new StairModelingModel { SteelBar_Num3_AT = 400 }, "LT-S");
+
+            // over 300 no two spacings fit in 600, so the tie rows take every bar
+            Assert.NotEmpty(stair.Rebar6s);
+            Assert.Equal(400, stair.SteelBar_Num6_AT);
+        }
+
+        [Fact]
         public void APlatformUnder100MakesNoStairBody()
         {
             Host.Start();
