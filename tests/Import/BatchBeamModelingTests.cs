@@ -82,6 +82,23 @@ namespace XB.Tests.Import
             Assert.DoesNotContain(new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>(), f => !f.IsSolid);
         }
 
+        [Theory]
+        [InlineData(25)]
+        [InlineData(27)]
+        public void BarsOfAnOddDiameterAreModelledToo(int diameter)
+        {
+            Host.Start();
+            BatchBeamModeling command = Import(new Level(Host.Document) { Name = "四层梁" });
+            BeamWithRebarModel beam = command.beamInfo.ShapeModels.Single();
+            beam.OriginModel.Id = "L" + diameter;
+            // the bars take a profile of half their diameter, 12.5 or 13.5
+            foreach (var bar in beam.BottomRebars) bar.Rebar.Diameter = diameter;
+            foreach (var bar in beam.MiddleRebars) bar.Rebar.Diameter = diameter;
+            Document doc = Host.Document.EditFamily(Make(command, beam));
+
+            Assert.Equal(4, new FilteredElementCollector(doc).OfClass(typeof(Sweep)).Count());
+        }
+
         [Fact]
         public void HolesAndLiftingPointsFollowTheBeamsSize()
         {
