@@ -125,6 +125,19 @@ namespace XB.Tests.SlabEditing
         }
 
         [Fact]
+        public void TheTrussesBesideAnOpeningAreStoredWithTheirBarsDiameters()
+        {
+            Slab slab = Make("DBS-O5");
+
+            Open(slab, new FloorOpeningModel(), 1300, 400);
+
+            // the truss's bars of radius 4 (top) and 3 (bottom, sides)
+            var stored = slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").TrussRebars;
+            Assert.Equal(4, stored.Count);
+            Assert.All(stored, t => Assert.Equal((8, 6, 6), (t.TopDiameter, t.BottomDiameter, t.ObliqueDiameter)));
+        }
+
+        [Fact]
         public void AnOpeningOffTheSlabMakesNothing()
         {
             Slab slab = Make("DBS-O3");
