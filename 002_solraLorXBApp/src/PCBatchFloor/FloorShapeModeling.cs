@@ -349,13 +349,13 @@ namespace solraLor.XB.App.PCBatchFloor
                     // open. Nothing is loaded into the project.
                     return;
                 }
-                // The modelling settings are stored on the main body so they travel with the
-                // family.
-                mainExtrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", floorModeling);
                 pcSlab.Length = xlen;
                 pcSlab.Width = ylen;
                 floorModeling.FloorLength = xlen;
                 floorModeling.FloorWidth = ylen;
+                // The modelling settings are stored on the main body so they travel with the
+                // family.
+                mainExtrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", floorModeling);
                 var faces = PcbFloorUitils.GetFaces(mainExtrusion).ToList();
                 // This picks the face whose normal is -Z. Its straight edges feed the corner cuts.
                 var topFace = GeometryUtils.GetFace(faces, -XYZ.BasisZ);
@@ -596,8 +596,14 @@ namespace solraLor.XB.App.PCBatchFloor
                 XYZ startPoint = new XYZ(startX, startY, 0);
                 XYZ endPoint = new XYZ(endX, endY, 0);
                 //如果起点终点同Y(大于0.99为同X）
-                if ((endPoint - startPoint).Normalize().X > 0.99)
+                if (Math.Abs((endPoint - startPoint).Normalize().X) > 0.99)
                 {
+                    if (endPoint.X < startPoint.X)
+                    {
+                        var swapPoint = startPoint;
+                        startPoint = endPoint;
+                        endPoint = swapPoint;
+                    }
                     //Z起点为底面高度+板厚 ,用mmtofeet进行转化时，转化出来的小数点后面会有好几位
                     //保护层为30，c30板块为140，那么下面筋的偏移为30+（140-10*2)/2=90,保护层为30，钢筋放置的中心点为30+70/2=65.
                     //根据直径计算偏移值
