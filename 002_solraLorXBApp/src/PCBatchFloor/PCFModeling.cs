@@ -459,10 +459,16 @@ namespace solraLor.XB.App.PCBatchFloor
         int maxY = Math.Max(straightRebar.Start.Y, straightRebar.End.Y);
         XYZ startPoint = new XYZ(startX, startY, 0.0);
         XYZ endPoint = new XYZ(endX, endY, 0.0);
-        // Bars whose direction is within about 8 degrees of +X are X bars. Every other bar,
-        // including one drawn right-to-left, is handled as a Y bar.
-        if ((endPoint - startPoint).Normalize().X > 0.99)
+        // Bars whose direction is within about 8 degrees of X, either way, are X bars, drawn from
+        // left to right. Every other bar is handled as a Y bar.
+        if (Math.Abs((endPoint - startPoint).Normalize().X) > 0.99)
         {
+          if (endPoint.X < startPoint.X)
+          {
+            XYZ swapPoint = startPoint;
+            startPoint = endPoint;
+            endPoint = swapPoint;
+          }
           // A bar whose diameter differs from the layer's nominal diameter is shifted by half the
           // difference, so that its face stays on the layer line. For example, a layer of 8 with a
           // bar of 10 and a sign of -1 moves the bar down 1 mm.
