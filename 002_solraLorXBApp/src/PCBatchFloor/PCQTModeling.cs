@@ -333,7 +333,6 @@ namespace solraLor.XB.App.PCBatchFloor
                 // Returning here disposes the transaction without committing it, which rolls back
                 // anything created in the family so far.
                 if (mainExtrusion == null) return;
-                mainExtrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", slabModel);
 
                 // Length and width must be set before CreateRebars and CutChip, which measure
                 // hooks and corner positions against them.
@@ -343,6 +342,7 @@ namespace solraLor.XB.App.PCBatchFloor
                 // FloorModelingModel
                 slabModel.FloorLength = xlen;
                 slabModel.FloorWidth = ylen;
+                mainExtrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", slabModel);
 
                 // cut chip
                 List<PlanarFace> mainFaces = mainExtrusion.GetFaces().Cast<PlanarFace>().ToList();
@@ -593,10 +593,16 @@ namespace solraLor.XB.App.PCBatchFloor
                 int maxY = Math.Max(f.Start.Y, f.End.Y);
                 XYZ p1 = new XYZ(pc_start_X, pc_start_Y, 0);
                 XYZ p2 = new XYZ(pc_end_X, pc_end_Y, 0);
-                // Only lines running toward +X count as X bars; every other direction is handled
-                // in the Y branch.
-                if ((p2 - p1).Normalize().X > 0.99)
+                // Only lines running along X, either way, count as X bars (drawn from left to
+                // right); every other direction is handled in the Y branch.
+                if (Math.Abs((p2 - p1).Normalize().X) > 0.99)
                 {
+                    if (p2.X < p1.X)
+                    {
+                        XYZ swapPoint = p1;
+                        p1 = p2;
+                        p2 = swapPoint;
+                    }
                     // The correction keeps bars of a different diameter resting on the same layer
                     // as the nominal X diameter.
                     int rebarOffsetZ = rebarOffsetInZDir + xinst * (f.Diameter - shapeModel.OriginModel.RebarDiatemerInX) / 2;
