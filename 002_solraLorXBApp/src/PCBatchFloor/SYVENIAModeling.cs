@@ -358,15 +358,15 @@ namespace solraLor.XB.App.PCBatchFloor
                 Extrusion mainExtrusion = CreateExtrusion(familyDoc, slabProfile, shapeModel);
                 if (mainExtrusion == null)
                     return;
-                // The floor settings are attached to the main solid so they travel with the
-                // family.
-                mainExtrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", floorModel);
                 // Length is the X extent and Width the Y extent in mm. Hook checks and corner
                 // cutouts measure against these.
                 pcSlab.Length = toXlength;
                 pcSlab.Width = toYlength;
                 floorModel.FloorLength = toXlength;
                 floorModel.FloorWidth = toYlength;
+                // The floor settings are attached to the main solid so they travel with the
+                // family.
+                mainExtrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", floorModel);
                 #endregion
 
                 #region 创建外轮廓线
