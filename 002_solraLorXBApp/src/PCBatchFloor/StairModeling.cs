@@ -354,11 +354,11 @@ namespace solraLor.XB.App.PCBatchFloor
                 var shape = GetSlabProfile(shapeModel.FloorShape, out floorOrign, out int xlen, out int ylen);
                 var extrusion = CreateExtrusion(pcSlabDoc, shape, shapeModel);
                 if (extrusion == null) return;
-                extrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", modelingInfo);
                 outModel.Length = xlen;
                 outModel.Width = ylen;
                 modelingInfo.FloorLength = xlen;
                 modelingInfo.FloorWidth = ylen;
+                extrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", modelingInfo);
 
                 var geometryFaceList = PcbFloorUitils.GetFaces(extrusion).ToList();
 
