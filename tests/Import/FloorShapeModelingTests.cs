@@ -95,6 +95,45 @@ namespace XB.Tests.Import
             Assert.Equal((600, TrussWidthOption.W100, TrussTopRebarDiameterType.D10), (settings.TrussSpacing, settings.TrussWidthType, settings.TopRebarDiameterType));
         }
 
+        /// <summary>
+        /// The sample slab with its X bar drawn from right to left: still an X bar on the X layer,
+        /// its family drawn left to right; the settings stored on the body hold the slab's own size.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(PCFModeling), "pcf.txt", new[] { 24, 33 })]
+        [InlineData(typeof(PCQTModeling), "pcqt.txt", new[] { 34, 25 })]
+        [InlineData(typeof(SYVENIAModeling), "syvenia.txt", new[] { 24, 33 })]
+        [InlineData(typeof(StairModeling), "stairs.txt", new[] { 34, 25 })]
+        public void ABarDrawnRightToLeftStaysAnXBarAndTheStoredSettingsHoldTheSlabsSize(Type import, string file, int[] barHeights)
+        {
+            Host.Start();
+            var family = (Family)typeof(FloorShapeModelingTests).GetMethod(nameof(ImportReversed), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(import).Invoke(null, new object[] { file });
+
+            PCSlab slab = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
+            Assert.Equal(barHeights, slab.Rebars.Select(r => r.Center.Z.FeetToMm()));
+            Assert.Equal("X方向钢筋", slab.Rebars[0].Name);
+            Document doc = Host.Document.EditFamily(family);
+            Assert.DoesNotContain(new FilteredElementCollector(doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>(), i => i.HandOrientation.IsAlmostEqualTo(-XYZ.BasisX));
+            FloorModelingModel settings = new FilteredElementCollector(doc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(e => e.IsSolid)
+                .GetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion");
+            Assert.Equal((2400, 1200), (settings.FloorLength, settings.FloorWidth));
+        }
+
+        private static Family ImportReversed<T>(string file) where T : solraLor.XB.App.Base.BaseCommand, new()
+        {
+            T command = Importer.Click<T>(new Level(Host.Document) { Name = file + "反向" });
+            ExportFloorModel floors = Importer.Read<ExportFloorModel>(file);
+            FloorShapeModel shape = floors.ShapeModels.Single(s => s.OriginModel.IsPC);
+            shape.OriginModel.Id += "反向";
+            var bar = shape.straightRebars[0];
+            (bar.Start, bar.End) = (bar.End, bar.Start);
+            var slabInfo = (ExportFloorModel)typeof(T).GetField("slabInfo").GetValue(command);
+            slabInfo.BasePoint = floors.BasePoint;
+            slabInfo.ProtectLayerThick = floors.ProtectLayerThick;
+            Importer.Call(command, "CreateSingleSlab", shape, typeof(T).GetField("viewModel").GetValue(command));
+            return Family(shape.OriginModel.Id);
+        }
+
         [Fact]
         public void CastInPlaceFloorTypesAreMadeOncePerThicknessFromTheProjectsFirstType()
         {
