@@ -89,6 +89,20 @@ namespace XB.Tests.PCQT
         }
 
         [Fact]
+        public void TheBeamGrooveDetailDimensionsTheSlopesOfTheGrooveItDraws()
+        {
+            var (_, wall) = PCQTWallTests.Model(new PCQTWallModel());
+            AntiShearGroove groove = wall.AntiShearGrooves.First(g => g.Name == "填充墙梁剪力槽");
+
+            // the detail is drawn 4:1; across the groove: margin, slope, bottom, slope, margin
+            var widths = wall.GetPartA_Details(new ModelBase()).OfType<DxfDimension.Aligned>()
+                .Where(d => d.ExtensionLine1StartPoint.Y == d.ExtensionLine2StartPoint.Y)
+                .Select(d => (d.ExtensionLine2StartPoint.X - d.ExtensionLine1StartPoint.X) / 4);
+            double margin = (wall.BeamWidth - groove.ExternalWidth) / 2d;
+            Assert.Contains(string.Join(",", margin, groove.SlopeWidth, groove.ExternalWidth - 2 * groove.SlopeWidth, groove.SlopeWidth, margin), string.Join(",", widths));
+        }
+
+        [Fact]
         public void TheMaterialListHasARowForTheSleeves()
         {
             XYZ At(double x) => new XYZ(x.MmToFeet(), 0.1, 0.1);
