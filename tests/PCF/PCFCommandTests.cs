@@ -79,6 +79,15 @@ namespace XB.Tests.PCF
         }
 
         [Fact]
+        public void TheSideGroovesCutUpToTheTopOfTheLeafAboveItsBottomOffset()
+        {
+            Make(new PCFModel(), out Document doc);
+
+            // the leaf stands 20 above the level and is 2800 high; the grooves are cut from the level
+            Assert.All(All<Extrusion>(doc).Where(e => !e.IsSolid), e => Assert.Equal(20 + 2800, e.EndOffset.FeetToMm()));
+        }
+
+        [Fact]
         public void HorizontalBarsEndAtTheTopOfTheSpanWhereTheSpacingDividesItExactly()
         {
             PcWall wall = Make(new PCFModel { OutSlabLength = 3000, OutSlabHeight = 2900, IsSetTopRabbet = true }, out Document doc);
