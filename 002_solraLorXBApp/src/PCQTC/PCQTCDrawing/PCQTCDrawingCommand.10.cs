@@ -135,9 +135,8 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                 return insert;
             }).ToList());
 
-            // Window-edge vertical bars are grouped by Y and only one per group is kept. Each
-            // insert is placed at -Width with no offset of its own, so the block geometry carries
-            // the position.
+            // Window-edge vertical bars are grouped by Y and only one per group is kept, each at
+            // its bar's own location.
             foreach (var foo in pcqtcWall.ComplexShapeRebars
                      .Where(x => (x).Name == "窗边竖向筋").GroupBy(a => a.Location.Y))
             {
@@ -145,7 +144,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     .Select(x =>
                     {
                         DxfBlock block = modelBase.GetBlock(x.GetBlockName() + "-Side");
-                        DxfInsert insert = new DxfInsert(block, new Point3D((double)-pcqtcWall.Width, 0, 0))
+                        DxfInsert insert = new DxfInsert(block, x.Location.TransformToLeft())
                         {
                             Layer = modelBase.GetLayer("PC 纵向筋"),
                             Rotation = x.RebarLines.First().Direction.CrossProduct(XYZ.BasisZ).GetRotation()
