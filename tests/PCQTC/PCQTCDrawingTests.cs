@@ -91,5 +91,18 @@ namespace XB.Tests.PCQTC
 
             Assert.Null(Draw());
         }
+
+        [Fact]
+        public void TheSectionsDrawEachWindowEdgeBarAtItsOwnPlace()
+        {
+            Pick(new PCQTCWallModel { WallName = "T4" });
+
+            DxfModel model = Draw();
+
+            // sections A and C each cut one bar by each face
+            var bars = model.Entities.OfType<DxfInsert>().Where(i => i.Block.Name.StartsWith("窗边竖向筋") && i.Block.Name.EndsWith("-Side")).ToList();
+            Assert.Equal(4, bars.Count);
+            Assert.Equal(4, bars.Select(b => (b.InsertionPoint.X, b.InsertionPoint.Y)).Distinct().Count());
+        }
     }
 }
