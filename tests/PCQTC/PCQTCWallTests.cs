@@ -108,5 +108,15 @@ namespace XB.Tests.PCQTC
             Assert.Equal(4, wall.ComplexShapeRebars.Count(r => r.Name == "护角筋"));
             Assert.Equal(15 + 12, wall.HoopRebars.Count);
         }
+
+        [Fact]
+        public void TheWindowsVoidIsSketchedInThePlaneOfItsOutline()
+        {
+            MakeWall(new PCQTCWallModel { WallName = "Q6" }, out Document familyDoc);
+
+            var window = new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Single(f => !f.IsSolid).Sketch;
+            double planeZ = window.SketchPlane.GetPlane().Origin.Z;
+            Assert.All(window.Profile.Single().Cast<Curve>(), c => Assert.Equal(planeZ, c.GetEndPoint(0).Z, 6));
+        }
     }
 }
