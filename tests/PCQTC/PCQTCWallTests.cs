@@ -118,5 +118,13 @@ namespace XB.Tests.PCQTC
             double planeZ = window.SketchPlane.GetPlane().Origin.Z;
             Assert.All(window.Profile.Single().Cast<Curve>(), c => Assert.Equal(planeZ, c.GetEndPoint(0).Z, 6));
         }
+
+        [Fact]
+        public void AWindowEdgeBarsRecordedTopLegStopsAtItsAnchorageLength()
+        {
+            // the 12 bars' straight above the crank is capped at their anchorage length, 420
+            PCQTCWall wall = Stored(MakeWall(new PCQTCWallModel { WallName = "Q7" }, out _));
+            Assert.All(wall.ComplexShapeRebars.Where(r => r.Name == "窗边竖向筋"), r => Assert.Equal(420, r.RebarLines.Last().Length.FeetToMm(2)));
+        }
     }
 }
