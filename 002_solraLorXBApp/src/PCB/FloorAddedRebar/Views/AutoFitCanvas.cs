@@ -42,9 +42,9 @@ namespace solraLor.XB.App.PCB.FloorAddedRebar.Views
 
                 var transformGroup = new TransformGroup();
 
-                // This always yields a factor of 1 or less, so a small drawing is never enlarged.
-                var rateWidth = width / maxWidth < 1 ? width / maxWidth : maxWidth / width;
-                var rateHeight = height / maxHeight < 1 ? height / maxHeight : maxHeight / height;
+                // Each factor is the space over the drawing size, so a small drawing is enlarged to fit.
+                var rateWidth = width / maxWidth;
+                var rateHeight = height / maxHeight;
 
                 var rate = rateHeight < rateWidth ? rateHeight : rateWidth;
 
