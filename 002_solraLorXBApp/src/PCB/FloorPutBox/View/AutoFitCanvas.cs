@@ -46,9 +46,9 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
 
                 var transform = new TransformGroup();
 
-                // Each factor is at most 1, so the drawing is never scaled up.
-                var arg1 = width / maxWidth < 1 ? width / maxWidth : maxWidth / width;
-                var arg2 = height / maxHeight < 1 ? height / maxHeight : maxHeight / height;
+                // Each factor is the space over the drawing size, so the drawing is shrunk or enlarged to fit.
+                var arg1 = width / maxWidth;
+                var arg2 = height / maxHeight;
                 var arg3 = arg2 < arg1 ? arg2 : arg1;
 
                 transform.Children.Add(new ScaleTransform(arg3, arg3));
