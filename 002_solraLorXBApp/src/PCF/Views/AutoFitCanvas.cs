@@ -41,8 +41,8 @@ namespace solraLor.XB.App.PCF.Views
                 var transGroup = new TransformGroup();
 
                 //计算图形长宽与窗口长度之比
-                var widthRadio = tranY / width < 1 ? tranY / width : width / tranY;
-                var heightRadio = tranX / height < 1 ? tranX / height : height / tranX;
+                var widthRadio = tranY / width;
+                var heightRadio = tranX / height;
                 var radio = heightRadio < widthRadio ? heightRadio : widthRadio;
                 transGroup.Children.Add(new ScaleTransform(radio, radio));
                 // 将y轴镜像，使y轴方向向上
