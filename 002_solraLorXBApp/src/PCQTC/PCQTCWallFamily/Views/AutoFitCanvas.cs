@@ -43,10 +43,10 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
                 var newHeight = arrangeSize.Height - availableArrangeSize / 3;
                 var renderTransform = new TransformGroup();
 
-                // Each axis ratio is taken as at most 1, whichever way it divides, and the smaller
+                // Each axis ratio is the space over the drawing size, and the smaller
                 // of the two is used so the drawing fits both ways.
-                var rateX = newWidth / maxWidth < 1 ? newWidth / maxWidth : maxWidth / newWidth;
-                var rateY = newHeight / maxHeight < 1 ? newHeight / maxHeight : maxHeight / newHeight;
+                var rateX = newWidth / maxWidth;
+                var rateY = newHeight / maxHeight;
                 var rate2 = rateY < rateX ? rateY : rateX;
                 renderTransform.Children.Add(new ScaleTransform(rate2, rate2));
                 // Flips Y so model coordinates draw with up as up; the translate then uses +height
