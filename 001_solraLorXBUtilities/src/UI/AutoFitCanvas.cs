@@ -34,7 +34,7 @@ namespace solraLor.XB.Utilities.UI
 
                 if (arrangeSize.Height.CompareTo(I_maxHeigh) > 0)
                 {
-                    V_Atw = Math.Max(V_suntnedHeigh / I_maxHeigh, I_maxHeigh / V_suntnedHeigh);
+                    V_Atw = Math.Max(V_suntnedHeigh / I_maxHeigh, V_suntnedHeigh / I_maxHeigh);
                 }
 
                 finalAtw = Math.Min(H_Atw, V_Atw);
