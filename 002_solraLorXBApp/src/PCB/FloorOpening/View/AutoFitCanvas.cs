@@ -72,6 +72,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                 //文本根据父容器缩放但是文本不反向
                 foreach (Control item in InternalChildren.OfType<Control>())
                 {
+                    if (transformGroup.Inverse == null) break;
                     TransformGroup transformGroup2 = new TransformGroup();
                     // This is the same centring offset as the canvas transform. It is applied
                     // before the inverse.
@@ -80,8 +81,10 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                     // shows upright and at its natural size.
                     transformGroup2.Children.Add(transformGroup.Inverse as Transform); //变换的反转换
 
-                    item.GetChildrenOfType<Label>().RenderTransform = transformGroup2;
-                    item.GetChildrenOfType<TextBox>().RenderTransform = transformGroup2;
+                    Label label = item.GetChildrenOfType<Label>();
+                    if (label != null) label.RenderTransform = transformGroup2;
+                    TextBox textBox = item.GetChildrenOfType<TextBox>();
+                    if (textBox != null) textBox.RenderTransform = transformGroup2;
                 }
             }
 
