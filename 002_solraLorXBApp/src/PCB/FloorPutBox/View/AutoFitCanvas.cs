@@ -69,6 +69,11 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
 
                 foreach (var conttrol in this.InternalChildren.OfType<Control>())
                 {
+                    if (transform.Inverse == null)
+                    {
+                        break;
+                    }
+
                     var transform2 = new TransformGroup();
                     transform2.Children.Add(new TranslateTransform((arrangeSize.Width - maxWidth * arg3) / 2,
                         (arrangeSize.Height + maxHeight * arg3) / 2));
