@@ -43,8 +43,10 @@ namespace solraLor.XB.App.PCB.StairModeling.View {
                     // Undoes the canvas transform for labels and text boxes so text stays upright
                     // and unscaled.
                     invertTransform.Children.Add(transform.Inverse as Transform);
-                    ct.GetChildrenOfType<Label>().RenderTransform = invertTransform;
-                    ct.GetChildrenOfType<TextBox>().RenderTransform = invertTransform;
+                    var label = ct.GetChildrenOfType<Label>();
+                    if(label != null) label.RenderTransform = invertTransform;
+                    var textBox = ct.GetChildrenOfType<TextBox>();
+                    if(textBox != null) textBox.RenderTransform = invertTransform;
                 }
             }
             return base.ArrangeOverride(arrangeSize);
