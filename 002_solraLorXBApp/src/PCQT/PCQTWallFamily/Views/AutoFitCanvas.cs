@@ -120,11 +120,11 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily.Views
                         transformGroup2.Children.Add((transformGroup.Inverse as Transform));
                         // Only the first Label and the first TextBox found in the control's visual
                         // tree get the transform. If the control's template has not been applied,
-                        // nothing is found, and the null return would throw here.
+                        // nothing is found and nothing is set.
                         var label = i.GetChildrenOfType<Label>();
-                        label.RenderTransform = transformGroup2;
+                        if (label != null) { label.RenderTransform = transformGroup2; }
                         var label2 = i.GetChildrenOfType<TextBox>();
-                        label2.RenderTransform = transformGroup2;
+                        if (label2 != null) { label2.RenderTransform = transformGroup2; }
                     }
                 }
                 // The dimension TextBlocks are matched by Name. A name that differs in any
