@@ -77,8 +77,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
                         if (shape.GetChildrenOfType<Label>() != null)
                         {
                             shape.GetChildrenOfType<Label>().RenderTransform = transform;
-                            // Assumes a control holding a Label also holds a TextBox; otherwise
-                            // this is null.
+                        }
+                        if (shape.GetChildrenOfType<TextBox>() != null)
+                        {
                             shape.GetChildrenOfType<TextBox>().RenderTransform = transform;
                         }
                     }
