@@ -973,9 +973,8 @@ namespace solraLor.XB.App.StairModeling
                 };
                 drawing.AddEntity(op, rebar3FrontLeaderText);
 
-                // The label uses the first bar of the whole set and spacing number 3 for every
-                // group.
-                drawing.AddEntity(op, PCStairExtensions.Addtext($"{XBConfig.III}{pcStair.Rebar3s.First().Diameter}@{pcStair.SteelBar_Num3_AT}", new Point2D(leader_dim_point_rebar3.X - 50, leader_dim_point_rebar3.Y - 100), 90, drawing.GetLayer(XBConfig.PCText), drawing.DimTextStyle));
+                // The label uses the group's own diameter and spacing number 3 for every group.
+                drawing.AddEntity(op, PCStairExtensions.Addtext($"{XBConfig.III}{printRebar3s.ElementAt(i).Key.Diameter}@{pcStair.SteelBar_Num3_AT}", new Point2D(leader_dim_point_rebar3.X - 50, leader_dim_point_rebar3.Y - 100), 90, drawing.GetLayer(XBConfig.PCText), drawing.DimTextStyle));
 
                 quality += (printRebar3s.ElementAt(i).First().GetQuality() * printRebar3s.ElementAt(i).Count()).Round(2);
 
