@@ -7,6 +7,7 @@ using Autodesk.Revit.UI;
 using solraLor.XB.App.Drawing;
 using solraLor.XB.App.PCB.StairModeling;
 using solraLor.XB.App.StairModeling;
+using solraLor.XB.Utilities.FamilyUtils;
 using WW.Cad.IO;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
@@ -54,6 +55,29 @@ namespace XB.Tests.Stairs
             Assert.Contains("贯通孔1 详细图", texts);
             // every layer it names is the template's
             Assert.DoesNotContain(model.Entities, e => e.Layer.Name == "0");
+        }
+
+        [Fact]
+        public void DrawsAStairWhoseEmbeddedPartsWereDeletedFromItsFamily()
+        {
+            Family family = StairModelingTests.Model(new StairModelingModel(), "LT-D2").family;
+            Document familyDoc = Host.Document.EditFamily(family);
+            using (var t = new Transaction(familyDoc, "删除埋件"))
+            {
+                t.Start();
+                familyDoc.Delete(new FilteredElementCollector(familyDoc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>()
+                    .Where(i => i.Symbol.FamilyName == "S31凹-INS").Select(i => i.Id).ToList());
+                t.Commit();
+            }
+            familyDoc.LoadFamily(Host.Document, new FamilyLoadOptions());
+            var symbol = (FamilySymbol)Host.Document.GetElement(family.GetFamilySymbolIds().First());
+            FamilyInstance instance = Host.Document.Create.NewFamilyInstance(XYZ.Zero, symbol, StructuralType.NonStructural);
+            Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { instance.Id });
+
+            // no s31 is left on the treads, so the plan has no s31 chain, but is drawn
+            DxfModel model = DrawAndRead(new StairDrawing(), "出图", NewPath(".dwg"));
+
+            Assert.DoesNotContain(model.Entities.OfType<DxfText>(), t => t.Text == "s31(凹)");
         }
 
         [Fact]
