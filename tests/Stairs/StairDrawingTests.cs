@@ -11,6 +11,7 @@ using solraLor.XB.Utilities.FamilyUtils;
 using WW.Cad.IO;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
+using WW.Math;
 using XB.Tests.Support;
 using Xunit;
 
@@ -19,13 +20,14 @@ namespace XB.Tests.Stairs
     public class StairDrawingTests
     {
         /// <summary>The stair modelled as StairModelingCommand models it, placed and picked.</summary>
-        private static void PlaceAndPick(StairModelingModel settings, string name)
+        private static PCStair PlaceAndPick(StairModelingModel settings, string name)
         {
-            Family family = StairModelingTests.Model(settings, name).family;
+            var (family, stair, _) = StairModelingTests.Model(settings, name);
             var symbol = (FamilySymbol)Host.Document.GetElement(family.GetFamilySymbolIds().First());
             FamilyInstance instance = Host.Document.Create.NewFamilyInstance(XYZ.Zero, symbol, StructuralType.NonStructural);
             instance.Name = name;
             Host.Application.ActiveUIDocument.Selection.SetElementIds(new[] { instance.Id });
+            return stair;
         }
 
         private static DxfModel DrawAndRead(ICommand command, string title, string path)
@@ -78,6 +80,45 @@ namespace XB.Tests.Stairs
             DxfModel model = DrawAndRead(new StairDrawing(), "出图", NewPath(".dwg"));
 
             Assert.DoesNotContain(model.Entities.OfType<DxfText>(), t => t.Text == "s31(凹)");
+        }
+
+        [Fact]
+        public void TheFrontView1TagPointsAtThe1BarsSlope()
+        {
+            StairRebar1 bar = PlaceAndPick(new StairModelingModel(), "LT-D3").Rebar1s.First();
+
+            DxfModel model = DrawAndRead(new StairDrawing(), "出图", NewPath(".dwg"));
+
+            // the first 1# insert is the bar in the front view; the arrow lands 30% up its slope
+            Point3D at = model.Entities.OfType<DxfInsert>().First(i => i.Block.Name == bar.GetBlockName() + "-Front").InsertionPoint
+                + new Vector3D(-bar.StartStraightLength - bar.SlopeHorizontalLength * 0.3, bar.SlopeVerticalLength * 0.3, 0);
+            Assert.Contains(model.Entities.OfType<DxfLeader>(), l => System.Math.Abs(l.Vertices[0].X - at.X) < 1 && System.Math.Abs(l.Vertices[0].Y - at.Y) < 1);
+        }
+
+        [Fact]
+        public void TheTieTagsInBothDrawingsShowTheSchedulesGrade()
+        {
+            PlaceAndPick(new StairModelingModel(), "LT-D4");
+
+            // the 6 ties every 600 are grade I, as their schedule row says
+            foreach (DxfModel model in new[] { DrawAndRead(new StairDrawing(), "出图", NewPath(".dwg")), DrawAndRead(new jisuanshuDrawing(), "计算书", NewPath(".pdf")) })
+            {
+                var texts = model.Entities.OfType<DxfText>().Select(t => t.Text).ToList();
+                Assert.Contains($"{XBConfig.I}6@600", texts);
+                Assert.DoesNotContain($"{XBConfig.III}6@600", texts);
+            }
+        }
+
+        [Fact]
+        public void The2BarsSlopeDimensionMeetsItsEndStraight()
+        {
+            var bar = new StairRebar2 { StartStraightLength = 300, SlopeHorizontalLength = 400, SlopeVerticalLength = 300, EndStraightLength = 200, Diameter = 10 };
+
+            var dims = bar.GetRebarDims(new ModelBase(), 2, out _).OfType<DxfDimension.Aligned>().ToList();
+
+            // start straight, slope (300 up 400 along: 500) and end straight, end to end
+            Assert.Equal(new Point3D(-700, 300, 0), dims[1].ExtensionLine2StartPoint);
+            Assert.Equal(dims[1].ExtensionLine2StartPoint, dims[2].ExtensionLine2StartPoint);
         }
 
         [Fact]
