@@ -377,6 +377,18 @@ namespace XB.Tests.SYVENIA
         }
 
         [Fact]
+        public void SYVENIADrawingDrawsAWallWithoutA2Bar()
+        {
+            SYVENIAWall wall = DrawnWall();
+            wall.StraightRebars.RemoveAll(b => b.Name == "2#竖向钢筋");
+            PlaceAndPick(wall, "SYQ-11");
+
+            DxfModel model = DrawAndRead(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg"));
+
+            Assert.Contains("SYQ-11", model.Entities.OfType<DxfText>().Select(t => t.Text));
+        }
+
+        [Fact]
         public void SYVENIADrawingPassesOverAnInstanceThatIsNotASYVENIAWall()
         {
             Family family = PlaceAndPick(DrawnWall(), "SYQ-6");
