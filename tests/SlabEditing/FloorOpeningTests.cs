@@ -114,6 +114,30 @@ namespace XB.Tests.SlabEditing
         }
 
         [Fact]
+        public void AnOpeningIsMadeInASlabWhoseLongSideRunsAlongY()
+        {
+            Family family = SlabMakingTests.Split(SlabMakingTests.PickedFloor(1200, 3000), new SplitViewModel()).Single();
+            var slab = new Slab { Family = family, FamilyDoc = Host.Document.EditFamily(family), Data = family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData") };
+
+            // left is measured along X (1220 across), bottom along Y (3020 long)
+            Assert.NotNull(Open(slab, new FloorOpeningModel { NeedEnhance = false }, 300, 2000));
+            Assert.Single(family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").RectangleOpenings);
+        }
+
+        [Fact]
+        public void TheTrussesBesideAnOpeningAreStoredWithTheirBarsDiameters()
+        {
+            Slab slab = Make("DBS-O5");
+
+            Open(slab, new FloorOpeningModel(), 1300, 400);
+
+            // the truss's bars of radius 4 (top) and 3 (bottom, sides)
+            var stored = slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData").TrussRebars;
+            Assert.Equal(4, stored.Count);
+            Assert.All(stored, t => Assert.Equal((8, 6, 6), (t.TopDiameter, t.BottomDiameter, t.ObliqueDiameter)));
+        }
+
+        [Fact]
         public void AnOpeningOffTheSlabMakesNothing()
         {
             Slab slab = Make("DBS-O3");

@@ -204,6 +204,7 @@ namespace solraLor.XB.App.Drawing
                         // Openings are drawn as circles. Their boundary path is built in sheet
                         // coordinates, like the outline paths above.
                         boundaryHole.Edges.Add(DxfHatch.BoundaryPath.ArcEdge.CreateCircle((Point2D)circle.Location.GetPoint3D() + new Vector2D(originForLib.X, originForLib.Y), circle.Radius));
+                        hatch.BoundaryPaths.Add(boundaryHole);
                     }
 
                     //预制构件箭头
@@ -313,7 +314,7 @@ namespace solraLor.XB.App.Drawing
                         var rebars = new List<StraightRebar>();
 
                         //筋沿着x方向(竖向筋)
-                        var groupRebarsX = groupRebars.ElementAt(i).Where(x => x.Normal.X == 1);
+                        var groupRebarsX = groupRebars.ElementAt(i).Where(x => Math.Abs(x.Normal.X) > 0.99);
                         if (groupRebarsX.Any())
                         {
                             rebars.AddRange(groupRebarsX.ToList());
@@ -325,11 +326,10 @@ namespace solraLor.XB.App.Drawing
 
                             var groupXsort = xValuesList.Select(x => new Point2D(x, Math.Abs(x - xGroupXTemp)))
                                 .OrderBy(x => x.Y).ToList();
-                            var headerYValue = groupXsort.First().X;
+                            var headerYValue = groupXsort.Any() ? groupXsort.First().X : xGroupXTemp;
                             // The chosen midpoint is removed so that no two groups share a leader
-                            // line. This needs at least one midpoint left for every group that has
-                            // X bars, or First() throws.
-                            xValuesList.Remove((int)groupXsort.First().X);
+                            // line. If every midpoint is already used, the target itself is taken.
+                            if (groupXsort.Any()) xValuesList.Remove((int)groupXsort.First().X);
                             foreach (var x in groupRebarsX)
                             {
                                 var dim = new DxfLeader(modelBase.HeaderStyle)
@@ -351,7 +351,7 @@ namespace solraLor.XB.App.Drawing
                             modelBase.AddEntity(originForBottomLib, bubble);
                         }
 
-                        var groupRebarsY = groupRebars.ElementAt(i).Where(x => x.Normal.Y == 1);
+                        var groupRebarsY = groupRebars.ElementAt(i).Where(x => Math.Abs(x.Normal.Y) > 0.99);
                         if (groupRebarsY.Any())
                         {
                             rebars.AddRange(groupRebarsY.ToList());
@@ -360,9 +360,9 @@ namespace solraLor.XB.App.Drawing
                             var yPosTemp = -700;
                             var yGroupYTemp = groupRebarsY.First().Center.Y.Feet2Mm(2) - groupRebarsY.First().Length * 0.2;
                             var groupXsort = yValuesList.Select(x => new Point2D(x, Math.Abs(x - yGroupYTemp))).OrderBy(x => x.Y).ToList();
-                            var headerXValue = groupXsort.First().X;
+                            var headerXValue = groupXsort.Any() ? groupXsort.First().X : yGroupYTemp;
                             // The midpoint is consumed in the same way as for X bars.
-                            yValuesList.Remove((int)groupXsort.First().X);
+                            if (groupXsort.Any()) yValuesList.Remove((int)groupXsort.First().X);
                             foreach (var x in groupRebarsY)
                             {
                                 var dim = new DxfLeader(modelBase.HeaderStyle)

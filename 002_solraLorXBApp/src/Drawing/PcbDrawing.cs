@@ -142,13 +142,13 @@ namespace solraLor.XB.App.Drawing
             foreach (var hole in slab.CircleOpenings) // 图上孔洞
             {
                 modelBase.AddEntity(offset, new DxfCircle(hole.Location.GetPoint3D(), hole.Radius) {Layer = modelBase.GetLayer(XBConfig.PCBoundary)});
-                // This circular boundary path is built but never added to hatch.BoundaryPaths.
                 var holeEdge = new DxfHatch.BoundaryPath // 孔洞边界线
                 {
                     Type = BoundaryPathType.Polyline | BoundaryPathType.Derived | BoundaryPathType.Outermost,
                     IsOutermost = true
                 };
                 holeEdge.Edges.Add(DxfHatch.BoundaryPath.ArcEdge.CreateCircle(hole.Location.GetPoint3D() + new Vector2D(offset.X, offset.Y), hole.Radius));
+                hatch.BoundaryPaths.Add(holeEdge);
             }
             // 添加箭头
             modelBase.AddEntity(offset, new DxfInsert(modelBase.GetBlock(XBConfig.PCArrow), new Point3D(282, slab.Width - 332, 0)) {Layer = modelBase.GetLayer(XBConfig.PCText)});
@@ -232,7 +232,7 @@ namespace solraLor.XB.App.Drawing
                 };
                 var rebars = new List<StraightRebar>();
                 // 处理x方向的钢筋
-                var subGroup = source.ElementAt(i).Where(x => x.Normal.X == 1);
+                var subGroup = source.ElementAt(i).Where(x => Math.Abs(x.Normal.X) > 0.99);
                 if (subGroup.Any()) // 如果存在 X 方向钢筋
                 {
                     rebars.AddRange(subGroup.ToList());
@@ -240,12 +240,13 @@ namespace solraLor.XB.App.Drawing
                     var xGroupXTemp = subGroup.First().Center.X.Feet2Mm(2) - subGroup.First().Length * 0.2; // 取x方向的钢筋点位的x值
                     // Picks the free line nearest to a point 20% of a bar length left of the
                     // group's first bar. Each candidate is paired with its distance and sorted by
-                    // that distance. First() throws if every line is already used.
+                    // that distance. If every line is already used, the target point itself is
+                    // taken.
                     var xTouple = yLines.Select(x => new Point2D(x, Math.Abs(x - xGroupXTemp))).OrderBy(x => x.Y).ToList(); // 差值匹配最近线组
-                    var xGroupX = xTouple.First().X; // 匹配点
+                    var xGroupX = xTouple.Any() ? xTouple.First().X : xGroupXTemp; // 匹配点
                     // Each line is taken out once a group uses it, so two groups never share one
                     // leader line.
-                    yLines.Remove((int)xTouple.First().X);
+                    if (xTouple.Any()) yLines.Remove((int)xTouple.First().X);
                     // 添加线
                     foreach (var item in subGroup)
                     {
@@ -271,7 +272,7 @@ namespace solraLor.XB.App.Drawing
                     modelBase.AddEntity(rebarPositonOffset, point);
                 }
 
-                var subGroupY = source.ElementAt(i).Where(x => x.Normal.Y == 1); //添加Y方向的钢筋标注
+                var subGroupY = source.ElementAt(i).Where(x => Math.Abs(x.Normal.Y) > 0.99); //添加Y方向的钢筋标注
                 if (subGroupY.Any()) // 如果存在Y方向剩余钢筋
                 {
                     rebars.AddRange(subGroupY.ToList());
@@ -280,8 +281,8 @@ namespace solraLor.XB.App.Drawing
                     // Same matching for Y bars against the midlines between X rows. The target is
                     // shifted by 20% of the bar length, and the chosen line is removed after use.
                     var yTouple = xLines.Select(x => new Point2D(x, Math.Abs(x - yGroupYTemp))).OrderBy(x => x.Y).ToList(); // 差值匹配最近线组
-                    var yGroupY = yTouple.First().X; // 匹配点
-                    xLines.Remove((int)yTouple.First().X);
+                    var yGroupY = yTouple.Any() ? yTouple.First().X : yGroupYTemp; // 匹配点
+                    if (yTouple.Any()) xLines.Remove((int)yTouple.First().X);
                     // 添加线
                     foreach (var item in subGroupY)
                     {

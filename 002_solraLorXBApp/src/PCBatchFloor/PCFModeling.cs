@@ -106,17 +106,21 @@ namespace solraLor.XB.App.PCBatchFloor
             catch (Exception ex)
             {
               message = ex.Message + "\n" + ex.StackTrace;
+              transactionGroup.RollBack();
+              return Result.Failed;
             }
             this.viewModel = (LevelViewModel) null;
           }
           // Assimilate merges every inner transaction into one undo step named after the group.
           transactionGroup.Assimilate();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
           // Any exception thrown outside the inner progress try block undoes everything this
-          // command changed. The method still reports Succeeded.
+          // command changed. The method reports Failed with the error message.
+          message = ex.Message;
           transactionGroup.RollBack();
+          return Result.Failed;
         }
       }
       return Result.Succeeded;
@@ -269,11 +273,11 @@ namespace solraLor.XB.App.PCBatchFloor
         Extrusion extrusion = this.CreateExtrusion(document, slabProfile, shapeModel);
         if (extrusion == null)
           return;
-        extrusion.SetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion", floorModelingModel);
         pcSlab.Length = xlen;
         pcSlab.Width = ylen;
         floorModelingModel.FloorLength = xlen;
         floorModelingModel.FloorWidth = ylen;
+        extrusion.SetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion", floorModelingModel);
         List<PlanarFace> faces = PcbFloorUitils.GetFaces((Element) extrusion).ToList<PlanarFace>();
         PlanarFace lowerFace = faces.GetFace(-XYZ.BasisZ);
         List<Line> bottomLines = lowerFace.GetFaceEdges().Where<Curve>((Func<Curve, bool>) (a => a is Line)).Cast<Line>().ToList<Line>();
@@ -455,10 +459,16 @@ namespace solraLor.XB.App.PCBatchFloor
         int maxY = Math.Max(straightRebar.Start.Y, straightRebar.End.Y);
         XYZ startPoint = new XYZ(startX, startY, 0.0);
         XYZ endPoint = new XYZ(endX, endY, 0.0);
-        // Bars whose direction is within about 8 degrees of +X are X bars. Every other bar,
-        // including one drawn right-to-left, is handled as a Y bar.
-        if ((endPoint - startPoint).Normalize().X > 0.99)
+        // Bars whose direction is within about 8 degrees of X, either way, are X bars, drawn from
+        // left to right. Every other bar is handled as a Y bar.
+        if (Math.Abs((endPoint - startPoint).Normalize().X) > 0.99)
         {
+          if (endPoint.X < startPoint.X)
+          {
+            XYZ swapPoint = startPoint;
+            startPoint = endPoint;
+            endPoint = swapPoint;
+          }
           // A bar whose diameter differs from the layer's nominal diameter is shifted by half the
           // difference, so that its face stays on the layer line. For example, a layer of 8 with a
           // bar of 10 and a sign of -1 moves the bar down 1 mm.

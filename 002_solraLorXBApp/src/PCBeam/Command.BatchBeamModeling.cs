@@ -124,6 +124,9 @@ namespace solraLor.XB.App.PCBeam
                         catch (Exception ex)
                         {
                             message = ex.Message + "\n" + ex.StackTrace;
+                            viewModel = null;
+                            transGroup.RollBack();
+                            return Result.Failed;
                         }
                         viewModel = null;
                     }
@@ -132,9 +135,11 @@ namespace solraLor.XB.App.PCBeam
                     // placed so far.
                     transStatus = transGroup.Assimilate();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    message = ex.Message;
                     transGroup.RollBack();
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
@@ -815,7 +820,7 @@ namespace solraLor.XB.App.PCBeam
 
                 var diameter = item.Rebar.Diameter;
                 var symbol = symbols
-                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().FeetToMm(2) == (diameter / 2)).FirstOrDefault();
+                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().Feet2Mm(2) == (diameter / 2.0)).FirstOrDefault();
                 //意味着符号都没有创建成功，因此可以跳过该次循环
                 if (symbol == null)
                     continue;
@@ -972,7 +977,7 @@ namespace solraLor.XB.App.PCBeam
             {
                 var diameter = item.Rebar.Diameter;
                 var symbol = symbols
-                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().FeetToMm(2) == diameter / 2).FirstOrDefault();
+                    .Where(a => a.LookupParameter("轮廓半径").AsDouble().Feet2Mm(2) == diameter / 2.0).FirstOrDefault();
                 //意味着符号都没有创建成功，因此可以跳过该次循环
                 if (symbol == null)
                     continue;

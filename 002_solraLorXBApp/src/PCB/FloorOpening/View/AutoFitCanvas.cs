@@ -13,7 +13,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
     {
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            if (InternalChildren.OfType<UIElement>().Any())
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 // Width and height are taken separately, so they may come from different shapes;
                 // together they form the bounding size that gets fitted.
@@ -46,8 +46,8 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                 TransformGroup transformGroup = new TransformGroup();
 
                 //计算缩放倍数
-                double widthScaling = spaceWidth / width < 1.0 ? spaceWidth / width : width / spaceWidth;
-                double heightScaling = spaceHeight / height < 1.0 ? spaceHeight / height : height / spaceHeight;
+                double widthScaling = spaceWidth / width;
+                double heightScaling = spaceHeight / height;
                 // The smaller of the two factors is used, so the same scale applies to both axes
                 // and the aspect ratio is preserved.
                 double scaling = heightScaling < widthScaling ? heightScaling : widthScaling;
@@ -72,6 +72,7 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                 //文本根据父容器缩放但是文本不反向
                 foreach (Control item in InternalChildren.OfType<Control>())
                 {
+                    if (transformGroup.Inverse == null) break;
                     TransformGroup transformGroup2 = new TransformGroup();
                     // This is the same centring offset as the canvas transform. It is applied
                     // before the inverse.
@@ -80,8 +81,10 @@ namespace solraLor.XB.App.PCB.FloorOpening.View
                     // shows upright and at its natural size.
                     transformGroup2.Children.Add(transformGroup.Inverse as Transform); //变换的反转换
 
-                    item.GetChildrenOfType<Label>().RenderTransform = transformGroup2;
-                    item.GetChildrenOfType<TextBox>().RenderTransform = transformGroup2;
+                    Label label = item.GetChildrenOfType<Label>();
+                    if (label != null) label.RenderTransform = transformGroup2;
+                    TextBox textBox = item.GetChildrenOfType<TextBox>();
+                    if (textBox != null) textBox.RenderTransform = transformGroup2;
                 }
             }
 

@@ -15,8 +15,8 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
         /// </summary>
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            // Max over shapes throws if the children include other elements but no shapes.
-            if (this.InternalChildren.OfType<UIElement>().Any())
+            // Max over shapes throws if there are no shapes, so only arrange when shapes exist.
+            if (this.InternalChildren.OfType<Shape>().Any())
             {
                 var maxWidth = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Width);
                 var maxHeight = this.InternalChildren.OfType<Shape>().Max(i => i.DesiredSize.Height);
@@ -46,9 +46,9 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
 
                 var transform = new TransformGroup();
 
-                // Each factor is at most 1, so the drawing is never scaled up.
-                var arg1 = width / maxWidth < 1 ? width / maxWidth : maxWidth / width;
-                var arg2 = height / maxHeight < 1 ? height / maxHeight : maxHeight / height;
+                // Each factor is the space over the drawing size, so the drawing is shrunk or enlarged to fit.
+                var arg1 = width / maxWidth;
+                var arg2 = height / maxHeight;
                 var arg3 = arg2 < arg1 ? arg2 : arg1;
 
                 transform.Children.Add(new ScaleTransform(arg3, arg3));
@@ -69,14 +69,28 @@ namespace solraLor.XB.App.PCB.FloorPutBox.View
 
                 foreach (var conttrol in this.InternalChildren.OfType<Control>())
                 {
+                    if (transform.Inverse == null)
+                    {
+                        break;
+                    }
+
                     var transform2 = new TransformGroup();
                     transform2.Children.Add(new TranslateTransform((arrangeSize.Width - maxWidth * arg3) / 2,
                         (arrangeSize.Height + maxHeight * arg3) / 2));
                     // Labels and text boxes get the inverse of the canvas transform, so text is
                     // neither mirrored nor scaled.
                     transform2.Children.Add(transform.Inverse as Transform);
-                    conttrol.GetChildrenOfType<Label>().RenderTransform = transform2;
-                    conttrol.GetChildrenOfType<TextBox>().RenderTransform = transform2;
+                    var label = conttrol.GetChildrenOfType<Label>();
+                    if (label != null)
+                    {
+                        label.RenderTransform = transform2;
+                    }
+
+                    var textBox = conttrol.GetChildrenOfType<TextBox>();
+                    if (textBox != null)
+                    {
+                        textBox.RenderTransform = transform2;
+                    }
                 }
             }
 

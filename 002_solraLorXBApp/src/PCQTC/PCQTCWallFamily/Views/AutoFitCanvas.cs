@@ -10,7 +10,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
     {
         protected override Size ArrangeOverride(Size arrangeSize)
         {
-            if (InternalChildren.OfType<UIElement>().Any())
+            if (InternalChildren.OfType<Shape>().Any())
             {
                 // Fit is driven by the largest Shape size only; other child types do not count.
                 // With no Shape children Max throws.
@@ -43,10 +43,10 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
                 var newHeight = arrangeSize.Height - availableArrangeSize / 3;
                 var renderTransform = new TransformGroup();
 
-                // Each axis ratio is taken as at most 1, whichever way it divides, and the smaller
+                // Each axis ratio is the space over the drawing size, and the smaller
                 // of the two is used so the drawing fits both ways.
-                var rateX = newWidth / maxWidth < 1 ? newWidth / maxWidth : maxWidth / newWidth;
-                var rateY = newHeight / maxHeight < 1 ? newHeight / maxHeight : maxHeight / newHeight;
+                var rateX = newWidth / maxWidth;
+                var rateY = newHeight / maxHeight;
                 var rate2 = rateY < rateX ? rateY : rateX;
                 renderTransform.Children.Add(new ScaleTransform(rate2, rate2));
                 // Flips Y so model coordinates draw with up as up; the translate then uses +height
@@ -77,8 +77,9 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.Views
                         if (shape.GetChildrenOfType<Label>() != null)
                         {
                             shape.GetChildrenOfType<Label>().RenderTransform = transform;
-                            // Assumes a control holding a Label also holds a TextBox; otherwise
-                            // this is null.
+                        }
+                        if (shape.GetChildrenOfType<TextBox>() != null)
+                        {
                             shape.GetChildrenOfType<TextBox>().RenderTransform = transform;
                         }
                     }
