@@ -24,7 +24,7 @@ namespace XB.Tests.Beams
 {
     /// <summary>
     /// The infill wall's beam jobs on a 1700 × 200 wall (storey 2850, beam 600 × 200 from 2250, cover
-    /// 20, 200 cast-in-place each side, open beam stirrups of 8) made as the PCQTC family issue makes
+    /// 20, 200 cast-in-place each side, open beam stirrups of 8) made as PCQTCWallCommand makes
     /// it. Each command runs as the ribbon runs it; under Mono it stops at its window (添加次梁 and
     /// 梁底筋, whose Invoke names the window, before their first step), so the work after the window
     /// is run through the command's own method with the view model the window hands back.
