@@ -71,40 +71,40 @@ namespace solraLor.XB.App.Drawing
                     0);
                 vertices[3] += new Vector2D((complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0),
                     0);
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
-                Point2D DxfLwPolyline_14 = vertices[3];
+                var hookVertices = new DxfLwPolyline.VertexCollection();
+                Point2D point = vertices[3];
                 // This is the radial direction at the end of the arc. Its perpendicular, built on
                 // the next line, runs along the straight tail of the hook.
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
                 // The outer edge leaves the top corner with a negative bulge and the inner edge
                 // comes back with a positive one. Both arcs must sweep the same included angle, or
                 // the outline does not close around the hook.
-                var dxfLwPolyline_14_3 =
+                var arcStart =
                     new DxfLwPolyline.Vertex(vertices[3],
                         DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                hookVertices.Add(arcStart);
                 // The inner arc has radius R - d/2, so the point moves by that amount vertically
                 // and again along the radial direction to reach the arc's end point.
-                DxfLwPolyline_14 += new Vector2D(0,
+                point += new Vector2D(0,
                                         complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0) +
-                                    dxfLwPolyline_14_1 *
+                                    radial *
                                     (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
-                DxfLwPolyline_13.Add(DxfLwPolyline_14);
-                DxfLwPolyline_14 += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                DxfLwPolyline_13.Add(DxfLwPolyline_14);
+                hookVertices.Add(point);
+                point += tail * complexShapeRebar.StartHook.Length;
+                hookVertices.Add(point);
                 // The tail's width is crossed by stepping one bar diameter along the radial
                 // direction.
-                DxfLwPolyline_14 += dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                DxfLwPolyline_13.Add(DxfLwPolyline_14);
-                DxfLwPolyline_14 -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(DxfLwPolyline_14,
+                point += radial * complexShapeRebar.Diameter;
+                hookVertices.Add(point);
+                point -= tail * complexShapeRebar.StartHook.Length;
+                var returnArc = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
+                hookVertices.Add(returnArc);
                 // The outline rejoins the straight body at the shifted bottom-left corner, and the
                 // right end is then drawn in the same loop.
-                DxfLwPolyline_13.Add(vertices[2]);
-                dxfLwPolyline.Vertices.AddRange(DxfLwPolyline_13);
+                hookVertices.Add(vertices[2]);
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
             else
             {
@@ -120,27 +120,27 @@ namespace solraLor.XB.App.Drawing
                 double end_bulge = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
                 vertices[0] -= new Vector2D((complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0), 0);
                 vertices[1] -= new Vector2D((complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0), 0);
-                var DxfLwPolyline_15 = new DxfLwPolyline.VertexCollection();
-                Point2D DxfLwPolyline_16 = vertices[1];
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(vertices[1],
+                var hookVertices = new DxfLwPolyline.VertexCollection();
+                Point2D point = vertices[1];
+                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(vertices[1],
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_15.Add(DxfLwPolyline_18);
-                DxfLwPolyline_16 += new Vector2D(0,
+                hookVertices.Add(arcStart);
+                point += new Vector2D(0,
                                         complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
-                                    dxfLwPolyline_16_1 * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0);
-                DxfLwPolyline_15.Add(DxfLwPolyline_16);
-                DxfLwPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                DxfLwPolyline_15.Add(DxfLwPolyline_16);
-                DxfLwPolyline_16 -= dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                DxfLwPolyline_15.Add(DxfLwPolyline_16);
-                DxfLwPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                var DxfLwPolyline_20 = new DxfLwPolyline.Vertex(DxfLwPolyline_16,
+                                    radial * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0);
+                hookVertices.Add(point);
+                point += tail * complexShapeRebar.EndHook.Length;
+                hookVertices.Add(point);
+                point -= radial * complexShapeRebar.Diameter;
+                hookVertices.Add(point);
+                point -= tail * complexShapeRebar.EndHook.Length;
+                var returnArc = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_15.Add(DxfLwPolyline_20);
-                DxfLwPolyline_15.Add(vertices[0]);
-                dxfLwPolyline.Vertices.AddRange(DxfLwPolyline_15);
+                hookVertices.Add(returnArc);
+                hookVertices.Add(vertices[0]);
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
             else
             {
@@ -335,45 +335,45 @@ namespace solraLor.XB.App.Drawing
 
             {
                 var end_bulge = startHook.Angle / 180 * Math.PI;
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = pA;
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
-                var dxfLwPolyline_14_3 =
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
+                var arcStart =
                     new DxfLwPolyline.Vertex(pA,
                         DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                hookVertices.Add(arcStart);
                 // A negative angle turns the hook below the bar, so the first inner step is
                 // subtracted and uses the bare radius. A positive angle adds radius + d to reach
                 // the outer side.
                 if (end_bulge < 0)
                 {
                     p -= new Vector2D(0, startHook.Radius) +
-                         dxfLwPolyline_14_1 * startHook.Radius;
-                    DxfLwPolyline_13.Add(p);
+                         radial * startHook.Radius;
+                    hookVertices.Add(p);
                     // Subtracting a negated vector moves forward along the tail.
-                    p -= -dxfLwPolyline_14_2 * startHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * startHook.Length;
+                    p -= -tail * startHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * startHook.Length;
                 }
                 else
                 {
                     p += new Vector2D(0, startHook.Radius + complexShapeRebar.Diameter) +
-                         dxfLwPolyline_14_1 * (startHook.Radius + complexShapeRebar.Diameter);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * startHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * startHook.Length;
+                         radial * (startHook.Radius + complexShapeRebar.Diameter);
+                    hookVertices.Add(p);
+                    p += tail * startHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * startHook.Length;
                 }
 
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
+                var returnArc = new DxfLwPolyline.Vertex(p,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
-                polyLineRes.Vertices.AddRange(DxfLwPolyline_13);
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The back edge is emitted between the hooks, in order from start to end.
@@ -386,45 +386,45 @@ namespace solraLor.XB.App.Drawing
             if (endHook != null && endHook.Angle != 0)
             {
                 var end_bulge = endHook.Angle / 180 * Math.PI;
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end hook starts one diameter above pB, at the other face of the bar.
-                Point2D DxfLinearPolyline_16 = pB + y_dir * complexShapeRebar.Diameter;
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                Point2D point = pB + y_dir * complexShapeRebar.Diameter;
+                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
+                hookVertices.Add(arcStart);
                 // This mirrors the start hook. Here the outer side (radius + d) is used when the
                 // angle is negative and the bare radius when it is positive.
                 if (end_bulge < 0)
                 {
-                    DxfLinearPolyline_16 -= new Vector2D(0,
+                    point -= new Vector2D(0,
                                                 endHook.Radius + complexShapeRebar.Diameter) +
-                                            dxfLwPolyline_16_1 * (endHook.Radius + complexShapeRebar.Diameter);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * endHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * endHook.Length;
+                                            radial * (endHook.Radius + complexShapeRebar.Diameter);
+                    hookVertices.Add(point);
+                    point += tail * endHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * endHook.Length;
                 }
                 else
                 {
-                    DxfLinearPolyline_16 += new Vector2D(0,
+                    point += new Vector2D(0,
                                                 endHook.Radius) +
-                                            dxfLwPolyline_16_1 * endHook.Radius;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * endHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * endHook.Length;
+                                            radial * endHook.Radius;
+                    hookVertices.Add(point);
+                    point += tail * endHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * endHook.Length;
                 }
 
-                var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var returnArc = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_20);
-                polyLineRes.Vertices.AddRange(DxfLinearPolyline_15);
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The front edge is walked backwards, so the closed polyline returns to its start
@@ -503,41 +503,41 @@ namespace solraLor.XB.App.Drawing
             if (complexShapeRebar.EndHook != null && endBend != 0)
             {
                 var end_bulge = endBend / 180 * Math.PI;
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = points.First();
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
-                var dxfLwPolyline_14_3 =
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
+                var arcStart =
                     new DxfLwPolyline.Vertex(p,
                         DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                hookVertices.Add(arcStart);
                 if (end_bulge < 0)
                 {
                     p -= new Vector2D(0, complexShapeRebar.EndHook.Radius) +
-                         dxfLwPolyline_14_1 * complexShapeRebar.EndHook.Radius;
-                    DxfLwPolyline_13.Add(p);
-                    p -= -dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
+                         radial * complexShapeRebar.EndHook.Radius;
+                    hookVertices.Add(p);
+                    p -= -tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.EndHook.Length;
                 }
                 else
                 {
                     p += new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
+                         radial * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter);
+                    hookVertices.Add(p);
+                    p += tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.EndHook.Length;
                 }
 
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
+                var returnArc = new DxfLwPolyline.Vertex(p,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
-                polyLineRes.Vertices.AddRange(DxfLwPolyline_13);
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             foreach (var p in points)
@@ -553,44 +553,44 @@ namespace solraLor.XB.App.Drawing
             if (complexShapeRebar.StartHook != null && startBend != 0)
             {
                 var end_bulge = startBend / 180 * Math.PI;
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var pp = points.Last() + y_dir * complexShapeRebar.Diameter;
-                Point2D DxfLinearPolyline_16 = pp;
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(pp,
+                Point2D point = pp;
+                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(pp,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
+                hookVertices.Add(arcStart);
                 if (end_bulge < 0)
                 {
-                    DxfLinearPolyline_16 -= new Vector2D(0,
+                    point -= new Vector2D(0,
                                                 complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter) +
-                                            dxfLwPolyline_16_1 *
+                                            radial *
                                             (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.StartHook.Length;
                 }
                 else
                 {
-                    DxfLinearPolyline_16 += new Vector2D(0,
+                    point += new Vector2D(0,
                                                 complexShapeRebar.StartHook.Radius) +
-                                            dxfLwPolyline_16_1 * complexShapeRebar.StartHook.Radius;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
+                                            radial * complexShapeRebar.StartHook.Radius;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.StartHook.Length;
                 }
 
-                var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var returnArc = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_20);
-                polyLineRes.Vertices.AddRange(DxfLinearPolyline_15);
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The lower face is emitted in reverse to close the loop.
@@ -721,17 +721,17 @@ namespace solraLor.XB.App.Drawing
 
             if (complexShapeRebar.StartHook != null && complexShapeRebar.StartHook.Angle != 0)
             {
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
-                var DxfLinearPolyline_16 = vertices.First();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
+                var point = vertices.First();
                 // A bulge for an included angle of -PI is a half circle, so the cap joins the
                 // lower face to the upper face one diameter away.
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-Math.PI));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
-                DxfLinearPolyline_16 += vector2D1 * complexShapeRebar.Diameter;
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
+                hookVertices.Add(arcStart);
+                point += vector2D1 * complexShapeRebar.Diameter;
+                hookVertices.Add(point);
 
-                dxfLwPolyline.Vertices.AddRange(DxfLinearPolyline_15);
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
 
             // The upper face is emitted from start to end, then the lower face in reverse after
@@ -745,14 +745,14 @@ namespace solraLor.XB.App.Drawing
 
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end cap runs from the upper face back down to the last lower-face point.
-                var DxfLinearPolyline_16 = vertices.Last() + vector2D1 * complexShapeRebar.Diameter;
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var point = vertices.Last() + vector2D1 * complexShapeRebar.Diameter;
+                var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-Math.PI));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
-                DxfLinearPolyline_15.Add(vertices.Last());
-                dxfLwPolyline.Vertices.AddRange(DxfLinearPolyline_15);
+                hookVertices.Add(arcStart);
+                hookVertices.Add(vertices.Last());
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
 
             vertices.Reverse();
@@ -797,44 +797,44 @@ namespace solraLor.XB.App.Drawing
             if (complexShapeRebar.StartHook != null && complexShapeRebar.StartHook.Angle != 0)
             {
                 var end_bulge = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = vertices.First();
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
-                var dxfLwPolyline_14_3 =
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
+                var arcStart =
                     new DxfLwPolyline.Vertex(p,
                         DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                hookVertices.Add(arcStart);
                 // For a negative angle the inner arc radius is R - d/2. For a positive angle the
                 // outer radius is R + d/2. In both cases the point travels to the start of the
                 // tail.
                 if (end_bulge < 0)
                 {
                     p -= new Vector2D(0, complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                         radial * (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
+                    hookVertices.Add(p);
+                    p += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.StartHook.Length;
                 }
                 else
                 {
                     p += new Vector2D(0, complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                         radial * (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0);
+                    hookVertices.Add(p);
+                    p += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.StartHook.Length;
                 }
 
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
+                var returnArc = new DxfLwPolyline.Vertex(p,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
-                polyLineRes.Vertices.AddRange(DxfLwPolyline_13);
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
 
@@ -848,46 +848,46 @@ namespace solraLor.XB.App.Drawing
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
                 var end_bulge = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end hook starts from the last point moved one diameter in Y, so it begins at
                 // the face opposite the start hook's attachment.
-                Point2D DxfLinearPolyline_16 = vertices.Last() + y_dir * complexShapeRebar.Diameter;
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(vertices.Last() + y_dir * complexShapeRebar.Diameter,
+                Point2D point = vertices.Last() + y_dir * complexShapeRebar.Diameter;
+                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(vertices.Last() + y_dir * complexShapeRebar.Diameter,
                     DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
+                hookVertices.Add(arcStart);
                 // This mirrors the start hook. A negative angle uses R + d/2 and a positive angle
                 // uses R - d/2.
                 if (end_bulge < 0)
                 {
-                    DxfLinearPolyline_16 -= new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
-                                            dxfLwPolyline_16_1 *
+                    point -= new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
+                                            radial *
                                             (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.EndHook.Length;
                 }
                 else
                 {
-                    DxfLinearPolyline_16 += new Vector2D(0, complexShapeRebar.EndHook.Radius - complexShapeRebar.Diameter / 2.0) +
-                                            dxfLwPolyline_16_1 *
+                    point += new Vector2D(0, complexShapeRebar.EndHook.Radius - complexShapeRebar.Diameter / 2.0) +
+                                            radial *
                                             (complexShapeRebar.EndHook.Radius - complexShapeRebar.Diameter / 2.0);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.EndHook.Length;
                 }
 
-                var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var returnArc = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_20);
-                polyLineRes.Vertices.AddRange(DxfLinearPolyline_15);
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The first face is emitted in reverse to close the outline.
