@@ -62,7 +62,7 @@ namespace solraLor.XB.App.Drawing
                 // The hook angle is in degrees, so 90 becomes PI / 2 here. A negative angle bends
                 // the hook the other way, because the sign carries through into both the bulges
                 // and the direction vectors.
-                double end_bulge = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
+                double angle = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
                 // Both left corners move right by the bend radius plus half a bar diameter. This
                 // shortens the straight part so that the straight length and the arc together
                 // still span the bar. For example, with a radius of 48 and a diameter of 12 they
@@ -75,14 +75,14 @@ namespace solraLor.XB.App.Drawing
                 Point2D point = vertices[3];
                 // This is the radial direction at the end of the arc. Its perpendicular, built on
                 // the next line, runs along the straight tail of the hook.
-                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
                 var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
                 // The outer edge leaves the top corner with a negative bulge and the inner edge
                 // comes back with a positive one. Both arcs must sweep the same included angle, or
                 // the outline does not close around the hook.
                 var arcStart =
                     new DxfLwPolyline.Vertex(vertices[3],
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(arcStart);
                 // The inner arc has radius R - d/2, so the point moves by that amount vertically
                 // and again along the radial direction to reach the arc's end point.
@@ -99,7 +99,7 @@ namespace solraLor.XB.App.Drawing
                 hookVertices.Add(point);
                 point -= tail * complexShapeRebar.StartHook.Length;
                 var returnArc = new DxfLwPolyline.Vertex(point,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(returnArc);
                 // The outline rejoins the straight body at the shifted bottom-left corner, and the
                 // right end is then drawn in the same loop.
@@ -117,15 +117,15 @@ namespace solraLor.XB.App.Drawing
             // bottom corner.
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                double end_bulge = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
+                double angle = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
                 vertices[0] -= new Vector2D((complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0), 0);
                 vertices[1] -= new Vector2D((complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0), 0);
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 Point2D point = vertices[1];
-                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
                 var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
                 var arcStart = new DxfLwPolyline.Vertex(vertices[1],
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(arcStart);
                 point += new Vector2D(0,
                                         complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
@@ -137,7 +137,7 @@ namespace solraLor.XB.App.Drawing
                 hookVertices.Add(point);
                 point -= tail * complexShapeRebar.EndHook.Length;
                 var returnArc = new DxfLwPolyline.Vertex(point,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(returnArc);
                 hookVertices.Add(vertices[0]);
                 dxfLwPolyline.Vertices.AddRange(hookVertices);
@@ -334,19 +334,19 @@ namespace solraLor.XB.App.Drawing
             if (startHook != null && startHook.Angle != 0)
 
             {
-                var end_bulge = startHook.Angle / 180 * Math.PI;
+                var angle = startHook.Angle / 180 * Math.PI;
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = pA;
-                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
                 var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
                 var arcStart =
                     new DxfLwPolyline.Vertex(pA,
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(arcStart);
                 // A negative angle turns the hook below the bar, so the first inner step is
                 // subtracted and uses the bare radius. A positive angle adds radius + d to reach
                 // the outer side.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     p -= new Vector2D(0, startHook.Radius) +
                          radial * startHook.Radius;
@@ -371,7 +371,7 @@ namespace solraLor.XB.App.Drawing
                 }
 
                 var returnArc = new DxfLwPolyline.Vertex(p,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(returnArc);
                 polyLineRes.Vertices.AddRange(hookVertices);
             }
@@ -385,18 +385,18 @@ namespace solraLor.XB.App.Drawing
 
             if (endHook != null && endHook.Angle != 0)
             {
-                var end_bulge = endHook.Angle / 180 * Math.PI;
+                var angle = endHook.Angle / 180 * Math.PI;
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end hook starts one diameter above pB, at the other face of the bar.
                 Point2D point = pB + y_dir * complexShapeRebar.Diameter;
-                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
                 var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
                 var arcStart = new DxfLwPolyline.Vertex(point,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(arcStart);
                 // This mirrors the start hook. Here the outer side (radius + d) is used when the
                 // angle is negative and the bare radius when it is positive.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     point -= new Vector2D(0,
                                                 endHook.Radius + complexShapeRebar.Diameter) +
@@ -422,7 +422,7 @@ namespace solraLor.XB.App.Drawing
                 }
 
                 var returnArc = new DxfLwPolyline.Vertex(point,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(returnArc);
                 polyLineRes.Vertices.AddRange(hookVertices);
             }
@@ -502,16 +502,16 @@ namespace solraLor.XB.App.Drawing
             // from EndHook.
             if (complexShapeRebar.EndHook != null && endBend != 0)
             {
-                var end_bulge = endBend / 180 * Math.PI;
+                var angle = endBend / 180 * Math.PI;
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = points.First();
-                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
                 var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
                 var arcStart =
                     new DxfLwPolyline.Vertex(p,
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(arcStart);
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     p -= new Vector2D(0, complexShapeRebar.EndHook.Radius) +
                          radial * complexShapeRebar.EndHook.Radius;
@@ -535,7 +535,7 @@ namespace solraLor.XB.App.Drawing
                 }
 
                 var returnArc = new DxfLwPolyline.Vertex(p,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(returnArc);
                 polyLineRes.Vertices.AddRange(hookVertices);
             }
@@ -552,16 +552,16 @@ namespace solraLor.XB.App.Drawing
             // left-hand hook.
             if (complexShapeRebar.StartHook != null && startBend != 0)
             {
-                var end_bulge = startBend / 180 * Math.PI;
+                var angle = startBend / 180 * Math.PI;
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 var pp = points.Last() + y_dir * complexShapeRebar.Diameter;
                 Point2D point = pp;
-                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
                 var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
                 var arcStart = new DxfLwPolyline.Vertex(pp,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(arcStart);
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     point -= new Vector2D(0,
                                                 complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter) +
@@ -588,7 +588,7 @@ namespace solraLor.XB.App.Drawing
                 }
 
                 var returnArc = new DxfLwPolyline.Vertex(point,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(returnArc);
                 polyLineRes.Vertices.AddRange(hookVertices);
             }
@@ -796,19 +796,19 @@ namespace solraLor.XB.App.Drawing
 
             if (complexShapeRebar.StartHook != null && complexShapeRebar.StartHook.Angle != 0)
             {
-                var end_bulge = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
+                var angle = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = vertices.First();
-                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
                 var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
                 var arcStart =
                     new DxfLwPolyline.Vertex(p,
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(arcStart);
                 // For a negative angle the inner arc radius is R - d/2. For a positive angle the
                 // outer radius is R + d/2. In both cases the point travels to the start of the
                 // tail.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     p -= new Vector2D(0, complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0) +
                          radial * (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
@@ -832,7 +832,7 @@ namespace solraLor.XB.App.Drawing
                 }
 
                 var returnArc = new DxfLwPolyline.Vertex(p,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(returnArc);
                 polyLineRes.Vertices.AddRange(hookVertices);
             }
@@ -847,19 +847,19 @@ namespace solraLor.XB.App.Drawing
 
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                var end_bulge = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
+                var angle = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end hook starts from the last point moved one diameter in Y, so it begins at
                 // the face opposite the start hook's attachment.
                 Point2D point = vertices.Last() + y_dir * complexShapeRebar.Diameter;
-                var radial = Vector2D.FromAngle(end_bulge - Math.PI / 2);
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
                 var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
                 var arcStart = new DxfLwPolyline.Vertex(vertices.Last() + y_dir * complexShapeRebar.Diameter,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
                 hookVertices.Add(arcStart);
                 // This mirrors the start hook. A negative angle uses R + d/2 and a positive angle
                 // uses R - d/2.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     point -= new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
                                             radial *
@@ -885,7 +885,7 @@ namespace solraLor.XB.App.Drawing
                 }
 
                 var returnArc = new DxfLwPolyline.Vertex(point,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
                 hookVertices.Add(returnArc);
                 polyLineRes.Vertices.AddRange(hookVertices);
             }
