@@ -172,19 +172,19 @@ namespace solraLor.XB.App.Drawing
         /// </summary>
         private static Point2D[] Vertices(ComplexShapeRebar complexShapeRebar)
         {
-            var vector2D = new Vector2D(1, 0);
-            var vector2D1 = new Vector2D(0, 1);
-            vector2D.Normalize();
-            vector2D1.Normalize();
-            var Min = complexShapeRebar.RebarLines.Min(a => a.GetEndPoint(0).Z);
-            var Max = complexShapeRebar.RebarLines.Max(a => a.GetEndPoint(1).Z);
-            var length = (Max - Min).FeetToMm();
+            var xAxis = new Vector2D(1, 0);
+            var yAxis = new Vector2D(0, 1);
+            xAxis.Normalize();
+            yAxis.Normalize();
+            var minZ = complexShapeRebar.RebarLines.Min(a => a.GetEndPoint(0).Z);
+            var maxZ = complexShapeRebar.RebarLines.Max(a => a.GetEndPoint(1).Z);
+            var length = (maxZ - minZ).FeetToMm();
 
             var vertices = new Point2D[4];
-            vertices[0] = Point2D.Zero + vector2D * length / 2 + vector2D1 * complexShapeRebar.Diameter / 2;
-            vertices[1] = Point2D.Zero + vector2D * length / 2 - vector2D1 * complexShapeRebar.Diameter / 2;
-            vertices[2] = Point2D.Zero - vector2D * length / 2 - vector2D1 * complexShapeRebar.Diameter / 2;
-            vertices[3] = Point2D.Zero - vector2D * length / 2 + vector2D1 * complexShapeRebar.Diameter / 2;
+            vertices[0] = Point2D.Zero + xAxis * length / 2 + yAxis * complexShapeRebar.Diameter / 2;
+            vertices[1] = Point2D.Zero + xAxis * length / 2 - yAxis * complexShapeRebar.Diameter / 2;
+            vertices[2] = Point2D.Zero - xAxis * length / 2 - yAxis * complexShapeRebar.Diameter / 2;
+            vertices[3] = Point2D.Zero - xAxis * length / 2 + yAxis * complexShapeRebar.Diameter / 2;
             return vertices;
         }
 
@@ -207,15 +207,15 @@ namespace solraLor.XB.App.Drawing
             {
                 Closed = true
             };
-            var num = complexShapeRebar.Diameter;
+            var diameter = complexShapeRebar.Diameter;
             var points_A = new List<Point2D>();
             var points_B = new List<Point2D>();
 
             var frontBeamRebarLines = new List<Line>();
             var backBeamRebarLines = new List<Line>();
-            var xKeys = complexShapeRebar.RebarLines;
-            var leftLen = xKeys.First().Length.FeetToMm();
-            var rightLen = xKeys.Last().Length.FeetToMm();
+            var rebarLines = complexShapeRebar.RebarLines;
+            var leftLen = rebarLines.First().Length.FeetToMm();
+            var rightLen = rebarLines.Last().Length.FeetToMm();
             // With no hooks or two hooks, the difference between the first and last leg lengths is
             // used as the end offset.
             double offSet = leftLen - rightLen;
@@ -234,20 +234,20 @@ namespace solraLor.XB.App.Drawing
                 offSet = 0;
             }
 
-            for (var i = 0; i < xKeys.Count; i++)
+            for (var i = 0; i < rebarLines.Count; i++)
             {
-                var curLine = xKeys[i];
+                var curLine = rebarLines[i];
                 // Y is dropped so that each segment lies in the XZ plane before it is offset.
-                var vec1 = new XYZ(curLine.GetEndPoint(0).X, 0, curLine.GetEndPoint(0).Z);
-                var vec2 = new XYZ(curLine.GetEndPoint(1).X, 0, curLine.GetEndPoint(1).Z);
-                curLine = Line.CreateBound(vec1, vec2);
+                var start = new XYZ(curLine.GetEndPoint(0).X, 0, curLine.GetEndPoint(0).Z);
+                var end = new XYZ(curLine.GetEndPoint(1).X, 0, curLine.GetEndPoint(1).Z);
+                curLine = Line.CreateBound(start, end);
                 // The segment direction crossed with -Y gives the in-plane normal. Moving half a
                 // diameter along it and against it gives the two edges of the bar, front and back.
                 var dir = curLine.Direction.CrossProduct(-XYZ.BasisY);
-                var point00 = vec1.Add(dir * num.MmToFeet() / 2);
-                var point01 = vec2.Add(dir * num.MmToFeet() / 2);
-                var point10 = vec1.Add(-dir * num.MmToFeet() / 2);
-                var point11 = vec2.Add(-dir * num.MmToFeet() / 2);
+                var point00 = start.Add(dir * diameter.MmToFeet() / 2);
+                var point01 = end.Add(dir * diameter.MmToFeet() / 2);
+                var point10 = start.Add(-dir * diameter.MmToFeet() / 2);
+                var point11 = end.Add(-dir * diameter.MmToFeet() / 2);
 
                 frontBeamRebarLines.Add(Line.CreateBound(point00, point01));
                 backBeamRebarLines.Add(Line.CreateBound(point10, point11));
@@ -263,10 +263,10 @@ namespace solraLor.XB.App.Drawing
             {
                 var pre = frontBeamRebarLines[j];
                 var next = frontBeamRebarLines[j + 1];
-                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * num.MmToFeet()),
-                    pre.GetEndPoint(1).Add(pre.Direction * num.MmToFeet()));
-                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * num.MmToFeet()),
-                    next.GetEndPoint(1).Add(next.Direction * num.MmToFeet()));
+                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * diameter.MmToFeet()),
+                    pre.GetEndPoint(1).Add(pre.Direction * diameter.MmToFeet()));
+                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * diameter.MmToFeet()),
+                    next.GetEndPoint(1).Add(next.Direction * diameter.MmToFeet()));
                 // If the stretched lines do not intersect, for example when two legs are
                 // collinear, the raw end point of the earlier edge is used. Inner corners never
                 // get the end offset, only the first and last points do.
@@ -291,10 +291,10 @@ namespace solraLor.XB.App.Drawing
             {
                 var pre = backBeamRebarLines[j];
                 var next = backBeamRebarLines[j + 1];
-                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * num.MmToFeet()),
-                    pre.GetEndPoint(1).Add(pre.Direction * num.MmToFeet()));
-                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * num.MmToFeet()),
-                    next.GetEndPoint(1).Add(next.Direction * num.MmToFeet()));
+                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * diameter.MmToFeet()),
+                    pre.GetEndPoint(1).Add(pre.Direction * diameter.MmToFeet()));
+                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * diameter.MmToFeet()),
+                    next.GetEndPoint(1).Add(next.Direction * diameter.MmToFeet()));
                 var p = new Point2D(backBeamRebarLines[j].GetEndPoint(1).X.FeetToMm() - leftLength,
                     backBeamRebarLines[j].GetEndPoint(1).Z.FeetToMm());
                 var xyz2 = pre.GetIntersectPoint(next);
@@ -458,7 +458,7 @@ namespace solraLor.XB.App.Drawing
             {
                 Closed = true
             };
-            var num = complexShapeRebar.Diameter;
+            var diameter = complexShapeRebar.Diameter;
             var points = new List<Point2D>();
 
             var leftLen = complexShapeRebar.RebarLines.First().Length.FeetToMm();
@@ -613,26 +613,26 @@ namespace solraLor.XB.App.Drawing
         /// </summary>
         public static int Group(this ComplexShapeRebar complexShapeRebar)
         {
-            var b1 = complexShapeRebar.StartHook == null;
-            if (!b1)
+            var noStartHook = complexShapeRebar.StartHook == null;
+            if (!noStartHook)
             {
-                b1 = complexShapeRebar.StartHook.Angle == 0;
+                noStartHook = complexShapeRebar.StartHook.Angle == 0;
             }
 
-            var b2 = complexShapeRebar.EndHook == null;
-            if (!b2)
+            var noEndHook = complexShapeRebar.EndHook == null;
+            if (!noEndHook)
             {
-                b2 = complexShapeRebar.EndHook.Angle == 0;
+                noEndHook = complexShapeRebar.EndHook.Angle == 0;
             }
 
-            if (b1 && b2)
+            if (noStartHook && noEndHook)
             {
                 return 0;
             }
 
             // Reaching this point means exactly one of the two is true, because both true returned
             // 0 above.
-            if (b1 || b2)
+            if (noStartHook || noEndHook)
             {
                 return 1;
             }
@@ -655,10 +655,10 @@ namespace solraLor.XB.App.Drawing
         {
             int leftLength = pcQTWall.LeftSideLength;
             var dxfBlock = new DxfBlock(name);
-            var vector2D = new Vector2D(1, 0);
-            var vector2D1 = new Vector2D(0, 1);
-            vector2D.Normalize();
-            vector2D1.Normalize();
+            var xAxis = new Vector2D(1, 0);
+            var yAxis = new Vector2D(0, 1);
+            xAxis.Normalize();
+            yAxis.Normalize();
             var dxfLwPolyline = new DxfLwPolyline {Closed = true};
 
             var vertices = new List<Point2D>();
@@ -728,7 +728,7 @@ namespace solraLor.XB.App.Drawing
                 var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-Math.PI));
                 hookVertices.Add(arcStart);
-                point += vector2D1 * complexShapeRebar.Diameter;
+                point += yAxis * complexShapeRebar.Diameter;
                 hookVertices.Add(point);
 
                 dxfLwPolyline.Vertices.AddRange(hookVertices);
@@ -738,7 +738,7 @@ namespace solraLor.XB.App.Drawing
             // the end cap.
             foreach (var p in vertices)
             {
-                var p1 = p + vector2D1 * complexShapeRebar.Diameter;
+                var p1 = p + yAxis * complexShapeRebar.Diameter;
                 dxfLwPolyline.Vertices.Add(p1);
             }
 
@@ -747,7 +747,7 @@ namespace solraLor.XB.App.Drawing
             {
                 var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end cap runs from the upper face back down to the last lower-face point.
-                var point = vertices.Last() + vector2D1 * complexShapeRebar.Diameter;
+                var point = vertices.Last() + yAxis * complexShapeRebar.Diameter;
                 var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-Math.PI));
                 hookVertices.Add(arcStart);
