@@ -107,11 +107,11 @@ namespace solraLor.XB.App.Drawing
             // Where the line of slope -1 through point2 meets the bottom inner edge y =
             // -outerHalfHeigh, giving x = point2.X + point2.Y + outerHalfHeigh. This joins the
             // hook leg to the straight bottom side.
-            double point11 = point2.Y + outerHalfHeigh + point2.X;
+            double bottomJoinX = point2.Y + outerHalfHeigh + point2.X;
             // Where the line of slope -1 through point3 meets the right inner edge x =
             // outerHalfWidth, giving y = point3.Y + point3.X - outerHalfWidth. This joins the
             // second hook leg to the straight right side.
-            double point32 = point3.Y + point3.X - outerHalfWidth;
+            double sideJoinY = point3.Y + point3.X - outerHalfWidth;
             DxfLwPolyline innerLine = new DxfLwPolyline();
             innerLine.Closed = true;
             DxfLwPolyline.VertexCollection lineList1 = new DxfLwPolyline.VertexCollection();
@@ -127,7 +127,7 @@ namespace solraLor.XB.App.Drawing
             lineList1.Add(new DxfLwPolyline.Vertex(new Point2D(-outerHalfWidth + startAlpha3, -outerHalfHeigh)));
             // The closed inner outline stops at the hook instead of the bottom-right corner, and
             // goes out along one leg and back along the other.
-            lineList1.Add(new DxfLwPolyline.Vertex(new Point2D(point11, -outerHalfHeigh)));
+            lineList1.Add(new DxfLwPolyline.Vertex(new Point2D(bottomJoinX, -outerHalfHeigh)));
             lineList1.Add(new DxfLwPolyline.Vertex(point2));
             lineList1.Add(new DxfLwPolyline.Vertex(point2 + vectorXY * sectionAlpha));
             lineList1.Add(new DxfLwPolyline.Vertex(point1 + vectorXY2 * startAlpha1));
@@ -137,7 +137,7 @@ namespace solraLor.XB.App.Drawing
             lineList1.Add(new DxfLwPolyline.Vertex(point1 + vectorXY * startAlpha1));
             lineList1.Add(new DxfLwPolyline.Vertex(point3 + vectorXY2 * sectionAlpha));
             lineList1.Add(new DxfLwPolyline.Vertex(point3));
-            lineList1.Add(new DxfLwPolyline.Vertex(new Point2D(outerHalfWidth, point32)));
+            lineList1.Add(new DxfLwPolyline.Vertex(new Point2D(outerHalfWidth, sideJoinY)));
             innerLine.Vertices.AddRange(lineList1);
             outerLine.Vertices.AddRange(lineList);
             block.Entities.Add(outerLine);
