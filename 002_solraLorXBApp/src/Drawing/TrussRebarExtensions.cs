@@ -93,10 +93,10 @@ namespace solraLor.XB.App.Drawing
 
             // The bottom chord is drawn as a strip BottomDiameter high, resting on y = 0.
             Point2D[] square = {
-                o+vX*((double)trussRebar.Length/2)+vY*((double)trussRebar.BottomDiameter),
+                o+vX*((double)trussRebar.Length/2)+vY*trussRebar.BottomDiameter,
                 o+vX*((double)trussRebar.Length/2),
                 o-vX*((double)trussRebar.Length/2),
-                o-vX*((double)trussRebar.Length/2)+vY*((double)trussRebar.BottomDiameter)
+                o-vX*((double)trussRebar.Length/2)+vY*trussRebar.BottomDiameter
             };
             DxfLwPolyline seq0 = new DxfLwPolyline();
             seq0.Vertices.AddRange(square);
@@ -104,10 +104,10 @@ namespace solraLor.XB.App.Drawing
 
             // The top chord is a strip TopDiameter thick whose upper edge is at Height.
             Point2D[] square2 = {
-                o+vX*((double)trussRebar.Length/2)+vY*((double)trussRebar.Height),
-                o+vX*((double)trussRebar.Length/2)+vY*((double)(trussRebar.Height-trussRebar.TopDiameter)),
-                o-vX*((double)trussRebar.Length/2)+vY*((double)(trussRebar.Height-trussRebar.TopDiameter)),
-                o-vX*((double)trussRebar.Length/2)+vY*((double)trussRebar.Height)
+                o+vX*((double)trussRebar.Length/2)+vY*trussRebar.Height,
+                o+vX*((double)trussRebar.Length/2)+vY*(trussRebar.Height-trussRebar.TopDiameter),
+                o-vX*((double)trussRebar.Length/2)+vY*(trussRebar.Height-trussRebar.TopDiameter),
+                o-vX*((double)trussRebar.Length/2)+vY*trussRebar.Height
             };
             DxfLwPolyline seq1 = new DxfLwPolyline();
             seq1.Vertices.AddRange(square2);
@@ -153,7 +153,7 @@ namespace solraLor.XB.App.Drawing
             DxfLwPolyline.VertexCollection startV2 = new DxfLwPolyline.VertexCollection();
             DxfLwPolyline.VertexCollection waveV2 = new DxfLwPolyline.VertexCollection();
             DxfLwPolyline.VertexCollection endV2 = new DxfLwPolyline.VertexCollection();
-            Point2D p3 = o - vX * (double)trussRebar.Length / 2 + new Vector2D(0, (double)trussRebar.ObliqueDiameter);
+            Point2D p3 = o - vX * (double)trussRebar.Length / 2 + new Vector2D(0, trussRebar.ObliqueDiameter);
             waveV2.Add((p3));
             p3 += new Vector2D(inX, inY);
             waveV2.Add(new DxfLwPolyline.Vertex(p3, DxfVertex2D.GetBulgeFromIncludedAngle(-angle)));
