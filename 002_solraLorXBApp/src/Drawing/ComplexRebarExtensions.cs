@@ -665,8 +665,8 @@ namespace solraLor.XB.App.Drawing
             for (var i = 0; i < complexShapeRebar.RebarLines.Count; i++)
             {
                 var curLine = complexShapeRebar.RebarLines[i];
-                Point2D p_1 = new Point2D(curLine.GetEndPoint(0).X.FeetToMm(), curLine.GetEndPoint(0).Y.FeetToMm());
-                Point2D p_2 = new Point2D(curLine.GetEndPoint(1).X.FeetToMm(), curLine.GetEndPoint(1).Y.FeetToMm());
+                Point2D start = new Point2D(curLine.GetEndPoint(0).X.FeetToMm(), curLine.GetEndPoint(0).Y.FeetToMm());
+                Point2D end = new Point2D(curLine.GetEndPoint(1).X.FeetToMm(), curLine.GetEndPoint(1).Y.FeetToMm());
 
                 if (i == 0)
                 {
@@ -680,9 +680,9 @@ namespace solraLor.XB.App.Drawing
                         iOffsetX = 2.5 * complexShapeRebar.Diameter;
                     }
 
-                    p_1 = new Point2D(curLine.GetEndPoint(0).X.FeetToMm() - complexShapeRebar.Diameter / 2.0 - iOffsetX,
+                    start = new Point2D(curLine.GetEndPoint(0).X.FeetToMm() - complexShapeRebar.Diameter / 2.0 - iOffsetX,
                         curLine.GetEndPoint(0).Y.FeetToMm());
-                    p_1.X += complexShapeRebar.Diameter / 2;
+                    start.X += complexShapeRebar.Diameter / 2;
                 }
                 else if (i == complexShapeRebar.RebarLines.Count - 1)
                 {
@@ -693,30 +693,30 @@ namespace solraLor.XB.App.Drawing
                         iOffsetX = 2.5 * complexShapeRebar.Diameter;
                     }
 
-                    p_2 = new Point2D(curLine.GetEndPoint(1).X.FeetToMm() + complexShapeRebar.Diameter / 2.0 + iOffsetX,
+                    end = new Point2D(curLine.GetEndPoint(1).X.FeetToMm() + complexShapeRebar.Diameter / 2.0 + iOffsetX,
                         curLine.GetEndPoint(1).Y.FeetToMm());
-                    p_2.X -= complexShapeRebar.Diameter / 2;
+                    end.X -= complexShapeRebar.Diameter / 2;
                 }
 
-                p_1.X -= leftLength;
-                p_2.X -= leftLength;
+                start.X -= leftLength;
+                end.X -= leftLength;
                 // The bar's Y centre is compared with half the wall width, in millimetres. Each
                 // branch moves the points down by half a diameter, so the points lie on the lower
                 // face.
                 if (complexShapeRebar.Location.Y.FeetToMm() < pcQTWall.Width / 2)
                 {
-                    p_1.Y -= complexShapeRebar.Diameter / 2.0;
-                    p_2.Y -= complexShapeRebar.Diameter / 2.0;
+                    start.Y -= complexShapeRebar.Diameter / 2.0;
+                    end.Y -= complexShapeRebar.Diameter / 2.0;
                 }
 
                 else
                 {
-                    p_1.Y -= complexShapeRebar.Diameter / 2.0;
-                    p_2.Y -= complexShapeRebar.Diameter / 2.0;
+                    start.Y -= complexShapeRebar.Diameter / 2.0;
+                    end.Y -= complexShapeRebar.Diameter / 2.0;
                 }
 
-                vertices.Add(p_1);
-                vertices.Add(p_2);
+                vertices.Add(start);
+                vertices.Add(end);
             }
 
             if (complexShapeRebar.StartHook != null && complexShapeRebar.StartHook.Angle != 0)
