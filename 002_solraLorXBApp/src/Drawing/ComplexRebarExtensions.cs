@@ -62,7 +62,7 @@ namespace solraLor.XB.App.Drawing
                 // The hook angle is in degrees, so 90 becomes PI / 2 here. A negative angle bends
                 // the hook the other way, because the sign carries through into both the bulges
                 // and the direction vectors.
-                double end_bulge = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
+                double angle = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
                 // Both left corners move right by the bend radius plus half a bar diameter. This
                 // shortens the straight part so that the straight length and the arc together
                 // still span the bar. For example, with a radius of 48 and a diameter of 12 they
@@ -71,40 +71,40 @@ namespace solraLor.XB.App.Drawing
                     0);
                 vertices[3] += new Vector2D((complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0),
                     0);
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
-                Point2D DxfLwPolyline_14 = vertices[3];
+                var hookVertices = new DxfLwPolyline.VertexCollection();
+                Point2D point = vertices[3];
                 // This is the radial direction at the end of the arc. Its perpendicular, built on
                 // the next line, runs along the straight tail of the hook.
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
                 // The outer edge leaves the top corner with a negative bulge and the inner edge
                 // comes back with a positive one. Both arcs must sweep the same included angle, or
                 // the outline does not close around the hook.
-                var dxfLwPolyline_14_3 =
+                var arcStart =
                     new DxfLwPolyline.Vertex(vertices[3],
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(arcStart);
                 // The inner arc has radius R - d/2, so the point moves by that amount vertically
                 // and again along the radial direction to reach the arc's end point.
-                DxfLwPolyline_14 += new Vector2D(0,
+                point += new Vector2D(0,
                                         complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0) +
-                                    dxfLwPolyline_14_1 *
+                                    radial *
                                     (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
-                DxfLwPolyline_13.Add(DxfLwPolyline_14);
-                DxfLwPolyline_14 += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                DxfLwPolyline_13.Add(DxfLwPolyline_14);
+                hookVertices.Add(point);
+                point += tail * complexShapeRebar.StartHook.Length;
+                hookVertices.Add(point);
                 // The tail's width is crossed by stepping one bar diameter along the radial
                 // direction.
-                DxfLwPolyline_14 += dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                DxfLwPolyline_13.Add(DxfLwPolyline_14);
-                DxfLwPolyline_14 -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(DxfLwPolyline_14,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
+                point += radial * complexShapeRebar.Diameter;
+                hookVertices.Add(point);
+                point -= tail * complexShapeRebar.StartHook.Length;
+                var returnArc = new DxfLwPolyline.Vertex(point,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(returnArc);
                 // The outline rejoins the straight body at the shifted bottom-left corner, and the
                 // right end is then drawn in the same loop.
-                DxfLwPolyline_13.Add(vertices[2]);
-                dxfLwPolyline.Vertices.AddRange(DxfLwPolyline_13);
+                hookVertices.Add(vertices[2]);
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
             else
             {
@@ -117,30 +117,30 @@ namespace solraLor.XB.App.Drawing
             // bottom corner.
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                double end_bulge = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
+                double angle = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
                 vertices[0] -= new Vector2D((complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0), 0);
                 vertices[1] -= new Vector2D((complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0), 0);
-                var DxfLwPolyline_15 = new DxfLwPolyline.VertexCollection();
-                Point2D DxfLwPolyline_16 = vertices[1];
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(vertices[1],
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_15.Add(DxfLwPolyline_18);
-                DxfLwPolyline_16 += new Vector2D(0,
+                var hookVertices = new DxfLwPolyline.VertexCollection();
+                Point2D point = vertices[1];
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(vertices[1],
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(arcStart);
+                point += new Vector2D(0,
                                         complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
-                                    dxfLwPolyline_16_1 * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0);
-                DxfLwPolyline_15.Add(DxfLwPolyline_16);
-                DxfLwPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                DxfLwPolyline_15.Add(DxfLwPolyline_16);
-                DxfLwPolyline_16 -= dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                DxfLwPolyline_15.Add(DxfLwPolyline_16);
-                DxfLwPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                var DxfLwPolyline_20 = new DxfLwPolyline.Vertex(DxfLwPolyline_16,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_15.Add(DxfLwPolyline_20);
-                DxfLwPolyline_15.Add(vertices[0]);
-                dxfLwPolyline.Vertices.AddRange(DxfLwPolyline_15);
+                                    radial * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0);
+                hookVertices.Add(point);
+                point += tail * complexShapeRebar.EndHook.Length;
+                hookVertices.Add(point);
+                point -= radial * complexShapeRebar.Diameter;
+                hookVertices.Add(point);
+                point -= tail * complexShapeRebar.EndHook.Length;
+                var returnArc = new DxfLwPolyline.Vertex(point,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(returnArc);
+                hookVertices.Add(vertices[0]);
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
             else
             {
@@ -172,19 +172,19 @@ namespace solraLor.XB.App.Drawing
         /// </summary>
         private static Point2D[] Vertices(ComplexShapeRebar complexShapeRebar)
         {
-            var vector2D = new Vector2D(1, 0);
-            var vector2D1 = new Vector2D(0, 1);
-            vector2D.Normalize();
-            vector2D1.Normalize();
-            var Min = complexShapeRebar.RebarLines.Min(a => a.GetEndPoint(0).Z);
-            var Max = complexShapeRebar.RebarLines.Max(a => a.GetEndPoint(1).Z);
-            var length = (Max - Min).FeetToMm();
+            var xAxis = new Vector2D(1, 0);
+            var yAxis = new Vector2D(0, 1);
+            xAxis.Normalize();
+            yAxis.Normalize();
+            var minZ = complexShapeRebar.RebarLines.Min(a => a.GetEndPoint(0).Z);
+            var maxZ = complexShapeRebar.RebarLines.Max(a => a.GetEndPoint(1).Z);
+            var length = (maxZ - minZ).FeetToMm();
 
             var vertices = new Point2D[4];
-            vertices[0] = Point2D.Zero + vector2D * length / 2 + vector2D1 * complexShapeRebar.Diameter / 2;
-            vertices[1] = Point2D.Zero + vector2D * length / 2 - vector2D1 * complexShapeRebar.Diameter / 2;
-            vertices[2] = Point2D.Zero - vector2D * length / 2 - vector2D1 * complexShapeRebar.Diameter / 2;
-            vertices[3] = Point2D.Zero - vector2D * length / 2 + vector2D1 * complexShapeRebar.Diameter / 2;
+            vertices[0] = Point2D.Zero + xAxis * length / 2 + yAxis * complexShapeRebar.Diameter / 2;
+            vertices[1] = Point2D.Zero + xAxis * length / 2 - yAxis * complexShapeRebar.Diameter / 2;
+            vertices[2] = Point2D.Zero - xAxis * length / 2 - yAxis * complexShapeRebar.Diameter / 2;
+            vertices[3] = Point2D.Zero - xAxis * length / 2 + yAxis * complexShapeRebar.Diameter / 2;
             return vertices;
         }
 
@@ -207,15 +207,15 @@ namespace solraLor.XB.App.Drawing
             {
                 Closed = true
             };
-            var num = complexShapeRebar.Diameter;
+            var diameter = complexShapeRebar.Diameter;
             var points_A = new List<Point2D>();
             var points_B = new List<Point2D>();
 
             var frontBeamRebarLines = new List<Line>();
             var backBeamRebarLines = new List<Line>();
-            var xKeys = complexShapeRebar.RebarLines;
-            var leftLen = xKeys.First().Length.FeetToMm();
-            var rightLen = xKeys.Last().Length.FeetToMm();
+            var rebarLines = complexShapeRebar.RebarLines;
+            var leftLen = rebarLines.First().Length.FeetToMm();
+            var rightLen = rebarLines.Last().Length.FeetToMm();
             // With no hooks or two hooks, the difference between the first and last leg lengths is
             // used as the end offset.
             double offSet = leftLen - rightLen;
@@ -234,20 +234,20 @@ namespace solraLor.XB.App.Drawing
                 offSet = 0;
             }
 
-            for (var i = 0; i < xKeys.Count; i++)
+            for (var i = 0; i < rebarLines.Count; i++)
             {
-                var curLine = xKeys[i];
+                var curLine = rebarLines[i];
                 // Y is dropped so that each segment lies in the XZ plane before it is offset.
-                var vec1 = new XYZ(curLine.GetEndPoint(0).X, 0, curLine.GetEndPoint(0).Z);
-                var vec2 = new XYZ(curLine.GetEndPoint(1).X, 0, curLine.GetEndPoint(1).Z);
-                curLine = Line.CreateBound(vec1, vec2);
+                var start = new XYZ(curLine.GetEndPoint(0).X, 0, curLine.GetEndPoint(0).Z);
+                var end = new XYZ(curLine.GetEndPoint(1).X, 0, curLine.GetEndPoint(1).Z);
+                curLine = Line.CreateBound(start, end);
                 // The segment direction crossed with -Y gives the in-plane normal. Moving half a
                 // diameter along it and against it gives the two edges of the bar, front and back.
                 var dir = curLine.Direction.CrossProduct(-XYZ.BasisY);
-                var point00 = vec1.Add(dir * num.MmToFeet() / 2);
-                var point01 = vec2.Add(dir * num.MmToFeet() / 2);
-                var point10 = vec1.Add(-dir * num.MmToFeet() / 2);
-                var point11 = vec2.Add(-dir * num.MmToFeet() / 2);
+                var point00 = start.Add(dir * diameter.MmToFeet() / 2);
+                var point01 = end.Add(dir * diameter.MmToFeet() / 2);
+                var point10 = start.Add(-dir * diameter.MmToFeet() / 2);
+                var point11 = end.Add(-dir * diameter.MmToFeet() / 2);
 
                 frontBeamRebarLines.Add(Line.CreateBound(point00, point01));
                 backBeamRebarLines.Add(Line.CreateBound(point10, point11));
@@ -263,10 +263,10 @@ namespace solraLor.XB.App.Drawing
             {
                 var pre = frontBeamRebarLines[j];
                 var next = frontBeamRebarLines[j + 1];
-                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * num.MmToFeet()),
-                    pre.GetEndPoint(1).Add(pre.Direction * num.MmToFeet()));
-                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * num.MmToFeet()),
-                    next.GetEndPoint(1).Add(next.Direction * num.MmToFeet()));
+                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * diameter.MmToFeet()),
+                    pre.GetEndPoint(1).Add(pre.Direction * diameter.MmToFeet()));
+                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * diameter.MmToFeet()),
+                    next.GetEndPoint(1).Add(next.Direction * diameter.MmToFeet()));
                 // If the stretched lines do not intersect, for example when two legs are
                 // collinear, the raw end point of the earlier edge is used. Inner corners never
                 // get the end offset, only the first and last points do.
@@ -291,10 +291,10 @@ namespace solraLor.XB.App.Drawing
             {
                 var pre = backBeamRebarLines[j];
                 var next = backBeamRebarLines[j + 1];
-                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * num.MmToFeet()),
-                    pre.GetEndPoint(1).Add(pre.Direction * num.MmToFeet()));
-                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * num.MmToFeet()),
-                    next.GetEndPoint(1).Add(next.Direction * num.MmToFeet()));
+                pre = Line.CreateBound(pre.GetEndPoint(0).Add(-pre.Direction * diameter.MmToFeet()),
+                    pre.GetEndPoint(1).Add(pre.Direction * diameter.MmToFeet()));
+                next = Line.CreateBound(next.GetEndPoint(0).Add(-next.Direction * diameter.MmToFeet()),
+                    next.GetEndPoint(1).Add(next.Direction * diameter.MmToFeet()));
                 var p = new Point2D(backBeamRebarLines[j].GetEndPoint(1).X.FeetToMm() - leftLength,
                     backBeamRebarLines[j].GetEndPoint(1).Z.FeetToMm());
                 var xyz2 = pre.GetIntersectPoint(next);
@@ -334,46 +334,46 @@ namespace solraLor.XB.App.Drawing
             if (startHook != null && startHook.Angle != 0)
 
             {
-                var end_bulge = startHook.Angle / 180 * Math.PI;
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
+                var angle = startHook.Angle / 180 * Math.PI;
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = pA;
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
-                var dxfLwPolyline_14_3 =
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
+                var arcStart =
                     new DxfLwPolyline.Vertex(pA,
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(arcStart);
                 // A negative angle turns the hook below the bar, so the first inner step is
                 // subtracted and uses the bare radius. A positive angle adds radius + d to reach
                 // the outer side.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     p -= new Vector2D(0, startHook.Radius) +
-                         dxfLwPolyline_14_1 * startHook.Radius;
-                    DxfLwPolyline_13.Add(p);
+                         radial * startHook.Radius;
+                    hookVertices.Add(p);
                     // Subtracting a negated vector moves forward along the tail.
-                    p -= -dxfLwPolyline_14_2 * startHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * startHook.Length;
+                    p -= -tail * startHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * startHook.Length;
                 }
                 else
                 {
                     p += new Vector2D(0, startHook.Radius + complexShapeRebar.Diameter) +
-                         dxfLwPolyline_14_1 * (startHook.Radius + complexShapeRebar.Diameter);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * startHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * startHook.Length;
+                         radial * (startHook.Radius + complexShapeRebar.Diameter);
+                    hookVertices.Add(p);
+                    p += tail * startHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * startHook.Length;
                 }
 
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
-                polyLineRes.Vertices.AddRange(DxfLwPolyline_13);
+                var returnArc = new DxfLwPolyline.Vertex(p,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The back edge is emitted between the hooks, in order from start to end.
@@ -385,46 +385,46 @@ namespace solraLor.XB.App.Drawing
 
             if (endHook != null && endHook.Angle != 0)
             {
-                var end_bulge = endHook.Angle / 180 * Math.PI;
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var angle = endHook.Angle / 180 * Math.PI;
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end hook starts one diameter above pB, at the other face of the bar.
-                Point2D DxfLinearPolyline_16 = pB + y_dir * complexShapeRebar.Diameter;
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
+                Point2D point = pB + y_dir * complexShapeRebar.Diameter;
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(point,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(arcStart);
                 // This mirrors the start hook. Here the outer side (radius + d) is used when the
                 // angle is negative and the bare radius when it is positive.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
-                    DxfLinearPolyline_16 -= new Vector2D(0,
+                    point -= new Vector2D(0,
                                                 endHook.Radius + complexShapeRebar.Diameter) +
-                                            dxfLwPolyline_16_1 * (endHook.Radius + complexShapeRebar.Diameter);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * endHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * endHook.Length;
+                                            radial * (endHook.Radius + complexShapeRebar.Diameter);
+                    hookVertices.Add(point);
+                    point += tail * endHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * endHook.Length;
                 }
                 else
                 {
-                    DxfLinearPolyline_16 += new Vector2D(0,
+                    point += new Vector2D(0,
                                                 endHook.Radius) +
-                                            dxfLwPolyline_16_1 * endHook.Radius;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * endHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * endHook.Length;
+                                            radial * endHook.Radius;
+                    hookVertices.Add(point);
+                    point += tail * endHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * endHook.Length;
                 }
 
-                var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_20);
-                polyLineRes.Vertices.AddRange(DxfLinearPolyline_15);
+                var returnArc = new DxfLwPolyline.Vertex(point,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The front edge is walked backwards, so the closed polyline returns to its start
@@ -458,7 +458,7 @@ namespace solraLor.XB.App.Drawing
             {
                 Closed = true
             };
-            var num = complexShapeRebar.Diameter;
+            var diameter = complexShapeRebar.Diameter;
             var points = new List<Point2D>();
 
             var leftLen = complexShapeRebar.RebarLines.First().Length.FeetToMm();
@@ -502,42 +502,42 @@ namespace solraLor.XB.App.Drawing
             // from EndHook.
             if (complexShapeRebar.EndHook != null && endBend != 0)
             {
-                var end_bulge = endBend / 180 * Math.PI;
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
+                var angle = endBend / 180 * Math.PI;
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = points.First();
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
-                var dxfLwPolyline_14_3 =
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
+                var arcStart =
                     new DxfLwPolyline.Vertex(p,
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
-                if (end_bulge < 0)
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(arcStart);
+                if (angle < 0)
                 {
                     p -= new Vector2D(0, complexShapeRebar.EndHook.Radius) +
-                         dxfLwPolyline_14_1 * complexShapeRebar.EndHook.Radius;
-                    DxfLwPolyline_13.Add(p);
-                    p -= -dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
+                         radial * complexShapeRebar.EndHook.Radius;
+                    hookVertices.Add(p);
+                    p -= -tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.EndHook.Length;
                 }
                 else
                 {
                     p += new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.EndHook.Length;
+                         radial * (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter);
+                    hookVertices.Add(p);
+                    p += tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.EndHook.Length;
                 }
 
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
-                polyLineRes.Vertices.AddRange(DxfLwPolyline_13);
+                var returnArc = new DxfLwPolyline.Vertex(p,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             foreach (var p in points)
@@ -552,45 +552,45 @@ namespace solraLor.XB.App.Drawing
             // left-hand hook.
             if (complexShapeRebar.StartHook != null && startBend != 0)
             {
-                var end_bulge = startBend / 180 * Math.PI;
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var angle = startBend / 180 * Math.PI;
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var pp = points.Last() + y_dir * complexShapeRebar.Diameter;
-                Point2D DxfLinearPolyline_16 = pp;
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(pp,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
-                if (end_bulge < 0)
+                Point2D point = pp;
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(pp,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(arcStart);
+                if (angle < 0)
                 {
-                    DxfLinearPolyline_16 -= new Vector2D(0,
+                    point -= new Vector2D(0,
                                                 complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter) +
-                                            dxfLwPolyline_16_1 *
+                                            radial *
                                             (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.StartHook.Length;
                 }
                 else
                 {
-                    DxfLinearPolyline_16 += new Vector2D(0,
+                    point += new Vector2D(0,
                                                 complexShapeRebar.StartHook.Radius) +
-                                            dxfLwPolyline_16_1 * complexShapeRebar.StartHook.Radius;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.StartHook.Length;
+                                            radial * complexShapeRebar.StartHook.Radius;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.StartHook.Length;
                 }
 
-                var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_20);
-                polyLineRes.Vertices.AddRange(DxfLinearPolyline_15);
+                var returnArc = new DxfLwPolyline.Vertex(point,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The lower face is emitted in reverse to close the loop.
@@ -613,26 +613,26 @@ namespace solraLor.XB.App.Drawing
         /// </summary>
         public static int Group(this ComplexShapeRebar complexShapeRebar)
         {
-            var b1 = complexShapeRebar.StartHook == null;
-            if (!b1)
+            var noStartHook = complexShapeRebar.StartHook == null;
+            if (!noStartHook)
             {
-                b1 = complexShapeRebar.StartHook.Angle == 0;
+                noStartHook = complexShapeRebar.StartHook.Angle == 0;
             }
 
-            var b2 = complexShapeRebar.EndHook == null;
-            if (!b2)
+            var noEndHook = complexShapeRebar.EndHook == null;
+            if (!noEndHook)
             {
-                b2 = complexShapeRebar.EndHook.Angle == 0;
+                noEndHook = complexShapeRebar.EndHook.Angle == 0;
             }
 
-            if (b1 && b2)
+            if (noStartHook && noEndHook)
             {
                 return 0;
             }
 
             // Reaching this point means exactly one of the two is true, because both true returned
             // 0 above.
-            if (b1 || b2)
+            if (noStartHook || noEndHook)
             {
                 return 1;
             }
@@ -655,18 +655,18 @@ namespace solraLor.XB.App.Drawing
         {
             int leftLength = pcQTWall.LeftSideLength;
             var dxfBlock = new DxfBlock(name);
-            var vector2D = new Vector2D(1, 0);
-            var vector2D1 = new Vector2D(0, 1);
-            vector2D.Normalize();
-            vector2D1.Normalize();
+            var xAxis = new Vector2D(1, 0);
+            var yAxis = new Vector2D(0, 1);
+            xAxis.Normalize();
+            yAxis.Normalize();
             var dxfLwPolyline = new DxfLwPolyline {Closed = true};
 
             var vertices = new List<Point2D>();
             for (var i = 0; i < complexShapeRebar.RebarLines.Count; i++)
             {
                 var curLine = complexShapeRebar.RebarLines[i];
-                Point2D p_1 = new Point2D(curLine.GetEndPoint(0).X.FeetToMm(), curLine.GetEndPoint(0).Y.FeetToMm());
-                Point2D p_2 = new Point2D(curLine.GetEndPoint(1).X.FeetToMm(), curLine.GetEndPoint(1).Y.FeetToMm());
+                Point2D start = new Point2D(curLine.GetEndPoint(0).X.FeetToMm(), curLine.GetEndPoint(0).Y.FeetToMm());
+                Point2D end = new Point2D(curLine.GetEndPoint(1).X.FeetToMm(), curLine.GetEndPoint(1).Y.FeetToMm());
 
                 if (i == 0)
                 {
@@ -680,9 +680,9 @@ namespace solraLor.XB.App.Drawing
                         iOffsetX = 2.5 * complexShapeRebar.Diameter;
                     }
 
-                    p_1 = new Point2D(curLine.GetEndPoint(0).X.FeetToMm() - complexShapeRebar.Diameter / 2.0 - iOffsetX,
+                    start = new Point2D(curLine.GetEndPoint(0).X.FeetToMm() - complexShapeRebar.Diameter / 2.0 - iOffsetX,
                         curLine.GetEndPoint(0).Y.FeetToMm());
-                    p_1.X += complexShapeRebar.Diameter / 2;
+                    start.X += complexShapeRebar.Diameter / 2;
                 }
                 else if (i == complexShapeRebar.RebarLines.Count - 1)
                 {
@@ -693,66 +693,66 @@ namespace solraLor.XB.App.Drawing
                         iOffsetX = 2.5 * complexShapeRebar.Diameter;
                     }
 
-                    p_2 = new Point2D(curLine.GetEndPoint(1).X.FeetToMm() + complexShapeRebar.Diameter / 2.0 + iOffsetX,
+                    end = new Point2D(curLine.GetEndPoint(1).X.FeetToMm() + complexShapeRebar.Diameter / 2.0 + iOffsetX,
                         curLine.GetEndPoint(1).Y.FeetToMm());
-                    p_2.X -= complexShapeRebar.Diameter / 2;
+                    end.X -= complexShapeRebar.Diameter / 2;
                 }
 
-                p_1.X -= leftLength;
-                p_2.X -= leftLength;
+                start.X -= leftLength;
+                end.X -= leftLength;
                 // The bar's Y centre is compared with half the wall width, in millimetres. Each
                 // branch moves the points down by half a diameter, so the points lie on the lower
                 // face.
                 if (complexShapeRebar.Location.Y.FeetToMm() < pcQTWall.Width / 2)
                 {
-                    p_1.Y -= complexShapeRebar.Diameter / 2.0;
-                    p_2.Y -= complexShapeRebar.Diameter / 2.0;
+                    start.Y -= complexShapeRebar.Diameter / 2.0;
+                    end.Y -= complexShapeRebar.Diameter / 2.0;
                 }
 
                 else
                 {
-                    p_1.Y -= complexShapeRebar.Diameter / 2.0;
-                    p_2.Y -= complexShapeRebar.Diameter / 2.0;
+                    start.Y -= complexShapeRebar.Diameter / 2.0;
+                    end.Y -= complexShapeRebar.Diameter / 2.0;
                 }
 
-                vertices.Add(p_1);
-                vertices.Add(p_2);
+                vertices.Add(start);
+                vertices.Add(end);
             }
 
             if (complexShapeRebar.StartHook != null && complexShapeRebar.StartHook.Angle != 0)
             {
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
-                var DxfLinearPolyline_16 = vertices.First();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
+                var point = vertices.First();
                 // A bulge for an included angle of -PI is a half circle, so the cap joins the
                 // lower face to the upper face one diameter away.
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-Math.PI));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
-                DxfLinearPolyline_16 += vector2D1 * complexShapeRebar.Diameter;
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
+                hookVertices.Add(arcStart);
+                point += yAxis * complexShapeRebar.Diameter;
+                hookVertices.Add(point);
 
-                dxfLwPolyline.Vertices.AddRange(DxfLinearPolyline_15);
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
 
             // The upper face is emitted from start to end, then the lower face in reverse after
             // the end cap.
             foreach (var p in vertices)
             {
-                var p1 = p + vector2D1 * complexShapeRebar.Diameter;
+                var p1 = p + yAxis * complexShapeRebar.Diameter;
                 dxfLwPolyline.Vertices.Add(p1);
             }
 
 
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end cap runs from the upper face back down to the last lower-face point.
-                var DxfLinearPolyline_16 = vertices.Last() + vector2D1 * complexShapeRebar.Diameter;
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
+                var point = vertices.Last() + yAxis * complexShapeRebar.Diameter;
+                var arcStart = new DxfLwPolyline.Vertex(point,
                     DxfVertex2D.GetBulgeFromIncludedAngle(-Math.PI));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
-                DxfLinearPolyline_15.Add(vertices.Last());
-                dxfLwPolyline.Vertices.AddRange(DxfLinearPolyline_15);
+                hookVertices.Add(arcStart);
+                hookVertices.Add(vertices.Last());
+                dxfLwPolyline.Vertices.AddRange(hookVertices);
             }
 
             vertices.Reverse();
@@ -796,45 +796,45 @@ namespace solraLor.XB.App.Drawing
 
             if (complexShapeRebar.StartHook != null && complexShapeRebar.StartHook.Angle != 0)
             {
-                var end_bulge = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
-                var DxfLwPolyline_13 = new DxfLwPolyline.VertexCollection();
+                var angle = complexShapeRebar.StartHook.Angle / 180 * Math.PI;
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 var p = vertices.First();
-                var dxfLwPolyline_14_1 = Vector2D.FromAngle(Math.PI * 3 / 2 - end_bulge);
-                var dxfLwPolyline_14_2 = Vector2D.FromAngle(dxfLwPolyline_14_1.GetAngle() - Math.PI / 2);
-                var dxfLwPolyline_14_3 =
+                var radial = Vector2D.FromAngle(Math.PI * 3 / 2 - angle);
+                var tail = Vector2D.FromAngle(radial.GetAngle() - Math.PI / 2);
+                var arcStart =
                     new DxfLwPolyline.Vertex(p,
-                        DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLwPolyline_13.Add(dxfLwPolyline_14_3);
+                        DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(arcStart);
                 // For a negative angle the inner arc radius is R - d/2. For a positive angle the
                 // outer radius is R + d/2. In both cases the point travels to the start of the
                 // tail.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
                     p -= new Vector2D(0, complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                         radial * (complexShapeRebar.StartHook.Radius - complexShapeRebar.Diameter / 2.0);
+                    hookVertices.Add(p);
+                    p += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.StartHook.Length;
                 }
                 else
                 {
                     p += new Vector2D(0, complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0) +
-                         dxfLwPolyline_14_1 * (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0);
-                    DxfLwPolyline_13.Add(p);
-                    p += dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_1 * complexShapeRebar.Diameter;
-                    DxfLwPolyline_13.Add(p);
-                    p -= dxfLwPolyline_14_2 * complexShapeRebar.StartHook.Length;
+                         radial * (complexShapeRebar.StartHook.Radius + complexShapeRebar.Diameter / 2.0);
+                    hookVertices.Add(p);
+                    p += tail * complexShapeRebar.StartHook.Length;
+                    hookVertices.Add(p);
+                    p -= radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(p);
+                    p -= tail * complexShapeRebar.StartHook.Length;
                 }
 
-                var DxfLwPolyline_16 = new DxfLwPolyline.Vertex(p,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLwPolyline_13.Add(DxfLwPolyline_16);
-                polyLineRes.Vertices.AddRange(DxfLwPolyline_13);
+                var returnArc = new DxfLwPolyline.Vertex(p,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
 
@@ -847,47 +847,47 @@ namespace solraLor.XB.App.Drawing
 
             if (complexShapeRebar.EndHook != null && complexShapeRebar.EndHook.Angle != 0)
             {
-                var end_bulge = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
-                var DxfLinearPolyline_15 = new DxfLwPolyline.VertexCollection();
+                var angle = complexShapeRebar.EndHook.Angle / 180 * Math.PI;
+                var hookVertices = new DxfLwPolyline.VertexCollection();
                 // The end hook starts from the last point moved one diameter in Y, so it begins at
                 // the face opposite the start hook's attachment.
-                Point2D DxfLinearPolyline_16 = vertices.Last() + y_dir * complexShapeRebar.Diameter;
-                var dxfLwPolyline_16_1 = Vector2D.FromAngle(end_bulge - Math.PI / 2);
-                var dxfLwPolyline_16_2 = Vector2D.FromAngle(dxfLwPolyline_16_1.GetAngle() + Math.PI / 2);
-                var DxfLwPolyline_18 = new DxfLwPolyline.Vertex(vertices.Last() + y_dir * complexShapeRebar.Diameter,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(end_bulge));
-                DxfLinearPolyline_15.Add(DxfLwPolyline_18);
+                Point2D point = vertices.Last() + y_dir * complexShapeRebar.Diameter;
+                var radial = Vector2D.FromAngle(angle - Math.PI / 2);
+                var tail = Vector2D.FromAngle(radial.GetAngle() + Math.PI / 2);
+                var arcStart = new DxfLwPolyline.Vertex(vertices.Last() + y_dir * complexShapeRebar.Diameter,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(angle));
+                hookVertices.Add(arcStart);
                 // This mirrors the start hook. A negative angle uses R + d/2 and a positive angle
                 // uses R - d/2.
-                if (end_bulge < 0)
+                if (angle < 0)
                 {
-                    DxfLinearPolyline_16 -= new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
-                                            dxfLwPolyline_16_1 *
+                    point -= new Vector2D(0, complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0) +
+                                            radial *
                                             (complexShapeRebar.EndHook.Radius + complexShapeRebar.Diameter / 2.0);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.EndHook.Length;
                 }
                 else
                 {
-                    DxfLinearPolyline_16 += new Vector2D(0, complexShapeRebar.EndHook.Radius - complexShapeRebar.Diameter / 2.0) +
-                                            dxfLwPolyline_16_1 *
+                    point += new Vector2D(0, complexShapeRebar.EndHook.Radius - complexShapeRebar.Diameter / 2.0) +
+                                            radial *
                                             (complexShapeRebar.EndHook.Radius - complexShapeRebar.Diameter / 2.0);
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 += dxfLwPolyline_16_1 * complexShapeRebar.Diameter;
-                    DxfLinearPolyline_15.Add(DxfLinearPolyline_16);
-                    DxfLinearPolyline_16 -= dxfLwPolyline_16_2 * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += tail * complexShapeRebar.EndHook.Length;
+                    hookVertices.Add(point);
+                    point += radial * complexShapeRebar.Diameter;
+                    hookVertices.Add(point);
+                    point -= tail * complexShapeRebar.EndHook.Length;
                 }
 
-                var DxfLinearPolyline_20 = new DxfLwPolyline.Vertex(DxfLinearPolyline_16,
-                    DxfVertex2D.GetBulgeFromIncludedAngle(-end_bulge));
-                DxfLinearPolyline_15.Add(DxfLinearPolyline_20);
-                polyLineRes.Vertices.AddRange(DxfLinearPolyline_15);
+                var returnArc = new DxfLwPolyline.Vertex(point,
+                    DxfVertex2D.GetBulgeFromIncludedAngle(-angle));
+                hookVertices.Add(returnArc);
+                polyLineRes.Vertices.AddRange(hookVertices);
             }
 
             // The first face is emitted in reverse to close the outline.
