@@ -80,33 +80,33 @@ namespace solraLor.XB.App.Drawing
 		{
 			// The slab is the rectangle from (0,0) to (Length, Width) in mm. All plan coordinates
 			// here share that origin.
-			List<ClipperLib.IntPoint> zero = new List<ClipperLib.IntPoint>(4)
+			List<ClipperLib.IntPoint> outline = new List<ClipperLib.IntPoint>(4)
 			{
 				new ClipperLib.IntPoint(0, 0),
 				new ClipperLib.IntPoint(pCSlab.Length, 0),
 				new ClipperLib.IntPoint(pCSlab.Length, pCSlab.Width),
 				new ClipperLib.IntPoint(0, pCSlab.Width)
 			};
-			ClipperLib.Clipper clipper_Contain = new ClipperLib.Clipper();
-			clipper_Contain.AddPath(zero, ClipperLib.PolyType.ptSubject, true);
-			clipper_Contain.AddPaths(pCSlab.RectangleOpenings.Select<RectangleOpening, List<ClipperLib.IntPoint>>((RectangleOpening x) => x.GetVertex()).ToList<List<ClipperLib.IntPoint>>(), ClipperLib.PolyType.ptClip, true);
+			ClipperLib.Clipper clipper = new ClipperLib.Clipper();
+			clipper.AddPath(outline, ClipperLib.PolyType.ptSubject, true);
+			clipper.AddPaths(pCSlab.RectangleOpenings.Select(x => x.GetVertex()).ToList(), ClipperLib.PolyType.ptClip, true);
 			// Only the first end point of each profile line is used as a vertex, so Profiles must
 			// be an ordered closed loop. Coordinates are feet converted to mm.
-			clipper_Contain.AddPaths((from x in pCSlab.Chamfers
+			clipper.AddPaths((from x in pCSlab.Chamfers
 									  where x.ChamferOption == ChamferCategory.A
-									  select x.Profiles.Select<Autodesk.Revit.DB.Line, ClipperLib.IntPoint>((Autodesk.Revit.DB.Line l) => new ClipperLib.IntPoint(DoubleEx.Feet2Mm(l.GetEndPoint(0).X, 2), DoubleEx.Feet2Mm(l.GetEndPoint(0).Y, 2))).ToList<ClipperLib.IntPoint>()).ToList<List<ClipperLib.IntPoint>>(), ClipperLib.PolyType.ptClip, true);
-			List<List<ClipperLib.IntPoint>> solution_All = new List<List<ClipperLib.IntPoint>>();
+									  select x.Profiles.Select(l => new ClipperLib.IntPoint(DoubleEx.Feet2Mm(l.GetEndPoint(0).X, 2), DoubleEx.Feet2Mm(l.GetEndPoint(0).Y, 2))).ToList()).ToList(), ClipperLib.PolyType.ptClip, true);
+			List<List<ClipperLib.IntPoint>> solution = new List<List<ClipperLib.IntPoint>>();
 			// Even-odd difference of the rectangle minus the openings gives the outer outline plus
 			// one path per enclosed hole. Type-A chamfers are subtracted here as holes or edge
 			// cuts.
-			clipper_Contain.Execute(ClipperLib.ClipType.ctDifference, solution_All, ClipperLib.PolyFillType.pftEvenOdd);
+			clipper.Execute(ClipperLib.ClipType.ctDifference, solution, ClipperLib.PolyFillType.pftEvenOdd);
 			// Sorting by smallest X is what puts the outer outline at index 0, which callers rely
 			// on. This holds while no hole reaches X = 0. A hole at X = 0 ties with the outline
 			// and may come first.
-			return (from x in solution_All
-					orderby x.Min<ClipperLib.IntPoint>((ClipperLib.IntPoint y) => y.X)
-					select x).Select<List<ClipperLib.IntPoint>, List<Point2D>>((List<ClipperLib.IntPoint> x) => (from y in x
-																												 select y.GetPoint2D()).ToList<Point2D>()).ToList<List<Point2D>>();
+			return (from x in solution
+					orderby x.Min(y => y.X)
+					select x).Select(x => (from y in x
+																												 select y.GetPoint2D()).ToList()).ToList();
 		}
 		//获取俯视图所有的缺口
 		public static List<List<Point2D>> GetChamfers(this PCSlab pCSlab)
@@ -116,40 +116,40 @@ namespace solraLor.XB.App.Drawing
 			// decimals.
 			return (from x in pCSlab.Chamfers
 					where x.ChamferOption != ChamferCategory.A
-					where x.LocationLine.GetEndPoint(0).Z.Feet2Mm(2) == (double)pCSlab.Thickness
+					where x.LocationLine.GetEndPoint(0).Z.Feet2Mm(2) == pCSlab.Thickness
 					select x).SelectMany(delegate (Chamfer c)
 					{
 						// Profile lines on the top face are sorted by distance from the location
 						// line's start. The two closest give the notch edge.
-						IOrderedEnumerable<Autodesk.Revit.DB.Line> p = c.Profiles.Where((Autodesk.Revit.DB.Line l) => l.GetEndPoint(0).Z.Feet2Mm(2) == (double)pCSlab.Thickness).OrderBy<Autodesk.Revit.DB.Line, double>((Autodesk.Revit.DB.Line l) => l.Distance(c.LocationLine.GetEndPoint(0)));
-						Point2D item = new Point2D(p.ElementAt(0).GetEndPoint(0).X.Feet2Mm(2), p.ElementAt(0).GetEndPoint(0).Y.Feet2Mm(2));
-						Point2D item2 = new Point2D(p.ElementAt(1).GetEndPoint(0).X.Feet2Mm(2), p.ElementAt(1).GetEndPoint(0).Y.Feet2Mm(2));
+						IOrderedEnumerable<Autodesk.Revit.DB.Line> edges = c.Profiles.Where(l => l.GetEndPoint(0).Z.Feet2Mm(2) == pCSlab.Thickness).OrderBy(l => l.Distance(c.LocationLine.GetEndPoint(0)));
+						Point2D edgeStart = new Point2D(edges.ElementAt(0).GetEndPoint(0).X.Feet2Mm(2), edges.ElementAt(0).GetEndPoint(0).Y.Feet2Mm(2));
+						Point2D edgeEnd = new Point2D(edges.ElementAt(1).GetEndPoint(0).X.Feet2Mm(2), edges.ElementAt(1).GetEndPoint(0).Y.Feet2Mm(2));
 						Vector2D direction = new Vector2D(c.LocationLine.Direction.X, c.LocationLine.Direction.Y);
-						Point2D point2D = new Point2D(c.LocationLine.GetEndPoint(0).X.Feet2Mm(2), c.LocationLine.GetEndPoint(0).Y.Feet2Mm(2));
+						Point2D start = new Point2D(c.LocationLine.GetEndPoint(0).X.Feet2Mm(2), c.LocationLine.GetEndPoint(0).Y.Feet2Mm(2));
 						// Both edge points are moved by the shorter of the two offsets to the
 						// location start. This snaps the notch edge onto the location line before
 						// it is swept along the line's length.
-						Vector2D vector2D = (point2D - item).GetLength() < (point2D - item2).GetLength() ? (point2D - item) : (point2D - item2);
-						item += vector2D;
-						item2 += vector2D;
-						List<ClipperLib.IntPoint> subj = new List<ClipperLib.IntPoint>
+						Vector2D shift = (start - edgeStart).GetLength() < (start - edgeEnd).GetLength() ? (start - edgeStart) : (start - edgeEnd);
+						edgeStart += shift;
+						edgeEnd += shift;
+						List<ClipperLib.IntPoint> notch = new List<ClipperLib.IntPoint>
 						{
-							new ClipperLib.IntPoint(item.X, item.Y),
-							new ClipperLib.IntPoint(item2.X, item2.Y),
-							new ClipperLib.IntPoint((item2 + direction * c.LocationLine.Length.Feet2Mm(2)).X, (item2 + direction * c.LocationLine.Length.Feet2Mm(2)).Y),
-							new ClipperLib.IntPoint((item + direction * c.LocationLine.Length.Feet2Mm(2)).X, (item + direction * c.LocationLine.Length.Feet2Mm(2)).Y)
+							new ClipperLib.IntPoint(edgeStart.X, edgeStart.Y),
+							new ClipperLib.IntPoint(edgeEnd.X, edgeEnd.Y),
+							new ClipperLib.IntPoint((edgeEnd + direction * c.LocationLine.Length.Feet2Mm(2)).X, (edgeEnd + direction * c.LocationLine.Length.Feet2Mm(2)).Y),
+							new ClipperLib.IntPoint((edgeStart + direction * c.LocationLine.Length.Feet2Mm(2)).X, (edgeStart + direction * c.LocationLine.Length.Feet2Mm(2)).Y)
 						};
 						// Rectangular openings are subtracted from each notch, so a notch crossing
 						// an opening is not drawn over it.
 						ClipperLib.Clipper clipper = new ClipperLib.Clipper();
-						clipper.AddPath(subj, ClipperLib.PolyType.ptSubject, true);
-						clipper.AddPaths(pCSlab.RectangleOpenings.Select<RectangleOpening, List<ClipperLib.IntPoint>>((RectangleOpening x) => x.GetVertex()).ToList<List<ClipperLib.IntPoint>>(), ClipperLib.PolyType.ptClip, true);
-						List<List<ClipperLib.IntPoint>> list = new List<List<ClipperLib.IntPoint>>();
-						clipper.Execute(ClipperLib.ClipType.ctDifference, list, ClipperLib.PolyFillType.pftEvenOdd);
-						return (from l in list
+						clipper.AddPath(notch, ClipperLib.PolyType.ptSubject, true);
+						clipper.AddPaths(pCSlab.RectangleOpenings.Select(x => x.GetVertex()).ToList(), ClipperLib.PolyType.ptClip, true);
+						List<List<ClipperLib.IntPoint>> pieces = new List<List<ClipperLib.IntPoint>>();
+						clipper.Execute(ClipperLib.ClipType.ctDifference, pieces, ClipperLib.PolyFillType.pftEvenOdd);
+						return (from l in pieces
 								select (from x in l
-										select x.GetPoint2D()).ToList<Point2D>()).ToList<List<Point2D>>();
-					}).ToList<List<Point2D>>();
+										select x.GetPoint2D()).ToList()).ToList();
+					}).ToList();
 		}
 		/// <summary>
 		/// The opening rectangle is given counter-clockwise from (Left, Bottom). Casting to long
@@ -170,344 +170,329 @@ namespace solraLor.XB.App.Drawing
 		{
 			// Index 0 is the outer outline. See the ordering in GetTop.
 			List<Point2D> top = pCSlab.GetTop()[0];
-			List<DxfDimension> list = new List<DxfDimension>();
-			List<DxfDimension> list2 = list;
-			DxfDimension.Linear aligned = new DxfDimension.Linear(modelBase.DimStyle);
-			aligned.Layer = modelBase.GetLayer(XBConfig.PCDim);
-			aligned.DimensionLineLocation = new Point2D(0.0, -500.0);
-			aligned.ExtensionLine1StartPoint = new Point2D(0.0, 0.0);
-			aligned.ExtensionLine2StartPoint = new Point2D((double)pCSlab.Length, 0.0);
-			list2.Add(aligned);
-			List<DxfDimension> list3 = list;
-			DxfDimension.Linear aligned2 = new DxfDimension.Linear(modelBase.DimStyle);
-			aligned2.Layer = modelBase.GetLayer(XBConfig.PCDim);
-			aligned2.DimensionLineLocation = new Point2D(-500.0, 0.0);
-			aligned2.ExtensionLine1StartPoint = new Point2D(0.0, 0.0);
-			aligned2.ExtensionLine2StartPoint = new Point2D(0.0, (double)pCSlab.Width);
-			DxfDimension.Linear linear = aligned2;
-			Vector2D vector2D = Vector2D.YAxis;
-			linear.Rotation = vector2D.GetAngle();
-			list3.Add(aligned2);
+			List<DxfDimension> dims = new List<DxfDimension>();
+			DxfDimension.Linear lengthDim = new DxfDimension.Linear(modelBase.DimStyle);
+			lengthDim.Layer = modelBase.GetLayer(XBConfig.PCDim);
+			lengthDim.DimensionLineLocation = new Point2D(0.0, -500.0);
+			lengthDim.ExtensionLine1StartPoint = new Point2D(0.0, 0.0);
+			lengthDim.ExtensionLine2StartPoint = new Point2D(pCSlab.Length, 0.0);
+			dims.Add(lengthDim);
+			DxfDimension.Linear widthDim = new DxfDimension.Linear(modelBase.DimStyle);
+			widthDim.Layer = modelBase.GetLayer(XBConfig.PCDim);
+			widthDim.DimensionLineLocation = new Point2D(-500.0, 0.0);
+			widthDim.ExtensionLine1StartPoint = new Point2D(0.0, 0.0);
+			widthDim.ExtensionLine2StartPoint = new Point2D(0.0, pCSlab.Width);
+			widthDim.Rotation = Vector2D.YAxis.GetAngle();
+			dims.Add(widthDim);
 			// Outline vertices lying exactly on Y = 0 mark breaks along the bottom edge. 0 and
 			// Length are added so the chain covers the whole edge.
-			List<double> topXs = (from x in GetTop(pCSlab)[0].Where((Point2D x) => x.Y == 0.0)
-								  select x.X).ToList<double>();
+			List<double> topXs = (from x in GetTop(pCSlab)[0].Where(x => x.Y == 0.0)
+								  select x.X).ToList();
 			topXs.Insert(0, 0.0);
-			topXs.Add((double)pCSlab.Length);
-			topXs = topXs.Distinct<double>().OrderBy((double x) => x).ToList<double>();
+			topXs.Add(pCSlab.Length);
+			topXs = topXs.Distinct().OrderBy(x => x).ToList();
 			// More than two break points means the edge has a notch or step. Only then is a
 			// chained sub-dimension drawn under the overall one.
 			if (topXs.Count > 2)
 			{
 				for (int i = 0; i < topXs.Count - 1; i++)
 				{
-					List<DxfDimension> list5 = list;
-					DxfDimension.Linear linear2 = new DxfDimension.Linear(modelBase.DimSubStyle);
-					linear2.Layer = modelBase.GetLayer(XBConfig.PCDim);
-					linear2.DimensionLineLocation = new Point2D(topXs[i], -300.0);
-					linear2.ExtensionLine1StartPoint = new Point2D(topXs[i], 0.0);
-					linear2.ExtensionLine2StartPoint = new Point2D(topXs[i + 1], 0.0);
-					list5.Add(linear2);
+					DxfDimension.Linear dim = new DxfDimension.Linear(modelBase.DimSubStyle);
+					dim.Layer = modelBase.GetLayer(XBConfig.PCDim);
+					dim.DimensionLineLocation = new Point2D(topXs[i], -300.0);
+					dim.ExtensionLine1StartPoint = new Point2D(topXs[i], 0.0);
+					dim.ExtensionLine2StartPoint = new Point2D(topXs[i + 1], 0.0);
+					dims.Add(dim);
 				}
 			}
 			// The same chain is built for the Y = Width edge, placed 300 outside.
-			List<double> bottomXs = (from x in top.Where((Point2D x) => x.Y == (double)pCSlab.Width)
-									 select x.X).ToList<double>();
+			List<double> bottomXs = (from x in top.Where(x => x.Y == pCSlab.Width)
+									 select x.X).ToList();
 			bottomXs.Insert(0, 0.0);
-			bottomXs.Add((double)pCSlab.Length);
-			bottomXs = bottomXs.Distinct<double>().OrderBy((double x) => x).ToList<double>();
+			bottomXs.Add(pCSlab.Length);
+			bottomXs = bottomXs.Distinct().OrderBy(x => x).ToList();
 			if (bottomXs.Count > 2)
 			{
 				for (int i = 0; i < bottomXs.Count - 1; i++)
 				{
-					List<DxfDimension> list6 = list;
-					DxfDimension.Linear linear3 = new DxfDimension.Linear(modelBase.DimSubStyle);
-					linear3.Layer = modelBase.GetLayer(XBConfig.PCDim);
-					linear3.DimensionLineLocation = new Point2D(bottomXs[i], (double)(pCSlab.Width + 300));
-					linear3.ExtensionLine1StartPoint = new Point2D(bottomXs[i], (double)pCSlab.Width);
-					linear3.ExtensionLine2StartPoint = new Point2D(bottomXs[i + 1], (double)pCSlab.Width);
-					list6.Add(linear3);
+					DxfDimension.Linear dim = new DxfDimension.Linear(modelBase.DimSubStyle);
+					dim.Layer = modelBase.GetLayer(XBConfig.PCDim);
+					dim.DimensionLineLocation = new Point2D(bottomXs[i], pCSlab.Width + 300);
+					dim.ExtensionLine1StartPoint = new Point2D(bottomXs[i], pCSlab.Width);
+					dim.ExtensionLine2StartPoint = new Point2D(bottomXs[i + 1], pCSlab.Width);
+					dims.Add(dim);
 				}
 			}
 			// The same chain is built for the X = 0 edge. It is rotated to read along Y.
-			List<double> leftYs = (from x in top.Where((Point2D x) => x.X == 0.0)
-								   select x.Y).ToList<double>();
+			List<double> leftYs = (from x in top.Where(x => x.X == 0.0)
+								   select x.Y).ToList();
 			leftYs.Insert(0, 0.0);
-			leftYs.Add((double)pCSlab.Width);
-			leftYs = leftYs.Distinct<double>().OrderBy((double x) => x).ToList<double>();
+			leftYs.Add(pCSlab.Width);
+			leftYs = leftYs.Distinct().OrderBy(x => x).ToList();
 			if (leftYs.Count > 2)
 			{
 				for (int i = 0; i < leftYs.Count - 1; i++)
 				{
-					List<DxfDimension> list7 = list;
-					DxfDimension.Linear linear4 = new DxfDimension.Linear(modelBase.DimSubStyle);
-					linear4.Layer = modelBase.GetLayer(XBConfig.PCDim);
-					linear4.DimensionLineLocation = new Point2D(-300.0, 0.0);
-					linear4.ExtensionLine1StartPoint = new Point2D(0.0, leftYs[i]);
-					linear4.ExtensionLine2StartPoint = new Point2D(0.0, leftYs[i + 1]);
-					DxfDimension.Linear linear5 = linear4;
-					vector2D = Vector2D.YAxis;
-					linear5.Rotation = vector2D.GetAngle();
-					list7.Add(linear4);
+					DxfDimension.Linear dim = new DxfDimension.Linear(modelBase.DimSubStyle);
+					dim.Layer = modelBase.GetLayer(XBConfig.PCDim);
+					dim.DimensionLineLocation = new Point2D(-300.0, 0.0);
+					dim.ExtensionLine1StartPoint = new Point2D(0.0, leftYs[i]);
+					dim.ExtensionLine2StartPoint = new Point2D(0.0, leftYs[i + 1]);
+					dim.Rotation = Vector2D.YAxis.GetAngle();
+					dims.Add(dim);
 				}
 			}
-			List<double> rightYs = (from x in top.Where((Point2D x) => x.X == (double)pCSlab.Length)
-									select x.Y).ToList<double>();
+			List<double> rightYs = (from x in top.Where(x => x.X == pCSlab.Length)
+									select x.Y).ToList();
 			rightYs.Insert(0, 0.0);
-			rightYs.Add((double)pCSlab.Width);
-			rightYs = rightYs.Distinct<double>().OrderBy((double x) => x).ToList<double>();
+			rightYs.Add(pCSlab.Width);
+			rightYs = rightYs.Distinct().OrderBy(x => x).ToList();
 			if (rightYs.Count > 2)
 			{
 				for (int i = 0; i < rightYs.Count - 1; i++)
 				{
-					List<DxfDimension> list8 = list;
-					DxfDimension.Linear linear6 = new DxfDimension.Linear(modelBase.DimSubStyle);
-					linear6.Layer = modelBase.GetLayer(XBConfig.PCDim);
-					linear6.DimensionLineLocation = new Point2D((double)(pCSlab.Length + 300), 0.0);
-					linear6.ExtensionLine1StartPoint = new Point2D((double)pCSlab.Length, rightYs[i]);
-					linear6.ExtensionLine2StartPoint = new Point2D((double)pCSlab.Length, rightYs[i + 1]);
-					DxfDimension.Linear linear7 = linear6;
-					vector2D = Vector2D.YAxis;
-					linear7.Rotation = vector2D.GetAngle();
-					list8.Add(linear6);
+					DxfDimension.Linear dim = new DxfDimension.Linear(modelBase.DimSubStyle);
+					dim.Layer = modelBase.GetLayer(XBConfig.PCDim);
+					dim.DimensionLineLocation = new Point2D(pCSlab.Length + 300, 0.0);
+					dim.ExtensionLine1StartPoint = new Point2D(pCSlab.Length, rightYs[i]);
+					dim.ExtensionLine2StartPoint = new Point2D(pCSlab.Length, rightYs[i + 1]);
+					dim.Rotation = Vector2D.YAxis.GetAngle();
+					dims.Add(dim);
 				}
 			}
-			return list;
+			return dims;
 		}
 		//获取PCslab 俯视图钢筋线条的dims
 		public static List<DxfEntity> GetRebarDims(this PCSlab pCSlab, ModelBase modelBase, Point2D origin)
 		{
-			List<DxfEntity> list = new List<DxfEntity>();
+			List<DxfEntity> entities = new List<DxfEntity>();
 			// Rebars with Normal.Y == 1 run along Y and are spaced along X. Min throws if there
 			// are none.
-			List<int> list2 = (from x in pCSlab.Rebars
+			List<int> topDiameters = (from x in pCSlab.Rebars
 							   where x.Normal.Y == 1.0
-							   select x.Diameter).Distinct<int>().ToList<int>();
-			int topMind = list2.Min();
+							   select x.Diameter).Distinct().ToList();
+			int topMind = topDiameters.Min();
 			// When two diameters run in this direction, the larger bars are dimensioned on their
 			// own. The chain runs from the nearer slab edge through each bar's X.
-			if (list2.Count > 1)
+			if (topDiameters.Count > 1)
 			{
-				int topMaxd = list2.Max();
+				int topMaxd = topDiameters.Max();
 				List<Tuple<int, int>> topLines = (from x in pCSlab.Rebars
 												  where x.Normal.Y == 1.0 && x.Diameter == topMaxd
-												  select Tuple.Create<int, int>(x.Center.X.FeetToMm(2), x.Center.Y.FeetToMm(2))).ToList<Tuple<int, int>>();
-				List<int> list3 = topLines.Select((Tuple<int, int> x) => x.Item1).ToList<int>();
-				int num = topLines.First<Tuple<int, int>>().Item1;
+												  select Tuple.Create(x.Center.X.FeetToMm(2), x.Center.Y.FeetToMm(2))).ToList();
+				List<int> bigXs = topLines.Select(x => x.Item1).ToList();
+				int firstX = topLines.First().Item1;
 				// The first bar decides the reference edge. A bar past mid-length is measured from
 				// the right edge, otherwise from the left.
-				if ((double)num > (double)pCSlab.Length * 0.5)
+				if (firstX > pCSlab.Length * 0.5)
 				{
-					list3.Add(pCSlab.Length);
+					bigXs.Add(pCSlab.Length);
 				}
 				else
 				{
-					list3.Add(0);
+					bigXs.Add(0);
 				}
-				int num2 = 200;
-				int num3 = pCSlab.Width;
+				int offset = 200;
+				int lineY = pCSlab.Width;
 				// The dimension line is placed outside whichever long edge the first large bar is
 				// nearer to, ±200 from it.
-				if ((double)topLines.First<Tuple<int, int>>().Item2 < (double)pCSlab.Width * 0.5)
+				if (topLines.First().Item2 < pCSlab.Width * 0.5)
 				{
-					num2 = -200;
-					num3 = 0;
+					offset = -200;
+					lineY = 0;
 				}
-				list3 = list3.OrderBy((int x) => x).Distinct<int>().ToList<int>();
-				for (int i = 0; i < list3.Count - 1; i++)
+				bigXs = bigXs.OrderBy(x => x).Distinct().ToList();
+				for (int i = 0; i < bigXs.Count - 1; i++)
 				{
-					list.Add(DrawEx.AlignedDimension(new Point2D((double)list3[i], (double)num3), new Point2D((double)list3[i + 1], (double)num3), (double)num2, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+					entities.Add(DrawEx.AlignedDimension(new Point2D(bigXs[i], lineY), new Point2D(bigXs[i + 1], lineY), offset, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
 				}
 			}
-			List<int> list4 = (from x in pCSlab.Rebars
+			List<int> barXs = (from x in pCSlab.Rebars
 							   where x.Normal.Y == 1.0 && x.Diameter == topMind
-							   select x.Center.X.FeetToMm(2)).ToList<int>();
-			list4.Add(0);
-			list4.Add(pCSlab.Length);
-			list4 = list4.OrderBy((int x) => x).Distinct<int>().ToList<int>();
-			List<double> list5 = new List<double>();
-			for (int j = 0; j < list4.Count - 1; j++)
+							   select x.Center.X.FeetToMm(2)).ToList();
+			barXs.Add(0);
+			barXs.Add(pCSlab.Length);
+			barXs = barXs.OrderBy(x => x).Distinct().ToList();
+			List<double> xGaps = new List<double>();
+			for (int j = 0; j < barXs.Count - 1; j++)
 			{
-				list5.Add((double)(list4[j + 1] - list4[j]));
+				xGaps.Add(barXs[j + 1] - barXs[j]);
 			}
-			double num4 = 0.0;
+			double runStartX = 0.0;
 			int k = 1;
 			// The loop needs at least three points (a bar besides 0 and Length). Otherwise only
 			// the edges exist and nothing is drawn here.
-			while (k < list4.Count - 1)
+			while (k < barXs.Count - 1)
 			{
 				// A dimension is drawn only where the spacing changes. Equal spacings merge into
-				// one dimension from num4 to the current bar. For example, bars at 50, 250, 450,
+				// one dimension from runStartX to the current bar. For example, bars at 50, 250, 450,
 				// 600 on a 700 slab give gaps 50, 200, 200, 150, 100, so the merged dimensions are
 				// 0–50, 50–450, 450–600 and then 600–700.
-				if (list5[k] != list5[k - 1])
+				if (xGaps[k] != xGaps[k - 1])
 				{
-					list.Add(new DxfDimension.Linear(modelBase.DimSubStyle)
+					entities.Add(new DxfDimension.Linear(modelBase.DimSubStyle)
 					{
 						Layer = modelBase.GetLayer(XBConfig.PCDim),
-						DimensionLineLocation = new Point2D(num4, (double)(pCSlab.Width + 500)),
-						ExtensionLine1StartPoint = new Point2D(num4, (double)pCSlab.Width),
-						ExtensionLine2StartPoint = new Point2D((double)list4[k], (double)pCSlab.Width)
+						DimensionLineLocation = new Point2D(runStartX, pCSlab.Width + 500),
+						ExtensionLine1StartPoint = new Point2D(runStartX, pCSlab.Width),
+						ExtensionLine2StartPoint = new Point2D(barXs[k], pCSlab.Width)
 					});
-					// num5 is how many equal spacings the merged run spans. The "diameter@spacing"
+					// runSpans is how many equal spacings the merged run spans. The "diameter@spacing"
 					// label is added only when it spans more than one.
-					double num5 = ((double)list4[k] - num4) / list5[k - 1];
-					if (num5 > 1.0)
+					double runSpans = (barXs[k] - runStartX) / xGaps[k - 1];
+					if (runSpans > 1.0)
 					{
 						// The diameter is that of the smaller-diameter bars being dimensioned.
-						DxfText dxfText = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, topMind, list5[k - 1]), new Point3D((double)list4[k] - num4, (double)(pCSlab.Width + 500), 0.0), 90.0);
-						dxfText.Layer = modelBase.GetLayer(XBConfig.PCDim);
-						dxfText.Style = modelBase.DimTextStyle;
-						dxfText.HorizontalAlignment = TextHorizontalAlignment.Center;
-						dxfText.VerticalAlignment = TextVerticalAlignment.Middle;
-						dxfText.WidthFactor = 0.7;
-						DxfText dxfText2 = dxfText;
-						dxfText2.AlignmentPoint2 = new Point3D?(new Point3D(num4 + ((double)list4[k] - num4) / 2.0, (double)pCSlab.Width + 500.0 - dxfText2.BoxHeight / 2.0, 0.0));
-						list.Add(dxfText2);
+						DxfText label = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, topMind, xGaps[k - 1]), new Point3D(barXs[k] - runStartX, pCSlab.Width + 500, 0.0), 90.0);
+						label.Layer = modelBase.GetLayer(XBConfig.PCDim);
+						label.Style = modelBase.DimTextStyle;
+						label.HorizontalAlignment = TextHorizontalAlignment.Center;
+						label.VerticalAlignment = TextVerticalAlignment.Middle;
+						label.WidthFactor = 0.7;
+						label.AlignmentPoint2 = new Point3D?(new Point3D(runStartX + (barXs[k] - runStartX) / 2.0, pCSlab.Width + 500.0 - label.BoxHeight / 2.0, 0.0));
+						entities.Add(label);
 					}
-					num4 = (double)list4[k];
+					runStartX = barXs[k];
 				}
-				// On the last bar, the dimension from num4 to the far edge closes the chain. Its
+				// On the last bar, the dimension from runStartX to the far edge closes the chain. Its
 				// text goes at an explicit point outside the top-right corner.
-				if (k == list4.Count - 2)
+				if (k == barXs.Count - 2)
 				{
-					list.Add(DrawEx.AlignedDimension(new Point2D(num4, (double)pCSlab.Width), new Point2D((double)list4[k + 1], (double)pCSlab.Width), 500.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), new Point2D(origin.X + (double)pCSlab.Length + 50.0, origin.Y + (double)pCSlab.Width + 500.0 + 51.0), 1.0));
+					entities.Add(DrawEx.AlignedDimension(new Point2D(runStartX, pCSlab.Width), new Point2D(barXs[k + 1], pCSlab.Width), 500.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), new Point2D(origin.X + pCSlab.Length + 50.0, origin.Y + pCSlab.Width + 500.0 + 51.0), 1.0));
 				}
 				k++;
 			}
-			List<int> list6 = (from x in pCSlab.Rebars
+			List<int> leftDiameters = (from x in pCSlab.Rebars
 							   where x.Normal.X == 1.0
-							   select x.Diameter).Distinct<int>().ToList<int>();
+							   select x.Diameter).Distinct().ToList();
 			// Bars with Normal.X == 1 run along X and are spaced along Y. The same scheme is
 			// applied on the left side. Min throws if there are none.
-			int leftMind = list6.Min();
-			if (list6.Count > 1)
+			int leftMind = leftDiameters.Min();
+			if (leftDiameters.Count > 1)
 			{
-				int leftMaxd = list6.Max();
-				List<Tuple<int, int>> topLines2 = (from x in pCSlab.Rebars
+				int leftMaxd = leftDiameters.Max();
+				List<Tuple<int, int>> leftLines = (from x in pCSlab.Rebars
 												   where x.Normal.X == 1.0 && x.Diameter == leftMaxd
-												   select Tuple.Create<int, int>(x.Center.X.FeetToMm(2), x.Center.Y.FeetToMm(2))).ToList<Tuple<int, int>>();
-				List<int> list7 = topLines2.Select((Tuple<int, int> x) => x.Item2).ToList<int>();
-				int num6 = topLines2.First<Tuple<int, int>>().Item2;
-				if ((double)num6 > (double)pCSlab.Width * 0.5)
+												   select Tuple.Create(x.Center.X.FeetToMm(2), x.Center.Y.FeetToMm(2))).ToList();
+				List<int> bigYs = leftLines.Select(x => x.Item2).ToList();
+				int firstY = leftLines.First().Item2;
+				if (firstY > pCSlab.Width * 0.5)
 				{
-					list7.Add(pCSlab.Width);
+					bigYs.Add(pCSlab.Width);
 				}
 				else
 				{
-					list7.Add(0);
+					bigYs.Add(0);
 				}
-				int num7 = -200;
-				int num8 = 0;
+				int offset = -200;
+				int lineX = 0;
 				// A first large bar past mid-length puts that chain on the right edge, 200 out.
 				// Otherwise it goes on the left edge, 200 inside the negative offset.
-				if ((double)topLines2.First<Tuple<int, int>>().Item1 > (double)pCSlab.Length * 0.5)
+				if (leftLines.First().Item1 > pCSlab.Length * 0.5)
 				{
-					num7 = 200;
-					num8 = pCSlab.Length;
+					offset = 200;
+					lineX = pCSlab.Length;
 				}
-				list7 = list7.OrderBy((int x) => x).Distinct<int>().ToList<int>();
-				for (int l = 0; l < list7.Count - 1; l++)
+				bigYs = bigYs.OrderBy(x => x).Distinct().ToList();
+				for (int l = 0; l < bigYs.Count - 1; l++)
 				{
-					list.Add(DrawEx.AlignedDimension(new Point2D((double)num8, (double)list7[l]), new Point2D((double)num8, (double)list7[l + 1]), (double)num7, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+					entities.Add(DrawEx.AlignedDimension(new Point2D(lineX, bigYs[l]), new Point2D(lineX, bigYs[l + 1]), offset, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
 				}
 			}
-			List<int> list8 = (from x in pCSlab.Rebars
+			List<int> barYs = (from x in pCSlab.Rebars
 							   where x.Normal.X == 1.0 && x.Diameter == leftMind
-							   select x.Center.Y.FeetToMm(2)).ToList<int>();
-			list8.Add(0);
-			list8.Add(pCSlab.Width);
-			list8 = list8.OrderBy((int x) => x).Distinct<int>().ToList<int>();
-			List<double> list9 = new List<double>();
-			for (int i = 0; i < list8.Count - 1; i++)
+							   select x.Center.Y.FeetToMm(2)).ToList();
+			barYs.Add(0);
+			barYs.Add(pCSlab.Width);
+			barYs = barYs.OrderBy(x => x).Distinct().ToList();
+			List<double> yGaps = new List<double>();
+			for (int i = 0; i < barYs.Count - 1; i++)
 			{
-				list9.Add((double)(list8[i + 1] - list8[i]));
+				yGaps.Add(barYs[i + 1] - barYs[i]);
 			}
-			double num9 = 0.0;
+			double runStartY = 0.0;
 			int m = 1;
-			while (m < list8.Count - 1)
+			while (m < barYs.Count - 1)
 			{
 				// The same run merging is applied along Y. A dimension is written only when the
 				// spacing changes.
-				if (list9[m] != list9[m - 1])
+				if (yGaps[m] != yGaps[m - 1])
 				{
-					list.Add(new DxfDimension.Linear(modelBase.DimSubStyle)
+					entities.Add(new DxfDimension.Linear(modelBase.DimSubStyle)
 					{
 						Layer = modelBase.GetLayer(XBConfig.PCDim),
-						DimensionLineLocation = new Point2D(-500.0, num9),
-						ExtensionLine1StartPoint = new Point2D(0.0, num9),
-						ExtensionLine2StartPoint = new Point2D(0.0, (double)list8[m]),
+						DimensionLineLocation = new Point2D(-500.0, runStartY),
+						ExtensionLine1StartPoint = new Point2D(0.0, runStartY),
+						ExtensionLine2StartPoint = new Point2D(0.0, barYs[m]),
 						Rotation = new Vector2D(0.0, 1.0).GetAngle()
 					});
-					double num10 = ((double)list8[m] - num9) / list9[m - 1];
-					if (num10 > 1.0)
+					double runSpans = (barYs[m] - runStartY) / yGaps[m - 1];
+					if (runSpans > 1.0)
 					{
-						Vector2D vector2D = Vector2D.YAxis;
-						DxfText dxfText3 = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, leftMind, list9[m - 1]), new Point3D(-500.0, (double)list8[m] - num9, 0.0), 90.0);
-						dxfText3.Layer = modelBase.GetLayer(XBConfig.PCDim);
-						dxfText3.Style = modelBase.DimTextStyle;
-						dxfText3.HorizontalAlignment = TextHorizontalAlignment.Center;
-						dxfText3.VerticalAlignment = TextVerticalAlignment.Middle;
-						dxfText3.WidthFactor = 0.7;
-						dxfText3.Rotation = vector2D.GetAngle();
-						DxfText dxfText4 = dxfText3;
-						dxfText4.AlignmentPoint2 = new Point3D?(new Point3D(-500.0 + dxfText4.BoxHeight / 2.0, num9 + ((double)list8[m] - num9) / 2.0, 0.0));
-						list.Add(dxfText4);
+						DxfText label = new DxfText(string.Format("{0}{1}@{2}", XBConfig.III, leftMind, yGaps[m - 1]), new Point3D(-500.0, barYs[m] - runStartY, 0.0), 90.0);
+						label.Layer = modelBase.GetLayer(XBConfig.PCDim);
+						label.Style = modelBase.DimTextStyle;
+						label.HorizontalAlignment = TextHorizontalAlignment.Center;
+						label.VerticalAlignment = TextVerticalAlignment.Middle;
+						label.WidthFactor = 0.7;
+						label.Rotation = Vector2D.YAxis.GetAngle();
+						label.AlignmentPoint2 = new Point3D?(new Point3D(-500.0 + label.BoxHeight / 2.0, runStartY + (barYs[m] - runStartY) / 2.0, 0.0));
+						entities.Add(label);
 					}
-					num9 = (double)list8[m];
+					runStartY = barYs[m];
 				}
 				// The closing dimension on the left side has its text placed outside the top-left
 				// corner.
-				if (m == list8.Count - 2)
+				if (m == barYs.Count - 2)
 				{
-					list.Add(DrawEx.AlignedDimension(new Point2D(0.0, num9), new Point2D(0.0, (double)list8.Last<int>()), -500.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), new Point2D(origin.X - 500.0 - 51.0, origin.Y + (double)pCSlab.Width + 50.0), 1.0));
+					entities.Add(DrawEx.AlignedDimension(new Point2D(0.0, runStartY), new Point2D(0.0, barYs.Last()), -500.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim), new Point2D(origin.X - 500.0 - 51.0, origin.Y + pCSlab.Width + 50.0), 1.0));
 				}
 				m++;
 			}
-			return list;
+			return entities;
 		}
 		//获取PCslab 水平剖面图所有的图元
 		public static Dictionary<double, List<DxfEntity>> HorizontalSections(this PCSlab pCSlab, ModelBase modelBase, Point2D origin)
 		{
 			Dictionary<double, List<DxfEntity>> result = new Dictionary<double, List<DxfEntity>>();
 			List<List<Point2D>> top = pCSlab.GetTop();
-			List<Point2D> top_4 = top[0];
-			List<double> horizontal = (from x in top_4
-									   select x.Y).ToList<double>();
+			List<Point2D> outline = top[0];
+			List<double> horizontal = (from x in outline
+									   select x.Y).ToList();
 			// Circle openings are not part of GetTop, so their vertical extent (Bottom to Bottom +
 			// 2·Radius) is added separately. The circles themselves are not cut from the section
 			// outline.
-			horizontal.AddRange(pCSlab.CircleOpenings.SelectMany((CircleOpening x) => new double[]
+			horizontal.AddRange(pCSlab.CircleOpenings.SelectMany(x => new double[]
 			{
 				x.Bottom,
 				(double)x.Bottom + 2.0 * x.Radius
 			}));
 			// Every hole's lowest and highest Y becomes a section breakpoint, so each band has a
 			// constant set of openings. Index 0 is skipped because it is the outer outline, which
-			// is already covered by top_4.
-			horizontal.AddRange(top.GetRange(1, top.Count - 1).SelectMany((List<Point2D> x) => new double[]
+			// is already covered by outline.
+			horizontal.AddRange(top.GetRange(1, top.Count - 1).SelectMany(x => new double[]
 			{
-				x.Min((Point2D p) => p.Y),
-				x.Max((Point2D p) => p.Y)
+				x.Min(p => p.Y),
+				x.Max(p => p.Y)
 			}));
-			// Bands are processed from the top of the plan downward. Band num lies between
-			// horizontal[num] and horizontal[num + 1].
-			horizontal = (from x in horizontal.Distinct<double>()
+			// Bands are processed from the top of the plan downward. Each band lies between
+			// horizontal[band] and horizontal[band + 1].
+			horizontal = (from x in horizontal.Distinct()
 						  orderby x descending
-						  select x).ToList<double>();
-			for (int num = 0; num < horizontal.Count - 1; num++)
+						  select x).ToList();
+			for (int band = 0; band < horizontal.Count - 1; band++)
 			{
 				List<DxfEntity> sectionEntities = new List<DxfEntity>();
-				double num2 = horizontal[num];
+				double key = horizontal[band];
 				List<double> dimX = new List<double>();
 				// The ray is cast at the middle of the band between two consecutive breakpoint Ys.
 				// This way it crosses the same edges as every other line in that band and never
 				// runs along a horizontal edge. It starts at X = −300 so that it begins outside
 				// the slab.
-				Ray2D ray = new Ray2D(new Point2D(-300.0, (horizontal[num] + horizontal[num + 1]) / 2.0), Vector2D.XAxis);
-				List<Point2D> intersections = (from x in top.SelectMany((List<Point2D> l) => DxfExtensions.GetIntersection(l, ray))
+				Ray2D ray = new Ray2D(new Point2D(-300.0, (horizontal[band] + horizontal[band + 1]) / 2.0), Vector2D.XAxis);
+				List<Point2D> intersections = (from x in top.SelectMany(l => DxfExtensions.GetIntersection(l, ray))
 											   orderby x.X
-											   select x).ToList<Point2D>();
+											   select x).ToList();
 				int count = intersections.Count;
 				// Intersections of the mid-band ray with the outline and holes come in enter/exit
 				// pairs after sorting by X. Each pair is one solid stretch of the section. An odd
@@ -531,26 +516,26 @@ namespace solraLor.XB.App.Drawing
 						List<List<ClipperLib.IntPoint>> clips = (from x in pCSlab.Chamfers
 																 where x.LocationLine.Direction.Y == 1.0 || x.LocationLine.Direction.Y == -1.0
 																 where x.LocationLine.CenterPoint().X.Feet2Mm(2) >= intersections[i].X && x.LocationLine.CenterPoint().X.Feet2Mm(2) <= intersections[i + 1].X
-																 select x.Profiles.Select<Autodesk.Revit.DB.Line, ClipperLib.IntPoint>(delegate (Autodesk.Revit.DB.Line l)
+																 select x.Profiles.Select(delegate (Autodesk.Revit.DB.Line l)
 																 {
 																	 Autodesk.Revit.DB.XYZ endPoint = l.GetEndPoint(0);
 																	 return new ClipperLib.IntPoint(endPoint.X.Feet2Mm(2), endPoint.Z.Feet2Mm(2));
-																 }).ToList<ClipperLib.IntPoint>()).ToList<List<ClipperLib.IntPoint>>();
-						ClipperLib.Clipper clipper_Contain = new ClipperLib.Clipper();
-						clipper_Contain.AddPath(sectionBoundary, ClipperLib.PolyType.ptSubject, true);
-						clipper_Contain.AddPaths(clips, ClipperLib.PolyType.ptClip, true);
-						List<List<ClipperLib.IntPoint>> list2 = new List<List<ClipperLib.IntPoint>>();
-						clipper_Contain.Execute(ClipperLib.ClipType.ctDifference, list2, ClipperLib.PolyFillType.pftEvenOdd);
+																 }).ToList()).ToList();
+						ClipperLib.Clipper clipper = new ClipperLib.Clipper();
+						clipper.AddPath(sectionBoundary, ClipperLib.PolyType.ptSubject, true);
+						clipper.AddPaths(clips, ClipperLib.PolyType.ptClip, true);
+						List<List<ClipperLib.IntPoint>> solution = new List<List<ClipperLib.IntPoint>>();
+						clipper.Execute(ClipperLib.ClipType.ctDifference, solution, ClipperLib.PolyFillType.pftEvenOdd);
 						dimX.Add(intersections[i].X);
 						dimX.Add(intersections[i + 1].X);
 						// Only the first result polygon is drawn. If a chamfer split the section
 						// into several pieces, the others are dropped. An empty result throws and
 						// the stretch is skipped.
-						DxfLwPolyline dxfLwPolyline = new DxfLwPolyline((from x in list2[0]
-																		 select new Point2D((double)x.X, (double)x.Y)).ToList<Point2D>());
-						dxfLwPolyline.Layer = modelBase.GetLayer(XBConfig.PCBoundarySection);
-						dxfLwPolyline.Closed = true;
-						sectionEntities.Add(dxfLwPolyline);
+						DxfLwPolyline section = new DxfLwPolyline((from x in solution[0]
+																		 select new Point2D(x.X, x.Y)).ToList());
+						section.Layer = modelBase.GetLayer(XBConfig.PCBoundarySection);
+						section.Closed = true;
+						sectionEntities.Add(section);
 						// The gap between this stretch's exit and the next stretch's entry is an
 						// opening. It is drawn full-thickness on its own layer.
 						if (i + 2 < count)
@@ -562,48 +547,48 @@ namespace solraLor.XB.App.Drawing
 								new Point2D(intersections[i + 2].X, (double)pCSlab.Thickness),
 								new Point2D(intersections[i + 1].X, (double)pCSlab.Thickness)
 							};
-							DxfLwPolyline dxfLwPolyline2 = new DxfLwPolyline(opening);
-							dxfLwPolyline2.Layer = modelBase.GetLayer(XBConfig.PCBoundaryOpeningSection);
-							dxfLwPolyline2.Closed = true;
-							sectionEntities.Add(dxfLwPolyline2);
+							DxfLwPolyline openingSection = new DxfLwPolyline(opening);
+							openingSection.Layer = modelBase.GetLayer(XBConfig.PCBoundaryOpeningSection);
+							openingSection.Closed = true;
+							sectionEntities.Add(openingSection);
 						}
-						List<StraightRebar> list3 = (from x in pCSlab.Rebars.FindAll((StraightRebar x) => x.Center.Y.Feet2Mm(2) < horizontal[num] && x.Center.Y.Feet2Mm(2) > horizontal[num + 1])
+						List<StraightRebar> crossBars = (from x in pCSlab.Rebars.FindAll(x => x.Center.Y.Feet2Mm(2) < horizontal[band] && x.Center.Y.Feet2Mm(2) > horizontal[band + 1])
 													 where x.Normal.X == 1.0
-													 select x).ToList<StraightRebar>();
-						if (list3.Count > 0)
+													 select x).ToList();
+						if (crossBars.Count > 0)
 						{
 							// Bars inside this stretch are preferred, and the longest of them is
 							// chosen.
-							StraightRebar straightRebar = list3.OrderByDescending(delegate (StraightRebar x)
+							StraightRebar straightRebar = crossBars.OrderByDescending(delegate (StraightRebar x)
 							{
 								if (x.Center.X.Feet2Mm(2) > intersections[i].X && x.Center.X.Feet2Mm(2) < intersections[i + 1].X)
 								{
 									return 0;
 								}
 								return 1;
-							}).ThenBy((StraightRebar x) => x.Length).Last<StraightRebar>();
-							num2 = straightRebar.Center.Y.Feet2Mm(2);
+							}).ThenBy(x => x.Length).Last();
+							key = straightRebar.Center.Y.Feet2Mm(2);
 							string name = straightRebar.GetBlockName() + "-Front";
 							DxfBlock block = modelBase.GetBlock(name);
-							Point2D point2D = new Point2D(straightRebar.Center.X.Feet2Mm(2), straightRebar.Center.Z.Feet2Mm(2));
+							Point2D barPoint = new Point2D(straightRebar.Center.X.Feet2Mm(2), straightRebar.Center.Z.Feet2Mm(2));
 							// A bar that runs past the section edge adds its own end to the
 							// dimension chain, so the overhang gets dimensioned.
-							if (point2D.X - (double)straightRebar.Length / 2.0 < sectionBoundary[0].X)
+							if (barPoint.X - (double)straightRebar.Length / 2.0 < sectionBoundary[0].X)
 							{
-								dimX.Add(point2D.X - (double)straightRebar.Length / 2.0);
+								dimX.Add(barPoint.X - (double)straightRebar.Length / 2.0);
 							}
-							if (point2D.X + (double)straightRebar.Length / 2.0 > sectionBoundary[1].X)
+							if (barPoint.X + (double)straightRebar.Length / 2.0 > sectionBoundary[1].X)
 							{
-								dimX.Add(point2D.X + (double)straightRebar.Length / 2.0);
+								dimX.Add(barPoint.X + (double)straightRebar.Length / 2.0);
 							}
-							DxfInsert dxfInsert = new DxfInsert(block, point2D);
-							dxfInsert.Layer = modelBase.GetLayer(XBConfig.PCRebarX);
-							sectionEntities.Add(dxfInsert);
+							DxfInsert barInsert = new DxfInsert(block, barPoint);
+							barInsert.Layer = modelBase.GetLayer(XBConfig.PCRebarX);
+							sectionEntities.Add(barInsert);
 						}
-						List<StraightRebar> list4 = (from x in pCSlab.Rebars.FindAll((StraightRebar x) => x.Center.X.Feet2Mm(2) > sectionBoundary[0].X && x.Center.X.Feet2Mm(2) < sectionBoundary[1].X)
+						List<StraightRebar> alongBars = (from x in pCSlab.Rebars.FindAll(x => x.Center.X.Feet2Mm(2) > sectionBoundary[0].X && x.Center.X.Feet2Mm(2) < sectionBoundary[1].X)
 													 where x.Normal.Y == 1.0
-													 select x).ToList<StraightRebar>();
-						list4.ForEach(delegate (StraightRebar x)
+													 select x).ToList();
+						alongBars.ForEach(delegate (StraightRebar x)
 						{
 							DxfBlock sideBlock = modelBase.GetBlock(x.GetBlockName() + "-Side");
 							Point2D sidePoint = new Point2D(x.Center.X.Feet2Mm(2), x.Center.Z.Feet2Mm(2));
@@ -613,18 +598,18 @@ namespace solraLor.XB.App.Drawing
 						});
 						// First throws if the slab has no trusses. The exception is caught by the
 						// per-stretch catch, which skips the stretch.
-						if (pCSlab.TrussRebars.First<TrussRebar>().Normal.X == 1.0)
+						if (pCSlab.TrussRebars.First().Normal.X == 1.0)
 						{
 							// The lower band bound is inclusive here (>=), unlike the rebar
 							// filter, so a truss lying exactly on a breakpoint still belongs to
 							// the band below it.
-							List<TrussRebar> list5 = pCSlab.TrussRebars.FindAll((TrussRebar x) => x.Center.Y.Feet2Mm(2) < horizontal[num] && x.Center.Y.Feet2Mm(2) >= horizontal[num + 1]).ToList<TrussRebar>();
-							if (list5.Count > 0)
+							List<TrussRebar> bandTrusses = pCSlab.TrussRebars.FindAll(x => x.Center.Y.Feet2Mm(2) < horizontal[band] && x.Center.Y.Feet2Mm(2) >= horizontal[band + 1]).ToList();
+							if (bandTrusses.Count > 0)
 							{
 								// First throws when no truss in the band lies inside this stretch,
 								// which skips the rest of the stretch.
-								TrussRebar trussRebar = list5.First((TrussRebar x) => x.Center.X.Feet2Mm(2) > sectionBoundary[0].X && x.Center.X.Feet2Mm(2) < sectionBoundary[1].X);
-								num2 = trussRebar.Center.Y.Feet2Mm(2);
+								TrussRebar trussRebar = bandTrusses.First(x => x.Center.X.Feet2Mm(2) > sectionBoundary[0].X && x.Center.X.Feet2Mm(2) < sectionBoundary[1].X);
+								key = trussRebar.Center.Y.Feet2Mm(2);
 								string trussName = trussRebar.GetBlockName() + "-Front";
 								DxfBlock trussBlock = modelBase.GetBlock(trussName);
 								Point2D trussPoint = new Point2D(trussRebar.Center.X.Feet2Mm(2), (double)trussRebar.Offset);
@@ -637,8 +622,8 @@ namespace solraLor.XB.App.Drawing
 						}
 						else
 						{
-							List<TrussRebar> list6 = pCSlab.TrussRebars.FindAll((TrussRebar x) => x.Center.X.Feet2Mm(2) > sectionBoundary[0].X && x.Center.X.Feet2Mm(2) < sectionBoundary[1].X).ToList<TrussRebar>();
-							list6.ForEach(delegate (TrussRebar x)
+							List<TrussRebar> stretchTrusses = pCSlab.TrussRebars.FindAll(x => x.Center.X.Feet2Mm(2) > sectionBoundary[0].X && x.Center.X.Feet2Mm(2) < sectionBoundary[1].X).ToList();
+							stretchTrusses.ForEach(delegate (TrussRebar x)
 							{
 								DxfBlock sideBlock = modelBase.GetBlock(x.GetBlockName() + "-Side");
 								Point2D sidePoint = new Point2D(x.Center.X.Feet2Mm(2), (double)x.Offset);
@@ -653,10 +638,10 @@ namespace solraLor.XB.App.Drawing
 					{
 					}
 				}
-				dimX = dimX.OrderBy((double x) => x).Distinct<double>().ToList<double>();
+				dimX = dimX.OrderBy(x => x).Distinct().ToList();
 				// Each section after the first is placed 800 lower, so origin follows it. origin
 				// is used only to position the text of short end dimensions.
-				if (num > 0)
+				if (band > 0)
 				{
 					origin += new Vector2D(0.0, -800.0);
 				}
@@ -729,11 +714,11 @@ namespace solraLor.XB.App.Drawing
 					// band top. When two bands pick the same bar, Add throws a duplicate-key
 					// exception, so the lower band edge is used as the key instead. A second
 					// duplicate on that key would not be caught.
-					result.Add(num2, sectionEntities);
+					result.Add(key, sectionEntities);
 				}
 				catch (Exception)
 				{
-					result.Add(horizontal[num + 1], sectionEntities);
+					result.Add(horizontal[band + 1], sectionEntities);
 				}
 			}
 			return result;
@@ -743,36 +728,36 @@ namespace solraLor.XB.App.Drawing
 		{
 			Dictionary<double, List<DxfEntity>> result = new Dictionary<double, List<DxfEntity>>();
 			List<List<Point2D>> top = pCSlab.GetTop();
-			List<Point2D> top_4 = top[0];
-			List<double> vertical = (from x in top_4
-									 select x.X).ToList<double>();
-			vertical.AddRange(pCSlab.CircleOpenings.SelectMany((CircleOpening x) => new double[]
+			List<Point2D> outline = top[0];
+			List<double> vertical = (from x in outline
+									 select x.X).ToList();
+			vertical.AddRange(pCSlab.CircleOpenings.SelectMany(x => new double[]
 			{
 				x.Left,
 				(double)x.Left + 2.0 * x.Radius
 			}));
 			// Hole X extents serve as breakpoints, as in the horizontal sections. Index 0 is the
 			// outline.
-			vertical.AddRange(top.GetRange(1, top.Count - 1).SelectMany((List<Point2D> x) => new double[]
+			vertical.AddRange(top.GetRange(1, top.Count - 1).SelectMany(x => new double[]
 			{
-				x.Min((Point2D p) => p.X),
-				x.Max((Point2D p) => p.X)
+				x.Min(p => p.X),
+				x.Max(p => p.X)
 			}));
 			// X bands are taken from the right of the plan toward the left.
-			vertical = (from x in vertical.Distinct<double>()
+			vertical = (from x in vertical.Distinct()
 						orderby x descending
-						select x).ToList<double>();
-			for (int num = 0; num < vertical.Count - 1; num++)
+						select x).ToList();
+			for (int band = 0; band < vertical.Count - 1; band++)
 			{
 				List<DxfEntity> sectionEntities = new List<DxfEntity>();
-				double num2 = vertical[num];
+				double key = vertical[band];
 				List<double> dimY = new List<double>();
 				// The vertical counterpart casts the ray upward from Y = −300 at the middle of an
 				// X band. Intersections pair up by Y in the same way.
-				Ray2D ray = new Ray2D(new Point2D((vertical[num] + vertical[num + 1]) / 2.0, -300.0), Vector2D.YAxis);
-				List<Point2D> intersections = (from x in top.SelectMany((List<Point2D> l) => DxfExtensions.GetIntersection(l, ray))
+				Ray2D ray = new Ray2D(new Point2D((vertical[band] + vertical[band + 1]) / 2.0, -300.0), Vector2D.YAxis);
+				List<Point2D> intersections = (from x in top.SelectMany(l => DxfExtensions.GetIntersection(l, ray))
 											   orderby x.Y
-											   select x).ToList<Point2D>();
+											   select x).ToList();
 				int count = intersections.Count;
 				for (int i = 0; i < count; i = i + 2)
 				{
@@ -788,7 +773,7 @@ namespace solraLor.XB.App.Drawing
 						List<List<ClipperLib.IntPoint>> clips = (from x in pCSlab.Chamfers
 																 where x.LocationLine.Direction.X == 1.0 || x.LocationLine.Direction.X == -1.0
 																 where x.LocationLine.CenterPoint().Y.Feet2Mm(2) >= intersections[i].Y && x.LocationLine.CenterPoint().Y.Feet2Mm(2) <= intersections[i + 1].Y
-																 select x.Profiles.Select<Autodesk.Revit.DB.Line, ClipperLib.IntPoint>(delegate (Autodesk.Revit.DB.Line l)
+																 select x.Profiles.Select(delegate (Autodesk.Revit.DB.Line l)
 																 {
 																	 Autodesk.Revit.DB.XYZ endPoint = l.GetEndPoint(0);
 																	 // Z is measured as Thickness − Z, so the section is
@@ -796,19 +781,19 @@ namespace solraLor.XB.App.Drawing
 																	 // along Y. This matches the rebar and truss inserts,
 																	 // which use the same flip and are rotated 90°.
 																	 return new ClipperLib.IntPoint(pCSlab.Thickness - endPoint.Z.Feet2Mm(2), endPoint.Y.Feet2Mm(2));
-																 }).ToList<ClipperLib.IntPoint>()).ToList<List<ClipperLib.IntPoint>>();
-						ClipperLib.Clipper clipper_Contain = new ClipperLib.Clipper();
-						clipper_Contain.AddPath(sectionBoundary, ClipperLib.PolyType.ptSubject, true);
-						clipper_Contain.AddPaths(clips, ClipperLib.PolyType.ptClip, true);
-						List<List<ClipperLib.IntPoint>> list2 = new List<List<ClipperLib.IntPoint>>();
-						clipper_Contain.Execute(ClipperLib.ClipType.ctDifference, list2, ClipperLib.PolyFillType.pftEvenOdd);
+																 }).ToList()).ToList();
+						ClipperLib.Clipper clipper = new ClipperLib.Clipper();
+						clipper.AddPath(sectionBoundary, ClipperLib.PolyType.ptSubject, true);
+						clipper.AddPaths(clips, ClipperLib.PolyType.ptClip, true);
+						List<List<ClipperLib.IntPoint>> solution = new List<List<ClipperLib.IntPoint>>();
+						clipper.Execute(ClipperLib.ClipType.ctDifference, solution, ClipperLib.PolyFillType.pftEvenOdd);
 						dimY.Add(intersections[i].Y);
 						dimY.Add(intersections[i + 1].Y);
-						DxfLwPolyline dxfLwPolyline = new DxfLwPolyline((from x in list2[0]
-																		 select new Point2D((double)x.X, (double)x.Y)).ToList<Point2D>());
-						dxfLwPolyline.Layer = modelBase.GetLayer(XBConfig.PCBoundarySection);
-						dxfLwPolyline.Closed = true;
-						sectionEntities.Add(dxfLwPolyline);
+						DxfLwPolyline section = new DxfLwPolyline((from x in solution[0]
+																		 select new Point2D(x.X, x.Y)).ToList());
+						section.Layer = modelBase.GetLayer(XBConfig.PCBoundarySection);
+						section.Closed = true;
+						sectionEntities.Add(section);
 						if (i + 2 < count)
 						{
 							List<Point2D> opening = new List<Point2D>(4)
@@ -818,47 +803,47 @@ namespace solraLor.XB.App.Drawing
 								new Point2D((double)pCSlab.Thickness, intersections[i + 2].Y),
 								new Point2D((double)pCSlab.Thickness, intersections[i + 1].Y)
 							};
-							DxfLwPolyline dxfLwPolyline2 = new DxfLwPolyline(opening);
-							dxfLwPolyline2.Layer = modelBase.GetLayer(XBConfig.PCBoundaryOpeningSection);
-							dxfLwPolyline2.Closed = true;
-							sectionEntities.Add(dxfLwPolyline2);
+							DxfLwPolyline openingSection = new DxfLwPolyline(opening);
+							openingSection.Layer = modelBase.GetLayer(XBConfig.PCBoundaryOpeningSection);
+							openingSection.Closed = true;
+							sectionEntities.Add(openingSection);
 						}
-						List<StraightRebar> list3 = (from x in pCSlab.Rebars.FindAll((StraightRebar x) => x.Center.X.Feet2Mm(2) < vertical[num] && x.Center.X.Feet2Mm(2) > vertical[num + 1])
+						List<StraightRebar> crossBars = (from x in pCSlab.Rebars.FindAll(x => x.Center.X.Feet2Mm(2) < vertical[band] && x.Center.X.Feet2Mm(2) > vertical[band + 1])
 													 where x.Normal.Y == 1.0
-													 select x).ToList<StraightRebar>();
-						if (list3.Count > 0)
+													 select x).ToList();
+						if (crossBars.Count > 0)
 						{
 							// As in the horizontal case, bars inside this stretch are preferred,
 							// and the longest of them is chosen.
-							StraightRebar straightRebar = list3.OrderByDescending(delegate (StraightRebar x)
+							StraightRebar straightRebar = crossBars.OrderByDescending(delegate (StraightRebar x)
 							{
 								if (x.Center.Y.Feet2Mm(2) > intersections[i].Y && x.Center.Y.Feet2Mm(2) < intersections[i + 1].Y)
 								{
 									return 0;
 								}
 								return 1;
-							}).ThenBy((StraightRebar x) => x.Length).Last<StraightRebar>();
-							num2 = straightRebar.Center.X.Feet2Mm(2);
+							}).ThenBy(x => x.Length).Last();
+							key = straightRebar.Center.X.Feet2Mm(2);
 							string name = straightRebar.GetBlockName() + "-Front";
 							DxfBlock block = modelBase.GetBlock(name);
-							Point2D point2D = new Point2D((double)pCSlab.Thickness - straightRebar.Center.Z.Feet2Mm(2), straightRebar.Center.Y.Feet2Mm(2));
-							if (point2D.Y - (double)straightRebar.Length / 2.0 < sectionBoundary[0].Y)
+							Point2D barPoint = new Point2D((double)pCSlab.Thickness - straightRebar.Center.Z.Feet2Mm(2), straightRebar.Center.Y.Feet2Mm(2));
+							if (barPoint.Y - (double)straightRebar.Length / 2.0 < sectionBoundary[0].Y)
 							{
-								dimY.Add(point2D.Y - (double)straightRebar.Length / 2.0);
+								dimY.Add(barPoint.Y - (double)straightRebar.Length / 2.0);
 							}
-							if (point2D.Y + (double)straightRebar.Length / 2.0 > sectionBoundary[1].Y)
+							if (barPoint.Y + (double)straightRebar.Length / 2.0 > sectionBoundary[1].Y)
 							{
-								dimY.Add(point2D.Y + (double)straightRebar.Length / 2.0);
+								dimY.Add(barPoint.Y + (double)straightRebar.Length / 2.0);
 							}
-							DxfInsert dxfInsert = new DxfInsert(block, point2D);
-							dxfInsert.Layer = modelBase.GetLayer(XBConfig.PCRebarY);
-							dxfInsert.Rotation = new Vector2D(0.0, 1.0).GetAngle();
-							sectionEntities.Add(dxfInsert);
+							DxfInsert barInsert = new DxfInsert(block, barPoint);
+							barInsert.Layer = modelBase.GetLayer(XBConfig.PCRebarY);
+							barInsert.Rotation = new Vector2D(0.0, 1.0).GetAngle();
+							sectionEntities.Add(barInsert);
 						}
-						List<StraightRebar> list4 = (from x in pCSlab.Rebars.FindAll((StraightRebar x) => x.Center.Y.Feet2Mm(2) > sectionBoundary[0].Y && x.Center.Y.Feet2Mm(2) < sectionBoundary[1].Y)
+						List<StraightRebar> alongBars = (from x in pCSlab.Rebars.FindAll(x => x.Center.Y.Feet2Mm(2) > sectionBoundary[0].Y && x.Center.Y.Feet2Mm(2) < sectionBoundary[1].Y)
 													 where x.Normal.X == 1.0
-													 select x).ToList<StraightRebar>();
-						list4.ForEach(delegate (StraightRebar x)
+													 select x).ToList();
+						alongBars.ForEach(delegate (StraightRebar x)
 						{
 							DxfBlock sideBlock = modelBase.GetBlock(x.GetBlockName() + "-Side");
 							Point2D sidePoint = new Point2D((double)pCSlab.Thickness - x.Center.Z.Feet2Mm(2), x.Center.Y.Feet2Mm(2));
@@ -867,15 +852,15 @@ namespace solraLor.XB.App.Drawing
 							sideInsert.Rotation = new Vector2D(0.0, 1.0).GetAngle();
 							sectionEntities.Add(sideInsert);
 						});
-						if (pCSlab.TrussRebars.First<TrussRebar>().Normal.Y == 1.0)
+						if (pCSlab.TrussRebars.First().Normal.Y == 1.0)
 						{
-							List<TrussRebar> list5 = pCSlab.TrussRebars.FindAll((TrussRebar x) => x.Center.X.Feet2Mm(2) < vertical[num] && x.Center.X.Feet2Mm(2) > vertical[num + 1]).ToList<TrussRebar>();
-							if (list5.Count > 0)
+							List<TrussRebar> bandTrusses = pCSlab.TrussRebars.FindAll(x => x.Center.X.Feet2Mm(2) < vertical[band] && x.Center.X.Feet2Mm(2) > vertical[band + 1]).ToList();
+							if (bandTrusses.Count > 0)
 							{
 								// The upper stretch bound is inclusive here, unlike in the other
 								// truss filters.
-								TrussRebar trussRebar = list5.First((TrussRebar x) => x.Center.Y.Feet2Mm(2) > sectionBoundary[0].Y && x.Center.Y.Feet2Mm(2) <= sectionBoundary[1].Y);
-								num2 = trussRebar.Center.X.Feet2Mm(2);
+								TrussRebar trussRebar = bandTrusses.First(x => x.Center.Y.Feet2Mm(2) > sectionBoundary[0].Y && x.Center.Y.Feet2Mm(2) <= sectionBoundary[1].Y);
+								key = trussRebar.Center.X.Feet2Mm(2);
 								string trussName = trussRebar.GetBlockName() + "-Front";
 								DxfBlock trussBlock = modelBase.GetBlock(trussName);
 								Point2D trussPoint = new Point2D((double)(pCSlab.Thickness - trussRebar.Offset), trussRebar.Center.Y.Feet2Mm(2));
@@ -889,8 +874,8 @@ namespace solraLor.XB.App.Drawing
 						}
 						else
 						{
-							List<TrussRebar> list6 = pCSlab.TrussRebars.FindAll((TrussRebar x) => x.Center.Y.Feet2Mm(2) > sectionBoundary[0].Y && x.Center.Y.Feet2Mm(2) < sectionBoundary[1].Y).ToList<TrussRebar>();
-							list6.ForEach(delegate (TrussRebar x)
+							List<TrussRebar> stretchTrusses = pCSlab.TrussRebars.FindAll(x => x.Center.Y.Feet2Mm(2) > sectionBoundary[0].Y && x.Center.Y.Feet2Mm(2) < sectionBoundary[1].Y).ToList();
+							stretchTrusses.ForEach(delegate (TrussRebar x)
 							{
 								DxfBlock sideBlock = modelBase.GetBlock(x.GetBlockName() + "-Side");
 								Point2D sidePoint = new Point2D((double)(pCSlab.Thickness - x.Offset), x.Center.Y.Feet2Mm(2));
@@ -906,10 +891,10 @@ namespace solraLor.XB.App.Drawing
 					{
 					}
 				}
-				dimY = dimY.OrderBy((double x) => x).Distinct<double>().ToList<double>();
+				dimY = dimY.OrderBy(x => x).Distinct().ToList();
 				// Each later vertical section moves 600 to the right. origin only places the
 				// short-end dimension text.
-				if (num > 0)
+				if (band > 0)
 				{
 					origin += new Vector2D(600.0, 0.0);
 				}
@@ -946,8 +931,7 @@ namespace solraLor.XB.App.Drawing
 							aligned.DimensionLineLocation = new Point2D(-150.0, dimY[j]);
 							aligned.ExtensionLine1StartPoint = new Point2D(0.0, dimY[j]);
 							aligned.ExtensionLine2StartPoint = new Point2D(0.0, dimY[j + 1]);
-							Vector2D vector2D = Vector2D.YAxis;
-							aligned.Rotation = vector2D.GetAngle();
+							aligned.Rotation = Vector2D.YAxis.GetAngle();
 							sectionEntities.Add(aligned);
 						}
 					}
@@ -961,8 +945,7 @@ namespace solraLor.XB.App.Drawing
 						linear.DimensionLineLocation = new Point2D(-150.0, dimY[j]);
 						linear.ExtensionLine1StartPoint = new Point2D(0.0, dimY[j]);
 						linear.ExtensionLine2StartPoint = new Point2D(0.0, dimY[j + 1]);
-						Vector2D vector2D2 = Vector2D.YAxis;
-						linear.Rotation = vector2D2.GetAngle();
+						linear.Rotation = Vector2D.YAxis.GetAngle();
 						sectionEntities.Add(linear);
 					}
 				}
@@ -979,11 +962,11 @@ namespace solraLor.XB.App.Drawing
 				{
 					// Same key rule as the horizontal sections. The picked bar X is used, with the
 					// lower band edge as the fallback on a duplicate key.
-					result.Add(num2, sectionEntities);
+					result.Add(key, sectionEntities);
 				}
 				catch (Exception)
 				{
-					result.Add(vertical[num + 1], sectionEntities);
+					result.Add(vertical[band + 1], sectionEntities);
 				}
 			}
 			return result;
