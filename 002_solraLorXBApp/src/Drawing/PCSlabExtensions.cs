@@ -974,18 +974,18 @@ namespace solraLor.XB.App.Drawing
 		//获取电气箱的Dims
 		public static List<DxfDimension> GetElectricalBoxDims(this PCSlab pCSlab, ModelBase modelBase)
 		{
-			List<DxfDimension> list = new List<DxfDimension>();
-			foreach (ElectricalBox current in pCSlab.ElectricalBoxs)
+			List<DxfDimension> dims = new List<DxfDimension>();
+			foreach (ElectricalBox box in pCSlab.ElectricalBoxs)
 			{
-				Point3D point3D = current.Location.GetPoint3D();
+				Point3D location = box.Location.GetPoint3D();
 				// The box is dimensioned from whichever slab edge is nearer in X and in Y, ±200
 				// from its location.
-				int num = (point3D.X > (double)pCSlab.Length * 0.5) ? pCSlab.Length : 0;
-				int num2 = (point3D.Y > (double)pCSlab.Width * 0.5) ? pCSlab.Width : 0;
-				list.Add(DrawEx.AlignedDimension(new Point2D((double)num, point3D.Y), new Point2D(point3D.X, point3D.Y), 200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
-				list.Add(DrawEx.AlignedDimension(new Point2D(point3D.X, (double)num2), new Point2D(point3D.X, point3D.Y), -200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+				int edgeX = (location.X > pCSlab.Length * 0.5) ? pCSlab.Length : 0;
+				int edgeY = (location.Y > pCSlab.Width * 0.5) ? pCSlab.Width : 0;
+				dims.Add(DrawEx.AlignedDimension(new Point2D(edgeX, location.Y), new Point2D(location.X, location.Y), 200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+				dims.Add(DrawEx.AlignedDimension(new Point2D(location.X, edgeY), new Point2D(location.X, location.Y), -200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
 			}
-			return list;
+			return dims;
 		}
 		public static List<DxfEntity> GetTrussHangPoints(this PCSlab pCSlab, ModelBase modelBase)
 		{
@@ -1044,43 +1044,43 @@ namespace solraLor.XB.App.Drawing
 		}
 		public static List<DxfEntity> GetTrussDims(TrussRebar truss, int Toedge, int maxlen, ModelBase modelBase)
 		{
-			List<DxfEntity> list = new List<DxfEntity>();
-			Vector3D vector3D = new Vector3D(truss.Normal.X, truss.Normal.Y, truss.Normal.Z);
+			List<DxfEntity> entities = new List<DxfEntity>();
+			Vector3D direction = new Vector3D(truss.Normal.X, truss.Normal.Y, truss.Normal.Z);
 			// The start point is the truss centre moved back along its normal by half the length
 			// minus 100. This puts the first hanging point 100 mm in from the truss end. Integer
 			// division applies: Length 3101 gives 1550 − 100 = 1450.
-			Point3D point3D = truss.Center.GetPoint3D() - Vector3D.Multiply(vector3D, (double)(truss.Length / 2 - 100));
+			Point3D firstPoint3D = truss.Center.GetPoint3D() - Vector3D.Multiply(direction, (double)(truss.Length / 2 - 100));
 			// The hanging span runs from 100 mm inside one end to a point a whole number of 200 mm
 			// steps further on. If (Length − 100) is not a multiple of 200, it is shortened by
-			// 100. For example, Length 3100 gives 3000 % 200 = 100, so num = −100 and the far
+			// 100. For example, Length 3100 gives 3000 % 200 = 100, so trim = −100 and the far
 			// point lies 2900 mm from the start.
-			int num = ((truss.Length - 100) % 200 == 0) ? 0 : -100;
-			Point3D point3D2 = point3D + Vector3D.Multiply(vector3D, (double)(truss.Length - 100 + num));
-			Point2D point2D = (Point2D)point3D;
-			Point2D point2D2 = (Point2D)point3D2;
-			if (vector3D.X > 0.99)
+			int trim = ((truss.Length - 100) % 200 == 0) ? 0 : -100;
+			Point3D lastPoint3D = firstPoint3D + Vector3D.Multiply(direction, (double)(truss.Length - 100 + trim));
+			Point2D firstPoint = (Point2D)firstPoint3D;
+			Point2D lastPoint = (Point2D)lastPoint3D;
+			if (direction.X > 0.99)
 			{
-				if (point3D.X < (double)Toedge)
+				if (firstPoint3D.X < Toedge)
 				{
 					// The factor 0.005 is 1/200, so this counts how many 200 mm steps the start
 					// point must move inward to clear the edge distance. For example, with Toedge
 					// 600 and a start X of 150, (600 − 150) × 0.005 = 2.25, which rounds to 2, so
 					// the point moves 400 mm to X = 550. It stays on the 200 mm grid of the truss
 					// and can still sit slightly inside Toedge.
-					int num2 = (int)Math.Round(((double)Toedge - point3D.X) * 0.005);
-					point2D += Vector2D.Multiply((Vector2D)vector3D, (double)(num2 * 200));
+					int steps = (int)Math.Round((Toedge - firstPoint3D.X) * 0.005);
+					firstPoint += Vector2D.Multiply((Vector2D)direction, steps * 200);
 				}
-				if ((double)(maxlen - Toedge) < point2D2.X)
+				if (maxlen - Toedge < lastPoint.X)
 				{
 					// This mirrors the start-side shift. The overshoot past (maxlen − Toedge) is
 					// turned into a rounded count of 200 mm steps and taken off the end point. For
 					// example, with maxlen 4000, Toedge 600 and an end X of 3700, (3700 − 3400) ×
 					// 0.005 = 1.5, which rounds to 2, so the end moves back 400 mm to 3300.
-					int num3 = (int)Math.Round((point2D2.X - (double)(maxlen - Toedge)) * 0.005);
-					point2D2 -= Vector2D.Multiply((Vector2D)vector3D, (double)(num3 * 200));
+					int steps = (int)Math.Round((lastPoint.X - (maxlen - Toedge)) * 0.005);
+					lastPoint -= Vector2D.Multiply((Vector2D)direction, steps * 200);
 				}
-				List<double> list2 = new List<double>();
-				list2.Add(point2D.X);
+				List<double> hangXs = new List<double>();
+				hangXs.Add(firstPoint.X);
 				// A third, middle hanging point is added only when both the longer slab side
 				// exceeds 3400 and the truss itself exceeds 3300. Otherwise only the two end
 				// points are drawn.
@@ -1090,81 +1090,81 @@ namespace solraLor.XB.App.Drawing
 					// between grid positions, so it is moved back 100 mm to land on one. For
 					// example, a span of 3000 gives 15 steps, which is odd, so the middle point
 					// goes at midpoint − 100.
-					int num4 = (int)(point2D2.X - point2D.X) / 200;
-					if (num4 % 2 == 0)
+					int steps = (int)(lastPoint.X - firstPoint.X) / 200;
+					if (steps % 2 == 0)
 					{
-						list2.Add(Point2D.GetMidPoint(point2D2, point2D).X);
+						hangXs.Add(Point2D.GetMidPoint(lastPoint, firstPoint).X);
 					}
 					else
 					{
-						list2.Add(Point2D.GetMidPoint(point2D2, point2D).X - 100.0);
+						hangXs.Add(Point2D.GetMidPoint(lastPoint, firstPoint).X - 100.0);
 					}
 				}
-				list2.Add(point2D2.X);
-				foreach (double current in list2)
+				hangXs.Add(lastPoint.X);
+				foreach (double hangX in hangXs)
 				{
-					DxfInsert dxfInsert = new DxfInsert(modelBase.GetBlock(XBConfig.PCSlabHangPoint), new Point3D(current, point2D.Y, 0.0));
-					dxfInsert.Layer = modelBase.GetLayer(XBConfig.PCDim);
-					dxfInsert.ScaleFactor = new Vector3D(0.75, 0.75, 0.75);
-					list.Add(dxfInsert);
+					DxfInsert hangPoint = new DxfInsert(modelBase.GetBlock(XBConfig.PCSlabHangPoint), new Point3D(hangX, firstPoint.Y, 0.0));
+					hangPoint.Layer = modelBase.GetLayer(XBConfig.PCDim);
+					hangPoint.ScaleFactor = new Vector3D(0.75, 0.75, 0.75);
+					entities.Add(hangPoint);
 				}
 				// Adding 0 and maxlen makes the chained dimensions run from the slab edge, through
 				// each hanging point, to the far edge. maxlen is the longer slab side, not
 				// necessarily this direction's length.
-				list2.Insert(0, 0.0);
-				list2.Add((double)maxlen);
-				for (int i = 0; i < list2.Count - 1; i++)
+				hangXs.Insert(0, 0.0);
+				hangXs.Add(maxlen);
+				for (int i = 0; i < hangXs.Count - 1; i++)
 				{
-					list.Add(DrawEx.AlignedDimension(new Point2D(list2[i], point2D.Y), new Point2D(list2[i + 1], point2D.Y), 200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+					entities.Add(DrawEx.AlignedDimension(new Point2D(hangXs[i], firstPoint.Y), new Point2D(hangXs[i + 1], firstPoint.Y), 200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
 				}
 			}
 			else
 			{
-				if (point3D.Y < (double)Toedge)
+				if (firstPoint3D.Y < Toedge)
 				{
-					int num5 = (int)Math.Round(((double)Toedge - point3D.Y) * 0.005);
-					point2D += Vector2D.Multiply((Vector2D)vector3D, (double)(num5 * 200));
+					int steps = (int)Math.Round((Toedge - firstPoint3D.Y) * 0.005);
+					firstPoint += Vector2D.Multiply((Vector2D)direction, steps * 200);
 				}
-				if ((double)(maxlen - Toedge) < point2D2.Y)
+				if (maxlen - Toedge < lastPoint.Y)
 				{
-					int num6 = (int)Math.Round((point2D2.Y - (double)(maxlen - Toedge)) * 0.005);
-					point2D2 -= Vector2D.Multiply((Vector2D)vector3D, (double)(num6 * 200));
+					int steps = (int)Math.Round((lastPoint.Y - (maxlen - Toedge)) * 0.005);
+					lastPoint -= Vector2D.Multiply((Vector2D)direction, steps * 200);
 				}
-				List<double> list3 = new List<double>();
-				list3.Add(point2D.Y);
+				List<double> hangYs = new List<double>();
+				hangYs.Add(firstPoint.Y);
 				// This is the same rule for trusses running along Y. A middle point is added only
 				// when the longer slab side exceeds 3400 and the truss exceeds 3300.
 				if ((double)maxlen > 3400.0 && (double)truss.Length > 3300.0)
 				{
 					// As on the X branch, an odd count of 200 mm steps moves the midpoint down 100
 					// mm so it stays on the grid.
-					int num7 = (int)(point2D2.Y - point2D.Y) / 200;
-					if (num7 % 2 == 0)
+					int steps = (int)(lastPoint.Y - firstPoint.Y) / 200;
+					if (steps % 2 == 0)
 					{
-						list3.Add(Point2D.GetMidPoint(point2D2, point2D).Y);
+						hangYs.Add(Point2D.GetMidPoint(lastPoint, firstPoint).Y);
 					}
 					else
 					{
-						list3.Add(Point2D.GetMidPoint(point2D2, point2D).Y - 100.0);
+						hangYs.Add(Point2D.GetMidPoint(lastPoint, firstPoint).Y - 100.0);
 					}
 				}
-				list3.Add(point2D2.Y);
-				foreach (double current in list3)
+				hangYs.Add(lastPoint.Y);
+				foreach (double hangY in hangYs)
 				{
-					DxfInsert dxfInsert = new DxfInsert(modelBase.GetBlock(XBConfig.PCSlabHangPoint), new Point3D(point2D.X, current, 0.0));
-					dxfInsert.Layer = modelBase.GetLayer(XBConfig.PCDim);
-					dxfInsert.ScaleFactor = new Vector3D(0.75, 0.75, 0.75);
-					dxfInsert.Rotation = 1.5707963267948966;
-					list.Add(dxfInsert);
+					DxfInsert hangPoint = new DxfInsert(modelBase.GetBlock(XBConfig.PCSlabHangPoint), new Point3D(firstPoint.X, hangY, 0.0));
+					hangPoint.Layer = modelBase.GetLayer(XBConfig.PCDim);
+					hangPoint.ScaleFactor = new Vector3D(0.75, 0.75, 0.75);
+					hangPoint.Rotation = 1.5707963267948966;
+					entities.Add(hangPoint);
 				}
-				list3.Insert(0, 0.0);
-				list3.Add((double)maxlen);
-				for (int j = 0; j < list3.Count - 1; j++)
+				hangYs.Insert(0, 0.0);
+				hangYs.Add(maxlen);
+				for (int j = 0; j < hangYs.Count - 1; j++)
 				{
-					list.Add(DrawEx.AlignedDimension(new Point2D(point2D.X, list3[j]), new Point2D(point2D.X, list3[j + 1]), -200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
+					entities.Add(DrawEx.AlignedDimension(new Point2D(firstPoint.X, hangYs[j]), new Point2D(firstPoint.X, hangYs[j + 1]), -200.0, modelBase.DimSubStyle, modelBase.GetLayer(XBConfig.PCDim)));
 				}
 			}
-			return list;
+			return entities;
 		}
 
 		//按长度给出距离边的吊点距离
@@ -1221,17 +1221,17 @@ namespace solraLor.XB.App.Drawing
 			});
 			// 520 mm is the height of the table header block. Data rows start directly below it.
 			pointMaterial -= new Vector2D(0.0, 520.0);
-			var enumerable = from x in pCSlab.TrussRebars
+			var trussGroups = from x in pCSlab.TrussRebars
 							 group x by new
 							 {
 								 Height = x.Height,
 								 Length = x.Length
 							 };
-			for (int i = 0; i < enumerable.Count(); i++)
+			for (int i = 0; i < trussGroups.Count(); i++)
 			{
 				modelBase.AddEntity(pointMaterial, new DxfText
 				{
-					Text = string.Format("H{0}", enumerable.ElementAt(i).Key.Height),
+					Text = string.Format("H{0}", trussGroups.ElementAt(i).Key.Height),
 					Style = modelBase.DimTextStyle,
 					Layer = modelBase.GetLayer(XBConfig.PCText),
 					HorizontalAlignment = TextHorizontalAlignment.Center,
@@ -1241,7 +1241,7 @@ namespace solraLor.XB.App.Drawing
 					AlignmentPoint2 = new Point3D?(new Point3D(-3450.0, (double)(-i * 300 - 150), 0.0))
 				});
 				// Length / 100 is integer division, so a truss length of 3150 shows as D31.
-				modelBase.AddEntity(Point2D.Zero, new DxfInsert(modelBase.GetHeader(string.Format("D{0}", enumerable.ElementAt(i).Key.Length / 100), ModelBase.HeaderRadius, ModelBase.HeaderTrussText), pointMaterial + new Vector2D(-3050.0, (double)(-i * 300 - 150)))
+				modelBase.AddEntity(Point2D.Zero, new DxfInsert(modelBase.GetHeader(string.Format("D{0}", trussGroups.ElementAt(i).Key.Length / 100), ModelBase.HeaderRadius, ModelBase.HeaderTrussText), pointMaterial + new Vector2D(-3050.0, (double)(-i * 300 - 150)))
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText)
 				});
@@ -1262,7 +1262,7 @@ namespace solraLor.XB.App.Drawing
 				});
 				modelBase.AddEntity(pointMaterial, new DxfText
 				{
-					Text = string.Format("{0}", enumerable.ElementAt(i).Count<TrussRebar>()),
+					Text = string.Format("{0}", trussGroups.ElementAt(i).Count()),
 					Style = modelBase.DimTextStyle,
 					Layer = modelBase.GetLayer(XBConfig.PCText),
 					HorizontalAlignment = TextHorizontalAlignment.Center,
@@ -1277,11 +1277,11 @@ namespace solraLor.XB.App.Drawing
 				{
 					Text = string.Format("H={0},L={1},m={2}x{3}={4}", new object[]
 					{
-						enumerable.ElementAt(i).Key.Height,
-						enumerable.ElementAt(i).Key.Length,
-						enumerable.ElementAt(i).First<TrussRebar>().GetQuality().Round(2),
-						enumerable.ElementAt(i).Count<TrussRebar>(),
-						(enumerable.ElementAt(i).First<TrussRebar>().GetQuality() * (double)enumerable.ElementAt(i).Count<TrussRebar>()).Round(2)
+						trussGroups.ElementAt(i).Key.Height,
+						trussGroups.ElementAt(i).Key.Length,
+						trussGroups.ElementAt(i).First().GetQuality().Round(2),
+						trussGroups.ElementAt(i).Count(),
+						(trussGroups.ElementAt(i).First().GetQuality() * (double)trussGroups.ElementAt(i).Count()).Round(2)
 					}),
 					Style = modelBase.DimTextStyle,
 					Layer = modelBase.GetLayer(XBConfig.PCText),
@@ -1294,8 +1294,8 @@ namespace solraLor.XB.App.Drawing
 			}
 			// v points down, so this moves past all the truss rows at once. The vertical separator
 			// is then drawn back up over those rows only.
-			pointMaterial += (double)enumerable.Count() * v;
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3250.0, 0.0), pointMaterial + new Vector2D(-3250.0, (double)(enumerable.Count() * 300)))
+			pointMaterial += (double)trussGroups.Count() * v;
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3250.0, 0.0), pointMaterial + new Vector2D(-3250.0, trussGroups.Count() * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
@@ -1367,10 +1367,10 @@ namespace solraLor.XB.App.Drawing
 			// The concrete volume is the plan area minus circular and rectangular openings, times
 			// thickness, with mm³ converted to m³ by dividing by 1000³. For example, 3000 × 2000 ×
 			// 60 with no openings gives 0.36. Notches and chamfers are not subtracted.
-			double num2 = Math.Round(((double)pCSlab.Width * (double)pCSlab.Length - pCSlab.CircleOpenings.Sum((CircleOpening x) => Math.PI * (double)x.Radius * (double)x.Radius) - (double)pCSlab.RectangleOpenings.Sum((RectangleOpening x) => x.Length * x.Width)) * (double)pCSlab.Thickness / Math.Pow(1000.0, 3.0), 2);
+			double volume = Math.Round(((double)pCSlab.Width * (double)pCSlab.Length - pCSlab.CircleOpenings.Sum((CircleOpening x) => Math.PI * (double)x.Radius * (double)x.Radius) - (double)pCSlab.RectangleOpenings.Sum((RectangleOpening x) => x.Length * x.Width)) * (double)pCSlab.Thickness / Math.Pow(1000.0, 3.0), 2);
 			modelBase.AddEntity(pointMaterial, new DxfText
 			{
-				Text = string.Format("{0}", num2),
+				Text = string.Format("{0}", volume),
 				Style = modelBase.DimTextStyle,
 				Layer = modelBase.GetLayer(XBConfig.PCText),
 				HorizontalAlignment = TextHorizontalAlignment.Center,
@@ -1391,37 +1391,37 @@ namespace solraLor.XB.App.Drawing
 				AlignmentPoint2 = new Point3D?(new Point3D(-1450.0, -150.0, 0.0))
 			});
 			pointMaterial += v;
-			Point2D point2D = new Point2D(result.X, result.Y);
-			point2D -= new Vector2D(0.0, 520.0);
+			Point2D gridOrigin = new Point2D(result.X, result.Y);
+			gridOrigin -= new Vector2D(0.0, 520.0);
 			// This is the number of 300 mm rows written below the 520 mm header, used to draw the
 			// horizontal row lines and the height of the column lines. For example, 2 truss
 			// groups, an electrical box row and the volume row give 4.
-			int num3 = (int)(point2D.Y - pointMaterial.Y) / 300;
-			for (int j = 0; j < num3; j++)
+			int rowCount = (int)(gridOrigin.Y - pointMaterial.Y) / 300;
+			for (int j = 0; j < rowCount; j++)
 			{
-				double num4 = -(double)(j + 1) * 300.0;
-				modelBase.AddEntity(point2D, new DxfLine(new Point2D(-3650.0, num4), new Point2D(0.0, num4))
+				double lineY = -(double)(j + 1) * 300.0;
+				modelBase.AddEntity(gridOrigin, new DxfLine(new Point2D(-3650.0, lineY), new Point2D(0.0, lineY))
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText)
 				});
 			}
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-1500.0, 0.0), pointMaterial + new Vector2D(-1500.0, (double)(num3 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-1500.0, 0.0), pointMaterial + new Vector2D(-1500.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-1900.0, 0.0), pointMaterial + new Vector2D(-1900.0, (double)(num3 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-1900.0, 0.0), pointMaterial + new Vector2D(-1900.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-2300.0, 0.0), pointMaterial + new Vector2D(-2300.0, (double)(num3 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-2300.0, 0.0), pointMaterial + new Vector2D(-2300.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-2850.0, 0.0), pointMaterial + new Vector2D(-2850.0, (double)(num3 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-2850.0, 0.0), pointMaterial + new Vector2D(-2850.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3650.0, 0.0), pointMaterial + new Vector2D(-3650.0, (double)(num3 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3650.0, 0.0), pointMaterial + new Vector2D(-3650.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
@@ -1437,7 +1437,7 @@ namespace solraLor.XB.App.Drawing
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
 			pointMaterial -= new Vector2D(0.0, 520.0);
-			double num = 0.0;
+			double rebarTotal = 0.0;
 			for (int i = 0; i < allRebarGroups.Count<GroupRebars>(); i++)
 			{
 				RebarGroup group = allRebarGroups.ElementAt(i).Group;
@@ -1457,8 +1457,8 @@ namespace solraLor.XB.App.Drawing
 					WidthFactor = 0.7,
 					AlignmentPoint2 = new Point3D?(new Point3D(-2900.0, (double)(-i * 300 - 150), 0.0))
 				});
-				double num2 = -1950.0;
-				modelBase.AddEntity(Point2D.Zero, new DxfInsert(modelBase.GetBlock(string.Format("ScheduleRebar{0}", group.Hook)), pointMaterial + new Vector2D(num2, (double)(-i * 300 - 200)))
+				double shapeX = -1950.0;
+				modelBase.AddEntity(Point2D.Zero, new DxfInsert(modelBase.GetBlock(string.Format("ScheduleRebar{0}", group.Hook)), pointMaterial + new Vector2D(shapeX, (double)(-i * 300 - 200)))
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText)
 				});
@@ -1477,7 +1477,7 @@ namespace solraLor.XB.App.Drawing
 						VerticalAlignment = TextVerticalAlignment.Middle,
 						Height = 90.0,
 						WidthFactor = 0.7,
-						AlignmentPoint2 = new Point3D?(new Point3D(num2, (double)(-i * 300 - 150), 0.0))
+						AlignmentPoint2 = new Point3D?(new Point3D(shapeX, (double)(-i * 300 - 150), 0.0))
 					});
 					break;
 				case 1:
@@ -1490,7 +1490,7 @@ namespace solraLor.XB.App.Drawing
 						VerticalAlignment = TextVerticalAlignment.Middle,
 						Height = 90.0,
 						WidthFactor = 0.7,
-						AlignmentPoint2 = new Point3D?(new Point3D(num2, (double)(-i * 300 - 150), 0.0))
+						AlignmentPoint2 = new Point3D?(new Point3D(shapeX, (double)(-i * 300 - 150), 0.0))
 					});
 					modelBase.AddEntity(pointMaterial, new DxfText
 					{
@@ -1501,7 +1501,7 @@ namespace solraLor.XB.App.Drawing
 						VerticalAlignment = TextVerticalAlignment.Middle,
 						Height = 90.0,
 						WidthFactor = 0.7,
-						AlignmentPoint2 = new Point3D?(new Point3D(num2 - 400.0, (double)(-i * 300 - 100), 0.0))
+						AlignmentPoint2 = new Point3D?(new Point3D(shapeX - 400.0, (double)(-i * 300 - 100), 0.0))
 					});
 					break;
 				case 0:
@@ -1514,7 +1514,7 @@ namespace solraLor.XB.App.Drawing
 						VerticalAlignment = TextVerticalAlignment.Middle,
 						Height = 90.0,
 						WidthFactor = 0.7,
-						AlignmentPoint2 = new Point3D?(new Point3D(num2, (double)(-i * 300 - 150), 0.0))
+						AlignmentPoint2 = new Point3D?(new Point3D(shapeX, (double)(-i * 300 - 150), 0.0))
 					});
 					modelBase.AddEntity(pointMaterial, new DxfText
 					{
@@ -1525,7 +1525,7 @@ namespace solraLor.XB.App.Drawing
 						VerticalAlignment = TextVerticalAlignment.Middle,
 						Height = 90.0,
 						WidthFactor = 0.7,
-						AlignmentPoint2 = new Point3D?(new Point3D(num2 - 400.0, (double)(-i * 300 - 100), 0.0))
+						AlignmentPoint2 = new Point3D?(new Point3D(shapeX - 400.0, (double)(-i * 300 - 100), 0.0))
 					});
 					modelBase.AddEntity(pointMaterial, new DxfText
 					{
@@ -1536,7 +1536,7 @@ namespace solraLor.XB.App.Drawing
 						VerticalAlignment = TextVerticalAlignment.Middle,
 						Height = 90.0,
 						WidthFactor = 0.7,
-						AlignmentPoint2 = new Point3D?(new Point3D(num2 + 400.0, (double)(-i * 300 - 100), 0.0))
+						AlignmentPoint2 = new Point3D?(new Point3D(shapeX + 400.0, (double)(-i * 300 - 100), 0.0))
 					});
 					break;
 				}
@@ -1575,22 +1575,22 @@ namespace solraLor.XB.App.Drawing
 				});
 				// The running total adds each row already rounded to 2 decimals, so it matches the
 				// printed row values. The truss totals below are summed unrounded.
-				num += (rebars.First<StraightRebar>().GetQuality() * (double)rebars.Count<StraightRebar>()).Round(2);
+				rebarTotal += (rebars.First().GetQuality() * rebars.Count).Round(2);
 			}
 			pointMaterial += (double)allRebarGroups.Count<GroupRebars>() * v;
-			double num3 = 0.0;
-			IEnumerable<IGrouping<int, TrussRebar>> enumerable = from x in pCSlab.TrussRebars
+			double trussTotal = 0.0;
+			IEnumerable<IGrouping<int, TrussRebar>> trussGroups = from x in pCSlab.TrussRebars
 																 group x by x.Height;
-			for (int j = 0; j < enumerable.Count<IGrouping<int, TrussRebar>>(); j++)
+			for (int j = 0; j < trussGroups.Count(); j++)
 			{
 				// Truss weight per height group is summed member by member. This differs from the
 				// material table, which multiplies the first member's weight by the count.
-				double num4 = enumerable.ElementAt(j).Sum((TrussRebar x) => x.GetQuality());
-				num3 += num4;
+				double groupWeight = trussGroups.ElementAt(j).Sum(x => x.GetQuality());
+				trussTotal += groupWeight;
 				modelBase.AddEntity(pointMaterial, new DxfText
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText),
-					Text = string.Format("H{0}", enumerable.ElementAt(j).Key),
+					Text = string.Format("H{0}", trussGroups.ElementAt(j).Key),
 					Style = modelBase.DimTextStyle,
 					HorizontalAlignment = TextHorizontalAlignment.Center,
 					VerticalAlignment = TextVerticalAlignment.Middle,
@@ -1601,7 +1601,7 @@ namespace solraLor.XB.App.Drawing
 				modelBase.AddEntity(pointMaterial, new DxfText
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText),
-					Text = string.Format("{0}", enumerable.ElementAt(j).Count<TrussRebar>()),
+					Text = string.Format("{0}", trussGroups.ElementAt(j).Count()),
 					Style = modelBase.DimTextStyle,
 					HorizontalAlignment = TextHorizontalAlignment.Center,
 					VerticalAlignment = TextVerticalAlignment.Middle,
@@ -1612,7 +1612,7 @@ namespace solraLor.XB.App.Drawing
 				modelBase.AddEntity(pointMaterial, new DxfText
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText),
-					Text = num4.ToString("f2"),
+					Text = groupWeight.ToString("f2"),
 					Style = modelBase.DimTextStyle,
 					HorizontalAlignment = TextHorizontalAlignment.Center,
 					VerticalAlignment = TextVerticalAlignment.Middle,
@@ -1621,7 +1621,7 @@ namespace solraLor.XB.App.Drawing
 					AlignmentPoint2 = new Point3D?(new Point3D(-200.0, (double)(-(double)j * 300 - 150), 0.0))
 				});
 			}
-			pointMaterial += (double)enumerable.Count<IGrouping<int, TrussRebar>>() * v;
+			pointMaterial += (double)trussGroups.Count() * v;
 			modelBase.AddEntity(pointMaterial, new DxfText
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText),
@@ -1649,7 +1649,7 @@ namespace solraLor.XB.App.Drawing
 			modelBase.AddEntity(pointMaterial, new DxfText
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText),
-				Text = (num3 + num).ToString("f2"),
+				Text = (trussTotal + rebarTotal).ToString("f2"),
 				Style = modelBase.DimTextStyle,
 				HorizontalAlignment = TextHorizontalAlignment.Center,
 				VerticalAlignment = TextVerticalAlignment.Middle,
@@ -1660,37 +1660,37 @@ namespace solraLor.XB.App.Drawing
 			pointMaterial += v;
 			// The row count for grid lines is measured from below the 520 mm header down to the
 			// final position. This includes the rebar, truss and total rows.
-			Point2D point2D = result - new Vector2D(0.0, 520.0);
-			int num5 = (int)(point2D.Y - pointMaterial.Y) / 300;
-			for (int k = 0; k < num5; k++)
+			Point2D gridOrigin = result - new Vector2D(0.0, 520.0);
+			int rowCount = (int)(gridOrigin.Y - pointMaterial.Y) / 300;
+			for (int k = 0; k < rowCount; k++)
 			{
-				double num6 = -(double)(k + 1) * 300.0;
-				modelBase.AddEntity(point2D, new DxfLine(new Point2D(-3500.0, num6), new Point2D(0.0, num6))
+				double lineY = -(double)(k + 1) * 300.0;
+				modelBase.AddEntity(gridOrigin, new DxfLine(new Point2D(-3500.0, lineY), new Point2D(0.0, lineY))
 				{
 					Layer = modelBase.GetLayer(XBConfig.PCText)
 				});
 			}
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-400.0, 0.0), pointMaterial + new Vector2D(-400.0, (double)(num5 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-400.0, 0.0), pointMaterial + new Vector2D(-400.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-800.0, 0.0), pointMaterial + new Vector2D(-800.0, (double)(num5 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-800.0, 0.0), pointMaterial + new Vector2D(-800.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-1200.0, 0.0), pointMaterial + new Vector2D(-1200.0, (double)(num5 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-1200.0, 0.0), pointMaterial + new Vector2D(-1200.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-2700.0, 0.0), pointMaterial + new Vector2D(-2700.0, (double)(num5 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-2700.0, 0.0), pointMaterial + new Vector2D(-2700.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3100.0, 0.0), pointMaterial + new Vector2D(-3100.0, (double)(num5 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3100.0, 0.0), pointMaterial + new Vector2D(-3100.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
-			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3500.0, 0.0), pointMaterial + new Vector2D(-3500.0, (double)(num5 * 300)))
+			modelBase.AddEntity(Point2D.Zero, new DxfLine(pointMaterial + new Vector2D(-3500.0, 0.0), pointMaterial + new Vector2D(-3500.0, rowCount * 300))
 			{
 				Layer = modelBase.GetLayer(XBConfig.PCText)
 			});
