@@ -400,17 +400,17 @@ namespace solraLor.XB.App.Export
       {
         Point3D start = dline.Start;
         Point3D end = dline.End;
-        bool flag3 = false;
+        bool found = false;
         for (int l = 0; l < lnes.Count; l++)
         {
           if ((GetDistance(lnes[l].Start, start) < 1 && GetDistance(lnes[l].End, end) < 1) ||
               (GetDistance(lnes[l].Start, end) < 1 && GetDistance(lnes[l].End, start) < 1))
           {
-            flag3 = true;
+            found = true;
             break;
           }
         }
-        if (!flag3)
+        if (!found)
           return false;
       }
 
@@ -421,7 +421,7 @@ namespace solraLor.XB.App.Export
       if (arcs.Count != oArcs.Count) return false;
       foreach (DxfArc darc in arcs)
       {
-        bool flag4 = false;
+        bool found = false;
         foreach (DxfArc darc2 in oArcs)
         {
           if (Math.Abs(darc.Radius - darc2.Radius) < 1
@@ -429,11 +429,11 @@ namespace solraLor.XB.App.Export
               Math.Abs(darc.StartAngle - darc2.StartAngle) < 0.1
               && Math.Abs(darc.EndAngle - darc2.EndAngle) < 0.1)
           {
-            flag4 = true;
+            found = true;
             break;
           }
         }
-        if (!flag4)
+        if (!found)
           return false;
       }
 
@@ -444,7 +444,7 @@ namespace solraLor.XB.App.Export
       if (inserts.Count != oInserts.Count) return false;
       foreach (DxfInsert dinsert in inserts)
       {
-        bool flag5 = false;
+        bool found = false;
         foreach (DxfInsert dinsert2 in oInserts)
         {
           // A failure reading a nested insert's block counts as no match for that pair, not as an
@@ -454,13 +454,13 @@ namespace solraLor.XB.App.Export
             if (dinsert.Block.Name == dinsert2.Block.Name &&
                 GetDistance(dinsert.InsertionPoint, dinsert2.InsertionPoint) < 1)
             {
-              flag5 = true;
+              found = true;
               break;
             }
           }
           catch { }
         }
-        if (!flag5)
+        if (!found)
           return false;
       }
 
@@ -471,17 +471,17 @@ namespace solraLor.XB.App.Export
       if (texts.Count != oTexts.Count) return false;
       foreach (DxfText dtext in texts)
       {
-        bool flag5 = false;
+        bool found = false;
         foreach (DxfText dtext2 in oTexts)
         {
           if (dtext.Text == dtext2.Text
               && GetDistance(dtext.AlignmentPoint1, dtext2.AlignmentPoint1) < 1)
           {
-            flag5 = true;
+            found = true;
             break;
           }
         }
-        if (!flag5)
+        if (!found)
           return false;
       }
 
@@ -492,7 +492,7 @@ namespace solraLor.XB.App.Export
       if (mtexts.Count != oMTexts.Count) return false;
       foreach (DxfMText dtext in mtexts)
       {
-        bool flag5 = false;
+        bool found = false;
         foreach (DxfMText dtext2 in oMTexts)
         {
           if (dtext.Text == dtext2.Text
@@ -500,11 +500,11 @@ namespace solraLor.XB.App.Export
               && Math.Round(dtext.BoxHeight) == Math.Round(dtext2.BoxHeight)
               && Math.Round(dtext.BoxWidth) == Math.Round(dtext2.BoxWidth))
           {
-            flag5 = true;
+            found = true;
             break;
           }
         }
-        if (!flag5)
+        if (!found)
           return false;
       }
       return true;
