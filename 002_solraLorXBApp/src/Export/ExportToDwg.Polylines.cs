@@ -33,20 +33,20 @@ namespace solraLor.XB.App.Export
 		{
 			// Polylines are grouped by layer and width, so corners are only filled between
 			// segments that share both; each hatch gets the group's layer.
-			foreach (var item in from a in polylines
+			foreach (var polylineGroup in from a in polylines
 				group a by new { a.Layer, a.ConstantWidth })
 			{
-				List<Line> list = new List<Line>();
-				foreach (DxfLwPolyline item2 in item)
+				List<Line> lines = new List<Line>();
+				foreach (DxfLwPolyline polyline in polylineGroup)
 				{
 					// Zero-width polylines have no visible thickness and so no gap to fill at
 					// their corners.
-					if (item2.ConstantWidth == 0.0)
+					if (polyline.ConstantWidth == 0.0)
 					{
 						continue;
 					}
-					List<XYZ> list2 = new List<XYZ>();
-					foreach (DxfLwPolyline.Vertex vertex in item2.Vertices)
+					List<XYZ> points = new List<XYZ>();
+					foreach (DxfLwPolyline.Vertex vertex in polyline.Vertices)
 					{
 						// Only vertices with zero or negative bulge are kept, so a vertex that
 						// starts a positive-bulge arc is dropped and its neighbours are joined as
@@ -57,68 +57,68 @@ namespace solraLor.XB.App.Export
 							// 0.0032808398950131233 is 1/304.8, so a vertex at 3048 mm becomes 10
 							// ft here.
 							XYZ point = new XYZ(vertex.X * 0.0032808398950131233, vertex.Y * 0.0032808398950131233, 0.0);
-							list2.Add(point);
+							points.Add(point);
 						}
 					}
-					for (int i = 0; i < list2.Count - 1; i++)
+					for (int i = 0; i < points.Count - 1; i++)
 					{
-						XYZ xYZ = list2[i];
-						XYZ xYZ2 = list2[i + 1];
+						XYZ start = points[i];
+						XYZ end = points[i + 1];
 						// Segments of 0.01 ft or less are skipped because Line.CreateBound rejects
 						// endpoints that are too close together.
-						if (xYZ.DistanceTo(xYZ2) > 0.01)
+						if (start.DistanceTo(end) > 0.01)
 						{
-							Line item3 = Line.CreateBound(xYZ, xYZ2);
-							list.Add(item3);
+							Line segment = Line.CreateBound(start, end);
+							lines.Add(segment);
 						}
 					}
 				}
 				// XYZ has no order of its own: the lines go by their midpoints' X, then Y.
-				list = list.OrderBy((Line o) => getCenter(o).X).ThenBy((Line o) => getCenter(o).Y).ToList();
-				double halfWidth = item.Key.ConstantWidth / 2.0;
-				while (list.Count > 0)
+				lines = lines.OrderBy((Line o) => getCenter(o).X).ThenBy((Line o) => getCenter(o).Y).ToList();
+				double halfWidth = polylineGroup.Key.ConstantWidth / 2.0;
+				while (lines.Count > 0)
 				{
-					Line line = list[0];
+					Line line = lines[0];
 					// Each line is removed before its neighbours are searched, so a pair of
 					// touching lines produces at most one hatch per shared end instead of one from
 					// each side.
-					list.Remove(line);
-					XYZ xYZ3 = line.GetEndPoint(0);
-					XYZ xYZ4 = line.GetEndPoint(1);
-					using (List<Line>.Enumerator enumerator3 = (from a in list
-						where a.Distance(xYZ3) < 0.01
+					lines.Remove(line);
+					XYZ startPoint = line.GetEndPoint(0);
+					XYZ endPoint = line.GetEndPoint(1);
+					using (List<Line>.Enumerator enumerator = (from a in lines
+						where a.Distance(startPoint) < 0.01
 						select a).ToList().GetEnumerator())
 					{
-						while (enumerator3.MoveNext())
+						while (enumerator.MoveNext())
 						{
-							Line other = enumerator3.Current;
+							Line other = enumerator.Current;
 							// Collinear or opposite segments meet without a gap, so only segments
 							// that turn get a hatch.
 							if (!IsParallel(line.Direction, other.Direction, 4))
 							{
-								DxfHatch dxfHatch = CreateCornerHatch(xYZ3, line, other, halfWidth);
+								DxfHatch dxfHatch = CreateCornerHatch(startPoint, line, other, halfWidth);
 								if (dxfHatch != null)
 								{
-									dxfHatch.Layer = item.Key.Layer;
+									dxfHatch.Layer = polylineGroup.Key.Layer;
 									dxfModel.Entities.Add(dxfHatch);
 								}
 							}
 						}
 					}
-					using (List<Line>.Enumerator enumerator4 = (from a in list
-						where a.Distance(xYZ4) < 0.01
+					using (List<Line>.Enumerator enumerator = (from a in lines
+						where a.Distance(endPoint) < 0.01
 						select a).ToList().GetEnumerator())
 					{
-						while (enumerator4.MoveNext())
+						while (enumerator.MoveNext())
 						{
-							Line other = enumerator4.Current;
+							Line other = enumerator.Current;
 							if (!IsParallel(line.Direction, other.Direction, 4))
 							{
-								DxfHatch dxfHatch2 = CreateCornerHatch(xYZ4, line, other, halfWidth);
-								if (dxfHatch2 != null)
+								DxfHatch dxfHatch = CreateCornerHatch(endPoint, line, other, halfWidth);
+								if (dxfHatch != null)
 								{
-									dxfHatch2.Layer = item.Key.Layer;
-									dxfModel.Entities.Add(dxfHatch2);
+									dxfHatch.Layer = polylineGroup.Key.Layer;
+									dxfModel.Entities.Add(dxfHatch);
 								}
 							}
 						}
@@ -171,14 +171,14 @@ namespace solraLor.XB.App.Export
 			}
 			// halfWidth is in millimetres, hence the division by 304.8 to offset in feet; a width
 			// of 100 mm gives an offset of about 0.164 ft.
-			XYZ xYZ = corner.Add(normal * halfWidth / 304.8);
-			XYZ xYZ2 = corner.Add(normal2 * halfWidth / 304.8);
+			XYZ offset = corner.Add(normal * halfWidth / 304.8);
+			XYZ otherOffset = corner.Add(normal2 * halfWidth / 304.8);
 			// Each offset edge runs back along its own segment so the two edges cross behind the
 			// corner.
-			Line edgeLine = Line.CreateBound(xYZ, xYZ.Add(-firstLine.Direction * (line.Length + otherLine.Length)));
-			Line edgeLine2 = Line.CreateBound(xYZ2, xYZ2.Add(-secondLine.Direction * (line.Length + otherLine.Length)));
+			Line edgeLine = Line.CreateBound(offset, offset.Add(-firstLine.Direction * (line.Length + otherLine.Length)));
+			Line edgeLine2 = Line.CreateBound(otherOffset, otherOffset.Add(-secondLine.Direction * (line.Length + otherLine.Length)));
 			XYZ intersectPoint = getIntersectPoint(edgeLine, edgeLine2);
-			if (intersectPoint == null || xYZ.DistanceTo(intersectPoint) <= 0.01 || xYZ2.DistanceTo(intersectPoint) <= 0.01)
+			if (intersectPoint == null || offset.DistanceTo(intersectPoint) <= 0.01 || otherOffset.DistanceTo(intersectPoint) <= 0.01)
 			{
 				return null;
 			}
@@ -188,7 +188,7 @@ namespace solraLor.XB.App.Export
 				HatchStyle = HatchStyle.Outermost,
 				PixelSize = 7.0
 			};
-			List<Point2D> points = new List<Point2D> { ToPoint2D(corner), ToPoint2D(xYZ), ToPoint2D(intersectPoint), ToPoint2D(xYZ2) };
+			List<Point2D> points = new List<Point2D> { ToPoint2D(corner), ToPoint2D(offset), ToPoint2D(intersectPoint), ToPoint2D(otherOffset) };
 			dxfHatch.BoundaryPaths.Add(new DxfHatch.BoundaryPath
 			{
 				PolylineData = new DxfHatch.BoundaryPath.Polyline(points)
@@ -227,11 +227,11 @@ namespace solraLor.XB.App.Export
 		/// </summary>
 		public static bool IsParallel(XYZ direction, XYZ otherDirection, int digits = 4)
 		{
-			XYZ xYZ = direction + otherDirection;
-			XYZ xYZ2 = direction - otherDirection;
-			double num = Math.Round(xYZ.DistanceTo(new XYZ()), digits);
-			double num2 = Math.Round(xYZ2.DistanceTo(new XYZ()), digits);
-			if (!(num == 0.0) && !(num2 == 0.0))
+			XYZ sum = direction + otherDirection;
+			XYZ difference = direction - otherDirection;
+			double sumLength = Math.Round(sum.DistanceTo(new XYZ()), digits);
+			double differenceLength = Math.Round(difference.DistanceTo(new XYZ()), digits);
+			if (!(sumLength == 0.0) && !(differenceLength == 0.0))
 			{
 				return false;
 			}
@@ -240,10 +240,10 @@ namespace solraLor.XB.App.Export
 
 		public List<DxfLwPolyline> ConvertEllipsesToPolylines(DxfModel dxfModel, List<DxfEllipse> ellipses, double width)
 		{
-			List<DxfLwPolyline> list = new List<DxfLwPolyline>();
+			List<DxfLwPolyline> polylines = new List<DxfLwPolyline>();
 			foreach (DxfEllipse item in ellipses)
 			{
-				double num = 0.0;
+				double sweep = 0.0;
 				Point2D point2D = new Point2D(0.0, 0.0);
 				Point2D point2D2 = new Point2D(0.0, 0.0);
 				try
@@ -254,7 +254,7 @@ namespace solraLor.XB.App.Export
 					point2D2 = new Point2D(point3D2.X, point3D2.Y);
 					// The sweep is measured in true angles, not ellipse parameters, so the bulge
 					// matches the angle seen on screen.
-					num = DxfEllipse.ParameterToAngle(item.EndParameter, item.MinorToMajorRatio) - DxfEllipse.ParameterToAngle(item.StartParameter, item.MinorToMajorRatio);
+					sweep = DxfEllipse.ParameterToAngle(item.EndParameter, item.MinorToMajorRatio) - DxfEllipse.ParameterToAngle(item.StartParameter, item.MinorToMajorRatio);
 				}
 				catch
 				{
@@ -262,15 +262,15 @@ namespace solraLor.XB.App.Export
 					// unchanged.
 					continue;
 				}
-				if (num < 0.0)
+				if (sweep < 0.0)
 				{
 					// A negative sweep means the end wraps past zero; adding 2π gives the
 					// counter-clockwise sweep, e.g. −π/2 becomes 3π/2.
-					num = Math.PI * 2.0 + num;
+					sweep = Math.PI * 2.0 + sweep;
 				}
 				// The single bulge approximates the ellipse as a circular arc through its two end
 				// points.
-				double bulge = Math.Tan(num / 4.0);
+				double bulge = Math.Tan(sweep / 4.0);
 				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
 				dxfLwPolyline.Vertices.Add(point2D);
 				dxfLwPolyline.Vertices.Add(point2D2);
@@ -281,16 +281,16 @@ namespace solraLor.XB.App.Export
 				dxfLwPolyline.LineType = item.LineType;
 				dxfLwPolyline.LineTypeScale = item.LineTypeScale;
 				dxfLwPolyline.LineWeight = item.LineWeight;
-				list.Add(dxfLwPolyline);
+				polylines.Add(dxfLwPolyline);
 				dxfModel.Entities.Remove(item);
 				dxfModel.Entities.Add(dxfLwPolyline);
 			}
-			return list;
+			return polylines;
 		}
 
 		public List<DxfLwPolyline> ConvertArcsToPolylines(DxfModel dxfModel, List<DxfArc> arcs, double width)
 		{
-			List<DxfLwPolyline> list = new List<DxfLwPolyline>();
+			List<DxfLwPolyline> polylines = new List<DxfLwPolyline>();
 			foreach (DxfArc item in arcs)
 			{
 				double x = item.Radius * Math.Cos(item.StartAngle);
@@ -299,12 +299,12 @@ namespace solraLor.XB.App.Export
 				double y2 = item.Radius * Math.Sin(item.EndAngle);
 				Point2D point2D = new Point2D(item.Center.X + x, item.Center.Y + y);
 				Point2D point2D2 = new Point2D(item.Center.X + x2, item.Center.Y + y2);
-				double num = item.EndAngle - item.StartAngle;
-				if (num < 0.0)
+				double sweep = item.EndAngle - item.StartAngle;
+				if (sweep < 0.0)
 				{
-					num = Math.PI * 2.0 + num;
+					sweep = Math.PI * 2.0 + sweep;
 				}
-				double bulge = Math.Tan(num / 4.0);
+				double bulge = Math.Tan(sweep / 4.0);
 				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
 				dxfLwPolyline.Vertices.Add(point2D);
 				dxfLwPolyline.Vertices.Add(point2D2);
@@ -315,16 +315,16 @@ namespace solraLor.XB.App.Export
 				dxfLwPolyline.LineType = item.LineType;
 				dxfLwPolyline.LineTypeScale = item.LineTypeScale;
 				dxfLwPolyline.LineWeight = item.LineWeight;
-				list.Add(dxfLwPolyline);
+				polylines.Add(dxfLwPolyline);
 				dxfModel.Entities.Remove(item);
 				dxfModel.Entities.Add(dxfLwPolyline);
 			}
-			return list;
+			return polylines;
 		}
 
 		public List<DxfLwPolyline> ConvertLinesToPolylines(DxfModel dxfModel, List<DxfLine> lines, double width)
 		{
-			List<DxfLwPolyline> list = new List<DxfLwPolyline>();
+			List<DxfLwPolyline> polylines = new List<DxfLwPolyline>();
 			foreach (DxfLine line in lines)
 			{
 				if (dxfModel.Entities.Contains(line))
@@ -342,7 +342,7 @@ namespace solraLor.XB.App.Export
 					dxfLwPolyline.LineType = line.LineType;
 					dxfLwPolyline.LineTypeScale = line.LineTypeScale;
 					dxfLwPolyline.LineWeight = line.LineWeight;
-					list.Add(dxfLwPolyline);
+					polylines.Add(dxfLwPolyline);
 					dxfModel.Entities.Remove(line);
 					dxfModel.Entities.Add(dxfLwPolyline);
 				}
@@ -369,36 +369,36 @@ namespace solraLor.XB.App.Export
 					{
 						continue;
 					}
-					double num = 1.0;
+					double scale = 1.0;
 					try
 					{
-						num = dxfInsert.ScaleFactor.X;
+						scale = dxfInsert.ScaleFactor.X;
 					}
 					catch
 					{
 					}
-					Point3D start2 = line.Start;
-					Point3D end2 = line.End;
-					DxfLwPolyline dxfLwPolyline2 = new DxfLwPolyline(new List<Point2D>
+					Point3D start = line.Start;
+					Point3D end = line.End;
+					DxfLwPolyline dxfLwPolyline = new DxfLwPolyline(new List<Point2D>
 					{
-						new Point2D(start2.X, start2.Y),
-						new Point2D(end2.X, end2.Y)
+						new Point2D(start.X, start.Y),
+						new Point2D(end.X, end.Y)
 					});
-					dxfLwPolyline2.Color = EntityColor.ByLayer;
-					dxfLwPolyline2.Layer = line.Layer;
+					dxfLwPolyline.Color = EntityColor.ByLayer;
+					dxfLwPolyline.Layer = line.Layer;
 					// Width is divided by the first insert's X scale so the line shows the
 					// requested width after the block is scaled; a scale of 2 halves the stored
 					// width.
-					dxfLwPolyline2.ConstantWidth = width / num;
-					dxfLwPolyline2.LineType = line.LineType;
-					dxfLwPolyline2.LineTypeScale = line.LineTypeScale;
-					dxfLwPolyline2.LineWeight = line.LineWeight;
-					list.Add(dxfLwPolyline2);
+					dxfLwPolyline.ConstantWidth = width / scale;
+					dxfLwPolyline.LineType = line.LineType;
+					dxfLwPolyline.LineTypeScale = line.LineTypeScale;
+					dxfLwPolyline.LineWeight = line.LineWeight;
+					polylines.Add(dxfLwPolyline);
 					dxfBlock.Entities.Remove(line);
-					dxfBlock.Entities.Add(dxfLwPolyline2);
+					dxfBlock.Entities.Add(dxfLwPolyline);
 				}
 			}
-			return list;
+			return polylines;
 		}
 
 		/// <summary>
@@ -408,50 +408,50 @@ namespace solraLor.XB.App.Export
 		/// </summary>
 		public void CutLinesByCircles(DxfModel tDxfModel, List<DxfEntity> tDxfCircles, List<DxfLine> tDxfLines, List<DxfLine> tDxfDims)
 		{
-			List<DxfLine> list = new List<DxfLine>();
-			List<DxfLine> list2 = new List<DxfLine>();
-			bool flag = false;
-			bool flag2;
+			List<DxfLine> pieces = new List<DxfLine>();
+			List<DxfLine> insideLines = new List<DxfLine>();
+			bool trimmed = false;
+			bool changed;
 			do
 			{
-				list = new List<DxfLine>();
-				list2 = new List<DxfLine>();
-				flag = false;
+				pieces = new List<DxfLine>();
+				insideLines = new List<DxfLine>();
+				trimmed = false;
 				IEnumerator<DxfEntity> enumerator = tDxfCircles.GetEnumerator();
 				try
 				{
 					while (enumerator.MoveNext())
 					{
-						DxfEntity current = enumerator.Current;
-						Point2D point2D = new Point2D(0.0, 0.0);
-						Circle2D circle = new Circle2D(point2D, 1.0);
-						double num = 0.0;
-						if (current.EntityType == "ARC")
+						DxfEntity arcOrCircle = enumerator.Current;
+						Point2D center = new Point2D(0.0, 0.0);
+						Circle2D circle = new Circle2D(center, 1.0);
+						double radius = 0.0;
+						if (arcOrCircle.EntityType == "ARC")
 						{
-							num = (current as DxfArc).Radius;
-							point2D = new Point2D((current as DxfArc).Center.X, (current as DxfArc).Center.Y);
-							circle = new Circle2D(point2D, num);
+							radius = (arcOrCircle as DxfArc).Radius;
+							center = new Point2D((arcOrCircle as DxfArc).Center.X, (arcOrCircle as DxfArc).Center.Y);
+							circle = new Circle2D(center, radius);
 						}
 						else
 						{
-							num = (current as DxfCircle).Radius;
-							point2D = new Point2D((current as DxfCircle).Center.X, (current as DxfCircle).Center.Y);
-							circle = new Circle2D(point2D, num);
+							radius = (arcOrCircle as DxfCircle).Radius;
+							center = new Point2D((arcOrCircle as DxfCircle).Center.X, (arcOrCircle as DxfCircle).Center.Y);
+							circle = new Circle2D(center, radius);
 						}
 						IEnumerator<DxfLine> enumerator2 = tDxfLines.GetEnumerator();
 						try
 						{
 							while (enumerator2.MoveNext())
 							{
-								DxfLine current2 = enumerator2.Current;
+								DxfLine line = enumerator2.Current;
 								// A line counts as inside only when both ends are strictly closer
 								// than the radius to the centre.
-								if (GetDistance(current2.Start, new Point3D(point2D.X, point2D.Y, 0.0)) < num && GetDistance(current2.End, new Point3D(point2D.X, point2D.Y, 0.0)) < num)
+								if (GetDistance(line.Start, new Point3D(center.X, center.Y, 0.0)) < radius && GetDistance(line.End, new Point3D(center.X, center.Y, 0.0)) < radius)
 								{
-									list2.Add(current2);
+									insideLines.Add(line);
 									continue;
 								}
-								Segment2D segment2D = new Segment2D(new Point2D(current2.Start.X, current2.Start.Y), new Point2D(current2.End.X, current2.End.Y));
+								Segment2D segment2D = new Segment2D(new Point2D(line.Start.X, line.Start.Y), new Point2D(line.End.X, line.End.Y));
 								Point2D[] intersections = circle.GetIntersections(segment2D);
 								if (intersections == null || intersections.Count() < 1)
 								{
@@ -460,24 +460,24 @@ namespace solraLor.XB.App.Export
 								if (intersections.Count() == 2)
 								{
 									CloneContext context = new CloneContext(tDxfModel, tDxfModel, ReferenceResolutionType.CloneMissing);
-									Point2D point2D2 = intersections[0];
-									Point2D point2D3 = intersections[1];
+									Point2D nearCrossing = intersections[0];
+									Point2D farCrossing = intersections[1];
 									// The crossing points are ordered by distance from the start,
 									// so the original keeps the near piece and the clone starts
 									// after the far crossing.
-									if (GetDistance(segment2D.Start, point2D3) < GetDistance(segment2D.Start, point2D2))
+									if (GetDistance(segment2D.Start, farCrossing) < GetDistance(segment2D.Start, nearCrossing))
 									{
-										point2D2 = intersections[1];
-										point2D3 = intersections[0];
+										nearCrossing = intersections[1];
+										farCrossing = intersections[0];
 									}
-									DxfLine dxfLine = (DxfLine)(DxfEntity)current2.Clone(context);
-									current2.End = new Point3D(point2D2.X, point2D2.Y, 0.0);
-									dxfLine.Start = new Point3D(point2D3.X, point2D3.Y, 0.0);
-									list.Add(dxfLine);
+									DxfLine dxfLine = (DxfLine)(DxfEntity)line.Clone(context);
+									line.End = new Point3D(nearCrossing.X, nearCrossing.Y, 0.0);
+									dxfLine.Start = new Point3D(farCrossing.X, farCrossing.Y, 0.0);
+									pieces.Add(dxfLine);
 									tDxfModel.Entities.Add(dxfLine);
 									// A piece cut from a dimension line is still treated as a
 									// dimension line.
-									if (tDxfDims.Contains(current2))
+									if (tDxfDims.Contains(line))
 									{
 										tDxfDims.Add(dxfLine);
 									}
@@ -489,16 +489,16 @@ namespace solraLor.XB.App.Export
 								{
 									if (GetDistance(segment2D.Start, intersections[0]) < GetDistance(segment2D.End, intersections[0]))
 									{
-										current2.Start = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
+										line.Start = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
 									}
 									else
 									{
-										current2.End = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
+										line.End = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
 									}
-									flag = true;
+									trimmed = true;
 									// Leaving the inner loop after a trim restarts scanning on the
 									// next circle; the outer loop then makes another pass because
-									// flag is set.
+									// trimmed is set.
 									break;
 								}
 							}
@@ -513,13 +513,13 @@ namespace solraLor.XB.App.Export
 				{
 					enumerator?.Dispose();
 				}
-				IEnumerator<DxfLine> enumerator3 = list.GetEnumerator();
+				IEnumerator<DxfLine> enumerator3 = pieces.GetEnumerator();
 				try
 				{
 					while (enumerator3.MoveNext())
 					{
-						DxfLine current3 = enumerator3.Current;
-						tDxfLines.Add(current3);
+						DxfLine piece = enumerator3.Current;
+						tDxfLines.Add(piece);
 					}
 				}
 				finally
@@ -529,14 +529,14 @@ namespace solraLor.XB.App.Export
 						((IDisposable)enumerator3).Dispose();
 					}
 				}
-				IEnumerator<DxfLine> enumerator4 = list2.GetEnumerator();
+				IEnumerator<DxfLine> enumerator4 = insideLines.GetEnumerator();
 				try
 				{
 					while (enumerator4.MoveNext())
 					{
-						DxfLine current4 = enumerator4.Current;
-						tDxfLines.Remove(current4);
-						tDxfModel.Entities.Remove(current4);
+						DxfLine insideLine = enumerator4.Current;
+						tDxfLines.Remove(insideLine);
+						tDxfModel.Entities.Remove(insideLine);
 					}
 				}
 				finally
@@ -546,9 +546,9 @@ namespace solraLor.XB.App.Export
 						((IDisposable)enumerator4).Dispose();
 					}
 				}
-				flag2 = list.Count > 0 || flag || list2.Count > 0;
+				changed = pieces.Count > 0 || trimmed || insideLines.Count > 0;
 			}
-			while (flag2);
+			while (changed);
 		}
 	}
 }
