@@ -68,8 +68,7 @@ namespace solraLor.XB.App.Export
 						// endpoints that are too close together.
 						if (start.DistanceTo(end) > 0.01)
 						{
-							Line segment = Line.CreateBound(start, end);
-							lines.Add(segment);
+							lines.Add(Line.CreateBound(start, end));
 						}
 					}
 				}
@@ -470,7 +469,7 @@ namespace solraLor.XB.App.Export
 										nearCrossing = intersections[1];
 										farCrossing = intersections[0];
 									}
-									DxfLine dxfLine = (DxfLine)(DxfEntity)line.Clone(context);
+									DxfLine dxfLine = (DxfLine)line.Clone(context);
 									line.End = new Point3D(nearCrossing.X, nearCrossing.Y, 0.0);
 									dxfLine.Start = new Point3D(farCrossing.X, farCrossing.Y, 0.0);
 									pieces.Add(dxfLine);
@@ -526,7 +525,7 @@ namespace solraLor.XB.App.Export
 				{
 					if (enumerator3 != null)
 					{
-						((IDisposable)enumerator3).Dispose();
+						enumerator3.Dispose();
 					}
 				}
 				IEnumerator<DxfLine> enumerator4 = insideLines.GetEnumerator();
@@ -543,7 +542,7 @@ namespace solraLor.XB.App.Export
 				{
 					if (enumerator4 != null)
 					{
-						((IDisposable)enumerator4).Dispose();
+						enumerator4.Dispose();
 					}
 				}
 				changed = pieces.Count > 0 || trimmed || insideLines.Count > 0;
