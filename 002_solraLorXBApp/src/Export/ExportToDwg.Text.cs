@@ -61,8 +61,8 @@ namespace solraLor.XB.App.Export
 
                     if (!(item is null))
                     {
-                        foreach (var item1 in item.Values)
-                            dxfExtendedData.Values.Add(item1);
+                        foreach (var value in item.Values)
+                            dxfExtendedData.Values.Add(value);
                     }
                     target.ExtendedDataCollection.Add(dxfExtendedData);
                 }
@@ -137,8 +137,8 @@ namespace solraLor.XB.App.Export
             //计算各类型字体单字符宽度比例
             var factor = mText.Style.WidthFactor;
 
-            int num1quan = 0;
-            int num2ban = 0;
+            int fullWidthCount = 0;
+            int halfWidthCount = 0;
             // s must not be empty; with no characters both ratios below are 0/0.
             for (int i = 0; i < s.Length; i++)
             {
@@ -146,54 +146,54 @@ namespace solraLor.XB.App.Export
                 // half-width; anything else counts as full-width. The split therefore depends on
                 // the machine's code page.
                 if (System.Text.Encoding.Default.GetByteCount(s.Substring(i, 1)) == 1)
-                    num2ban += 1;
+                    halfWidthCount += 1;
                 else
-                    num1quan += 1;
+                    fullWidthCount += 1;
             }
             // Fonts that no branch matches keep 1 and 1, which leaves the style's own width factor
             // unchanged.
-            double num1 = 1, num2 = 1;
+            double fullWidthRatio = 1, halfWidthRatio = 1;
             if (!mText.Style.Name.Contains("华文"))
             {
                 if (mText.Style.Name.Contains("宋体") && !mText.Style.Name.Contains("仿"))
                 {
-                    num1 = 1.13;
-                    num2 = 0.82;
+                    fullWidthRatio = 1.13;
+                    halfWidthRatio = 0.82;
                 }
                 else if (mText.Style.Name.Contains("黑体"))
                 {
-                    num1 = 1.14;
-                    num2 = 0.82;
+                    fullWidthRatio = 1.14;
+                    halfWidthRatio = 0.82;
                 }
                 else if (mText.Style.Name.Contains("等线"))
                 {
-                    num1 = 1.15;
-                    num2 = 0.91;
+                    fullWidthRatio = 1.15;
+                    halfWidthRatio = 0.91;
                 }
                 else if (mText.Style.Name.Contains("雅黑"))
                 {
-                    num1 = 1.02;
-                    num2 = 0.9;
+                    fullWidthRatio = 1.02;
+                    halfWidthRatio = 0.9;
                 }
                 else if (mText.Style.Name.Contains("仿宋") && !mText.Style.Name.Contains("锐字"))
                 {
-                    num1 = 1.18;
-                    num2 = 0.85;
+                    fullWidthRatio = 1.18;
+                    halfWidthRatio = 0.85;
                 }
                 else if (mText.Style.Name.Contains("仿宋") && mText.Style.Name.Contains("锐字"))
                 {
-                    num1 = 1.08;
-                    num2 = 0.75;
+                    fullWidthRatio = 1.08;
+                    halfWidthRatio = 0.75;
                 }
                 else if (mText.Style.Name.Contains("新宋体"))
                 {
-                    num1 = 1.15;
-                    num2 = 0.83;
+                    fullWidthRatio = 1.15;
+                    halfWidthRatio = 0.83;
                 }
                 else if (mText.Style.Name.Contains("楷体"))
                 {
-                    num1 = 1.15;
-                    num2 = 0.82;
+                    fullWidthRatio = 1.15;
+                    halfWidthRatio = 0.82;
                 }
             }
             else
@@ -202,32 +202,32 @@ namespace solraLor.XB.App.Export
                 // order decides the result for names that match more than one.
                 if (mText.Style.Name.Contains("宋体"))
                 {
-                    num1 = 1.2;
-                    num2 = 0.93;
+                    fullWidthRatio = 1.2;
+                    halfWidthRatio = 0.93;
                 }
                 if (mText.Style.Name.Contains("仿宋"))
                 {
-                    num1 = 1.2;
-                    num2 = 0.93;
+                    fullWidthRatio = 1.2;
+                    halfWidthRatio = 0.93;
                 }
                 if (mText.Style.Name.Contains("中宋"))
                 {
-                    num1 = 1.12;
-                    num2 = 1.03;
+                    fullWidthRatio = 1.12;
+                    halfWidthRatio = 1.03;
                 }
                 if (mText.Style.Name.Contains("细黑"))
                 {
-                    num1 = 1.06;
-                    num2 = 0.95;
+                    fullWidthRatio = 1.06;
+                    halfWidthRatio = 0.95;
                 }
             }
             // The result is the style factor times the character-weighted mean of the two ratios.
             // Example with 宋体 and "管道AB": 0.5*1.13 + 0.5*0.82 = 0.975, then the mixed-text step
             // gives 0.975*0.95 = 0.92625.
-            factor *= ((double)num1quan / (double)(num1quan + num2ban)) * num1 + ((double)num2ban / (double)(num1quan + num2ban)) * num2;
+            factor *= ((double)fullWidthCount / (double)(fullWidthCount + halfWidthCount)) * fullWidthRatio + ((double)halfWidthCount / (double)(fullWidthCount + halfWidthCount)) * halfWidthRatio;
 
             // An extra reduction applies only when full-width and half-width characters are mixed.
-            if (num1quan > 0 && num2ban > 0)
+            if (fullWidthCount > 0 && halfWidthCount > 0)
             {
                 if (mText.Style.Name.Contains("华文"))
                     factor *= 0.89;
