@@ -224,7 +224,7 @@ namespace solraLor.XB.App.Export
             // The result is the style factor times the character-weighted mean of the two ratios.
             // Example with 宋体 and "管道AB": 0.5*1.13 + 0.5*0.82 = 0.975, then the mixed-text step
             // gives 0.975*0.95 = 0.92625.
-            factor *= ((double)fullWidthCount / (double)(fullWidthCount + halfWidthCount)) * fullWidthRatio + ((double)halfWidthCount / (double)(fullWidthCount + halfWidthCount)) * halfWidthRatio;
+            factor *= ((double)fullWidthCount / (fullWidthCount + halfWidthCount)) * fullWidthRatio + ((double)halfWidthCount / (fullWidthCount + halfWidthCount)) * halfWidthRatio;
 
             // An extra reduction applies only when full-width and half-width characters are mixed.
             if (fullWidthCount > 0 && halfWidthCount > 0)
