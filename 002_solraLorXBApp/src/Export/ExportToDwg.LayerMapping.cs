@@ -193,11 +193,11 @@ namespace solraLor.XB.App.Export
             Color result = Color.CreateFromColorIndex(7);
             // The starting best distance is above any possible sum (at most 3*255 = 765), so index
             // 1 always replaces the index 7 default.
-            long num = int.MaxValue;
-            long num2 = 0L;
-            long num3 = entityColor.R;
-            long num4 = entityColor.G;
-            long num5 = entityColor.B;
+            long bestDistance = int.MaxValue;
+            long distance = 0L;
+            long targetRed = entityColor.R;
+            long targetGreen = entityColor.G;
+            long targetBlue = entityColor.B;
             for (int i = 1; i <= 255; i++)
             {
                 Color color = Color.CreateFromColorIndex((short)i);
@@ -205,10 +205,10 @@ namespace solraLor.XB.App.Export
                 int red = argbColor.Red;
                 int green = argbColor.Green;
                 int blue = argbColor.Blue;
-                num2 = Math.Abs(red - num3) + Math.Abs(green - num4) + Math.Abs(blue - num5);
-                if (num2 < num)
+                distance = Math.Abs(red - targetRed) + Math.Abs(green - targetGreen) + Math.Abs(blue - targetBlue);
+                if (distance < bestDistance)
                 {
-                    num = num2;
+                    bestDistance = distance;
                     result = color;
                 }
             }
