@@ -61,7 +61,7 @@ namespace solraLor.XB.App.Export
                     }
                     else
                     {
-                        bool flag = false;
+                        bool inserted = false;
                         for (int i = 0; i < viewportListSortedBySquaure.Count; i++)
                         {
                             // This is an insertion sort: inserting before the first area that is
@@ -71,11 +71,11 @@ namespace solraLor.XB.App.Export
                             {
                                 viewportListSortedBySquaure.Insert(i, viewport);
                                 squareList.Insert(i, squareWidth * squareHeight);
-                                flag = true;
+                                inserted = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!inserted)
                         {
                             viewportListSortedBySquaure.Add(viewport);
                             squareList.Add(squareWidth * squareHeight);
@@ -89,11 +89,11 @@ namespace solraLor.XB.App.Export
             int mainViewportScale = (int)System.Math.Round(1 / System.Math.Sqrt(mainViewportMatrix4D.GetDeterminant()));
             Vector3D mainTranslate = -mainViewportMatrix4D.GetTranslation() * mainViewportScale;
 
-            int num = 0;
+            int viewportCount = 0;
             //遍历视口列表，计算视口的平移向量
             foreach (DxfViewport viewport in viewportListSortedBySquaure)
             {
-                num++;
+                viewportCount++;
                 Matrix4D viewportTransform = viewport.GetTransform();
                 int viewportScale = (int)System.Math.Round(1 / System.Math.Sqrt(viewportTransform.GetDeterminant()));
                 Vector3D viewportTranslate = -viewportTransform.GetTranslation() * viewportScale;
@@ -427,12 +427,12 @@ namespace solraLor.XB.App.Export
         {
             // The result is -1 when there is no extended data or no value can be parsed. When
             // there are several entries, the last parsable one wins.
-            int num = -1;
+            int id = -1;
 
             var dxfExtendedDataCollection = dxfEntity.ExtendedDataCollection;
             if (dxfExtendedDataCollection.Count == 0)
             {
-                return num;
+                return id;
             }
             else
             {
@@ -448,12 +448,12 @@ namespace solraLor.XB.App.Export
                         {
                             s = s.Split('_')[0];
                         }
-                        num = int.Parse(s);
+                        id = int.Parse(s);
                     }
                     catch
                     { }
                 }
-                return num;
+                return id;
             }
         }
         #endregion
