@@ -53,7 +53,7 @@ public void PurgeUnusedLayers(DxfModel model)
 {
 List<DxfBlock> unusedBlocks = new List<DxfBlock>();
 List<DxfBlock> nestedBlocks = new List<DxfBlock>();
-List<DxfBlock> usedBlocks = model.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList<DxfInsert>().Select((DxfInsert a) => a.Block).ToList<DxfBlock>();
+List<DxfBlock> usedBlocks = model.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList().Select((DxfInsert a) => a.Block).ToList();
 using (List<DxfBlock>.Enumerator enumerator = usedBlocks.GetEnumerator())
 {
 while (enumerator.MoveNext())
@@ -72,10 +72,10 @@ CollectNestedBlocks(anonymousBlock, nestedBlocks);
 }
 // Blocks held by dimension styles, leader styles and dimensions count as used even though no
 // top-level insert points at them.
-List<DxfBlock> arrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.ArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
-List<DxfBlock> leaderArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.LeaderArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
-List<DxfBlock> firstArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.FirstArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
-List<DxfBlock> secondArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.SecondArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
+List<DxfBlock> arrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.ArrowBlock).Where((DxfBlock b) => b != null).ToList();
+List<DxfBlock> leaderArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.LeaderArrowBlock).Where((DxfBlock b) => b != null).ToList();
+List<DxfBlock> firstArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.FirstArrowBlock).Where((DxfBlock b) => b != null).ToList();
+List<DxfBlock> secondArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.SecondArrowBlock).Where((DxfBlock b) => b != null).ToList();
 using (List<DxfBlock>.Enumerator enumerator = arrowBlocks.GetEnumerator())
 {
 while (enumerator.MoveNext())
@@ -120,7 +120,7 @@ if (!(model.DefaultMLeaderStyle.ArrowHeadBlock is null))
 {
 usedBlocks.Add(model.DefaultMLeaderStyle.ArrowHeadBlock);
 }
-using (List<DxfDimension>.Enumerator enumerator4 = model.Entities.Where((DxfEntity a) => a is DxfDimension).Cast<DxfDimension>().ToList<DxfDimension>().GetEnumerator())
+using (List<DxfDimension>.Enumerator enumerator4 = model.Entities.Where((DxfEntity a) => a is DxfDimension).Cast<DxfDimension>().ToList().GetEnumerator())
 {
 while (enumerator4.MoveNext())
 {
@@ -129,12 +129,12 @@ CollectNestedBlocks(dxfDimension.Block, nestedBlocks);
 usedBlocks.Add(dxfDimension.Block);
 }
 }
-foreach (DxfInsert insert in model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfInsert).Cast<DxfInsert>().ToList<DxfInsert>())
+foreach (DxfInsert insert in model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfInsert).Cast<DxfInsert>().ToList())
 {
 CollectNestedBlocks(insert.Block, nestedBlocks);
 usedBlocks.Add(insert.Block);
 }
-using (List<DxfDimension>.Enumerator enumerator4 = model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfDimension).Cast<DxfDimension>().ToList<DxfDimension>().GetEnumerator())
+using (List<DxfDimension>.Enumerator enumerator4 = model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfDimension).Cast<DxfDimension>().ToList().GetEnumerator())
 {
 while (enumerator4.MoveNext())
 {
@@ -149,7 +149,7 @@ while (enumerator2.MoveNext())
 {
 DxfBlock block = enumerator2.Current;
 // Block use is judged by name, not by reference.
-if (!usedBlocks.Where((DxfBlock a) => a.Name == block.Name).Any<DxfBlock>())
+if (!usedBlocks.Where((DxfBlock a) => a.Name == block.Name).Any())
 {
 unusedBlocks.Add(block);
 }
@@ -160,19 +160,19 @@ using (List<DxfBlock>.Enumerator enumerator = unusedBlocks.GetEnumerator())
 while (enumerator.MoveNext())
 {
 DxfBlock deleteBlock = enumerator.Current;
-nestedBlocks.Where((DxfBlock a) => a.Name == deleteBlock.Name).Any<DxfBlock>();
+nestedBlocks.Where((DxfBlock a) => a.Name == deleteBlock.Name).Any();
 }
 }
 List<DxfLayer> unusedLayers = new List<DxfLayer>();
-List<DxfLayer> source = model.Entities.Select((DxfEntity a) => a.Layer).ToList<DxfLayer>();
+List<DxfLayer> source = model.Entities.Select((DxfEntity a) => a.Layer).ToList();
 using (IEnumerator<DxfLayer> enumerator3 = model.Layers.GetEnumerator())
 {
 while (enumerator3.MoveNext())
 {
 DxfLayer layer = enumerator3.Current;
-bool usedByEntity = source.Where((DxfLayer a) => a.Name == layer.Name).Any<DxfLayer>();
+bool usedByEntity = source.Where((DxfLayer a) => a.Name == layer.Name).Any();
 // The check on unusedLayers keeps two layers with the same name from being listed twice.
-bool alreadyListed = unusedLayers.Where((DxfLayer a) => a.Name == layer.Name).Any<DxfLayer>();
+bool alreadyListed = unusedLayers.Where((DxfLayer a) => a.Name == layer.Name).Any();
 if (!usedByEntity && !alreadyListed)
 {
 unusedLayers.Add(layer);
@@ -191,8 +191,8 @@ bool usedByBlockEntity = dxfBlock.Entities.Where(delegate(DxfEntity a)
 {
 DxfLayer entityLayer = a.Layer;
 return ((entityLayer != null) ? entityLayer.Name : null) == layer2.Name;
-}).Any<DxfEntity>();
-DxfLayer dxfLayer = unusedLayers.Where((DxfLayer a) => a.Name == layer2.Name).FirstOrDefault<DxfLayer>();
+}).Any();
+DxfLayer dxfLayer = unusedLayers.Where((DxfLayer a) => a.Name == layer2.Name).FirstOrDefault();
 if (usedByBlockEntity && dxfLayer != null)
 {
 unusedLayers.Remove(dxfLayer);
@@ -218,14 +218,14 @@ model.Layers.Remove(dxfLayer2);
 /// </summary>
 private void CollectNestedBlocks(DxfBlock block, List<DxfBlock> collected)
 {
-using (List<DxfInsert>.Enumerator enumerator = block.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList<DxfInsert>().GetEnumerator())
+using (List<DxfInsert>.Enumerator enumerator = block.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList().GetEnumerator())
 {
 while (enumerator.MoveNext())
 {
 DxfInsert item = enumerator.Current;
 // Blocks are matched by name. Skipping names already collected stops the recursion when blocks
 // insert each other or the same block repeats.
-if (!collected.Where((DxfBlock a) => a.Name == item.Block.Name).Any<DxfBlock>())
+if (!collected.Where((DxfBlock a) => a.Name == item.Block.Name).Any())
 {
 collected.Add(item.Block);
 CollectNestedBlocks(item.Block, collected);
