@@ -138,9 +138,9 @@ using (List<DxfDimension>.Enumerator enumerator4 = model.DictionaryRoot.Entries.
 {
 while (enumerator4.MoveNext())
 {
-DxfDimension dxfDimension2 = enumerator4.Current;
-CollectNestedBlocks(dxfDimension2.Block, nestedBlocks);
-usedBlocks.Add(dxfDimension2.Block);
+DxfDimension dimension = enumerator4.Current;
+CollectNestedBlocks(dimension.Block, nestedBlocks);
+usedBlocks.Add(dimension.Block);
 }
 }
 using (IEnumerator<DxfBlock> enumerator2 = model.Blocks.GetEnumerator())
@@ -185,14 +185,14 @@ using (IEnumerator<DxfLayer> enumerator3 = model.Layers.GetEnumerator())
 {
 while (enumerator3.MoveNext())
 {
-DxfLayer layer2 = enumerator3.Current;
-bool usedByBlockBegin = ((dxfBlock.BlockBegin.Layer != null) ? dxfBlock.BlockBegin.Layer.Name : null) == layer2.Name;
+DxfLayer blockLayer = enumerator3.Current;
+bool usedByBlockBegin = ((dxfBlock.BlockBegin.Layer != null) ? dxfBlock.BlockBegin.Layer.Name : null) == blockLayer.Name;
 bool usedByBlockEntity = dxfBlock.Entities.Where(delegate(DxfEntity a)
 {
 DxfLayer entityLayer = a.Layer;
-return ((entityLayer != null) ? entityLayer.Name : null) == layer2.Name;
+return ((entityLayer != null) ? entityLayer.Name : null) == blockLayer.Name;
 }).Any();
-DxfLayer dxfLayer = unusedLayers.Where((DxfLayer a) => a.Name == layer2.Name).FirstOrDefault();
+DxfLayer dxfLayer = unusedLayers.Where((DxfLayer a) => a.Name == blockLayer.Name).FirstOrDefault();
 if (usedByBlockEntity && dxfLayer != null)
 {
 unusedLayers.Remove(dxfLayer);
@@ -204,12 +204,12 @@ unusedLayers.Remove(dxfLayer);
 }
 }
 }
-foreach (DxfLayer dxfLayer2 in unusedLayers)
+foreach (DxfLayer unusedLayer in unusedLayers)
 {
 // The zero layer and "Defpoints" are never removed, even when nothing is drawn on them.
-if ((model.ZeroLayer is null || !(dxfLayer2.Name == model.ZeroLayer.Name)) && dxfLayer2.Name != "Defpoints")
+if ((model.ZeroLayer is null || !(unusedLayer.Name == model.ZeroLayer.Name)) && unusedLayer.Name != "Defpoints")
 {
-model.Layers.Remove(dxfLayer2);
+model.Layers.Remove(unusedLayer);
 }
 }
 }
@@ -239,26 +239,26 @@ CollectNestedBlocks(item.Block, collected);
 /// </summary>
 public List<int> IdFamilyNameContainsStr(Document doc, string str)
 {
-List<int> list = new List<int>();
+List<int> ids = new List<int>();
 IList<Element> instances = new FilteredElementCollector(doc).WherePasses(new ElementClassFilter(typeof(FamilyInstance))).ToElements();
 ICollection<Element> tags = new FilteredElementCollector(doc).WherePasses(new ElementClassFilter(typeof(IndependentTag))).ToElements();
 foreach (Element element in instances)
 {
 if ((element as FamilyInstance).Symbol.FamilyName.Contains(str))
 {
-list.Add(element.Id.IntegerValue);
+ids.Add(element.Id.IntegerValue);
 }
 }
-foreach (Element element2 in tags)
+foreach (Element tag in tags)
 {
-ElementId typeId = (element2 as IndependentTag).GetTypeId();
+ElementId typeId = (tag as IndependentTag).GetTypeId();
 // A tag's family name comes from its type symbol, not from the tag itself.
 if ((doc.GetElement(typeId) as FamilySymbol).FamilyName.Contains(str))
 {
-list.Add(element2.Id.IntegerValue);
+ids.Add(tag.Id.IntegerValue);
 }
 }
-return list;
+return ids;
 }
 
 /// <summary>
@@ -267,12 +267,12 @@ return list;
 /// </summary>
 public List<DxfCircle> MergeArcsIntoCircles(DxfModel model, List<DxfArc> arcs)
 {
-List<DxfCircle> list = new List<DxfCircle>();
+List<DxfCircle> circles = new List<DxfCircle>();
 // With fewer than two arcs nothing can pair, so the result is empty and the model is left
 // unchanged.
 if (arcs.Count < 2)
 {
-return list;
+return circles;
 }
 List<DxfArc> mergedArcs = new List<DxfArc>();
 for (int i = 0; i <= arcs.Count - 2; i++)
@@ -284,10 +284,10 @@ if (!mergedArcs.Contains(dxfArc))
 {
 for (int j = i + 1; j <= arcs.Count - 1; j++)
 {
-DxfArc dxfArc2 = arcs[j];
+DxfArc otherArc = arcs[j];
 // The arcs must share a layer name, have radii within 0.1 of each other, and have centres less
 // than 1.0 apart. The circle takes the first arc's centre and radius.
-if (!mergedArcs.Contains(dxfArc2) && !(dxfArc.Layer.Name != dxfArc2.Layer.Name) && Math.Abs(dxfArc.Radius - dxfArc2.Radius) <= 0.1 && GetDistance(dxfArc.Center, dxfArc2.Center) < 1.0)
+if (!mergedArcs.Contains(otherArc) && !(dxfArc.Layer.Name != otherArc.Layer.Name) && Math.Abs(dxfArc.Radius - otherArc.Radius) <= 0.1 && GetDistance(dxfArc.Center, otherArc.Center) < 1.0)
 {
 // The sweep is normalised to (0, 2π]. For example, start 3π/2 and end π/2 gives −π, then +2π gives
 // π.
@@ -296,24 +296,24 @@ if (sweep < 0.0)
 {
 sweep = 6.2831853071795862 + sweep;
 }
-double sweep2 = dxfArc2.EndAngle - dxfArc2.StartAngle;
-if (sweep2 < 0.0)
+double otherSweep = otherArc.EndAngle - otherArc.StartAngle;
+if (otherSweep < 0.0)
 {
-sweep2 = 6.2831853071795862 + sweep2;
+otherSweep = 6.2831853071795862 + otherSweep;
 }
-double totalSweep = sweep + sweep2;
+double totalSweep = sweep + otherSweep;
 // Two arcs become one circle only when their sweeps add up to a full turn within 0.01 rad. Two
 // half arcs that both span π and start at the same angle cover the same half, so that case is
 // excluded.
-if ((Math.Abs(3.1415926535897931 - sweep) >= 0.01 || Math.Abs(3.1415926535897931 - sweep2) >= 0.01 || Math.Abs(dxfArc.StartAngle - dxfArc2.StartAngle) >= 0.01) && Math.Abs(6.2831853071795862 - totalSweep) < 0.01)
+if ((Math.Abs(3.1415926535897931 - sweep) >= 0.01 || Math.Abs(3.1415926535897931 - otherSweep) >= 0.01 || Math.Abs(dxfArc.StartAngle - otherArc.StartAngle) >= 0.01) && Math.Abs(6.2831853071795862 - totalSweep) < 0.01)
 {
 DxfCircle dxfCircle = new DxfCircle(dxfArc.Center, dxfArc.Radius);
 dxfCircle.Color = EntityColor.ByLayer;
 dxfCircle.Layer = dxfArc.Layer;
 model.Entities.Add(dxfCircle);
-list.Add(dxfCircle);
+circles.Add(dxfCircle);
 mergedArcs.Add(dxfArc);
-mergedArcs.Add(dxfArc2);
+mergedArcs.Add(otherArc);
 }
 }
 }
@@ -321,12 +321,12 @@ mergedArcs.Add(dxfArc2);
 }
 // Arcs are removed only after both loops finish, so the indices into arcs stay valid while
 // pairing. Both the caller's list and the model lose the merged arcs.
-foreach (DxfArc dxfArc3 in mergedArcs)
+foreach (DxfArc mergedArc in mergedArcs)
 {
-arcs.Remove(dxfArc3);
-model.Entities.Remove(dxfArc3);
+arcs.Remove(mergedArc);
+model.Entities.Remove(mergedArc);
 }
-return list;
+return circles;
 }
 
 /// <summary>
