@@ -262,9 +262,9 @@ namespace solraLor.XB.App.Export
                     //如果图块以英寸为单位，默认缩放入图块会放大25.4倍
                     newBlock.BlockUnits = DrawingUnits.Millimeters;
 
-                    List<DxfEntity> copiedEntities1 = new List<DxfEntity>();
-                    copiedEntities1.AddRange(copiedEntities);
-                    copiedEntities1.AddRange(dimensionList);
+                    List<DxfEntity> entitiesToMove = new List<DxfEntity>();
+                    entitiesToMove.AddRange(copiedEntities);
+                    entitiesToMove.AddRange(dimensionList);
                     //解析标注。将标注块中的对象统一移动到新建块中（避免存在块嵌套时出现标注内容被删除的情况）
                     foreach (DxfEntity entity in dimensionList)
                     {
@@ -274,7 +274,7 @@ namespace solraLor.XB.App.Export
                             // dimension's content is not lost when there is block nesting.
                             if (item.ParentEntity == entity && !item.Entity.Equals(entity) && item.Entity.EntityType == "INSERT")
                             {
-                                copiedEntities1.Add(item.Entity);
+                                entitiesToMove.Add(item.Entity);
                             }
                         }
                     }
@@ -282,7 +282,7 @@ namespace solraLor.XB.App.Export
                     // delta; the insert point below supplies the main translation after the
                     // scaling.
                     Matrix4D translateMatrix1 = Transformation4D.Translation(-viewportTranslate.X, -viewportTranslate.Y, 0);
-                    foreach (DxfEntity entity in copiedEntities1)
+                    foreach (DxfEntity entity in entitiesToMove)
                     {
                         if (entity.EntityType == "DIMENSION")
                         {
