@@ -243,14 +243,14 @@ namespace solraLor.XB.App.Export
 			foreach (DxfEllipse item in ellipses)
 			{
 				double sweep = 0.0;
-				Point2D point2D = new Point2D(0.0, 0.0);
-				Point2D point2D2 = new Point2D(0.0, 0.0);
+				Point2D start = new Point2D(0.0, 0.0);
+				Point2D end = new Point2D(0.0, 0.0);
 				try
 				{
-					Point3D point3D = item.Center + item.MajorAxisEndPoint * Math.Cos(item.StartParameter) + item.MinorAxisEndPoint * Math.Sin(item.StartParameter);
-					Point3D point3D2 = item.Center + item.MajorAxisEndPoint * Math.Cos(item.EndParameter) + item.MinorAxisEndPoint * Math.Sin(item.EndParameter);
-					point2D = new Point2D(point3D.X, point3D.Y);
-					point2D2 = new Point2D(point3D2.X, point3D2.Y);
+					Point3D startPoint = item.Center + item.MajorAxisEndPoint * Math.Cos(item.StartParameter) + item.MinorAxisEndPoint * Math.Sin(item.StartParameter);
+					Point3D endPoint = item.Center + item.MajorAxisEndPoint * Math.Cos(item.EndParameter) + item.MinorAxisEndPoint * Math.Sin(item.EndParameter);
+					start = new Point2D(startPoint.X, startPoint.Y);
+					end = new Point2D(endPoint.X, endPoint.Y);
 					// The sweep is measured in true angles, not ellipse parameters, so the bulge
 					// matches the angle seen on screen.
 					sweep = DxfEllipse.ParameterToAngle(item.EndParameter, item.MinorToMajorRatio) - DxfEllipse.ParameterToAngle(item.StartParameter, item.MinorToMajorRatio);
@@ -271,8 +271,8 @@ namespace solraLor.XB.App.Export
 				// points.
 				double bulge = Math.Tan(sweep / 4.0);
 				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
-				dxfLwPolyline.Vertices.Add(point2D);
-				dxfLwPolyline.Vertices.Add(point2D2);
+				dxfLwPolyline.Vertices.Add(start);
+				dxfLwPolyline.Vertices.Add(end);
 				dxfLwPolyline.Vertices[0].Bulge = bulge;
 				dxfLwPolyline.Color = EntityColor.ByLayer;
 				dxfLwPolyline.Layer = item.Layer;
@@ -292,12 +292,12 @@ namespace solraLor.XB.App.Export
 			List<DxfLwPolyline> polylines = new List<DxfLwPolyline>();
 			foreach (DxfArc item in arcs)
 			{
-				double x = item.Radius * Math.Cos(item.StartAngle);
-				double y = item.Radius * Math.Sin(item.StartAngle);
-				double x2 = item.Radius * Math.Cos(item.EndAngle);
-				double y2 = item.Radius * Math.Sin(item.EndAngle);
-				Point2D point2D = new Point2D(item.Center.X + x, item.Center.Y + y);
-				Point2D point2D2 = new Point2D(item.Center.X + x2, item.Center.Y + y2);
+				double startX = item.Radius * Math.Cos(item.StartAngle);
+				double startY = item.Radius * Math.Sin(item.StartAngle);
+				double endX = item.Radius * Math.Cos(item.EndAngle);
+				double endY = item.Radius * Math.Sin(item.EndAngle);
+				Point2D start = new Point2D(item.Center.X + startX, item.Center.Y + startY);
+				Point2D end = new Point2D(item.Center.X + endX, item.Center.Y + endY);
 				double sweep = item.EndAngle - item.StartAngle;
 				if (sweep < 0.0)
 				{
@@ -305,8 +305,8 @@ namespace solraLor.XB.App.Export
 				}
 				double bulge = Math.Tan(sweep / 4.0);
 				DxfLwPolyline dxfLwPolyline = new DxfLwPolyline();
-				dxfLwPolyline.Vertices.Add(point2D);
-				dxfLwPolyline.Vertices.Add(point2D2);
+				dxfLwPolyline.Vertices.Add(start);
+				dxfLwPolyline.Vertices.Add(end);
 				dxfLwPolyline.Vertices[0].Bulge = bulge;
 				dxfLwPolyline.Color = EntityColor.ByLayer;
 				dxfLwPolyline.Layer = item.Layer;
