@@ -53,7 +53,7 @@ public void PurgeUnusedLayers(DxfModel model)
 {
 List<DxfBlock> unusedBlocks = new List<DxfBlock>();
 List<DxfBlock> nestedBlocks = new List<DxfBlock>();
-List<DxfBlock> usedBlocks = model.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList<DxfInsert>().Select((DxfInsert a) => a.Block).ToList<DxfBlock>();
+List<DxfBlock> usedBlocks = model.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList().Select((DxfInsert a) => a.Block).ToList();
 using (List<DxfBlock>.Enumerator enumerator = usedBlocks.GetEnumerator())
 {
 while (enumerator.MoveNext())
@@ -72,10 +72,10 @@ CollectNestedBlocks(anonymousBlock, nestedBlocks);
 }
 // Blocks held by dimension styles, leader styles and dimensions count as used even though no
 // top-level insert points at them.
-List<DxfBlock> arrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.ArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
-List<DxfBlock> leaderArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.LeaderArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
-List<DxfBlock> firstArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.FirstArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
-List<DxfBlock> secondArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.SecondArrowBlock).Cast<DxfBlock>().Where((DxfBlock b) => b != null).ToList<DxfBlock>();
+List<DxfBlock> arrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.ArrowBlock).Where((DxfBlock b) => b != null).ToList();
+List<DxfBlock> leaderArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.LeaderArrowBlock).Where((DxfBlock b) => b != null).ToList();
+List<DxfBlock> firstArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.FirstArrowBlock).Where((DxfBlock b) => b != null).ToList();
+List<DxfBlock> secondArrowBlocks = model.DimensionStyles.Select((DxfDimensionStyle a) => a.SecondArrowBlock).Where((DxfBlock b) => b != null).ToList();
 using (List<DxfBlock>.Enumerator enumerator = arrowBlocks.GetEnumerator())
 {
 while (enumerator.MoveNext())
@@ -120,7 +120,7 @@ if (!(model.DefaultMLeaderStyle.ArrowHeadBlock is null))
 {
 usedBlocks.Add(model.DefaultMLeaderStyle.ArrowHeadBlock);
 }
-using (List<DxfDimension>.Enumerator enumerator4 = model.Entities.Where((DxfEntity a) => a is DxfDimension).Cast<DxfDimension>().ToList<DxfDimension>().GetEnumerator())
+using (List<DxfDimension>.Enumerator enumerator4 = model.Entities.Where((DxfEntity a) => a is DxfDimension).Cast<DxfDimension>().ToList().GetEnumerator())
 {
 while (enumerator4.MoveNext())
 {
@@ -129,18 +129,18 @@ CollectNestedBlocks(dxfDimension.Block, nestedBlocks);
 usedBlocks.Add(dxfDimension.Block);
 }
 }
-foreach (DxfInsert insert in model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfInsert).Cast<DxfInsert>().ToList<DxfInsert>())
+foreach (DxfInsert insert in model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfInsert).Cast<DxfInsert>().ToList())
 {
 CollectNestedBlocks(insert.Block, nestedBlocks);
 usedBlocks.Add(insert.Block);
 }
-using (List<DxfDimension>.Enumerator enumerator4 = model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfDimension).Cast<DxfDimension>().ToList<DxfDimension>().GetEnumerator())
+using (List<DxfDimension>.Enumerator enumerator4 = model.DictionaryRoot.Entries.Where((IDictionaryEntry a) => a is DxfDimension).Cast<DxfDimension>().ToList().GetEnumerator())
 {
 while (enumerator4.MoveNext())
 {
-DxfDimension dxfDimension2 = enumerator4.Current;
-CollectNestedBlocks(dxfDimension2.Block, nestedBlocks);
-usedBlocks.Add(dxfDimension2.Block);
+DxfDimension dimension = enumerator4.Current;
+CollectNestedBlocks(dimension.Block, nestedBlocks);
+usedBlocks.Add(dimension.Block);
 }
 }
 using (IEnumerator<DxfBlock> enumerator2 = model.Blocks.GetEnumerator())
@@ -149,7 +149,7 @@ while (enumerator2.MoveNext())
 {
 DxfBlock block = enumerator2.Current;
 // Block use is judged by name, not by reference.
-if (!usedBlocks.Where((DxfBlock a) => a.Name == block.Name).Any<DxfBlock>())
+if (!usedBlocks.Where((DxfBlock a) => a.Name == block.Name).Any())
 {
 unusedBlocks.Add(block);
 }
@@ -160,19 +160,19 @@ using (List<DxfBlock>.Enumerator enumerator = unusedBlocks.GetEnumerator())
 while (enumerator.MoveNext())
 {
 DxfBlock deleteBlock = enumerator.Current;
-nestedBlocks.Where((DxfBlock a) => a.Name == deleteBlock.Name).Any<DxfBlock>();
+nestedBlocks.Where((DxfBlock a) => a.Name == deleteBlock.Name).Any();
 }
 }
 List<DxfLayer> unusedLayers = new List<DxfLayer>();
-List<DxfLayer> source = model.Entities.Select((DxfEntity a) => a.Layer).ToList<DxfLayer>();
+List<DxfLayer> source = model.Entities.Select((DxfEntity a) => a.Layer).ToList();
 using (IEnumerator<DxfLayer> enumerator3 = model.Layers.GetEnumerator())
 {
 while (enumerator3.MoveNext())
 {
 DxfLayer layer = enumerator3.Current;
-bool usedByEntity = source.Where((DxfLayer a) => a.Name == layer.Name).Any<DxfLayer>();
+bool usedByEntity = source.Where((DxfLayer a) => a.Name == layer.Name).Any();
 // The check on unusedLayers keeps two layers with the same name from being listed twice.
-bool alreadyListed = unusedLayers.Where((DxfLayer a) => a.Name == layer.Name).Any<DxfLayer>();
+bool alreadyListed = unusedLayers.Where((DxfLayer a) => a.Name == layer.Name).Any();
 if (!usedByEntity && !alreadyListed)
 {
 unusedLayers.Add(layer);
@@ -185,14 +185,14 @@ using (IEnumerator<DxfLayer> enumerator3 = model.Layers.GetEnumerator())
 {
 while (enumerator3.MoveNext())
 {
-DxfLayer layer2 = enumerator3.Current;
-bool usedByBlockBegin = ((dxfBlock.BlockBegin.Layer != null) ? dxfBlock.BlockBegin.Layer.Name : null) == layer2.Name;
+DxfLayer blockLayer = enumerator3.Current;
+bool usedByBlockBegin = ((dxfBlock.BlockBegin.Layer != null) ? dxfBlock.BlockBegin.Layer.Name : null) == blockLayer.Name;
 bool usedByBlockEntity = dxfBlock.Entities.Where(delegate(DxfEntity a)
 {
 DxfLayer entityLayer = a.Layer;
-return ((entityLayer != null) ? entityLayer.Name : null) == layer2.Name;
-}).Any<DxfEntity>();
-DxfLayer dxfLayer = unusedLayers.Where((DxfLayer a) => a.Name == layer2.Name).FirstOrDefault<DxfLayer>();
+return ((entityLayer != null) ? entityLayer.Name : null) == blockLayer.Name;
+}).Any();
+DxfLayer dxfLayer = unusedLayers.Where((DxfLayer a) => a.Name == blockLayer.Name).FirstOrDefault();
 if (usedByBlockEntity && dxfLayer != null)
 {
 unusedLayers.Remove(dxfLayer);
@@ -204,12 +204,12 @@ unusedLayers.Remove(dxfLayer);
 }
 }
 }
-foreach (DxfLayer dxfLayer2 in unusedLayers)
+foreach (DxfLayer unusedLayer in unusedLayers)
 {
 // The zero layer and "Defpoints" are never removed, even when nothing is drawn on them.
-if ((model.ZeroLayer is null || !(dxfLayer2.Name == model.ZeroLayer.Name)) && dxfLayer2.Name != "Defpoints")
+if ((model.ZeroLayer is null || !(unusedLayer.Name == model.ZeroLayer.Name)) && unusedLayer.Name != "Defpoints")
 {
-model.Layers.Remove(dxfLayer2);
+model.Layers.Remove(unusedLayer);
 }
 }
 }
@@ -218,14 +218,14 @@ model.Layers.Remove(dxfLayer2);
 /// </summary>
 private void CollectNestedBlocks(DxfBlock block, List<DxfBlock> collected)
 {
-using (List<DxfInsert>.Enumerator enumerator = block.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList<DxfInsert>().GetEnumerator())
+using (List<DxfInsert>.Enumerator enumerator = block.Entities.Where((DxfEntity a) => a is DxfInsert).Cast<DxfInsert>().ToList().GetEnumerator())
 {
 while (enumerator.MoveNext())
 {
 DxfInsert item = enumerator.Current;
 // Blocks are matched by name. Skipping names already collected stops the recursion when blocks
 // insert each other or the same block repeats.
-if (!collected.Where((DxfBlock a) => a.Name == item.Block.Name).Any<DxfBlock>())
+if (!collected.Where((DxfBlock a) => a.Name == item.Block.Name).Any())
 {
 collected.Add(item.Block);
 CollectNestedBlocks(item.Block, collected);
@@ -239,26 +239,26 @@ CollectNestedBlocks(item.Block, collected);
 /// </summary>
 public List<int> IdFamilyNameContainsStr(Document doc, string str)
 {
-List<int> list = new List<int>();
+List<int> ids = new List<int>();
 IList<Element> instances = new FilteredElementCollector(doc).WherePasses(new ElementClassFilter(typeof(FamilyInstance))).ToElements();
 ICollection<Element> tags = new FilteredElementCollector(doc).WherePasses(new ElementClassFilter(typeof(IndependentTag))).ToElements();
 foreach (Element element in instances)
 {
 if ((element as FamilyInstance).Symbol.FamilyName.Contains(str))
 {
-list.Add(element.Id.IntegerValue);
+ids.Add(element.Id.IntegerValue);
 }
 }
-foreach (Element element2 in tags)
+foreach (Element tag in tags)
 {
-ElementId typeId = (element2 as IndependentTag).GetTypeId();
+ElementId typeId = (tag as IndependentTag).GetTypeId();
 // A tag's family name comes from its type symbol, not from the tag itself.
 if ((doc.GetElement(typeId) as FamilySymbol).FamilyName.Contains(str))
 {
-list.Add(element2.Id.IntegerValue);
+ids.Add(tag.Id.IntegerValue);
 }
 }
-return list;
+return ids;
 }
 
 /// <summary>
@@ -267,12 +267,12 @@ return list;
 /// </summary>
 public List<DxfCircle> MergeArcsIntoCircles(DxfModel model, List<DxfArc> arcs)
 {
-List<DxfCircle> list = new List<DxfCircle>();
+List<DxfCircle> circles = new List<DxfCircle>();
 // With fewer than two arcs nothing can pair, so the result is empty and the model is left
 // unchanged.
 if (arcs.Count < 2)
 {
-return list;
+return circles;
 }
 List<DxfArc> mergedArcs = new List<DxfArc>();
 for (int i = 0; i <= arcs.Count - 2; i++)
@@ -284,10 +284,10 @@ if (!mergedArcs.Contains(dxfArc))
 {
 for (int j = i + 1; j <= arcs.Count - 1; j++)
 {
-DxfArc dxfArc2 = arcs[j];
+DxfArc otherArc = arcs[j];
 // The arcs must share a layer name, have radii within 0.1 of each other, and have centres less
 // than 1.0 apart. The circle takes the first arc's centre and radius.
-if (!mergedArcs.Contains(dxfArc2) && !(dxfArc.Layer.Name != dxfArc2.Layer.Name) && Math.Abs(dxfArc.Radius - dxfArc2.Radius) <= 0.1 && GetDistance(dxfArc.Center, dxfArc2.Center) < 1.0)
+if (!mergedArcs.Contains(otherArc) && !(dxfArc.Layer.Name != otherArc.Layer.Name) && Math.Abs(dxfArc.Radius - otherArc.Radius) <= 0.1 && GetDistance(dxfArc.Center, otherArc.Center) < 1.0)
 {
 // The sweep is normalised to (0, 2π]. For example, start 3π/2 and end π/2 gives −π, then +2π gives
 // π.
@@ -296,24 +296,24 @@ if (sweep < 0.0)
 {
 sweep = 6.2831853071795862 + sweep;
 }
-double sweep2 = dxfArc2.EndAngle - dxfArc2.StartAngle;
-if (sweep2 < 0.0)
+double otherSweep = otherArc.EndAngle - otherArc.StartAngle;
+if (otherSweep < 0.0)
 {
-sweep2 = 6.2831853071795862 + sweep2;
+otherSweep = 6.2831853071795862 + otherSweep;
 }
-double totalSweep = sweep + sweep2;
+double totalSweep = sweep + otherSweep;
 // Two arcs become one circle only when their sweeps add up to a full turn within 0.01 rad. Two
 // half arcs that both span π and start at the same angle cover the same half, so that case is
 // excluded.
-if ((Math.Abs(3.1415926535897931 - sweep) >= 0.01 || Math.Abs(3.1415926535897931 - sweep2) >= 0.01 || Math.Abs(dxfArc.StartAngle - dxfArc2.StartAngle) >= 0.01) && Math.Abs(6.2831853071795862 - totalSweep) < 0.01)
+if ((Math.Abs(3.1415926535897931 - sweep) >= 0.01 || Math.Abs(3.1415926535897931 - otherSweep) >= 0.01 || Math.Abs(dxfArc.StartAngle - otherArc.StartAngle) >= 0.01) && Math.Abs(6.2831853071795862 - totalSweep) < 0.01)
 {
 DxfCircle dxfCircle = new DxfCircle(dxfArc.Center, dxfArc.Radius);
 dxfCircle.Color = EntityColor.ByLayer;
 dxfCircle.Layer = dxfArc.Layer;
 model.Entities.Add(dxfCircle);
-list.Add(dxfCircle);
+circles.Add(dxfCircle);
 mergedArcs.Add(dxfArc);
-mergedArcs.Add(dxfArc2);
+mergedArcs.Add(otherArc);
 }
 }
 }
@@ -321,12 +321,12 @@ mergedArcs.Add(dxfArc2);
 }
 // Arcs are removed only after both loops finish, so the indices into arcs stay valid while
 // pairing. Both the caller's list and the model lose the merged arcs.
-foreach (DxfArc dxfArc3 in mergedArcs)
+foreach (DxfArc mergedArc in mergedArcs)
 {
-arcs.Remove(dxfArc3);
-model.Entities.Remove(dxfArc3);
+arcs.Remove(mergedArc);
+model.Entities.Remove(mergedArc);
 }
-return list;
+return circles;
 }
 
 /// <summary>
