@@ -78,18 +78,18 @@ namespace solraLor.XB.App.PCBatchFloor
             // Shapes are split by OriginModel.IsPC. Non-PC shapes become ordinary floors in this
             // transaction group, while PC shapes are kept in slabInfo for the per-slab family
             // build that runs from the progress window.
-            castInPlaceModel.ShapeModels = floorModel.ShapeModels.Where<FloorShapeModel>((Func<FloorShapeModel, bool>) (t => !t.OriginModel.IsPC)).Select<FloorShapeModel, FloorShapeModel>((Func<FloorShapeModel, FloorShapeModel>) (x => x)).ToList<FloorShapeModel>();
+            castInPlaceModel.ShapeModels = floorModel.ShapeModels.Where(t => !t.OriginModel.IsPC).Select(x => x).ToList();
             this.slabInfo.BasePoint = floorModel.BasePoint;
             this.slabInfo.ProtectLayerThick = floorModel.ProtectLayerThick;
-            this.slabInfo.ShapeModels = floorModel.ShapeModels.Where<FloorShapeModel>((Func<FloorShapeModel, bool>) (t => t.OriginModel.IsPC)).Select<FloorShapeModel, FloorShapeModel>((Func<FloorShapeModel, FloorShapeModel>) (x => x)).ToList<FloorShapeModel>();
+            this.slabInfo.ShapeModels = floorModel.ShapeModels.Where(t => t.OriginModel.IsPC).Select(x => x).ToList();
             // Levels are ordered by element id, and the first one is preselected. First() throws
             // if the project has no levels, and that exception is caught by the outer handler,
             // which rolls the group back.
-            List<ElementId> levelIds = new FilteredElementCollector(this.ActiveDocument).OfCategory(BuiltInCategory.OST_Levels).OfClass(typeof (Level)).ToElementIds().OrderBy<ElementId, int>((Func<ElementId, int>) (a => a.IntegerValue)).ToList<ElementId>();
+            List<ElementId> levelIds = new FilteredElementCollector(this.ActiveDocument).OfCategory(BuiltInCategory.OST_Levels).OfClass(typeof (Level)).ToElementIds().OrderBy(a => a.IntegerValue).ToList();
             this.viewModel = new LevelViewModel();
             foreach (ElementId elementId in levelIds)
               this.viewModel.LevelList.Add(elementId.IntegerValue, this.ActiveDocument.GetElement(elementId).Name);
-            this.viewModel.SelectedLevelId = levelIds.First<ElementId>().IntegerValue;
+            this.viewModel.SelectedLevelId = levelIds.First().IntegerValue;
             new LevelView(this.viewModel).ShowDialog();
             if (!this.viewModel.IsConfirm)
               return Result.Cancelled;
@@ -109,7 +109,7 @@ namespace solraLor.XB.App.PCBatchFloor
               transactionGroup.RollBack();
               return Result.Failed;
             }
-            this.viewModel = (LevelViewModel) null;
+            this.viewModel = null;
           }
           // Assimilate merges every inner transaction into one undo step named after the group.
           transactionGroup.Assimilate();
@@ -155,17 +155,17 @@ namespace solraLor.XB.App.PCBatchFloor
         throw new Exception("Error trying to create progress bar window");
       // A file with no precast shapes gives a count of 0. The loop is then skipped and the window
       // is closed at once through JobCompleted.
-      int count = this.slabInfo.ShapeModels.Count<FloorShapeModel>();
+      int count = this.slabInfo.ShapeModels.Count();
       for (int i = 0; i < count; ++i)
       {
         // Each slab opens its own transactions in the family document and the active document.
         // This runs inside the outer TransactionGroup started in Invoke, so the per-slab commits
         // are merged by Assimilate or undone by RollBack.
         this.CreateSingleSlab(this.slabInfo.ShapeModels[i], this.viewModel);
-        double completed = (double) (i + 1);
+        double completed = i + 1;
         // The percent is the number of completed slabs over the total. For example, 3 of 8 gives
         // 37.5, which GetInt turns into a whole percent.
-        int percent = (completed / (double) count * 100.0).GetInt();
+        int percent = (completed / count * 100.0).GetInt();
         progressStatusUi.UpdateStatus($"总数: {count}, 当前完成数量: {completed}", percent);
         // Cancelling only takes effect after the current slab finishes. Slabs already built stay
         // in the model.
@@ -191,9 +191,9 @@ namespace solraLor.XB.App.PCBatchFloor
       int trussSpacing = 600;
       TrussTopRebarDiameterType topRebarDiameterType = TrussTopRebarDiameterType.D12;
       RebarDirection trussDirection = RebarDirection.X;
-      if (shapeModel.Trusses.Any<TrussRebar>())
+      if (shapeModel.Trusses.Any())
       {
-        TrussRebar trussRebar = shapeModel.Trusses.First<TrussRebar>();
+        TrussRebar trussRebar = shapeModel.Trusses.First();
         if (trussRebar.Width == 100)
           trussWidthOption = TrussWidthOption.W100;
         trussHeight = trussRebar.Heigh;
@@ -203,7 +203,7 @@ namespace solraLor.XB.App.PCBatchFloor
           // normal, which orders them across the slab. The widest gap between neighbours is taken
           // as the spacing. For example, centres at 300, 900 and 1500 give gaps of 600 and 600, so
           // the spacing is 600. With two or fewer trusses, the default of 600 is kept.
-          trussSpacing = this.GetDisFromOrderedPoints(shapeModel.Trusses.OrderBy<TrussRebar, double>((Func<TrussRebar, double>) (t => this.TransToXYZ(t.GetCenter()).DotProduct(this.TransToXYZ(t.GetVerticalNormal())))).Select<TrussRebar, Point2i>((Func<TrussRebar, Point2i>) (x => x.GetCenter())).ToList<Point2i>());
+          trussSpacing = this.GetDisFromOrderedPoints(shapeModel.Trusses.OrderBy(t => this.TransToXYZ(t.GetCenter()).DotProduct(this.TransToXYZ(t.GetVerticalNormal()))).Select(x => x.GetCenter()).ToList());
         }
         if (trussRebar.TopDiameter == 8)
         {
@@ -277,20 +277,20 @@ namespace solraLor.XB.App.PCBatchFloor
         pcSlab.Width = ylen;
         floorModelingModel.FloorLength = xlen;
         floorModelingModel.FloorWidth = ylen;
-        extrusion.SetData<FloorModelingModel>(Resources.PCBMainExtrusion, "MianExtrusion", floorModelingModel);
-        List<PlanarFace> faces = PcbFloorUitils.GetFaces((Element) extrusion).ToList<PlanarFace>();
+        extrusion.SetData(Resources.PCBMainExtrusion, "MianExtrusion", floorModelingModel);
+        List<PlanarFace> faces = PcbFloorUitils.GetFaces(extrusion).ToList();
         PlanarFace lowerFace = faces.GetFace(-XYZ.BasisZ);
-        List<Line> bottomLines = lowerFace.GetFaceEdges().Where<Curve>((Func<Curve, bool>) (a => a is Line)).Cast<Line>().ToList<Line>();
+        List<Line> bottomLines = lowerFace.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
         foreach (PlanarFace face in faces)
         {
           List<Curve> faceEdges = face.GetFaceEdges();
-          List<Line> faceLines = faceEdges.Where<Curve>((Func<Curve, bool>) (a => a is Line)).Cast<Line>().ToList<Line>();
+          List<Line> faceLines = faceEdges.Where(a => a is Line).Cast<Line>().ToList();
           foreach (Line line in faceLines)
           {
             XYZ midPoint = line.CenterPoint();
             // Edges of adjacent faces are shared. An edge is skipped when an already-recorded line
             // lies within 0.01 ft of its midpoint, so each physical edge is stored once.
-            bool flag = ((IEnumerable<Line>) pcSlab.Profiles).Where<Line>((Func<Line, bool>) (a => a != null && a.Distance(midPoint) < 0.01)).Any<Line>();
+            bool flag = pcSlab.Profiles.Where(a => a != null && a.Distance(midPoint) < 0.01).Any();
             if (!flag)
               pcSlab.Profiles.Add(line);
           }
@@ -303,16 +303,16 @@ namespace solraLor.XB.App.PCBatchFloor
         this.CreateRebars(rebarFamily, shapeModel, pcSlab, this.slabInfo.ProtectLayerThick);
         this.CreateTrussRebars(trussFamily, shapeModel, pcSlab, this.slabInfo.ProtectLayerThick, bottomFace);
         this.CutChip(document, pcSlab, bottomLines, extrusion, shapeModel.FloorShape);
-        if (shapeModel.ElectricalBoxes.Any<Point2i>())
+        if (shapeModel.ElectricalBoxes.Any())
           familyInstanceList = this.putBox(boxFamily, pcSlab, shapeModel, topFace);
         transaction.Commit();
       }
       FilteredElementCollector levelCollector = new FilteredElementCollector(document);
-      List<Level> levels = levelCollector.OfClass(typeof (Level)).Cast<Level>().ToList<Level>();
+      List<Level> levels = levelCollector.OfClass(typeof (Level)).Cast<Level>().ToList();
       // The level is looked up by its name in the generic model template. If no level has that
       // name, the boxes keep their default schedule level.
-      Level referenceLevel = levels.Where<Level>((Func<Level, bool>) (a => a.Name == "参照标高")).FirstOrDefault<Level>();
-      if (referenceLevel != null && familyInstanceList.Any<FamilyInstance>())
+      Level referenceLevel = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
+      if (referenceLevel != null && familyInstanceList.Any())
       {
         using (Transaction transaction = new Transaction(document, "设置86线盒标高"))
         {
@@ -325,7 +325,7 @@ namespace solraLor.XB.App.PCBatchFloor
       }
       // LoadFamily must run before Close(false). Closing discards the family document without
       // saving, so loading afterwards would have nothing to load.
-      Family family = document.LoadFamily(this.ActiveDocument, (IFamilyLoadOptions) new FamilyLoadOptions());
+      Family family = document.LoadFamily(this.ActiveDocument, new FamilyLoadOptions());
       document.Close(false);
       using (Transaction transaction = new Transaction(this.ActiveDocument, "创建叠合板族实例"))
       {
@@ -333,7 +333,7 @@ namespace solraLor.XB.App.PCBatchFloor
         Level element = this.ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
         XYZ position = new XYZ(point.X.MmToFeet(), point.Y.MmToFeet(), 0.0);
         this.CreateNewFamilyInstance(family, shapeModel.OriginModel, element, position);
-        family.SetData<PCSlab>(Resources.ExternalGuid, "pcFloorData", pcSlab);
+        family.SetData(Resources.ExternalGuid, "pcFloorData", pcSlab);
         // The PCSlab data is attached to the family after loading, because Profiles, Rebars,
         // TrussRebars, RectangleOpenings and ElectricalBoxs are only complete once all the
         // family-side steps have run.
@@ -349,8 +349,8 @@ namespace solraLor.XB.App.PCBatchFloor
     {
       Document document = family.Document;
       List<FamilyInstance> boxes = new List<FamilyInstance>();
-      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select<ElementId, Element>((Func<ElementId, Element>) (a => document.GetElement(a))).Cast<FamilySymbol>().ToList<FamilySymbol>();
-      FamilySymbol elementType = symbols.First<FamilySymbol>();
+      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(a => document.GetElement(a)).Cast<FamilySymbol>().ToList();
+      FamilySymbol elementType = symbols.First();
       if (elementType == null)
         return boxes;
       // Duplicating a type with a name that already exists in the family document throws. Each
@@ -367,7 +367,7 @@ namespace solraLor.XB.App.PCBatchFloor
         int x = this.GetModule(electricalBox.X, 20);
         int y = this.GetModule(electricalBox.Y, 20);
         XYZ location = new XYZ(x.MmToFeet(), y.MmToFeet(), 0.0);
-        FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance((Face) topFace, location, XYZ.Zero, element);
+        FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(topFace, location, XYZ.Zero, element);
         boxes.Add(familyInstance);
         solraLor.XB.DB.ElectricalBox box = new solraLor.XB.DB.ElectricalBox()
         {
@@ -385,7 +385,7 @@ namespace solraLor.XB.App.PCBatchFloor
     private int GetModule(int number, int module)
     {
       // A module of 0 returns the number unchanged rather than dividing by zero.
-      return module == 0 ? number : ((double) number / (double) module).GetInt() * module;
+      return module == 0 ? number : ((double) number / module).GetInt() * module;
     }
 
     private int GetDisFromOrderedPoints(List<Point2i> orderedPts)
@@ -402,7 +402,7 @@ namespace solraLor.XB.App.PCBatchFloor
       return intList.Max();
     }
 
-    private XYZ TransToXYZ(Point2i pt) => new XYZ((double) pt.X, (double) pt.Y, 0.0);
+    private XYZ TransToXYZ(Point2i pt) => new XYZ(pt.X, pt.Y, 0.0);
 
     private void CreateRebars(
       Family family,
@@ -411,20 +411,20 @@ namespace solraLor.XB.App.PCBatchFloor
       int ProtectiveLayerThickness)
     {
       Document document = family.Document;
-      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select<ElementId, Element>((Func<ElementId, Element>) (a => document.GetElement(a))).Cast<FamilySymbol>().ToList<FamilySymbol>();
-      List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(document).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList<Autodesk.Revit.DB.Material>();
-      Autodesk.Revit.DB.Material material = materials.Where<Autodesk.Revit.DB.Material>((Func<Autodesk.Revit.DB.Material, bool>) (a => a.Name == "BottomRebarMaterial")).FirstOrDefault<Autodesk.Revit.DB.Material>();
+      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(a => document.GetElement(a)).Cast<FamilySymbol>().ToList();
+      List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(document).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList();
+      Autodesk.Revit.DB.Material material = materials.Where(a => a.Name == "BottomRebarMaterial").FirstOrDefault();
       if (material == null)
       {
-        material = materials.First<Autodesk.Revit.DB.Material>().Duplicate("BottomRebarMaterial");
-        Color color = new Color((byte) 127, (byte) 223, byte.MaxValue);
+        material = materials.First().Duplicate("BottomRebarMaterial");
+        Color color = new Color(127, 223, byte.MaxValue);
         material.Color = color;
         material.SurfacePatternColor = color;
         material.CutPatternColor = color;
       }
       XYZ basisX = XYZ.BasisX;
       XYZ basisY = XYZ.BasisY;
-      FamilySymbol symbol = symbols.First<FamilySymbol>();
+      FamilySymbol symbol = symbols.First();
       if (!symbol.IsActive)
         symbol.Activate();
       // The layer that carries the force direction sits lowest. When X carries the force, X bars
@@ -495,7 +495,7 @@ namespace solraLor.XB.App.PCBatchFloor
             rightHookAngle = shapeModel.OriginModel.RightHook.Angle;
             rightHook = 1;
           }
-          FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(elemCenter, symbol, line.Direction, (Element) null, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+          FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(elemCenter, symbol, line.Direction, null, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
           familyInstance.LookupParameter("钢筋半径").Set((straightRebar.Diameter / 2).MmToFeet());
           familyInstance.LookupParameter("左侧长度").Set(leftLength);
           familyInstance.LookupParameter("右侧长度").Set(rightLength);
@@ -504,16 +504,16 @@ namespace solraLor.XB.App.PCBatchFloor
           familyInstance.LookupParameter("材质").Set(material.Id);
           // The family instance is tagged with its own element id so the stored rebar record can
           // be matched back to it.
-          familyInstance.SetData<string>(Resources.RebarGuid, "RebarData", familyInstance.Id.IntegerValue.ToString());
+          familyInstance.SetData(Resources.RebarGuid, "RebarData", familyInstance.Id.IntegerValue.ToString());
           solraLor.XB.DB.Hook startHook = new solraLor.XB.DB.Hook()
           {
-            Angle = (double) leftHookAngle,
+            Angle = leftHookAngle,
             Length = 40,
             Radius = 16
           };
           solraLor.XB.DB.Hook endHook = new solraLor.XB.DB.Hook()
           {
-            Angle = (double) rightHookAngle,
+            Angle = rightHookAngle,
             Length = 40,
             Radius = 16
           };
@@ -554,23 +554,23 @@ namespace solraLor.XB.App.PCBatchFloor
             topHook = 1;
             topHookAngle = shapeModel.OriginModel.UpHook.Angle;
           }
-          FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(elemCenter, symbol, line.Direction, (Element) null, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+          FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(elemCenter, symbol, line.Direction, null, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
           familyInstance.LookupParameter("钢筋半径").Set((straightRebar.Diameter / 2).MmToFeet());
           familyInstance.LookupParameter("左侧长度").Set(leftLength);
           familyInstance.LookupParameter("右侧长度").Set(rightLength);
           familyInstance.LookupParameter("左侧弯钩").Set(bottomHook);
           familyInstance.LookupParameter("右侧弯钩").Set(topHook);
           familyInstance.LookupParameter("材质").Set(material.Id);
-          familyInstance.SetData<string>(Resources.RebarGuid, "RebarData", familyInstance.Id.IntegerValue.ToString());
+          familyInstance.SetData(Resources.RebarGuid, "RebarData", familyInstance.Id.IntegerValue.ToString());
           solraLor.XB.DB.Hook startHook = new solraLor.XB.DB.Hook()
           {
-            Angle = (double) bottomHookAngle,
+            Angle = bottomHookAngle,
             Length = 40,
             Radius = 16
           };
           solraLor.XB.DB.Hook endHook = new solraLor.XB.DB.Hook()
           {
-            Angle = (double) topHookAngle,
+            Angle = topHookAngle,
             Length = 40,
             Radius = 16
           };
@@ -599,16 +599,16 @@ namespace solraLor.XB.App.PCBatchFloor
       PlanarFace bottomFace)
     {
       Document document = family.Document;
-      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select<ElementId, Element>((Func<ElementId, Element>) (a => document.GetElement(a))).Cast<FamilySymbol>().ToList<FamilySymbol>();
-      FamilySymbol symbol = symbols.First<FamilySymbol>();
+      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(a => document.GetElement(a)).Cast<FamilySymbol>().ToList();
+      FamilySymbol symbol = symbols.First();
       if (!symbol.IsActive)
         symbol.Activate();
-      List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(document).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList<Autodesk.Revit.DB.Material>();
-      Autodesk.Revit.DB.Material material = materials.Where<Autodesk.Revit.DB.Material>((Func<Autodesk.Revit.DB.Material, bool>) (a => a.Name == "TrussRebarMaterial")).FirstOrDefault<Autodesk.Revit.DB.Material>();
+      List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(document).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList();
+      Autodesk.Revit.DB.Material material = materials.Where(a => a.Name == "TrussRebarMaterial").FirstOrDefault();
       if (material == null)
       {
-        material = materials.First<Autodesk.Revit.DB.Material>().Duplicate("TrussRebarMaterial");
-        Color color = new Color((byte) 128, (byte) 64, (byte) 64);
+        material = materials.First().Duplicate("TrussRebarMaterial");
+        Color color = new Color(128, 64, 64);
         material.Color = color;
         material.SurfacePatternColor = color;
         material.CutPatternColor = color;
@@ -616,7 +616,7 @@ namespace solraLor.XB.App.PCBatchFloor
       List<Line> trussLines = new List<Line>();
       if (shapeModel.Trusses.Count == 0)
         return;
-      TrussRebar trussRebar = shapeModel.Trusses.First<TrussRebar>();
+      TrussRebar trussRebar = shapeModel.Trusses.First();
       bool isXForceDirection = shapeModel.OriginModel.IsXOfForceDirection;
       // Any X difference at all marks the truss as running along X.
       bool trussRebarDir = Math.Abs(trussRebar.End.X - trussRebar.Start.X) > 0;
@@ -669,7 +669,7 @@ namespace solraLor.XB.App.PCBatchFloor
         familyInstance.LookupParameter("桁架筋总宽").Set(trussRebar.Width.MmToFeet());
         familyInstance.LookupParameter("桁架筋总高").Set(trussRebar.Heigh.MmToFeet());
         familyInstance.LookupParameter("材质").Set(material.Id);
-        familyInstance.SetData<string>(Resources.RebarGuid, "RebarData", familyInstance.Id.IntegerValue.ToString());
+        familyInstance.SetData(Resources.RebarGuid, "RebarData", familyInstance.Id.IntegerValue.ToString());
         XYZ direction = Math.Abs(line.Direction.X) > 0.99 ? XYZ.BasisX : XYZ.BasisY;
         List<solraLor.XB.DB.TrussRebar> trusses = pcSlab.TrussRebars;
         solraLor.XB.DB.TrussRebar trussData = new solraLor.XB.DB.TrussRebar()
@@ -697,8 +697,8 @@ namespace solraLor.XB.App.PCBatchFloor
       Level selectedLevel,
       XYZ position)
     {
-      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select<ElementId, Element>((Func<ElementId, Element>) (a => this.ActiveDocument.GetElement(a))).Cast<FamilySymbol>().ToList<FamilySymbol>();
-      FamilySymbol elementType = symbols.First<FamilySymbol>();
+      List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(a => this.ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
+      FamilySymbol elementType = symbols.First();
       // The "hh" format gives a 12-hour clock, so two slabs without ids named the same second can
       // collide. Any rename failure shows a message and keeps the default names.
       string timeStamp = DateTime.Now.ToString("yyyyMMddhhmmss");
@@ -754,12 +754,12 @@ namespace solraLor.XB.App.PCBatchFloor
     private Autodesk.Revit.DB.Material GetMaterial(Document doc)
     {
       string materialName = "FloorMaterial";
-      List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(doc).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList<Autodesk.Revit.DB.Material>();
-      Autodesk.Revit.DB.Material element = materials.Where<Autodesk.Revit.DB.Material>((Func<Autodesk.Revit.DB.Material, bool>) (a => a.Name == materialName)).FirstOrDefault<Autodesk.Revit.DB.Material>();
+      List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(doc).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList();
+      Autodesk.Revit.DB.Material element = materials.Where(a => a.Name == materialName).FirstOrDefault();
       if (element == null)
       {
-        element = materials.First<Autodesk.Revit.DB.Material>().Duplicate(materialName);
-        Color color = new Color((byte) 255, (byte) 127, (byte) 36);
+        element = materials.First().Duplicate(materialName);
+        Color color = new Color(255, 127, 36);
         element.Color = color;
         element.SurfacePatternColor = color;
         element.CutPatternColor = color;
@@ -773,21 +773,21 @@ namespace solraLor.XB.App.PCBatchFloor
       Autodesk.Revit.DB.Material material = this.GetMaterial(doc);
       List<FloorType> floorTypes = new List<FloorType>();
       FilteredElementCollector elementCollector = new FilteredElementCollector(doc);
-      floorTypes = elementCollector.OfClass(typeof (FloorType)).Cast<FloorType>().ToList<FloorType>();
-      FloorType elementType = floorTypes.FirstOrDefault<FloorType>();
+      floorTypes = elementCollector.OfClass(typeof (FloorType)).Cast<FloorType>().ToList();
+      FloorType elementType = floorTypes.FirstOrDefault();
       if (elementType == null)
       {
         MessageBox.Show("not found floor types", "error");
-        return (List<FloorType>) null;
+        return null;
       }
       // One type is made per thickness and PC-flag pair, and the name comes from GetTypeName, so
       // GetFloorType can find it by the same name later. Existing types with that name are reused
       // rather than duplicated.
       foreach (var group in columnInfo.ShapeModels.GroupBy(x => new { x.OriginModel.FloorThick, x.OriginModel.IsPC }))
       {
-        FloorShapeModel floorShapeModel = group.First<FloorShapeModel>();
+        FloorShapeModel floorShapeModel = group.First();
         string typeName = this.GetTypeName(floorShapeModel.OriginModel);
-        if (!floorTypes.Any<FloorType>((Func<FloorType, bool>) (x => x.Name.Equals(typeName))))
+        if (!floorTypes.Any(x => x.Name.Equals(typeName)))
         {
           if (elementType.Duplicate(typeName) is FloorType fType)
           {
@@ -843,11 +843,11 @@ namespace solraLor.XB.App.PCBatchFloor
         if (index == shape.Count - 1)
         {
           XYZ first = new XYZ(shape[0].X.MmToFeet(), shape[0].Y.MmToFeet(), 0.0);
-          curveArray.Append((Curve) Line.CreateBound(start, first));
+          curveArray.Append(Line.CreateBound(start, first));
           break;
         }
         XYZ end = new XYZ(shape[index + 1].X.MmToFeet(), shape[index + 1].Y.MmToFeet(), 0.0);
-        curveArray.Append((Curve) Line.CreateBound(start, end));
+        curveArray.Append(Line.CreateBound(start, end));
       }
       return curveArray;
     }
@@ -859,13 +859,13 @@ namespace solraLor.XB.App.PCBatchFloor
       out int ylen)
     {
       CurveArray curveArray = new CurveArray();
-      List<int> xValues = shape.Select<Point2i, int>((Func<Point2i, int>) (t => t.X)).OrderBy<int, int>((Func<int, int>) (t => t)).ToList<int>();
-      List<int> yValues = shape.Select<Point2i, int>((Func<Point2i, int>) (t => t.Y)).OrderBy<int, int>((Func<int, int>) (t => t)).ToList<int>();
-      xlen = xValues.Last<int>() - xValues.First<int>();
+      List<int> xValues = shape.Select(t => t.X).OrderBy(t => t).ToList();
+      List<int> yValues = shape.Select(t => t.Y).OrderBy(t => t).ToList();
+      xlen = xValues.Last() - xValues.First();
       double lengthInFeet = xlen.MmToFeet();
-      ylen = yValues.Last<int>() - yValues.First<int>();
+      ylen = yValues.Last() - yValues.First();
       double widthInFeet = ylen.MmToFeet();
-      origin = new Point2i(xValues.First<int>(), yValues.First<int>());
+      origin = new Point2i(xValues.First(), yValues.First());
       List<Line> lineList = new List<Line>();
       XYZ zero = XYZ.Zero;
       XYZ end1 = new XYZ(0.0, widthInFeet, 0.0);
@@ -880,7 +880,7 @@ namespace solraLor.XB.App.PCBatchFloor
       lineList.Add(line3);
       lineList.Add(line4);
       foreach (Line curve in lineList)
-        curveArray.Append((Curve) curve);
+        curveArray.Append(curve);
       return curveArray;
     }
 
@@ -961,9 +961,9 @@ namespace solraLor.XB.App.PCBatchFloor
           Extrusion solid = this.CreateExtrusion(familyDoc, cutChipData, elemLines, pcSlab.Thickness);
           List<Curve> extrusionProfiles = solid.GetExtrusionProfiles();
           cutChipData.NeedCurves = extrusionProfiles;
-          List<Line> profileLines = extrusionProfiles.Where<Curve>((Func<Curve, bool>) (a => a is Line)).Cast<Line>().ToList<Line>();
+          List<Line> profileLines = extrusionProfiles.Where(a => a is Line).Cast<Line>().ToList();
           List<XYZ> linePoints = profileLines.GetLinePoints();
-          XYZ center = linePoints.Aggregate<XYZ>((Func<XYZ, XYZ, XYZ>) ((a, b) => a + b)) / (double) linePoints.Count;
+          XYZ center = linePoints.Aggregate((a, b) => a + b) / linePoints.Count;
           RectangleOpening rectangleOpening = new RectangleOpening()
           {
             ID = solid.Id.ToString(),
@@ -975,15 +975,15 @@ namespace solraLor.XB.App.PCBatchFloor
             Position = cutChipData.Position
           };
           pcSlab.RectangleOpenings.Add(rectangleOpening);
-          solid.SetData<string>(Resources.CutChipGuid, "CutChipData", cutChipData.MarkPosition);
-          elements.Append((CombinableElement) solid);
+          solid.SetData(Resources.CutChipGuid, "CutChipData", cutChipData.MarkPosition);
+          elements.Append(solid);
         }
       }
       // CombineElements is only called when at least one void exists. The main extrusion is
       // appended last, so the voids cut it.
       if (elements.Size <= 0)
         return;
-      elements.Append((CombinableElement) mainExtrusion);
+      elements.Append(mainExtrusion);
       familyDoc.CombineElements(elements);
     }
 
@@ -999,9 +999,9 @@ namespace solraLor.XB.App.PCBatchFloor
       // longest incident edges give the length and width axes, each reversed if needed so it
       // points away from the origin.
       vertexPoints.Sort(new XYZComparer());
-      XYZ position = vertexPoints.First<XYZ>();
-      Line line1 = edges.Where<Line>((Func<Line, bool>) (b => b.Distance(position) < 0.01)).OrderByDescending<Line, double>((Func<Line, double>) (a => a.ApproximateLength)).ElementAt<Line>(0);
-      Line line2 = edges.Where<Line>((Func<Line, bool>) (b => b.Distance(position) < 0.01)).OrderByDescending<Line, double>((Func<Line, double>) (a => a.ApproximateLength)).ElementAt<Line>(1);
+      XYZ position = vertexPoints.First();
+      Line line1 = edges.Where(b => b.Distance(position) < 0.01).OrderByDescending(a => a.ApproximateLength).ElementAt(0);
+      Line line2 = edges.Where(b => b.Distance(position) < 0.01).OrderByDescending(a => a.ApproximateLength).ElementAt(1);
       XYZ direction1 = line1.Direction;
       if (line1.GetEndPoint(1).DistanceTo(position) < 0.01)
         direction1 = -direction1;
@@ -1034,10 +1034,10 @@ namespace solraLor.XB.App.PCBatchFloor
       Line line4 = Line.CreateBound(corner2, corner3);
       Line line5 = Line.CreateBound(corner3, corner4);
       Line line6 = Line.CreateBound(corner4, corner1);
-      curveArray.Append((Curve) line3);
-      curveArray.Append((Curve) line4);
-      curveArray.Append((Curve) line5);
-      curveArray.Append((Curve) line6);
+      curveArray.Append(line3);
+      curveArray.Append(line4);
+      curveArray.Append(line5);
+      curveArray.Append(line6);
       profile.Append(curveArray);
       // The false flag makes this a void extrusion, which is cut from the slab when combined.
       Extrusion extrusion = familyDoc.FamilyCreate.NewExtrusion(false, profile, sketchPlane, thickness.MmToFeet());
@@ -1049,7 +1049,7 @@ namespace solraLor.XB.App.PCBatchFloor
       string typeName = this.GetTypeName(floor);
       // First throws if no type has the name. CreateFloorTypes is expected to have made one for
       // every thickness and PC-flag pair.
-      return floortypes.First<FloorType>((Func<FloorType, bool>) (x => x.Name.Equals(typeName)));
+      return floortypes.First(x => x.Name.Equals(typeName));
     }
   }
 }
