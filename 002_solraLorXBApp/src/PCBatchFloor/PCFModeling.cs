@@ -42,8 +42,8 @@ namespace solraLor.XB.App.PCBatchFloor
         return false;
       if (string.IsNullOrEmpty(this.functionControl) || !this.functionControl.Contains("模型导入"))
         return false;
-      UIApplication tag = parameter.Tag as UIApplication;
-      return tag == null || tag.ActiveUIDocument != null;
+      UIApplication uiApp = parameter.Tag as UIApplication;
+      return uiApp == null || uiApp.ActiveUIDocument != null;
     }
 
     protected override Result Invoke(ExternalCommandData commandData, ref string message, ElementSet elements)
@@ -143,8 +143,8 @@ namespace solraLor.XB.App.PCBatchFloor
       using (Transaction transaction = new Transaction(this.ActiveDocument, "创建楼板"))
       {
         transaction.Start();
-        Level element = this.ActiveDocument.GetElement(new ElementId(this.viewModel.SelectedLevelId)) as Level;
-        this.CreateFloor(this.ActiveDocument, castInPlaceModel, element, floorTypes);
+        Level level = this.ActiveDocument.GetElement(new ElementId(this.viewModel.SelectedLevelId)) as Level;
+        this.CreateFloor(this.ActiveDocument, castInPlaceModel, level, floorTypes);
         transaction.Commit();
       }
     }
@@ -183,7 +183,7 @@ namespace solraLor.XB.App.PCBatchFloor
       Document document = this.CommandData.Application.Application.NewFamilyDocument(Path.Combine(FamilyPath + RevitVersion, "公制常规模型.rft"));
       if (document == null)
         return;
-      Point2i point;
+      Point2i origin;
       FloorModel originModel = shapeModel.OriginModel;
       RebarDirection forceDirection = shapeModel.OriginModel.IsXOfForceDirection ? RebarDirection.X : RebarDirection.Y;
       TrussWidthOption trussWidthOption = TrussWidthOption.W80;
@@ -269,7 +269,7 @@ namespace solraLor.XB.App.PCBatchFloor
         // it becomes the insertion position, so the rebar, truss and box coordinates here must
         // already be relative to that corner. For example, a shape spanning x 1000..4000 and y
         // 500..2500 gives a 3000 x 2000 profile, with origin (1000,500).
-        CurveArray slabProfile = this.GetSlabProfile(shapeModel.FloorShape, out point, out xlen, out ylen);
+        CurveArray slabProfile = this.GetSlabProfile(shapeModel.FloorShape, out origin, out xlen, out ylen);
         Extrusion extrusion = this.CreateExtrusion(document, slabProfile, shapeModel);
         if (extrusion == null)
           return;
@@ -290,8 +290,8 @@ namespace solraLor.XB.App.PCBatchFloor
             XYZ midPoint = line.CenterPoint();
             // Edges of adjacent faces are shared. An edge is skipped when an already-recorded line
             // lies within 0.01 ft of its midpoint, so each physical edge is stored once.
-            bool flag = pcSlab.Profiles.Where(a => a != null && a.Distance(midPoint) < 0.01).Any();
-            if (!flag)
+            bool isStored = pcSlab.Profiles.Where(a => a != null && a.Distance(midPoint) < 0.01).Any();
+            if (!isStored)
               pcSlab.Profiles.Add(line);
           }
         }
@@ -330,9 +330,9 @@ namespace solraLor.XB.App.PCBatchFloor
       using (Transaction transaction = new Transaction(this.ActiveDocument, "创建叠合板族实例"))
       {
         transaction.Start();
-        Level element = this.ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
-        XYZ position = new XYZ(point.X.MmToFeet(), point.Y.MmToFeet(), 0.0);
-        this.CreateNewFamilyInstance(family, shapeModel.OriginModel, element, position);
+        Level level = this.ActiveDocument.GetElement(new ElementId(viewModel.SelectedLevelId)) as Level;
+        XYZ position = new XYZ(origin.X.MmToFeet(), origin.Y.MmToFeet(), 0.0);
+        this.CreateNewFamilyInstance(family, shapeModel.OriginModel, level, position);
         family.SetData(Resources.ExternalGuid, "pcFloorData", pcSlab);
         // The PCSlab data is attached to the family after loading, because Profiles, Rebars,
         // TrussRebars, RectangleOpenings and ElectricalBoxs are only complete once all the
@@ -350,15 +350,15 @@ namespace solraLor.XB.App.PCBatchFloor
       Document document = family.Document;
       List<FamilyInstance> boxes = new List<FamilyInstance>();
       List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(a => document.GetElement(a)).Cast<FamilySymbol>().ToList();
-      FamilySymbol elementType = symbols.First();
-      if (elementType == null)
+      FamilySymbol baseSymbol = symbols.First();
+      if (baseSymbol == null)
         return boxes;
       // Duplicating a type with a name that already exists in the family document throws. Each
       // slab gets a new family document, so this runs once per document.
-      FamilySymbol element = elementType.Duplicate("楼板86线盒") as FamilySymbol;
-      element.LookupParameter("楼板厚度").Set(pcSlab.Thickness.MmToFeet());
-      if (!element.IsActive)
-        element.Activate();
+      FamilySymbol boxSymbol = baseSymbol.Duplicate("楼板86线盒") as FamilySymbol;
+      boxSymbol.LookupParameter("楼板厚度").Set(pcSlab.Thickness.MmToFeet());
+      if (!boxSymbol.IsActive)
+        boxSymbol.Activate();
       foreach (Point2i electricalBox in shapeModel.ElectricalBoxes)
       {
         // Box coordinates are rounded to the nearest 20 mm grid before placement. For example,
@@ -367,7 +367,7 @@ namespace solraLor.XB.App.PCBatchFloor
         int x = this.GetModule(electricalBox.X, 20);
         int y = this.GetModule(electricalBox.Y, 20);
         XYZ location = new XYZ(x.MmToFeet(), y.MmToFeet(), 0.0);
-        FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(topFace, location, XYZ.Zero, element);
+        FamilyInstance familyInstance = document.FamilyCreate.NewFamilyInstance(topFace, location, XYZ.Zero, boxSymbol);
         boxes.Add(familyInstance);
         solraLor.XB.DB.ElectricalBox box = new solraLor.XB.DB.ElectricalBox()
         {
@@ -390,16 +390,16 @@ namespace solraLor.XB.App.PCBatchFloor
 
     private int GetDisFromOrderedPoints(List<Point2i> orderedPts)
     {
-      List<int> intList = new List<int>();
+      List<int> gaps = new List<int>();
       for (int index = 0; index < orderedPts.Count - 1; ++index)
       {
         Point2i orderedPt = orderedPts[index];
         Point2i nextPt = orderedPts[index + 1];
         int distance = orderedPt.GetDisTo(nextPt).GetInt();
-        intList.Add(distance);
+        gaps.Add(distance);
       }
       // Max() throws on an empty list. Callers pass at least three points.
-      return intList.Max();
+      return gaps.Max();
     }
 
     private XYZ TransToXYZ(Point2i pt) => new XYZ(pt.X, pt.Y, 0.0);
@@ -693,42 +693,42 @@ namespace solraLor.XB.App.PCBatchFloor
 
     private void CreateNewFamilyInstance(
       Family family,
-      FloorModel FloorModel,
+      FloorModel floorModel,
       Level selectedLevel,
       XYZ position)
     {
       List<FamilySymbol> symbols = family.GetFamilySymbolIds().Select(a => this.ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
-      FamilySymbol elementType = symbols.First();
+      FamilySymbol symbol = symbols.First();
       // The "hh" format gives a 12-hour clock, so two slabs without ids named the same second can
       // collide. Any rename failure shows a message and keeps the default names.
       string timeStamp = DateTime.Now.ToString("yyyyMMddhhmmss");
-      string id = FloorModel.Id;
+      string id = floorModel.Id;
       try
       {
         if (!string.IsNullOrEmpty(id))
         {
           family.Name = id;
-          elementType.Name = id;
+          symbol.Name = id;
         }
         else
         {
           family.Name = timeStamp ?? "";
-          elementType.Name = timeStamp ?? "";
+          symbol.Name = timeStamp ?? "";
         }
       }
       catch
       {
         TaskDialog.Show("楼板助手", "输入的楼板名称已存在，无法命名");
       }
-      if (!elementType.IsActive)
-        elementType.Activate();
-      FamilyInstance familyInstance = this.ActiveDocument.Create.NewFamilyInstance(position, elementType, selectedLevel, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
+      if (!symbol.IsActive)
+        symbol.Activate();
+      FamilyInstance familyInstance = this.ActiveDocument.Create.NewFamilyInstance(position, symbol, selectedLevel, Autodesk.Revit.DB.Structure.StructuralType.NonStructural);
       Parameter familyParameter = familyInstance.LookupParameter("偏移量");
       if (familyParameter == null)
         familyParameter = familyInstance.LookupParameter("偏移");
       // The instance offset puts the bottom of the precast layer at the top elevation minus the
       // full floor thickness.
-      familyParameter.Set((FloorModel.TopLevel - FloorModel.FloorThick).MmToFeet());
+      familyParameter.Set((floorModel.TopLevel - floorModel.FloorThick).MmToFeet());
     }
 
     private void CreateFloor(
@@ -755,27 +755,27 @@ namespace solraLor.XB.App.PCBatchFloor
     {
       string materialName = "FloorMaterial";
       List<Autodesk.Revit.DB.Material> materials = new FilteredElementCollector(doc).OfClass(typeof (Autodesk.Revit.DB.Material)).Cast<Autodesk.Revit.DB.Material>().ToList();
-      Autodesk.Revit.DB.Material element = materials.Where(a => a.Name == materialName).FirstOrDefault();
-      if (element == null)
+      Autodesk.Revit.DB.Material material = materials.Where(a => a.Name == materialName).FirstOrDefault();
+      if (material == null)
       {
-        element = materials.First().Duplicate(materialName);
+        material = materials.First().Duplicate(materialName);
         Color color = new Color(255, 127, 36);
-        element.Color = color;
-        element.SurfacePatternColor = color;
-        element.CutPatternColor = color;
-        element.UseRenderAppearanceForShading = false;
+        material.Color = color;
+        material.SurfacePatternColor = color;
+        material.CutPatternColor = color;
+        material.UseRenderAppearanceForShading = false;
       }
-      return element;
+      return material;
     }
 
-    private List<FloorType> CreateFloorTypes(Document doc, ExportFloorModel columnInfo)
+    private List<FloorType> CreateFloorTypes(Document doc, ExportFloorModel floorInfo)
     {
       Autodesk.Revit.DB.Material material = this.GetMaterial(doc);
       List<FloorType> floorTypes = new List<FloorType>();
       FilteredElementCollector elementCollector = new FilteredElementCollector(doc);
       floorTypes = elementCollector.OfClass(typeof (FloorType)).Cast<FloorType>().ToList();
-      FloorType elementType = floorTypes.FirstOrDefault();
-      if (elementType == null)
+      FloorType baseType = floorTypes.FirstOrDefault();
+      if (baseType == null)
       {
         MessageBox.Show("not found floor types", "error");
         return null;
@@ -783,13 +783,13 @@ namespace solraLor.XB.App.PCBatchFloor
       // One type is made per thickness and PC-flag pair, and the name comes from GetTypeName, so
       // GetFloorType can find it by the same name later. Existing types with that name are reused
       // rather than duplicated.
-      foreach (var group in columnInfo.ShapeModels.GroupBy(x => new { x.OriginModel.FloorThick, x.OriginModel.IsPC }))
+      foreach (var group in floorInfo.ShapeModels.GroupBy(x => new { x.OriginModel.FloorThick, x.OriginModel.IsPC }))
       {
         FloorShapeModel floorShapeModel = group.First();
         string typeName = this.GetTypeName(floorShapeModel.OriginModel);
         if (!floorTypes.Any(x => x.Name.Equals(typeName)))
         {
-          if (elementType.Duplicate(typeName) is FloorType fType)
+          if (baseType.Duplicate(typeName) is FloorType fType)
           {
             CompoundStructure structure = fType.GetCompoundStructure();
             IList<CompoundStructureLayer> layers = structure.GetLayers();
@@ -810,8 +810,8 @@ namespace solraLor.XB.App.PCBatchFloor
 
     private string GetTypeName(FloorModel floor)
     {
-      string str = floor.IsPC ? "PC" : "Structural";
-      return $"FloorThick-{floor.FloorThick}-{str}";
+      string kind = floor.IsPC ? "PC" : "Structural";
+      return $"FloorThick-{floor.FloorThick}-{kind}";
     }
 
     private Extrusion CreateExtrusion(
@@ -868,13 +868,13 @@ namespace solraLor.XB.App.PCBatchFloor
       origin = new Point2i(xValues.First(), yValues.First());
       List<Line> lineList = new List<Line>();
       XYZ zero = XYZ.Zero;
-      XYZ end1 = new XYZ(0.0, widthInFeet, 0.0);
-      XYZ end2 = new XYZ(lengthInFeet, widthInFeet, 0.0);
-      XYZ end3 = new XYZ(lengthInFeet, 0.0, 0.0);
-      Line line1 = Line.CreateBound(zero, end1);
-      Line line2 = Line.CreateBound(end1, end2);
-      Line line3 = Line.CreateBound(end2, end3);
-      Line line4 = Line.CreateBound(end3, zero);
+      XYZ topLeft = new XYZ(0.0, widthInFeet, 0.0);
+      XYZ topRight = new XYZ(lengthInFeet, widthInFeet, 0.0);
+      XYZ bottomRight = new XYZ(lengthInFeet, 0.0, 0.0);
+      Line line1 = Line.CreateBound(zero, topLeft);
+      Line line2 = Line.CreateBound(topLeft, topRight);
+      Line line3 = Line.CreateBound(topRight, bottomRight);
+      Line line4 = Line.CreateBound(bottomRight, zero);
       lineList.Add(line1);
       lineList.Add(line2);
       lineList.Add(line3);
