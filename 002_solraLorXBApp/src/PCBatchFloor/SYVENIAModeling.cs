@@ -374,18 +374,18 @@ namespace solraLor.XB.App.PCBatchFloor
                 var bottomFace = faces.GetFace(-XYZ.BasisZ);
                 // The bottom-face edges are the slab rectangle. Cutout placement uses them to find
                 // the origin corner and the axis directions.
-                var trussCurves = bottomFace.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
+                var bottomLines = bottomFace.GetFaceEdges().Where(a => a is Line).Cast<Line>().ToList();
                 foreach (var face in faces)
                 {
                     var edgeLines = face.GetFaceEdges();
-                    var nd = edgeLines.Where(a => a is Line).Cast<Line>().ToList();
-                    foreach (var line in nd)
+                    var faceLines = edgeLines.Where(a => a is Line).Cast<Line>().ToList();
+                    foreach (var line in faceLines)
                     {
                         var midPoint = line.CenterPoint();
                         // Edges shared by neighbouring faces are kept once. An edge counts as a
                         // duplicate when its midpoint lies within 0.01 ft of a line already kept.
-                        bool isAdd = pcSlab.Profiles.Where(a => a != null).Any(a => a.Distance(midPoint) < 0.01);
-                        if (!isAdd)
+                        bool isStored = pcSlab.Profiles.Where(a => a != null).Any(a => a.Distance(midPoint) < 0.01);
+                        if (!isStored)
                         {
                             pcSlab.Profiles.Add(line);
                         }
@@ -406,7 +406,7 @@ namespace solraLor.XB.App.PCBatchFloor
 
                 // Cutouts run after rebars and trusses are placed, and they are combined with the
                 // main solid inside the same transaction.
-                CutChip(familyDoc, pcSlab, trussCurves, mainExtrusion, shapeModel.FloorShape);
+                CutChip(familyDoc, pcSlab, bottomLines, mainExtrusion, shapeModel.FloorShape);
                 if (shapeModel.ElectricalBoxes.Any())
                 {
                     var fs = new List<FamilyInstance>();//生成的族实例
@@ -417,8 +417,8 @@ namespace solraLor.XB.App.PCBatchFloor
             }
             // The schedule level is set in a separate transaction after the boxes are committed.
             // It is skipped when the family has no level named "参照标高".
-            var col = new FilteredElementCollector(familyDoc);
-            var levels = col.OfClass(typeof(Level)).Cast<Level>().ToList();
+            var collector = new FilteredElementCollector(familyDoc);
+            var levels = collector.OfClass(typeof(Level)).Cast<Level>().ToList();
 
             var level = levels.Where(a => a.Name == "参照标高").FirstOrDefault();
             #region 设置86线盒标高
@@ -961,8 +961,8 @@ namespace solraLor.XB.App.PCBatchFloor
         {
             var material = GetMaterial(doc);
             List<FloorType> floorTypes = new List<FloorType>();
-            FilteredElementCollector tfs = new FilteredElementCollector(doc);
-            floorTypes = tfs.OfClass(typeof(FloorType)).Cast<FloorType>().ToList();
+            FilteredElementCollector collector = new FilteredElementCollector(doc);
+            floorTypes = collector.OfClass(typeof(FloorType)).Cast<FloorType>().ToList();
             // get default floor type
             FloorType floorType = floorTypes.First();
             if (floorType == null)
@@ -1253,10 +1253,10 @@ namespace solraLor.XB.App.PCBatchFloor
                 leftVector = -leftVector;
             }
 
-            int dl = Convert.ToInt32(cutChipData.DistanceToLeft);
-            int db = Convert.ToInt32(cutChipData.DistanceToBottom);
-            int cl = Convert.ToInt32(cutChipData.Length);
-            int cw = Convert.ToInt32(cutChipData.Width);
+            int distanceToLeft = Convert.ToInt32(cutChipData.DistanceToLeft);
+            int distanceToBottom = Convert.ToInt32(cutChipData.DistanceToBottom);
+            int length = Convert.ToInt32(cutChipData.Length);
+            int width = Convert.ToInt32(cutChipData.Width);
 
             var array = new CurveArrArray();
             var curveArray = new CurveArray();
@@ -1266,23 +1266,23 @@ namespace solraLor.XB.App.PCBatchFloor
             //w, h
             double bLength = line1.ApproximateLength;
             double lLength = line2.ApproximateLength;
-            var ww = bottomVector;
-            var hh = leftVector;
+            var lengthDirection = bottomVector;
+            var widthDirection = leftVector;
 
-            // The axes are swapped when the first one points along Y, so ww always follows the
-            // slab length (X) and hh the width (Y), matching DistanceToLeft and DistanceToBottom.
+            // The axes are swapped when the first one points along Y, so lengthDirection always follows the
+            // slab length (X) and widthDirection the width (Y), matching DistanceToLeft and DistanceToBottom.
             if (bottomVector.IsAlmostEqualTo(XYZ.BasisY))
             {
-                ww = leftVector;
-                hh = bottomVector;
+                lengthDirection = leftVector;
+                widthDirection = bottomVector;
                 bLength = line2.ApproximateLength;
                 lLength = line1.ApproximateLength;
             }
-            var left = position.Add(ww * dl.MmToFeet());
-            left = left.Add(hh * db.MmToFeet());
-            var leftUp = left.Add(ww * cl.MmToFeet());
-            var rightDown = left.Add(hh * cw.MmToFeet());
-            var rightUp = rightDown.Add(ww * cl.MmToFeet());
+            var left = position.Add(lengthDirection * distanceToLeft.MmToFeet());
+            left = left.Add(widthDirection * distanceToBottom.MmToFeet());
+            var leftUp = left.Add(lengthDirection * length.MmToFeet());
+            var rightDown = left.Add(widthDirection * width.MmToFeet());
+            var rightUp = rightDown.Add(lengthDirection * length.MmToFeet());
 
             var l1 = Line.CreateBound(left, leftUp);
             var l2 = Line.CreateBound(leftUp, rightUp);
