@@ -354,16 +354,16 @@ namespace solraLor.XB.App.PCBatchFloor
                 foreach (var item in mainFaces)
                 {
                     var faceLines = item.GetFaceEdges();
-                    var tmpLines = faceLines.Where(a => a is Line).Cast<Line>().ToList();
-                    foreach (var tmp in tmpLines)
+                    var edgeLines = faceLines.Where(a => a is Line).Cast<Line>().ToList();
+                    foreach (var edge in edgeLines)
                     {
-                        var midPoint = tmp.CenterPoint();
+                        var midPoint = edge.CenterPoint();
                         // Edges are shared between adjacent faces, so an edge whose midpoint lies
                         // within 0.01 ft of a stored edge is treated as a duplicate and skipped.
                         bool isExist = pcSlab.Profiles.Where(a => a != null && a.Distance(midPoint) < 0.01).Any();
                         if (!isExist)
                         {
-                            pcSlab.Profiles.Add(tmp);
+                            pcSlab.Profiles.Add(edge);
                         }
                     }
                 }
@@ -1171,7 +1171,7 @@ namespace solraLor.XB.App.PCBatchFloor
             }
 
             // combineExtrusion
-            CombinableElementArray combileElemts = new CombinableElementArray();
+            CombinableElementArray elements = new CombinableElementArray();
             foreach (var cutChipData in cutChipDatas)
             {
                 // Corners with a zero length or width are skipped so no degenerate void is
@@ -1179,19 +1179,19 @@ namespace solraLor.XB.App.PCBatchFloor
                 if (cutChipData.Width == 0 || cutChipData.Length == 0)
                     continue;
 
-                Extrusion temp = CreateExtrusion(familyDoc, cutChipData, elemLines, pcSlab.Thickness);
-                List<Curve> profileCurves = temp.GetExtrusionProfiles();
+                Extrusion voidExtrusion = CreateExtrusion(familyDoc, cutChipData, elemLines, pcSlab.Thickness);
+                List<Curve> profileCurves = voidExtrusion.GetExtrusionProfiles();
                 cutChipData.NeedCurves = profileCurves;
                 List<Line> lines = profileCurves.Where(a => a is Line).Cast<Line>().ToList();
-                List<XYZ> lineXYZ = lines.GetLinePoints();
+                List<XYZ> points = lines.GetLinePoints();
                 // The opening's stored location is the average of the profile line end points, in
                 // feet.
-                XYZ average = lineXYZ.Aggregate((a, b) => a + b) / lineXYZ.Count;
+                XYZ average = points.Aggregate((a, b) => a + b) / points.Count;
 
                 // insert cutchip info
                 RectangleOpening window = new RectangleOpening
                 {
-                    ID = temp.Id.ToString(),
+                    ID = voidExtrusion.Id.ToString(),
                     Left = cutChipData.DistanceToLeft,
                     Bottom = cutChipData.DistanceToBottom,
                     Length = cutChipData.Length,
@@ -1200,17 +1200,17 @@ namespace solraLor.XB.App.PCBatchFloor
                     Position = cutChipData.Position
                 };
                 pcSlab.RectangleOpenings.Add(window);
-                temp.SetData(Properties.Resources.CutChipGuid, "CutChipData", cutChipData.MarkPosition);
-                combileElemts.Append(temp);
+                voidExtrusion.SetData(Properties.Resources.CutChipGuid, "CutChipData", cutChipData.MarkPosition);
+                elements.Append(voidExtrusion);
             }
 
             // combine
-            if (combileElemts.Size > 0)
+            if (elements.Size > 0)
             {
                 // The main extrusion is appended last, and only when at least one void exists, so
                 // the voids are combined into it.
-                combileElemts.Append(mainExtrusion);
-                familyDoc.CombineElements(combileElemts);
+                elements.Append(mainExtrusion);
+                familyDoc.CombineElements(elements);
             }
         }
 
