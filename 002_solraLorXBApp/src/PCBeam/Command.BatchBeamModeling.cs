@@ -832,18 +832,18 @@ namespace solraLor.XB.App.PCBeam
                 var curveArray = new ReferenceArray();
                 foreach (var curve in curveList)
                 {
-                    ModelCurve ss = null;
+                    ModelCurve modelCurve = null;
                     if (curve is Line line)
                     {
-                        ss = FamilyTools.CreateModelCurve(familyDoc, curve as Line);
+                        modelCurve = FamilyTools.CreateModelCurve(familyDoc, line);
                     }
                     else
                     {
-                        ss = FamilyTools.CreateModelCurve(familyDoc, curve as Arc);
+                        modelCurve = FamilyTools.CreateModelCurve(familyDoc, curve as Arc);
                     }
                     // The sweep path takes references to model curves, so each segment is first
                     // drawn as a model curve.
-                    curveArray.Append(ss.GeometryCurve.Reference);
+                    curveArray.Append(modelCurve.GeometryCurve.Reference);
                 }
                 var profileArr = familyDoc.Application.Create.NewCurveLoopsProfile(curveArrs);
                 var sweep = familyDoc.FamilyCreate.NewSweep(true, curveArray, profileArr, 0,
@@ -990,7 +990,7 @@ namespace solraLor.XB.App.PCBeam
                 for (int i = 0; i < curveList.Count; i++)
                 {
                     var curve = curveList.ElementAt(i);
-                    ModelCurve ss = null;
+                    ModelCurve modelCurve = null;
                     if (curve is Line curveLine)
                     {
                         if (i == 0)
@@ -1045,13 +1045,13 @@ namespace solraLor.XB.App.PCBeam
 
                         }
 
-                        ss = FamilyTools.CreateModelCurve(familyDoc, curveLine);
+                        modelCurve = FamilyTools.CreateModelCurve(familyDoc, curveLine);
                     }
                     else
                     {
-                        ss = FamilyTools.CreateModelCurve(familyDoc, curve as Arc);
+                        modelCurve = FamilyTools.CreateModelCurve(familyDoc, curve as Arc);
                     }
-                    curveArray.Append(ss.GeometryCurve.Reference);
+                    curveArray.Append(modelCurve.GeometryCurve.Reference);
                 }
                 var profileArr = familyDoc.Application.Create.NewCurveLoopsProfile(curveArrs);
                 var sweep = familyDoc.FamilyCreate.NewSweep(true, curveArray, profileArr, 0,
