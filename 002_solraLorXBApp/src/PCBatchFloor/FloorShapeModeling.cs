@@ -190,8 +190,8 @@ namespace solraLor.XB.App.PCBatchFloor
 
         private void ProgressBarUI_ContentRendered(object sender, EventArgs e)
         {
-            ProgressStatusUI osender = sender as ProgressStatusUI;
-            if (osender == null)
+            ProgressStatusUI progressWindow = sender as ProgressStatusUI;
+            if (progressWindow == null)
             {
                 throw new Exception("Error trying to create progress bar window");
             }
@@ -202,16 +202,16 @@ namespace solraLor.XB.App.PCBatchFloor
                 double progress = i + 1;
                 // Percent after each slab. For example, 3 of 8 gives 37.5, which GetInt converts.
                 int percent = (progress / totalShapeModels * 100.0).GetInt();
-                osender.UpdateStatus($"总数: {totalShapeModels}, 当前完成数量: {progress}", percent);
+                progressWindow.UpdateStatus($"总数: {totalShapeModels}, 当前完成数量: {progress}", percent);
                 // Cancellation is checked after each slab, so the slab in progress always
                 // finishes.
-                if (osender.ProcessCancelled)
+                if (progressWindow.ProcessCancelled)
                 {
                     break;
                 }
             }
 
-            osender.JobCompleted();
+            progressWindow.JobCompleted();
         }
         private void CreateSingleSlab(pc.FloorShapeModel shapeModel, LevelViewModel viewModel)
         {
@@ -479,7 +479,7 @@ namespace solraLor.XB.App.PCBatchFloor
                 // reference direction.
                 var boxInstance = familyDoc.FamilyCreate.NewFamilyInstance(topFace, pos, XYZ.Zero, box);
                 allbox.Add(boxInstance);
-                solraLor.XB.DB.ElectricalBox ebo = new solraLor.XB.DB.ElectricalBox
+                solraLor.XB.DB.ElectricalBox boxData = new solraLor.XB.DB.ElectricalBox
                 {
                     ID = boxInstance.Id.IntegerValue.ToString(),
                     Name = "86线盒",
@@ -488,7 +488,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     Location = new solraLor.XB.DB.DbXYZ(pos.X, pos.Y, pos.Z),
                 };
                 //添加其他属性值
-                pcSlab.ElectricalBoxs.Add(ebo);
+                pcSlab.ElectricalBoxs.Add(boxData);
             }
             return allbox;
         }
@@ -1041,10 +1041,10 @@ namespace solraLor.XB.App.PCBatchFloor
                 {
                     FloorType ft = floorTypeDuplicated as FloorType;
                     CompoundStructure cs = ft.GetCompoundStructure();
-                    var nStru = cs.GetLayers();
+                    var layers = cs.GetLayers();
                     // Only layer 0 is changed. It gets the floor material and the full thickness.
-                    nStru[0].MaterialId = floorMaterial.Id;
-                    cs.SetLayers(nStru);
+                    layers[0].MaterialId = floorMaterial.Id;
+                    cs.SetLayers(layers);
                     cs.SetLayerWidth(0, columnModel.OriginModel.FloorThick.MmToFeet());
                     ft.SetCompoundStructure(cs);
                     floortypes.Add(ft);
@@ -1220,7 +1220,7 @@ namespace solraLor.XB.App.PCBatchFloor
                 // lines.
                 XYZ getCenterPoint = getLineCurveCenterPoints.Aggregate((a, b) => a + b) / getLineCurveCenterPoints.Count;
                 // 设置切板，使其直接为独立族实例
-                solraLor.XB.DB.RectangleOpening ro = new solraLor.XB.DB.RectangleOpening
+                solraLor.XB.DB.RectangleOpening opening = new solraLor.XB.DB.RectangleOpening
                 {
                     ID = ctExtrsuion.Id.ToString(),
                     Left = cutChipData.DistanceToLeft,
@@ -1230,7 +1230,7 @@ namespace solraLor.XB.App.PCBatchFloor
                     Location = new solraLor.XB.DB.DbXYZ(getCenterPoint.X, getCenterPoint.Y, getCenterPoint.Z),
                     Position = cutChipData.Position
                 };
-                pcSlab.RectangleOpenings.Add(ro);
+                pcSlab.RectangleOpenings.Add(opening);
 
 
                 // Each cut is tagged with its corner name so it can be recognised later.

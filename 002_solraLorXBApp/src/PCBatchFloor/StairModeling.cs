@@ -127,8 +127,8 @@ namespace solraLor.XB.App.PCBatchFloor
                         // The lowest element id is preselected.
                         viewModel.SelectedLevelId = levelLsit.First().IntegerValue;
 
-                        LevelView widow = new LevelView(viewModel);
-                        widow.ShowDialog();
+                        LevelView levelView = new LevelView(viewModel);
+                        levelView.ShowDialog();
                         if (!(viewModel.IsConfirm))
                         {
 
@@ -362,8 +362,8 @@ namespace solraLor.XB.App.PCBatchFloor
 
                 var geometryFaceList = PcbFloorUitils.GetFaces(extrusion).ToList();
 
-                var proupFace = GeometryUtils.GetFace(geometryFaceList, -XYZ.BasisZ);
-                var cutChipLines = GeometryUtils.GetFaceEdges(proupFace).Where(a => a is Line).Cast<Line>().ToList();
+                var bottomFace = GeometryUtils.GetFace(geometryFaceList, -XYZ.BasisZ);
+                var cutChipLines = GeometryUtils.GetFaceEdges(bottomFace).Where(a => a is Line).Cast<Line>().ToList();
 
                 #region 测试开洞记录
                 foreach (var item in geometryFaceList)
