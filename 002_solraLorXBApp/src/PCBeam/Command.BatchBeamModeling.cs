@@ -354,8 +354,8 @@ namespace solraLor.XB.App.PCBeam
             var createEles = new List<FamilyInstance>();
             //首先判断该梁的开孔部分是否跟梁底相同，才创建海绵条
             //海绵条的创建
-            var familySymbolIds = wallGrooveFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
-            var symbol = familySymbolIds.First();
+            var symbols = wallGrooveFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
+            var symbol = symbols.First();
             if (!symbol.IsActive)
             {
                 symbol.Activate();
@@ -422,8 +422,8 @@ namespace solraLor.XB.App.PCBeam
         {
             var createEles = new List<FamilyInstance>();
             //圆洞的创建
-            var familySymbolIds = holeFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
-            var symbol = familySymbolIds.First();
+            var symbols = holeFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
+            var symbol = symbols.First();
             if (!symbol.IsActive)
             {
                 symbol.Activate();
@@ -492,8 +492,8 @@ namespace solraLor.XB.App.PCBeam
         private void CreateHangPoints(Document familyDoc, BeamWithRebarModel shapeModel, PlanarFace sideFaceZ, XYZ hangDir, Family u19fFamily)
         {
             //U19F的绘制是基于面的，需要上面的面信息，
-            var familySymbolIds = u19fFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
-            var symbol = familySymbolIds.First();
+            var symbols = u19fFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
+            var symbol = symbols.First();
             if (!symbol.IsActive)
             {
                 symbol.Activate();
@@ -583,13 +583,13 @@ namespace solraLor.XB.App.PCBeam
             if (closedRebars.Any())
             {
                 //闭口箍筋创建
-                var familySymbolIds = stirrupRebarFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
-                var symbol = familySymbolIds.FirstOrDefault(a => a.Name == "梁闭口箍筋");
+                var symbols = stirrupRebarFamily.GetFamilySymbolIds().Select(a => familyDoc.GetElement(a)).Cast<FamilySymbol>().ToList();
+                var symbol = symbols.FirstOrDefault(a => a.Name == "梁闭口箍筋");
                 if (symbol == null)
                 {
                     // A missing type is duplicated from the first type under a fixed name, so
                     // later beams in the same family document find it by name.
-                    symbol = familySymbolIds.First().Duplicate("梁闭口箍筋") as FamilySymbol;
+                    symbol = symbols.First().Duplicate("梁闭口箍筋") as FamilySymbol;
                 }
                 if (!symbol.IsActive)
                 {
