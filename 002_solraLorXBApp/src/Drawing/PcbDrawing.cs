@@ -423,12 +423,12 @@ namespace solraLor.XB.App.Drawing
             var horPosDic = slab.HorizontalSections(modelBase, sectionPosition);
             foreach (var pair in horPosDic)
             {
-                var num = modelBase.GetSectionNum();
+                var sectionNum = modelBase.GetSectionNum();
                 // Each horizontal section gets a mark 900 mm left of the outline at the key's Y.
                 // GetSectionNum is called once per section, which numbers the sections in order.
                 modelBase.AddEntity(offset + new Vector2D(-900, pair.Key), new DxfInsert(modelBase.GetBlock(XBConfig.SectionMark), Point3D.Zero) { Rotation = -Vector2D.YAxis.GetAngle(), Layer = modelBase.GetLayer(XBConfig.PCText) });
-                modelBase.AddEntity(offset, DrawEx.Addtext($"{num}", new Point2D(-800, pair.Key + 50), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
-                var hortxt = $"{num}-{num}断面图";
+                modelBase.AddEntity(offset, DrawEx.Addtext($"{sectionNum}", new Point2D(-800, pair.Key + 50), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
+                var hortxt = $"{sectionNum}-{sectionNum}断面图";
                 var horsecTit = DrawEx.Addtext(hortxt, new Point2D(slab.Length / 2, -250), 105, modelBase.GetLayer(XBConfig.PCText), modelBase.TitleStyle);
                 modelBase.AddEntity(sectionPosition, horsecTit);
                 var secUl = new DxfLwPolyline(horsecTit.GetUnderline())
@@ -449,10 +449,10 @@ namespace solraLor.XB.App.Drawing
             var verPosDic = slab.VerticalSections(modelBase, verticalPosition);
             foreach (var pair in verPosDic)
             {
-                var num = modelBase.GetSectionNum();
+                var sectionNum = modelBase.GetSectionNum();
                 modelBase.AddEntity(offset + new Vector2D(pair.Key, -900), new DxfInsert(modelBase.GetBlock(XBConfig.SectionMark), Point3D.Zero) { Layer = modelBase.GetLayer(XBConfig.PCText) });
-                modelBase.AddEntity(offset, DrawEx.Addtext($"{num}", new Point2D(pair.Key - 50, -800), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
-                var vertxt = $"{num}-{num}断面图";
+                modelBase.AddEntity(offset, DrawEx.Addtext($"{sectionNum}", new Point2D(pair.Key - 50, -800), 90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
+                var vertxt = $"{sectionNum}-{sectionNum}断面图";
                 var versecTit = DrawEx.Addtext(vertxt, new Point2D(slab.Thickness / 2.0, -500), 105, modelBase.GetLayer(XBConfig.PCText), modelBase.TitleStyle);
                 modelBase.AddEntity(verticalPosition, versecTit);
                 var secUl = new DxfLwPolyline(versecTit.GetUnderline())
@@ -535,42 +535,42 @@ namespace solraLor.XB.App.Drawing
             // example 3 to 7 gives 5. When the end is not above the start, the quantity falls back
             // to 1.
             var floor = pCSlab.Level_End > pCSlab.Level_Start ? pCSlab.Level_End - pCSlab.Level_Start + 1 : 1; // 楼层
-            var num = -lineRowHeight * 0.5;
+            var rowY = -lineRowHeight * 0.5;
 
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("预制构件信息表", pointSchedule + new Vector2D(lineXHeight * 0.5, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("构件编号", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext(name ?? "", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("混凝土强度等级", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.ConcreteGrade}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("楼层", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.Level_Start}{"~"}{pCSlab.Level_End}{"层"}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("数量", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("块", pointSchedule + new Vector2D(height, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{floor}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("截面尺寸", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("mm", pointSchedule + new Vector2D(height, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.Length}{"×"}{pCSlab.Width}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("厚度", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("mm", pointSchedule + new Vector2D(height, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.Thickness}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("混凝土", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("m", pointSchedule + new Vector2D(height, num), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("预制构件信息表", pointSchedule + new Vector2D(lineXHeight * 0.5, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("构件编号", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext(name ?? "", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("混凝土强度等级", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.ConcreteGrade}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("楼层", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.Level_Start}{"~"}{pCSlab.Level_End}{"层"}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("数量", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("块", pointSchedule + new Vector2D(height, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{floor}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("截面尺寸", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("mm", pointSchedule + new Vector2D(height, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.Length}{"×"}{pCSlab.Width}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("厚度", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("mm", pointSchedule + new Vector2D(height, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{pCSlab.Thickness}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("混凝土", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("m", pointSchedule + new Vector2D(height, rowY), 90, layer, modelBase.DimTextStyle));
             // A small raised "3" after "m" forms the m³ unit.
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("3", pointSchedule + new Vector2D(height + 40, num + 30), 40, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{square}{"×"}{floor}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
-            num -= lineRowHeight;
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("重量", pointSchedule + new Vector2D(width, num), 90, layer, modelBase.DimTextStyle));
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("t", pointSchedule + new Vector2D(height, num), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("3", pointSchedule + new Vector2D(height + 40, rowY + 30), 40, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{square}{"×"}{floor}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
+            rowY -= lineRowHeight;
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("重量", pointSchedule + new Vector2D(width, rowY), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext("t", pointSchedule + new Vector2D(height, rowY), 90, layer, modelBase.DimTextStyle));
             // Weight in tonnes is the volume times 2.5, so the factor treats the concrete as 2.5
             // t/m³. The printed weight is not rounded again.
-            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{square * 2.5}{"×"}{floor}", pointSchedule + new Vector2D(heightTemp, num), 90, layer, modelBase.DimTextStyle));
+            modelBase.AddEntity(Point2D.Zero, DrawEx.Addtext($"{square * 2.5}{"×"}{floor}", pointSchedule + new Vector2D(heightTemp, rowY), 90, layer, modelBase.DimTextStyle));
         }
     }
 }
