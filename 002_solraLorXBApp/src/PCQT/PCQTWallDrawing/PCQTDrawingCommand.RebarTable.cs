@@ -173,9 +173,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
                     // The number balloon sits 50 above the point where all the leaders of the
                     // group meet. One balloon therefore labels every bar of the row.
-                    var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(originX, originY + 50, 0))
+                    var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(originX, originY + 50, 0))
                     { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                    modelBase.AddEntity(rebarViewOrigin, num);
+                    modelBase.AddEntity(rebarViewOrigin, balloon);
                 }
 
                 #endregion
@@ -242,9 +242,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
                 // The balloon is drawn 50 further left than the shared end point of the leaders.
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, balloon);
 
                 #endregion
                 quality += (closedHoopRebars.First().GetQuality() * closedHoopRebars.Count()).Round(2);
@@ -304,9 +304,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     modelBase.AddEntity(rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, balloon);
 
                 #endregion
 
@@ -364,9 +364,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     modelBase.AddEntity(rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, balloon);
 
                 quality += (zzjb.First().GetQuality() * zzjb.Count()).Round(2);
                 count += zzjb.Count();
@@ -419,11 +419,11 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
 
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index)), new Point3D(originX - 50, originY, 0))
                 {
                     Layer = modelBase.GetLayer(XBConfig.PCText)
                 };
-                modelBase.AddEntity(rebarViewOrigin, num);
+                modelBase.AddEntity(rebarViewOrigin, balloon);
                 #endregion
 
 
@@ -502,9 +502,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 leader.Vertices.Add(new Point2D(topToBeam + 150, originY));
                 modelBase.AddEntity(_ecutViewOrigin, leader);
                 leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(topToBeam + 200, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(topToBeam + 200, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_ecutViewOrigin, num);
+                modelBase.AddEntity(_ecutViewOrigin, balloon);
 
                 #endregion
 
@@ -528,9 +528,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 leader1.Vertices.Add(new Point2D(end + 100, originXY));
                 modelBase.AddEntity(_ccutViewOrigin, leader1);
                 leader1.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
-                var num1 = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(end + 150, originXY, 0))
+                var bottomBalloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(end + 150, originXY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_ccutViewOrigin, num1);
+                modelBase.AddEntity(_ccutViewOrigin, bottomBalloon);
                 #endregion
 
                 quality += (uRebarGroups.ElementAt(i).First().GetQuality() * uRebarGroups.ElementAt(i).Count()).Round(2);
@@ -747,9 +747,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 }
                 // One balloon per group is placed at the highest leader's end, so bars of
                 // different groups in this view get separate labels.
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(originY + 200, originX, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(originY + 200, originX, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_rebarViewOrigin, num);
+                modelBase.AddEntity(_rebarViewOrigin, balloon);
 
                 #endregion
 
@@ -837,9 +837,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader2.Vertices.Add(new Point2D(ty + 250, h + 2 * pcqtWall.BeamHeight));
                     modelBase.AddEntity(_rebarViewOrigin, leader2);
                     leader2.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
-                    var num2 = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(ty + 300, h + 2 * pcqtWall.BeamHeight, 0))
+                    var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(ty + 300, h + 2 * pcqtWall.BeamHeight, 0))
                     { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                    modelBase.AddEntity(_rebarViewOrigin, num2);
+                    modelBase.AddEntity(_rebarViewOrigin, balloon);
 
                     #endregion
                     quality += (ecjJJ2.ElementAt(i).First().GetQuality() * ecjJJ2.ElementAt(i).Count()).Round(2);
@@ -940,9 +940,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     modelBase.AddEntity(_rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(originY + 200, originX, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(originY + 200, originX, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_rebarViewOrigin, num);
+                modelBase.AddEntity(_rebarViewOrigin, balloon);
 
                 #endregion
 
@@ -1137,9 +1137,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     modelBase.AddEntity(_rebarViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(originY + 200, originX, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(originY + 200, originX, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_rebarViewOrigin, num);
+                modelBase.AddEntity(_rebarViewOrigin, balloon);
 
                 #endregion
 
@@ -1216,9 +1216,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                 modelBase.AddEntity(_ecutViewOrigin, leader);
                 leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
 
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(topToBeam + 200, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", index + i)), new Point3D(topToBeam + 200, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_ecutViewOrigin, num);
+                modelBase.AddEntity(_ecutViewOrigin, balloon);
 
                 #endregion
 
@@ -1307,9 +1307,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.Vertices.Add(new Point2D(y - 400, z + 100));
                     modelBase.AddEntity(_ccutViewOrigin, leader);
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
-                    var num1 = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(y - 450, z + 100, 0))
+                    var layerBalloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(y - 450, z + 100, 0))
                     { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                    modelBase.AddEntity(_ccutViewOrigin, num1);
+                    modelBase.AddEntity(_ccutViewOrigin, layerBalloon);
                 }
                 #endregion
 
@@ -1329,9 +1329,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
                     leader.DimensionStyleOverrides.ArrowSize = ModelBase.HeaderArrowSize;
                 }
 
-                var num = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(originX - 50, originY, 0))
+                var balloon = new DxfInsert(modelBase.GetNumHeader(string.Format("{0}", (index + i))), new Point3D(originX - 50, originY, 0))
                 { Layer = modelBase.GetLayer(XBConfig.PCText) };
-                modelBase.AddEntity(_dcutViewOrigin, num);
+                modelBase.AddEntity(_dcutViewOrigin, balloon);
                 #endregion
 
 
@@ -1363,12 +1363,12 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
             // The cast applies to length before the division, so this is an integer row count.
             // Every position on this axis is a whole multiple of 300, so the division leaves no
             // remainder.
-            var num3 = (int)length / tableHight;
+            var rowCount = (int)length / tableHight;
 
             //钢筋表格横向线
-            for (int i = 0; i < num3; i++)
+            for (int i = 0; i < rowCount; i++)
             {
-                // Each line is drawn under a row: the first at -300, the last at -num3 * 300. The
+                // Each line is drawn under a row: the first at -300, the last at -rowCount * 300. The
                 // line at the top of the first row is not drawn by this loop.
                 var height = (double)-(i + 1) * tableHight;//高度加一，下一个插入点开始绘制
                 modelBase.AddEntity(tableOrigin,
@@ -1378,7 +1378,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
             }
 
             //钢筋表格纵向线
-            var index1 = 0;
+            var columnX = 0;
             // One vertical line per column boundary, so segments.Count + 1 lines. With the widths
             // 400, 400, 400, 1500, 400 and 400, the lines fall at x = 0, -400, -800, -1200, -2700,
             // -3100 and -3500. The last one meets segmentLength, which must stay equal to the sum
@@ -1386,14 +1386,14 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
             for (int i = 0; i < segments.Count + 1; i++)
             {
 
-                // Each vertical line starts at the bottom of the totals row and rises num3 * 300.
+                // Each vertical line starts at the bottom of the totals row and rises rowCount * 300.
                 // That brings it exactly to tableOrigin, where the horizontal lines begin.
-                modelBase.AddEntity(Point2D.Zero, new DxfLine(_schedulePoint + new Vector2D(-index1, 0), _schedulePoint + new Vector2D(-index1, num3 * tableHight)) { Layer = modelBase.GetLayer(XBConfig.PCText) });
+                modelBase.AddEntity(Point2D.Zero, new DxfLine(_schedulePoint + new Vector2D(-columnX, 0), _schedulePoint + new Vector2D(-columnX, rowCount * tableHight)) { Layer = modelBase.GetLayer(XBConfig.PCText) });
                 // This guard stops the last pass from reading segments[segments.Count], which is
                 // out of range.
                 if (i != segments.Count)
                 {
-                    index1 += segments[i];
+                    columnX += segments[i];
                 }
             }
             //获取钢筋表格插入点
