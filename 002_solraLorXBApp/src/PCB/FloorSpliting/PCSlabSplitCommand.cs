@@ -1317,21 +1317,21 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 createLine.Add(tempLine);
                 // 计算余量
                 var temainder = innerLineLength % floorBottomRebar.Distance;
-                var num = floorBottomRebar.Distance;
+                var spacing = floorBottomRebar.Distance;
                 for (int i = 0; i < numCount; i++)
                 {
                     // 如果有余量,且是最后一次循环,居中处理
                     if (temainder > 0 && i == numCount - 1)
                     {
-                        XYZ start2 = start.Add(verticalDirection * (i * num + num / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
-                        XYZ end2 = end.Add(verticalDirection * (i * num + num / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
+                        XYZ start2 = start.Add(verticalDirection * (i * spacing + spacing / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
+                        XYZ end2 = end.Add(verticalDirection * (i * spacing + spacing / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
                         Line rebarLine = Line.CreateBound(start2, end2);
                         createLine.Add(rebarLine);
                     }
                     else
                     {
-                        XYZ start2 = start.Add(verticalDirection * (i + 1) * num.MmToFeet());
-                        XYZ end2 = end.Add(verticalDirection * (i + 1) * num.MmToFeet());
+                        XYZ start2 = start.Add(verticalDirection * (i + 1) * spacing.MmToFeet());
+                        XYZ end2 = end.Add(verticalDirection * (i + 1) * spacing.MmToFeet());
                         Line rebarLine = Line.CreateBound(start2, end2);
                         createLine.Add(rebarLine);
                     }
@@ -1339,8 +1339,8 @@ namespace solraLor.XB.App.PCB.FloorSpliting
 
                 if (temainder > 0)
                 {
-                    XYZ start2 = start.Add(verticalDirection * (numCount * num.MmToFeet() + temainder.MmToFeet() - floorBottomRebar.Offset.MmToFeet()));
-                    XYZ end2 = end.Add(verticalDirection * (numCount * num.MmToFeet() + temainder.MmToFeet() - floorBottomRebar.Offset.MmToFeet()));
+                    XYZ start2 = start.Add(verticalDirection * (numCount * spacing.MmToFeet() + temainder.MmToFeet() - floorBottomRebar.Offset.MmToFeet()));
+                    XYZ end2 = end.Add(verticalDirection * (numCount * spacing.MmToFeet() + temainder.MmToFeet() - floorBottomRebar.Offset.MmToFeet()));
                     Line rebarLine = Line.CreateBound(start2, end2);
                     createLine.Add(rebarLine);
                 }
@@ -1387,22 +1387,22 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 createLine.Add(tempLine);
                 // 计算余量
                 var temainder = innerLineLength % floorBottomRebar.Distance;
-                var num = floorBottomRebar.Distance;
+                var spacing = floorBottomRebar.Distance;
                 for (int i = 0; i < numCount; i++)
                 {
 
                     // 如果有余量,且是最后一次循环,居中处理
                     if (temainder > 0 && i == numCount - 1)
                     {
-                        XYZ start2 = start.Add(verticalDirection * (i * num + num / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
-                        XYZ end2 = end.Add(verticalDirection * (i * num + num / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
+                        XYZ start2 = start.Add(verticalDirection * (i * spacing + spacing / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
+                        XYZ end2 = end.Add(verticalDirection * (i * spacing + spacing / 2d + temainder / 2 + floorBottomRebar.Offset).MmToFeet());
                         Line rebarLine = Line.CreateBound(start2, end2);
                         createLine.Add(rebarLine);
                     }
                     else
                     {
-                        XYZ start2 = start.Add(verticalDirection * (i + 1) * num.MmToFeet());
-                        XYZ end2 = end.Add(verticalDirection * (i + 1) * num.MmToFeet());
+                        XYZ start2 = start.Add(verticalDirection * (i + 1) * spacing.MmToFeet());
+                        XYZ end2 = end.Add(verticalDirection * (i + 1) * spacing.MmToFeet());
                         Line rebarLine = Line.CreateBound(start2, end2);
                         createLine.Add(rebarLine);
                     }
@@ -1412,8 +1412,8 @@ namespace solraLor.XB.App.PCB.FloorSpliting
 
                 if (temainder > 0)
                 {
-                    XYZ start2 = start.Add(verticalDirection * (numCount * num.MmToFeet() + temainder.MmToFeet()));
-                    XYZ end2 = end.Add(verticalDirection * (numCount * num.MmToFeet() + temainder.MmToFeet()));
+                    XYZ start2 = start.Add(verticalDirection * (numCount * spacing.MmToFeet() + temainder.MmToFeet()));
+                    XYZ end2 = end.Add(verticalDirection * (numCount * spacing.MmToFeet() + temainder.MmToFeet()));
                     Line rebarLine = Line.CreateBound(start2, end2);
                     createLine.Add(rebarLine);
                 }
@@ -1495,7 +1495,7 @@ namespace solraLor.XB.App.PCB.FloorSpliting
             List<Line> lines = pts.GetPoints2Lines();
             //获得长边线和短边线
             pts.Sort(new XYZComparer());
-            var xyz = pts.First();
+            var startCorner = pts.First();
             double len = _originFloorLen; // 原始楼板长度，单位mm
             double width = _originFloorWidth; // 原始楼板宽度，单位mm
             // Only the width limit includes both embedded ends; the length is compared against
@@ -1518,34 +1518,34 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 int gapBase = 2600; // 每一块预制板拆分基准2600mm
                 // The panel count is the length divided by the 2600 mm base, rounded up. The total
                 // lap width is taken off before dividing the rest evenly. Example: len 6000 with
-                // gapWidth 300 gives num 3, tempLen 5400 and gap 1800.
+                // gapWidth 300 gives slabCount 3, tempLen 5400 and gap 1800.
                 double tempLength = len / gapBase; // 小数值
-                int num = Convert.ToInt32(Math.Ceiling(tempLength));//拆分的预制板数量
-                int tempLen = Convert.ToInt32(len - (num - 1) * gapWidth); // 有效长度
-                int gap = tempLen / num; // 分隔长度
+                int slabCount = Convert.ToInt32(Math.Ceiling(tempLength));//拆分的预制板数量
+                int tempLen = Convert.ToInt32(len - (slabCount - 1) * gapWidth); // 有效长度
+                int gap = tempLen / slabCount; // 分隔长度
 
                 // 矫正预制板数量,由于后续会修正，所以弱化
-                if (gap < width && width < gapBase && num > 2)
+                if (gap < width && width < gapBase && slabCount > 2)
                 {
-                    num--;
-                    tempLen = Convert.ToInt32(len - (num - 1) * gapWidth);
-                    gap = tempLen / num;
+                    slabCount--;
+                    tempLen = Convert.ToInt32(len - (slabCount - 1) * gapWidth);
+                    gap = tempLen / slabCount;
                 }
-                Line longLine = lines.OrderByDescending(a => a.ApproximateLength).Where(b => b.Distance(xyz) < 0.01).First();
-                Line shortLine = lines.OrderBy(a => a.ApproximateLength).Where(b => b.Distance(xyz) < 0.01).First();
+                Line longLine = lines.OrderByDescending(a => a.ApproximateLength).Where(b => b.Distance(startCorner) < 0.01).First();
+                Line shortLine = lines.OrderBy(a => a.ApproximateLength).Where(b => b.Distance(startCorner) < 0.01).First();
                 XYZ longLineDirection = -longLine.Direction;
                 XYZ shortLineDirection = -shortLine.Direction;
-                if (shortLine.GetEndPoint(0).DistanceTo(xyz) < 0.01)
+                if (shortLine.GetEndPoint(0).DistanceTo(startCorner) < 0.01)
                 {
                     shortLineDirection = shortLine.Direction;
                 }
-                if (longLine.GetEndPoint(0).DistanceTo(xyz) < 0.01)
+                if (longLine.GetEndPoint(0).DistanceTo(startCorner) < 0.01)
                 {
                     longLineDirection = longLine.Direction;
                 }
-                XYZ tempPoint = xyz;
+                XYZ tempPoint = startCorner;
                 int max = 0;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < slabCount; i++)
                 {
                     // 以长度方向为基准
                     int tempGap = gap;
@@ -1553,10 +1553,10 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                     // amounts build up in max and are added to the last panel, so the lengths
                     // still add up to tempLen.
                     var remainder = gap % 5; // 小数点余数，即超过dm取整不足5mm的部分
-                    if (i == num - 1)
+                    if (i == slabCount - 1)
                     {
                         //最后一层取完全部
-                        var lastNum = tempLen - num * gap; // 余数
+                        var lastNum = tempLen - slabCount * gap; // 余数
                         tempGap = (gap + lastNum) + max;
                     }
                     else
@@ -1797,15 +1797,15 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 if (beamData != null)
                 {
                     string name = family.Name;
-                    int num = 0;
+                    int familyNumber = 0;
                     // Only families named PCB plus a number count; a name that fails to parse
                     // gives 0. The next number is one above the highest found.
                     if (name.Contains("PCB"))
                     {
-                        var flag = int.TryParse(name.Remove(0, 3), out num);
-                        if (num > serialNumber)
+                        int.TryParse(name.Remove(0, 3), out familyNumber);
+                        if (familyNumber > serialNumber)
                         {
-                            serialNumber = num;
+                            serialNumber = familyNumber;
                         }
                     }
                 }
