@@ -397,9 +397,9 @@ namespace solraLor.XB.App.PCB.FloorOpening
                 curvearray.Append(line3);
                 curvearray.Append(line4);
 
-                var list = new List<XYZ>() { p1, p2, p3, p4 };
+                var corners = new List<XYZ>() { p1, p2, p3, p4 };
                 // The rectangle's stored location is the average of its four corners, its centre.
-                insertOrigin = list.Aggregate((a, b) => a + b) / list.Count;
+                insertOrigin = corners.Aggregate((a, b) => a + b) / corners.Count;
                 RectangleOpening rectangleOpening = new RectangleOpening();
                 rectangleOpening.Left = left;
                 rectangleOpening.Bottom = bottom;

@@ -1403,19 +1403,19 @@ namespace solraLor.XB.App.PCB.StairModeling
             }
 
             double _d1 = pcStair.SteelBar_Num1.MmToFeet() * 0.5 + _d6;
-            // Every num2-th main bar carries ties, giving about 600 mm spacing. Example: 200 mm
-            // spacing gives num2 = 3, i.e. bars 0, 3, 6 ….
-            int num2 = 600 / pcStair.SteelBar_Num1_AT;
+            // Every tieStep-th main bar carries ties, giving about 600 mm spacing. Example: 200 mm
+            // spacing gives tieStep = 3, i.e. bars 0, 3, 6 ….
+            int tieStep = 600 / pcStair.SteelBar_Num1_AT;
 
             List<double> arrPointsY = new List<double>();
             for (int i = 0; i < Rebar1YPoints.Count; i++)
             {
                 if (i < (Rebar1YPoints.Count - 1))
                 {
-                    if (i % num2 == 0)
+                    if (i % tieStep == 0)
                     {
-                        double s123 = Rebar1YPoints[i] + _d1;
-                        arrPointsY.Add(s123);
+                        double tieY = Rebar1YPoints[i] + _d1;
+                        arrPointsY.Add(tieY);
                     }
                 }
                 else if (i == (Rebar1YPoints.Count - 1))
@@ -1423,8 +1423,8 @@ namespace solraLor.XB.App.PCB.StairModeling
                     // The far edge bar gets its tie on the inner side. _d1 is negated only for
                     // this final pass.
                     _d1 = -_d1;
-                    double s123 = Rebar1YPoints[i] + _d1;
-                    arrPointsY.Add(s123);
+                    double tieY = Rebar1YPoints[i] + _d1;
+                    arrPointsY.Add(tieY);
                 }
             }
 
