@@ -86,19 +86,19 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
 
                         try
                         {
-                            var lists = ActiveUIDocument.Selection.PickObjects(ObjectType.Element, new SelectionFilterByFunc(x =>
+                            var references = ActiveUIDocument.Selection.PickObjects(ObjectType.Element, new SelectionFilterByFunc(x =>
                             {
                                 if (x is FamilyInstance fi)
                                 {
                                     // Only instances whose family carries slab data with a
                                     // non-null prefix can be picked, so GetData below always
                                     // returns a value for a selected instance.
-                                    string s = fi?.Symbol.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData")?.Prefix;
-                                    return s != null;
+                                    string slabPrefix = fi?.Symbol.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData")?.Prefix;
+                                    return slabPrefix != null;
                                 }
                                 return false;
                             }, true), "选择叠合板实例").ToList();
-                            foreach (var reference in lists)
+                            foreach (var reference in references)
                             {
                                 FamilyInstance familyInstance = ActiveDocument.GetElement(reference.ElementId) as FamilyInstance;
                                 selectedFamilyInstances.Add(familyInstance);
@@ -117,10 +117,10 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                             .GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData")
                             .Prefix;
 
-                        var colletor = new FilteredElementCollector(ActiveDocument);
+                        var collector = new FilteredElementCollector(ActiveDocument);
                         // Levels are sorted by element id, so the default is the oldest level and
                         // not the lowest elevation. At least one level is assumed.
-                        var levelIds = colletor.OfCategory(BuiltInCategory.OST_Levels).OfClass(typeof(Level))
+                        var levelIds = collector.OfCategory(BuiltInCategory.OST_Levels).OfClass(typeof(Level))
                             .ToElementIds().OrderBy(a => a.IntegerValue).ToList();
 
                         var model = new MultiCopyViewModel();
@@ -196,9 +196,9 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                     List<Extrusion> extrusions = new List<Extrusion>();
                     // The three nested families are fetched from the same folder as
                     // the template; each is used through its first type only.
-                    var f1 = newfamilyDoc.GetFamily("叠合板底筋钢筋族", path: $"{FamilyPath}{RevitVersion}");
-                    var f2 = newfamilyDoc.GetFamily("参数化桁架筋", path: $"{FamilyPath}{RevitVersion}");
-                    var f3 = newfamilyDoc.GetFamily("86Box", path: $"{FamilyPath}{RevitVersion}");
+                    var rebarFamily = newfamilyDoc.GetFamily("叠合板底筋钢筋族", path: $"{FamilyPath}{RevitVersion}");
+                    var trussFamily = newfamilyDoc.GetFamily("参数化桁架筋", path: $"{FamilyPath}{RevitVersion}");
+                    var boxFamily = newfamilyDoc.GetFamily("86Box", path: $"{FamilyPath}{RevitVersion}");
                     // The base slab solid must exist before the rebars and boxes,
                     // because the truss rebars are hosted on its bottom face and the
                     // electrical boxes on its top face.
@@ -209,10 +209,10 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                     // Only straight edges of the base profile are kept; the rectangle
                     // openings derive their local X and Y axes from these edges.
                     var lines = extru.GetExtrusionProfiles().Where(a => a is Line).Cast<Line>().ToList();
-                    CreateXRebars(f1, _pcSlab);
-                    CreateYRebars(f1, _pcSlab);
-                    CreateTrussRebars(f2, _pcSlab, bottomFace);
-                    CreateElectricalBoxs(f3, _pcSlab, topFace);
+                    CreateXRebars(rebarFamily, _pcSlab);
+                    CreateYRebars(rebarFamily, _pcSlab);
+                    CreateTrussRebars(trussFamily, _pcSlab, bottomFace);
+                    CreateElectricalBoxs(boxFamily, _pcSlab, topFace);
                     // Chamfers and openings are created as void extrusions and
                     // collected in one list so that they can be combined with the base
                     // solid below.
@@ -223,14 +223,14 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                     // extrusion is appended last, after every void.
                     if (extrusions.Any())
                     {
-                        var arr = new CombinableElementArray();
+                        var combinable = new CombinableElementArray();
                         foreach (var extrusion in extrusions)
                         {
-                            arr.Append(extrusion);
+                            combinable.Append(extrusion);
                         }
 
-                        arr.Append(extru);
-                        newfamilyDoc.CombineElements(arr);
+                        combinable.Append(extru);
+                        newfamilyDoc.CombineElements(combinable);
                     }
 
                     transHost.Commit();
@@ -302,8 +302,8 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
 
                     // Z is dropped because the instance is hosted on the chosen level;
                     // only the plan position of the original is kept.
-                    var ss = new XYZ(hostPoint.X, hostPoint.Y, 0);
-                    var instance = ActiveDocument.Create.NewFamilyInstance(ss, symbol, level, StructuralType.NonStructural);
+                    var position = new XYZ(hostPoint.X, hostPoint.Y, 0);
+                    var instance = ActiveDocument.Create.NewFamilyInstance(position, symbol, level, StructuralType.NonStructural);
                     trans.Commit();
                 }
             }
@@ -382,10 +382,10 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
             if (mat == null)
             {
                 mat = materials.First().Duplicate("BottomRebarMaterial");
-                var ss = new Color(127, 223, 255);
-                mat.Color = ss;
-                mat.SurfacePatternColor = ss;
-                mat.CutPatternColor = ss;
+                var color = new Color(127, 223, 255);
+                mat.Color = color;
+                mat.SurfacePatternColor = color;
+                mat.CutPatternColor = color;
             }
 
             var familyType = familyTypeIds.First();
@@ -473,10 +473,10 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
             if (mat == null)
             {
                 mat = materials.First().Duplicate("BottomRebarMaterial");
-                var ss = new Color(127, 223, 255);
-                mat.Color = ss;
-                mat.SurfacePatternColor = ss;
-                mat.CutPatternColor = ss;
+                var color = new Color(127, 223, 255);
+                mat.Color = color;
+                mat.SurfacePatternColor = color;
+                mat.CutPatternColor = color;
             }
 
             var familyType = familyTypeIds.First();
@@ -557,10 +557,10 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
             if (mat == null)
             {
                 mat = materials.First().Duplicate("TrussRebarMaterial");
-                var ss = new Color(128, 64, 64);
-                mat.Color = ss;
-                mat.SurfacePatternColor = ss;
-                mat.CutPatternColor = ss;
+                var color = new Color(128, 64, 64);
+                mat.Color = color;
+                mat.SurfacePatternColor = color;
+                mat.CutPatternColor = color;
             }
 
             foreach (var trussRebar in pcSlab.TrussRebars)

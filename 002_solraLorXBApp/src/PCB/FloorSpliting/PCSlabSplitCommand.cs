@@ -220,7 +220,7 @@ namespace solraLor.XB.App.PCB.FloorSpliting
                 GetSupportWidthDatas(elemLines, floor.Id.IntegerValue);
 
             //获得搭接长度
-            int backLength = (int)AnchorageLengthUtils.GetRebarOfLa(settings.SlabConcreteGrade.ToString(),
+            int backLength = AnchorageLengthUtils.GetRebarOfLa(settings.SlabConcreteGrade.ToString(),
             settings.BottomRebarGrade.ToString(), settings.XRebarDiameter);
             // The lap length is at least 300 mm, whatever the anchorage table returns.
             backLength = Math.Max(300, backLength);

@@ -193,7 +193,7 @@ namespace solraLor.XB.App.PCQT.PCQTWallFamily
                 setDataTransaction.Start();
                 // Settings are saved before the model is built, so they persist even
                 // if the build fails later.
-                ActiveDocument.SetData<PCQTWallModel>(strGuid, this.GetType().Name, settings);
+                ActiveDocument.SetData(strGuid, this.GetType().Name, settings);
                 setDataTransaction.Commit();
             }
             catch (Exception exception)
