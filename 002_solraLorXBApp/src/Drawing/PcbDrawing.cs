@@ -216,12 +216,12 @@ namespace solraLor.XB.App.Drawing
             var groups = new List<GroupRebars>();
             // Bars are grouped by length, hook kind, diameter and both hook lengths. Each group
             // gets one circled number (i + 1), and that number also indexes the rebar table.
-            var source = slab.Rebars.GroupBy(x => new { Length = x.Length, Hook = x.Group(), x.Diameter, StartLength = x.StartHook.Length, EndLength = x.EndHook.Length }); // 根据钢筋的属性进行分组
+            var rebarGroups = slab.Rebars.GroupBy(x => new { Length = x.Length, Hook = x.Group(), x.Diameter, StartLength = x.StartHook.Length, EndLength = x.EndHook.Length }); // 根据钢筋的属性进行分组
             // The GroupBy is lazy, so Count() and ElementAt(i) enumerate it again on every pass.
             // The group order stays stable because slab.Rebars is not changed inside the loop.
-            for (int i = 0; i < source.Count(); i++)
+            for (int i = 0; i < rebarGroups.Count(); i++)
             {
-                var dims = source.ElementAt(i).Key;
+                var dims = rebarGroups.ElementAt(i).Key;
                 var group = new RebarGroup
                 {
                     Length = dims.Length,
@@ -232,7 +232,7 @@ namespace solraLor.XB.App.Drawing
                 };
                 var rebars = new List<StraightRebar>();
                 // 处理x方向的钢筋
-                var subGroup = source.ElementAt(i).Where(x => Math.Abs(x.Normal.X) > 0.99);
+                var subGroup = rebarGroups.ElementAt(i).Where(x => Math.Abs(x.Normal.X) > 0.99);
                 if (subGroup.Any()) // 如果存在 X 方向钢筋
                 {
                     rebars.AddRange(subGroup.ToList());
@@ -272,7 +272,7 @@ namespace solraLor.XB.App.Drawing
                     modelBase.AddEntity(rebarPositonOffset, point);
                 }
 
-                var subGroupY = source.ElementAt(i).Where(x => Math.Abs(x.Normal.Y) > 0.99); //添加Y方向的钢筋标注
+                var subGroupY = rebarGroups.ElementAt(i).Where(x => Math.Abs(x.Normal.Y) > 0.99); //添加Y方向的钢筋标注
                 if (subGroupY.Any()) // 如果存在Y方向剩余钢筋
                 {
                     rebars.AddRange(subGroupY.ToList());

@@ -362,12 +362,12 @@ namespace solraLor.XB.App.PCB
                 var symbolFaceSP = element.GetEndPoint(0);
                 var symbolFaceEP = element.GetEndPoint(1);
 
-                var element_midPoint = (symbolFaceSP.Add(symbolFaceEP) * 0.5);
-                var curve_l = bigExtrusionProfiles.Where(a => a.Distance(element_midPoint) < 0.01).FirstOrDefault();
-                if (curve_l != null && element != null)
+                var cutMidPoint = (symbolFaceSP.Add(symbolFaceEP) * 0.5);
+                var profileLine = bigExtrusionProfiles.Where(a => a.Distance(cutMidPoint) < 0.01).FirstOrDefault();
+                if (profileLine != null && element != null)
                 {
-                    var startPoint = curve_l.GetEndPoint(0);
-                    var endPoint = curve_l.GetEndPoint(1);
+                    var startPoint = profileLine.GetEndPoint(0);
+                    var endPoint = profileLine.GetEndPoint(1);
 
                     tempList.Add(symbolFaceSP);
                     tempList.Add(symbolFaceEP);
@@ -402,7 +402,7 @@ namespace solraLor.XB.App.PCB
 
                     // Only the first matching host line is replaced; later cut lines are checked
                     // against the updated list.
-                    bigExtrusionProfiles.Remove(curve_l);
+                    bigExtrusionProfiles.Remove(profileLine);
                 }
                 else
                 {
