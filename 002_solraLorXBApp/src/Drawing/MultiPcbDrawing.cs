@@ -500,7 +500,7 @@ namespace solraLor.XB.App.Drawing
                     foreach (var horizonSection in horizonSections)
                     {
                         //剖面序号
-                        var str = modelBase.GetSectionNum();
+                        var sectionNum = modelBase.GetSectionNum();
 
                         //剖面序号的引线位置
                         modelBase.AddEntity(originForLib + new Vector2D(-900, horizonSection.Key),
@@ -511,11 +511,11 @@ namespace solraLor.XB.App.Drawing
                             });
 
                         //剖面序号
-                        modelBase.AddEntity(originForLib, DrawEx.Addtext($"{str}", new Point2D(-800, horizonSection.Key + 50),
+                        modelBase.AddEntity(originForLib, DrawEx.Addtext($"{sectionNum}", new Point2D(-800, horizonSection.Key + 50),
                             90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
 
                         //剖面题头+下划线
-                        string textString = $"{str}-{str}断面图";
+                        string textString = $"{sectionNum}-{sectionNum}断面图";
                         // The title is centred over the slab length, 250 below the section's start
                         // point.
                         var text = DrawEx.Addtext(textString, new Point2D(pcFloor.Length / 2d, -250), height: 105,
@@ -539,18 +539,18 @@ namespace solraLor.XB.App.Drawing
                     {
 
                         //剖面序号
-                        var str = modelBase.GetSectionNum();
+                        var sectionNum = modelBase.GetSectionNum();
 
                         //剖面序号的引线位置
                         modelBase.AddEntity(originForLib + new Vector2D(verticalSection.Key, -900),
                             new DxfInsert(modelBase.GetBlock(XBConfig.SectionMark), Point3D.Zero)
                             { Layer = modelBase.GetLayer(XBConfig.PCText) });
                         //剖面序号
-                        modelBase.AddEntity(originForLib, DrawEx.Addtext($"{str}", new Point2D(verticalSection.Key - 50, -800),
+                        modelBase.AddEntity(originForLib, DrawEx.Addtext($"{sectionNum}", new Point2D(verticalSection.Key - 50, -800),
                             90, modelBase.GetLayer(XBConfig.PCText), modelBase.DimTextStyle));
 
                         //剖面题头+下划线
-                        string textString = $"{str}-{str}断面图";
+                        string textString = $"{sectionNum}-{sectionNum}断面图";
                         // A vertical section is centred on the slab thickness, because that view
                         // is only as wide as the slab is thick.
                         var text = DrawEx.Addtext(textString, new Point2D(pcFloor.Thickness / 2d, -500), height: 105,
@@ -629,15 +629,15 @@ namespace solraLor.XB.App.Drawing
         {
             // Returns the last run of digits in the name, for example "B12-3" gives 3. If there
             // are no digits, or the digits overflow int, it returns 0.
-            int res = 0;
+            int number = 0;
             var regex = new System.Text.RegularExpressions.Regex(@"\d+");
             var matchs = regex.Matches(name);
             if (matchs.Count > 0)
             {
-                if (int.TryParse(matchs.OfType<System.Text.RegularExpressions.Match>().Last().Value, out res))
-                    return res;
+                if (int.TryParse(matchs.OfType<System.Text.RegularExpressions.Match>().Last().Value, out number))
+                    return number;
             }
-            return res;
+            return number;
         }
 
         /// <summary>
