@@ -262,11 +262,6 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                     pt2 = rightViewOrigin;
                 }
 
-                if (!wallSlotsByDir.Any(x => x.HostfaceNormal.X < -0.99))
-                {
-                    continue;
-                }
-
                 modelBase.AddEntity(pt2,
                     wallSlotsByDir.Where(x => x.HostfaceNormal.X < -0.99).Select(x =>
                     {
@@ -276,7 +271,7 @@ namespace solraLor.XB.App.PCQTC.PCQTCDrawing
                         dxfInsert.Layer = modelBase.GetLayer(XBConfig.PCBoundary);
                         dxfInsert.Rotation = x.Normal.GetRotation();
                         return dxfInsert;
-                    }).First());
+                    }).Take(1));
             }
 
             #endregion
