@@ -158,7 +158,8 @@ namespace solraLor.XB.App.PCBatchFloor
                         catch (Exception ex)
                         {
                             message = ex.Message + "\n" + ex.StackTrace;
-                            throw;
+                            tractionGroup.RollBack();
+                            return Result.Failed;
                         }
                         // The view model is cleared only after the modal progress window has
                         // closed, because the handler reads SelectedLevelId for every slab.
