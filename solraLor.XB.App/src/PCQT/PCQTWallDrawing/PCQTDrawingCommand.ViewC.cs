@@ -304,9 +304,9 @@ namespace solraLor.XB.App.PCQT.PCQTWallDrawing
 
 
 
-            // The first U bar named 填充墙U型钢筋 whose normal is exactly +Z is drawn, if there is one.
+            // The first U bar named 填充墙U型钢筋 whose normal is +Z is drawn, if there is one.
             // It is lowered by a full diameter, unlike the open stirrup.
-            var insertU = pcqtWall.URears.Where(x => x.Name == "填充墙U型钢筋" && x.Normal.Z == 1)
+            var insertU = pcqtWall.URears.Where(x => x.Name == "填充墙U型钢筋" && x.Normal.IsAlmostEqualTo(XYZ.BasisZ))
                 .Select(x =>
                 {
                     var blockName = x.GetBlockName() + "-Side";
