@@ -1062,7 +1062,7 @@ namespace solraLor.XB.App.PCB.StairModeling
                     slopePoints.Add(new XYZ(bottomPoint.X, _ProtectiveLayerThickness, bottomPoint.Y));
                     XYZ topPoint = bottomPoint.Add(_MarkLineOffNormal * -slopeThickness);
                     slopePoints.Add(new XYZ(topPoint.X, _ProtectiveLayerThickness, topPoint.Y));
-                    if (i % pullStep == 1 % pullStep)
+                    if ((i - 1) % pullStep == 0)
                     {
                         XYZ pullPoint = pullRebarStart.Add(slopeDirection * (i * rebarSpacing));
                         pullPoint = pullPoint.Add(_MarkLineOffNormal * -halfThickness);
