@@ -126,5 +126,17 @@ namespace XB.Tests.PCQTC
             PCQTCWall wall = Stored(MakeWall(new PCQTCWallModel { WallName = "Q7" }, out _));
             Assert.All(wall.ComplexShapeRebars.Where(r => r.Name == "窗边竖向筋"), r => Assert.Equal(420, r.RebarLines.Last().Length.FeetToMm(2)));
         }
+
+        [Fact]
+        public void ASizeTheWindowRejectsIsNotKeptForTheWall()
+        {
+            // storey 2850, wall 2700 from 20 up, groove 190 above the 600 beam's bottom
+            var settings = new PCQTCWallModel();
+            Assert.ThrowsAny<System.Exception>(() => settings.TotalHeight = 2900);
+            Assert.ThrowsAny<System.Exception>(() => settings.BottomOffset = 200);
+            Assert.ThrowsAny<System.Exception>(() => settings.LevelHeight = 2700);
+            Assert.ThrowsAny<System.Exception>(() => settings.BeamGrooveDistanceToBeamBottom = 470);
+            Assert.Equal(new[] { 2700, 20, 2850, 190 }, new[] { settings.TotalHeight, settings.BottomOffset, settings.LevelHeight, settings.BeamGrooveDistanceToBeamBottom });
+        }
     }
 }

@@ -116,15 +116,14 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             get => _totalHeight;
             set
             {
-                _totalHeight = value;
-                Notify(() => TotalHeight);
-                // The value is stored before this check, so after the exception the model still
-                // holds the rejected height. With the defaults the limit is 2850 - 20 = 2830, and
-                // 2700 passes.
-                if (_totalHeight > (LevelHeight - BottomOffset))
+                // The value is checked before it is stored, so a rejected height leaves the model
+                // as it was. With the defaults the limit is 2850 - 20 = 2830, and 2700 passes.
+                if (value > (LevelHeight - BottomOffset))
                 {
                     throw new Exception("总高度与底部偏移之和不能超过层高！");
                 }
+                _totalHeight = value;
+                Notify(() => TotalHeight);
             }
         }
 
@@ -141,14 +140,14 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             get => _bottomOffset;
             set
             {
-                _bottomOffset = value;
-                Notify(() => BottomOffset);
                 // A larger offset lowers the allowed height. This setter rejects an offset that no
-                // longer fits under the current TotalHeight.
-                if (TotalHeight > (LevelHeight - _bottomOffset))
+                // longer fits under the current TotalHeight, before it is stored.
+                if (TotalHeight > (LevelHeight - value))
                 {
                     throw new Exception("总高度与底部偏移之和不能超过层高！");
                 }
+                _bottomOffset = value;
+                Notify(() => BottomOffset);
             }
         }
 
@@ -169,14 +168,14 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
             get => _levelHeight;
             set
             {
-                _levelHeight = value;
-                Notify(() => LevelHeight);
-                // A smaller level height is rejected here when the current TotalHeight plus
-                // BottomOffset no longer fits under it.
-                if (TotalHeight > (_levelHeight - BottomOffset))
+                // A smaller level height is rejected here, and not stored, when the current
+                // TotalHeight plus BottomOffset no longer fits under it.
+                if (TotalHeight > (value - BottomOffset))
                 {
                     throw new Exception("总高度与底部偏移之和不能超过层高！");
                 }
+                _levelHeight = value;
+                Notify(() => LevelHeight);
             }
         }
 
@@ -373,15 +372,15 @@ namespace solraLor.XB.App.PCQTC.PCQTCWallFamily.ViewModels
                 // rounds halves to even, so a remainder of 1 gives 0.5, which becomes 0 and is
                 // rejected.
                 int _beamLocation = Convert.ToInt32((BeamHeight + BeamOverLevelHeight - _topOffest - value) * 0.5);
-                // As with the height setters, the value is kept even when the check below throws.
-                _beamGrooveDistanceToBeamBottom = value;
-                Notify(() => BeamGrooveDistanceToBeamBottom);
                 // This check runs only when this property is set. Later changes to BeamHeight,
-                // BeamOverLevelHeight or the level and height values do not check it again.
+                // BeamOverLevelHeight or the level and height values do not check it again. As
+                // with the height setters, a rejected value is not stored.
                 if (!(_beamLocation > 0))
                 {
                     throw new Exception("输入的值不合理！");
                 }
+                _beamGrooveDistanceToBeamBottom = value;
+                Notify(() => BeamGrooveDistanceToBeamBottom);
             }
         }
         #endregion
