@@ -114,6 +114,34 @@ namespace XB.Tests.PCF
             Assert.All(wall.AntiShearGrooves, g => Assert.Equal(-100, g.Location.Y.FeetToMm()));
         }
 
+        [Fact]
+        public void AReturnsVerticalBarsRunToItsEndAndTheTopsStopAtTheLeafsEnd()
+        {
+            // 670 returns: 536 less the first step of 200 leaves 336, split in two
+            PcWall wall = Make(new PCFModel { IsSetCornerEdge = true, CornerTy = CornerType.Both, LeftCornerLength = 670, RightCornerLength = 670 }, out _);
+            var ys = wall.StraightRebars.Where(r => r.Name == "夹心保温竖直分布筋" && r.Center.X.FeetToMm(2) == -196).Select(r => r.Center.Y.FeetToMm(2));
+            Assert.Equal(new[] { -104, -304, -417, -530 }, ys);
+
+            // a 2080 leaf: 2000 between the ends' 40 is 10 spacings of 200, the last bar 40 in from the leaf's left end
+            wall = Make(new PCFModel { OutSlabLength = 2080 }, out _);
+            var xs = wall.StraightRebars.Where(r => r.Name == "夹心保温竖直分布筋").Select(r => r.Center.X.FeetToMm(2)).ToList();
+            Assert.Equal(11, xs.Count);
+            Assert.Equal(-160, xs.Min());
+        }
+
+        [Fact]
+        public void AnEdgeSwitchedOffLeavesTheInsulationToTheLeafsEnd()
+        {
+            Make(new PCFModel { IsSetLeftEdge = false, IsSetTopEdge = false }, out Document doc);
+
+            // the leaf runs from -200; the right edge's 40 still holds the insulation back from 1800,
+            // and the bottom's 40 from the foot of the 2800 leaf, up to its top
+            Extrusion core = Tagged(doc, Resources.SYVENIAInsulationLayerExtrusion, "SYVENIAInsulationLayerExtrusion");
+            var xs = core.Sketch.Profile.Single().Select(c => c.GetEndPoint(0).X.FeetToMm(2));
+            Assert.Equal(new[] { -200, 1760 }, new[] { xs.Min(), xs.Max() });
+            Assert.Equal(2760, core.EndOffset.FeetToMm());
+        }
+
         [Theory]
         [InlineData(CornerType.Left, -200, new[] { 2000, 200 })]
         [InlineData(CornerType.Right, 1800, new[] { 200, 2000 })]

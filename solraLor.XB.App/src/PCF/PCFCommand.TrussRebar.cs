@@ -271,14 +271,14 @@ namespace solraLor.XB.App.PCF
             var pcfModel = _viewModel.Settings;
             var leftEdge = 0;
             var rightEdge = 0;
-            // An edge is used when its flag is set or its value is positive, so a positive value
-            // applies even with the flag off.
-            if (pcfModel.IsSetLeftEdge || pcfModel.LeftEdge > 0)
+            // An edge is used only when its flag is set, as the edge seals are made; a value kept
+            // with the flag off does not apply.
+            if (pcfModel.IsSetLeftEdge && pcfModel.LeftEdge > 0)
             {
                 leftEdge = pcfModel.LeftEdge;
             }
 
-            if (pcfModel.IsSetRightEdge || pcfModel.RightEdge > 0)
+            if (pcfModel.IsSetRightEdge && pcfModel.RightEdge > 0)
             {
                 rightEdge = pcfModel.RightEdge;
             }

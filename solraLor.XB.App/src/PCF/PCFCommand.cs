@@ -348,9 +348,8 @@ namespace solraLor.XB.App.PCF
         #region 拉伸墙体 保温层
 
         /// <summary>
-        /// Builds the insulation core inside the slab outline. Each edge setback is applied when
-        /// its flag is set or its value is positive, so a stored positive value still counts after
-        /// the flag is cleared.
+        /// Builds the insulation core inside the slab outline. Each edge setback is applied only
+        /// when its flag is set, as the edge seals are made.
         /// </summary>
         public Extrusion CreateInsulationLayerWall(Document familyDoc, PcWall pcWall, List<XYZ> myPoints)
         {
@@ -359,22 +358,22 @@ namespace solraLor.XB.App.PCF
             int nBottomSetUp = 0;
             int nLeftSetUp = 0;
             int nRightSetUp = 0;
-            if (config.IsSetTopEdge || config.TopEdge > 0)
+            if (config.IsSetTopEdge && config.TopEdge > 0)
             {
                 nTopSetUp = config.TopEdge;
             }
 
-            if (config.IsSetBottomEdge || config.BottomEdge > 0)
+            if (config.IsSetBottomEdge && config.BottomEdge > 0)
             {
                 nBottomSetUp = config.BottomEdge;
             }
 
-            if (config.IsSetLeftEdge || config.LeftEdge > 0)
+            if (config.IsSetLeftEdge && config.LeftEdge > 0)
             {
                 nLeftSetUp = config.LeftEdge;
             }
 
-            if (config.IsSetRightEdge || config.RightEdge > 0)
+            if (config.IsSetRightEdge && config.RightEdge > 0)
             {
                 nRightSetUp = config.RightEdge;
             }
