@@ -228,6 +228,65 @@ namespace XB.Tests.SYVENIA
             Assert.Equal(new[] { "左侧边小口", "右侧边小口" }, stored.AntiShearGrooves.Select(g => g.Name));
         }
 
+        /// <summary>设置夹心保温板 with the settings the window hands back, on the wall's family edited anew.</summary>
+        private static void SetInsulation(Family family, SYVENIAWall wall, InsulationWallModel settings)
+        {
+            var command = new SYVENIAInsulationWallCommand();
+            ((ICommand)command).Execute(null);
+            typeof(SYVENIAInsulationWallCommand).GetField("_viewModel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, new InsulationWallViewModel { SyveniaWall = wall, Settings = settings });
+            Call(command, "SetInsulationLayer", family, Host.Document.EditFamily(family), wall);
+        }
+
+        [Fact]
+        public void EdgesSwitchedOffLeaveTheLayerWholeAndEachSideKeepsItsOwnEdge()
+        {
+            SYVENIAWall wall = Wall();
+            Family family = PlaceAndPick(wall, "SYQ-12");
+            EditWall(family, wall);
+            var settings = new InsulationWallModel
+            {
+                OutSlabLength = 3200, OutSlabHeight = 2980, OutSlabBottomOffset = 20,
+                IsSetLeftEdge = true, LeftEdge = 50, IsSetRightEdge = true, RightEdge = 30, TopEdge = 40, BottomEdge = 40
+            };
+
+            SetInsulation(family, wall, settings);
+
+            // the leaf runs from -100 to 3100: the layer from its left edge's 50 to its right edge's 30, the whole 2980 high
+            var extrusions = new FilteredElementCollector(Host.Document.EditFamily(family)).OfClass(typeof(Extrusion)).Cast<Extrusion>().ToList();
+            Extrusion layer = extrusions.Single(e => e.GetData<string>(Resources.SYVENIAInsulationLayerExtrusion, "SYVENIAInsulationLayerExtrusion") != null);
+            var xs = layer.Sketch.Profile.SelectMany(l => l).Select(c => c.GetEndPoint(0).X.FeetToMm(2)).ToList();
+            Assert.Equal(new[] { -50, 3070 }, new[] { xs.Min(), xs.Max() });
+            double start = layer.get_Parameter(BuiltInParameter.EXTRUSION_START_PARAM).AsDouble(), end = layer.get_Parameter(BuiltInParameter.EXTRUSION_END_PARAM).AsDouble();
+            Assert.Equal(2980, System.Math.Abs(start - end).FeetToMm(2));
+            // the left edge as high as the layer, from the leaf's foot
+            Extrusion left = extrusions.Single(e => e.GetData<string>(Resources.SYVENIALeftExtrusion, "SYVENIALeftExtrusion") != null);
+            Assert.Equal(2980, left.EndOffset.FeetToMm(2));
+            Assert.All(left.Sketch.Profile.SelectMany(l => l), c => Assert.Equal(20, c.GetEndPoint(0).Z.FeetToMm(2)));
+        }
+
+        [Fact]
+        public void U42sCutTheirOwnRecessesInTheLeafsEdgeAndNeedALeaf()
+        {
+            SYVENIAWall wall = Wall();
+            Family family = PlaceAndPick(wall, "SYQ-13");
+            var u42 = new PutBoxModel { FamilyCategory = FamilyCategory.U42, PutCount = 2, PutSpacing = "10", PutDirection = PutDirection.Right };
+            var viewModel = new PutBoxViewModel { SyveniaWall = wall, LeftDistance = 60, BottomDistance = 500, Settings = u42 };
+            // a wall without its outer leaf has nothing to hold a U42
+            Assert.Empty(Put(family, EditWall(family, wall), "U42", viewModel));
+
+            SetInsulation(family, wall, new InsulationWallModel { OutSlabLength = 3200, OutSlabHeight = 2980, OutSlabBottomOffset = 20, IsSetLeftEdge = true, LeftEdge = 50 });
+            Document familyDoc = Host.Document.EditFamily(family);
+            List<FamilyInstance> placed = Put(family, familyDoc, "U42", viewModel);
+
+            // 60 and 70 along the leaf from -100; each recess runs from its part's left side to the edge's end at -50
+            Assert.Equal(new double[] { -40, -30 }, Mms(placed, p => p.X));
+            var recesses = new FilteredElementCollector(familyDoc).OfClass(typeof(Extrusion)).Cast<Extrusion>().Where(e => !e.IsSolid && e.EndOffset.FeetToMm(2) == 65).Select(e => e.Sketch).ToList();
+            Assert.Equal(new[] { 22.5, 12.5 }, recesses.Select(k => System.Math.Round(k.Profile.SelectMany(l => l).Max(c => c.Length) * 304.8, 1)));
+            // each sketched in the plane of its profile, 32.5 below its part at 480
+            Assert.All(recesses, k => Assert.All(k.Profile.SelectMany(l => l), c => Assert.Equal(k.SketchPlane.GetPlane().Origin.Z, c.GetEndPoint(0).Z, 6)));
+            Assert.All(recesses, k => Assert.Equal(447.5, System.Math.Round(k.SketchPlane.GetPlane().Origin.Z * 304.8, 1)));
+        }
+
         [Fact]
         public void InsulationBarsStopAtTheLeafsEndsWhereTheSpacingDividesItExactly()
         {
@@ -426,6 +485,27 @@ namespace XB.Tests.SYVENIA
             SYVENIAWall stored = familyDoc.OwnerFamily.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData");
             Assert.Equal(new[] { 400, 1000, 1450 }, stored.ElectricalBoxs.Select(b => b.Left).OrderBy(x => x));
             Assert.All(stored.ElectricalBoxs, b => Assert.Equal(1100, b.Bottom));
+        }
+
+        [Fact]
+        public void TheUpdaterRebuildsTheBoxesOfAWallWithoutStraightBars()
+        {
+            SYVENIAWall wall = Wall();
+            wall.StraightRebars.Clear();
+            Family family = PlaceAndPick(wall, "SYQ-14");
+            Put(family, EditWall(family, wall), "86Box", new PutBoxViewModel { SyveniaWall = wall, LeftDistance = 400, BottomDistance = 1100, Settings = new PutBoxModel { PutCount = 2, PutSpacing = "600", PutDirection = PutDirection.Right } });
+
+            // the family edited again: no bar to take a type from, the boxes rebuilt from the family
+            Document familyDoc = Host.Document.EditFamily(family);
+            using (var t = new Transaction(familyDoc, "竖向钢筋"))
+            {
+                t.Start();
+                PlaceBar(familyDoc, "SYVENIA_VRebar1", Mm(800, 150, 1000), XYZ.BasisZ, 900, 1900);
+                t.Commit();
+            }
+            SYVENIAWall stored = familyDoc.OwnerFamily.GetData<SYVENIAWall>(Resources.PcqWallGuid, "pcWallData");
+            Assert.Empty(stored.StraightRebars);
+            Assert.Equal(new[] { 400, 1000 }, stored.ElectricalBoxs.Select(b => b.Left).OrderBy(x => x));
         }
 
         [Fact]

@@ -86,9 +86,6 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
                         SYVENIAWall syveniaWall = family.GetData<SYVENIAWall>(Properties.Resources.PcqWallGuid, "pcWallData");
                         _viewModel = new ViewModels.InsulationWallViewModel();
                         _viewModel.SyveniaWall = syveniaWall;
-                        _viewModel.Settings.OutSlabBottomOffset = syveniaWall.BottomOffset;
-                        _viewModel.Settings.OutSlabHeight = syveniaWall.LevelHeight - syveniaWall.BottomOffset; //外叶板的高度为剪力墙主体的高度
-                        _viewModel.Settings.OutSlabLength = syveniaWall.Length + 200;
                         var t = new Transaction(this.ActiveDocument, "读取配置");
                         ViewModels.InsulationWallModel model;
                         try
@@ -108,6 +105,10 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
                                 t.RollBack();
                             }
                         }
+                        // 外叶板的高度、长度、底部偏移按本墙取，不用上次保存的
+                        _viewModel.Settings.OutSlabBottomOffset = syveniaWall.BottomOffset;
+                        _viewModel.Settings.OutSlabHeight = syveniaWall.LevelHeight - syveniaWall.BottomOffset; //外叶板的高度为剪力墙主体的高度
+                        _viewModel.Settings.OutSlabLength = syveniaWall.Length + 200;
                         Views.SYVENIAInsulationWallWindow window = new Views.SYVENIAInsulationWallWindow(_viewModel);
                         window.ShowDialog();
                         if (!(bool)window.DialogResult)
@@ -123,6 +124,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
                 {
                     message = exc.Message;
                     tg.RollBack();
+                    return Result.Failed;
                 }
             }
             return Result.Succeeded;
@@ -236,19 +238,19 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             int bottomEdgeH = 0;
             int leftEdgeW = 0;
             int rightEdgeW = 0;
-            if (settings.IsSetTopEdge || settings.TopEdge > 0)
+            if (settings.IsSetTopEdge && settings.TopEdge > 0)
             {
                 topEdgeH = settings.TopEdge;
             }
-            if (settings.IsSetBottomEdge || settings.BottomEdge > 0)
+            if (settings.IsSetBottomEdge && settings.BottomEdge > 0)
             {
                 bottomEdgeH = settings.BottomEdge;
             }
-            if (settings.IsSetLeftEdge || settings.LeftEdge > 0)
+            if (settings.IsSetLeftEdge && settings.LeftEdge > 0)
             {
                 leftEdgeW = settings.LeftEdge;
             }
-            if (settings.IsSetRightEdge || settings.RightEdge > 0)
+            if (settings.IsSetRightEdge && settings.RightEdge > 0)
             {
                 rightEdgeW = settings.RightEdge;
             }
@@ -261,7 +263,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             XYZ p1 = XYZ.Zero.Add(XYZ.BasisY * syveniaWall.Width.MmToFeet());
             if (settings.DisToInnerSlabLeft > 0) //left edge
             {
-                p1 = p1.Add(-XYZ.BasisX * (settings.DisToInnerSlabLeft - rightEdgeW).MmToFeet());
+                p1 = p1.Add(-XYZ.BasisX * (settings.DisToInnerSlabLeft - leftEdgeW).MmToFeet());
             }
             XYZ p2 = p1.Add(XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
             XYZ p3 = p2.Add(XYZ.BasisX * length.MmToFeet());
@@ -353,8 +355,8 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             ViewModels.InsulationWallModel settings = _viewModel.Settings;
             List<Line> lines = new List<Line>();
 
-            //拉伸拉框长度 = 外叶板总高度 - 底部留边 - 顶部留边
-            var height = settings.OutSlabHeight - settings.BottomEdge - settings.TopEdge;
+            //拉伸拉框长度 = 外叶板总高度 - 底部留边 - 顶部留边（仅设置的留边）
+            var height = settings.OutSlabHeight - (settings.IsSetBottomEdge ? settings.BottomEdge : 0) - (settings.IsSetTopEdge ? settings.TopEdge : 0);
 
             //创建左侧留边
             if (settings.IsSetLeftEdge && settings.LeftEdge > 0)
@@ -362,7 +364,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
                 //创建左侧矩形拉伸框
                 XYZ p1 = XYZ.Zero.Add(XYZ.BasisY * syveniaWall.Width.MmToFeet());
                 p1 = p1.Add(-XYZ.BasisX * settings.DisToInnerSlabLeft.MmToFeet());
-                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + settings.BottomEdge).MmToFeet());
+                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + (settings.IsSetBottomEdge ? settings.BottomEdge : 0)).MmToFeet());
                 XYZ p2 = p1.Add(XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
                 XYZ p3 = p2.Add(XYZ.BasisX * settings.LeftEdge.MmToFeet());
                 XYZ p4 = p3.Add(-XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
@@ -385,7 +387,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             {
                 XYZ p1 = XYZ.Zero.Add(XYZ.BasisY * syveniaWall.Width.MmToFeet());
                 p1 = p1.Add(-XYZ.BasisX * settings.DisToInnerSlabLeft.MmToFeet());
-                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + settings.BottomEdge).MmToFeet());
+                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + (settings.IsSetBottomEdge ? settings.BottomEdge : 0)).MmToFeet());
                 p1 = p1.Add(XYZ.BasisX * (settings.OutSlabLength - settings.RightEdge).MmToFeet());
                 XYZ p2 = p1.Add(XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
                 XYZ p3 = p2.Add(XYZ.BasisX * settings.RightEdge.MmToFeet());

@@ -262,10 +262,10 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
                 }
             }
 
-            if (viewModel.Settings.FamilyCategory == FamilyCategory.U42)
+            if (viewModel.Settings.FamilyCategory == FamilyCategory.U42 && syveniaWall.OutSlab != null)
             {
-                // U42 inputs are checked against the outer leaf size, and other parts
-                // against the wall. Only the lower bound and the left and bottom
+                // U42 inputs are checked against the outer leaf size, and other parts (or a U42
+                // on a wall without an outer leaf) against the wall. Only the lower bound and the left and bottom
                 // inputs are checked. The check runs after the settings have been
                 // saved, so values that fail still persist.
                 if (viewModel.LeftDistance < 0 || viewModel.LeftDistance > syveniaWall.OutSlab.OutSalbLength)
@@ -709,7 +709,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
 
                             //门的中心偏移
                             var duyinsun_left1 = (duyinsun_max_finalpoint * 304.8) -
-                                                 (leftDistance - duyingsun_wajian_kuan / 2.0);
+                                                 (point.X * 304.8 - duyingsun_wajian_kuan / 2.0);
 
                             if (duyinsun_left1 >= 0.7)
                             {
@@ -761,7 +761,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
 
                             // This mirrors the left side: the gap in mm from the right
                             // insulation's minimum X to the part's right edge.
-                            var duyinsun_left1 = (leftDistance + nei_w / 2.0) -
+                            var duyinsun_left1 = (point.X * 304.8 + nei_w / 2.0) -
                                                  (duyingsun_baoenban_zuo_point * 304.8);
 
                             if (duyinsun_left1 >= 0.7)
@@ -941,7 +941,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
 
         /// <summary>
         /// This builds a void extrusion (isSolid false) from a closed loop of lines, extruded along
-        /// the normal for the given depth, on a sketch plane through the origin.
+        /// the normal for the given depth, on a sketch plane through the loop's first point.
         /// </summary>
         private Extrusion CreateExtrusion(Document familyDoc, List<Line> profileCurves, bool isSolid, double end,
             XYZ normal)
@@ -950,7 +950,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
 
             CurveArray curveArray = new CurveArray();
 
-            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, XYZ.Zero);
+            SketchPlane sketchPlane = FamilyTools.CreateSketchPlane(familyDoc, normal, profileCurves[0].GetEndPoint(0));
 
             foreach (var line in profileCurves)
             {

@@ -169,11 +169,11 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         private void UpdateSYVENIAReBar1s(List<FamilyInstance> familyInsList, SYVENIAWall syveNiaWall)
         {
 
+            if (syveNiaWall.StraightRebars.Count == 0) return;//若无则不执行
             RebarType rebarType = syveNiaWall.StraightRebars.First().RebarType;
             // The rebar type is read before the removal on the next line, because that removal
-            // could empty the list. First() throws InvalidOperationException when StraightRebars
-            // is already empty, so every rebar method needs at least one stored straight rebar to
-            // start with.
+            // could empty the list. With no stored straight rebar there is no type to take, so
+            // each rebar method leaves its bars as they are.
             syveNiaWall.StraightRebars.Where(x => x.Name == "1#竖向钢筋").ToList().ForEach(x => { syveNiaWall.StraightRebars.Remove(x); });
             List<FamilyInstance> PCReBar1s = familyInsList.Where(a => a.Symbol.Name == "SYVENIA_VRebar1").ToList();
             foreach (var item in PCReBar1s)
@@ -238,6 +238,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         private void UpdateSYVENIAReBar2s(List<FamilyInstance> familyInsList, SYVENIAWall syveNiaWall)
         {
 
+            if (syveNiaWall.StraightRebars.Count == 0) return;//若无则不执行
             RebarType rebarType = syveNiaWall.StraightRebars.First().RebarType;
             syveNiaWall.StraightRebars.Where(x => x.Name == "2#竖向钢筋").ToList().ForEach(x => { syveNiaWall.StraightRebars.Remove(x); });
             List<FamilyInstance> PCReBar2s = familyInsList.Where(a => a.Symbol.Name == "SYVENIA_VRebar2").ToList();
@@ -297,6 +298,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         private void UpdateSYVENIAReBar3s(List<FamilyInstance> familyInsList, SYVENIAWall syveNiaWall)
         {
 
+            if (syveNiaWall.StraightRebars.Count == 0) return;//若无则不执行
             RebarType rebarType = syveNiaWall.StraightRebars.First().RebarType;
             syveNiaWall.StraightRebars.Where(x => x.Name == "3#竖向钢筋").ToList().ForEach(x => { syveNiaWall.StraightRebars.Remove(x); });
             List<FamilyInstance> PCReBar3s = familyInsList.Where(a => a.Symbol.Name == "SYVENIA_VRebar3").ToList();
@@ -353,6 +355,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         private void UpdatePCQJHRebars(List<FamilyInstance> familyInsList, SYVENIAWall syveNiaWall)
         {
 
+            if (syveNiaWall.StraightRebars.Count == 0) return;//若无则不执行
             RebarType rebarType = syveNiaWall.StraightRebars.First().RebarType;
             syveNiaWall.StraightRebars.Where(x =>x.Name == "1#水平钢筋").ToList().ForEach(x => { syveNiaWall.StraightRebars.Remove(x); });
             List<FamilyInstance> PCHReBars = familyInsList.Where(a => a.Symbol.Name == "SYVENIA_HRebar").ToList();
@@ -410,6 +413,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallDrawing
         private void UpdatePullRebars(List<FamilyInstance> familyInsList, SYVENIAWall syveNiaWall)
         {
 
+            if (syveNiaWall.StraightRebars.Count == 0) return;//若无则不执行
             RebarType rebarType = syveNiaWall.StraightRebars.First().RebarType;
             // Tie bars are matched by the name "拉筋" in the shared list; only entries with that
             // name are replaced.
