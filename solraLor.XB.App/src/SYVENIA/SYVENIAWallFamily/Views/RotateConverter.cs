@@ -15,8 +15,10 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAWallFamily.Views
             //然后将变换返回即可
             if (values != null)
             {
-                // values[0] must be a Vector and values[1] a Point. Anything else, including an
-                // unset value, throws InvalidCastException.
+                // values[0] must be a Vector and values[1] a Point. Anything else, such as an unset
+                // value during binding setup, gives UnsetValue, as in the PCQT converter.
+                if (!(values[0] is Vector) || !(values[1] is Point))
+                    return DependencyProperty.UnsetValue;
                 var direction = (Vector)values[0];
                 var point = (Point)values[1];
                 // AngleBetween from the direction to +X gives degrees with the sign flipped. In
