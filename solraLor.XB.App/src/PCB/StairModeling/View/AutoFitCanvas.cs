@@ -20,9 +20,10 @@ namespace solraLor.XB.App.PCB.StairModeling.View {
                 var realWidth = arrangeSize.Width - margin;
                 var realHeight = arrangeSize.Height - margin;
                 var transform = new TransformGroup();
-                // Either ratio orientation is taken, so the result is at most 1.
-                var xScale = realWidth / maxX < 1.0 ? realWidth / maxX : maxX / realWidth;
-                var yScale = realHeight / maxY < 1.0 ? realHeight / maxY : maxY / realHeight;
+                // The drawing is scaled up or down to fill the area less the margin; with no extent
+                // yet the scale stays 0.
+                var xScale = maxX > 0 ? realWidth / maxX : 0;
+                var yScale = maxY > 0 ? realHeight / maxY : 0;
                 // The smaller axis factor keeps aspect ratio.
                 var scale = yScale < xScale ? yScale : xScale;
                 transform.Children.Add(new ScaleTransform(scale, scale));
