@@ -12,6 +12,8 @@ namespace XB.Tests.Utilities
             Assert.Equal(35 * 25, AnchorageLengthUtils.GetRebarOfLa("C30", "HRB400", 25));
             Assert.Equal(39 * 28, AnchorageLengthUtils.GetRebarOfLa("C30", "HRB400", 28));
             Assert.Equal(30 * 12, AnchorageLengthUtils.GetRebarOfLa("C30", "A", 12));
+            // the remainder-heat-treated 400 bar reads the 400 row
+            Assert.Equal(35 * 25, AnchorageLengthUtils.GetRebarOfLa("C30", "RRB400", 25));
         }
 
         [Fact]

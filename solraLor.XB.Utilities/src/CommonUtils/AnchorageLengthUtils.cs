@@ -287,7 +287,7 @@ namespace solraLor.XB.Utilities.CommonUtils
         #region 私有方法
 
         /// <summary>
-        /// Maps full steel designations onto the table row letters A-D. RRB335 is grouped with the
+        /// Maps full steel designations onto the table row letters A-D. RRB400 is grouped with the
         /// 400-class bars in row C.
         /// </summary>
         private static string RebarGradeToSimpleName(string selectedName)
@@ -306,7 +306,7 @@ namespace solraLor.XB.Utilities.CommonUtils
 
                 case "HRB400":
                 case "HRBF400":
-                case "RRB335":
+                case "RRB400":
                     backValue = "C";
                     break;
 
