@@ -200,6 +200,20 @@ namespace XB.Tests.Export
         }
 
         [Fact]
+        public void ALineEndingInsideACircleKeepsOnlyItsPartOutside()
+        {
+            var model = new DxfModel();
+            var circle = new DxfCircle(new Point3D(0, 0, 0), 100);
+            // 50 inside the circle and 20 outside, whichever way the line runs
+            var lines = new List<DxfLine> { new DxfLine(new Point3D(50, 0, 0), new Point3D(120, 0, 0)), new DxfLine(new Point3D(0, 120, 0), new Point3D(0, 50, 0)) };
+            lines.ForEach(model.Entities.Add);
+
+            new ExportToDwg().CutLinesByCircles(model, new List<DxfEntity> { circle }, lines, new List<DxfLine>());
+
+            Assert.Equal(new[] { 100.0, 120, 120, 100 }, new[] { lines[0].Start.X, lines[0].End.X, lines[1].Start.Y, lines[1].End.Y }.Select(v => Math.Round(v, 6)));
+        }
+
+        [Fact]
         public void CompareDwgBlockMatchesTheSameShapeWhicheverWayItsLinesRun()
         {
             var command = new ExportToDwg();

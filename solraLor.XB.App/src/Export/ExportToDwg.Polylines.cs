@@ -486,7 +486,8 @@ namespace solraLor.XB.App.Export
 								// stops the loop.
 								if (intersections.Count() == 1 && GetDistance(segment2D.Start, intersections[0]) >= 1.0 && GetDistance(segment2D.End, intersections[0]) >= 1.0)
 								{
-									if (GetDistance(segment2D.Start, intersections[0]) < GetDistance(segment2D.End, intersections[0]))
+									// The end inside the circle is moved onto the crossing.
+									if (GetDistance(line.Start, new Point3D(center.X, center.Y, 0.0)) < radius)
 									{
 										line.Start = new Point3D(intersections[0].X, intersections[0].Y, 0.0);
 									}
