@@ -256,10 +256,10 @@ namespace solraLor.XB.App.PCB.FloorMultiCopy
                     var level = ActiveDocument.GetElement(new ElementId(id)) as Level;
                     var symbols = family.GetFamilySymbolIds().Select(a => ActiveDocument.GetElement(a)).Cast<FamilySymbol>().ToList();
                     var symbol = symbols.First();
-                    // Timestamp with a 12-hour clock and no AM/PM marker. It is the
-                    // fallback name when the slab data has no name or the preferred
-                    // name is rejected.
-                    var panelName = DateTime.Now.ToString("yyyyMMddhhmmss");
+                    // Timestamp on a 24-hour clock to the millisecond, so slabs copied
+                    // in one run get names of their own. It is the fallback name when
+                    // the slab data has no name or the preferred name is rejected.
+                    var panelName = DateTime.Now.ToString("yyyyMMddHHmmssfff");
                     // Revit throws when a family or type name is already taken. The
                     // catch retries with the timestamp name; if that also exists, the
                     // exception reaches the outer handler and the whole group rolls
