@@ -47,6 +47,8 @@ namespace XB.Tests.SlabEditing
             PCSlab stored = slab.Family.GetData<PCSlab>(Resources.ExternalGuid, "pcFloorData");
             RectangleOpening kept = Assert.Single(stored.RectangleOpenings);
             Assert.Equal((notch.Id.ToString(), 2400, 0, 600, 400), (kept.ID, kept.Left, kept.Bottom, kept.Length, kept.Width));
+            // its corner, which the window reads back to show the notch when the command is run again
+            Assert.Equal(OpeningPosition.RightTop, kept.Position);
 
             // the X bar at Y 300 and the Y bar at X 2500 are shortened; the six others stand as they were
             List<FamilyInstance> bars = slab.Bars();

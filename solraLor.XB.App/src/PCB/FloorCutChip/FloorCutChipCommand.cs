@@ -381,6 +381,7 @@ namespace solraLor.XB.App.PCB.FloorCutChip
                         newOpening.Length = cutChip.Length;
                         newOpening.Width = cutChip.Width;
                         newOpening.Location = new DbXYZ(center.X, center.Y, center.Z);
+                        newOpening.Position = (OpeningPosition)Enum.Parse(typeof(OpeningPosition), cutChip.MarkPosition);
                         _pcSlab.RectangleOpenings.Add(newOpening);
                         // Tags the void with its corner name so a later run can find
                         // it and replace it.
