@@ -97,6 +97,23 @@ namespace XB.Tests.Beams
             Assert.Equal(470, Host.Document.GetData<SecondaryBeamModel>("720080CB-DA99-40DC-9415-E53F281AB727", nameof(SecondaryBeamCommand)).BeamHeight);
         }
 
+        [Fact]
+        public void AWallBeamWithoutStirrupsGetsTheOpeningAndHangersAlone()
+        {
+            Family family = MakeWall("B4");
+            PCQTCWall stored = Stored(family);
+            stored.URears.Clear();
+            family.SetData(Resources.PCQTCWallGuid, "PCQTWallData", stored);
+
+            AddBeam(family, 600, 0, out object result);
+
+            Assert.Equal(Result.Succeeded, result);
+            PCQTCWall wall = Stored(family);
+            Assert.Single(wall.BeamOpenings);
+            Assert.Empty(wall.URears);
+            Assert.Equal(2, wall.ComplexShapeRebars.Count(r => r.Name == "附加吊筋"));
+        }
+
         [Theory]
         [InlineData(1800, 0)]
         [InlineData(600, -10)]

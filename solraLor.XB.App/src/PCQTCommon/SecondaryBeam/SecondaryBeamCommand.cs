@@ -274,7 +274,11 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
                     familyDoc.CombineElements(combinableElementArray);
                 }
 
-                AddedStirrupRebar(familyDoc, hoopRebarFamily, addedStirrupplanarFace, pcqtWall, newSecondaryBeamViewModel, pcRebarStirrup, origin);
+                // A wall beam without stirrups gets no added stirrups.
+                if (pcRebarStirrup != null)
+                {
+                    AddedStirrupRebar(familyDoc, hoopRebarFamily, addedStirrupplanarFace, pcqtWall, newSecondaryBeamViewModel, pcRebarStirrup, origin);
+                }
                 AddedHangRebar(familyDoc, profileFamily, pcqtWall, newSecondaryBeamViewModel, origin, stirrupDiameter);
 
                 familyTrans.Commit();
@@ -405,8 +409,7 @@ namespace solraLor.XB.App.PCQTCommon.SecondaryBeam
             var count = Convert.ToInt32(Math.Ceiling(totalDistance / stirrupSpacing));
 
             XYZ loc = XYZ.Zero;
-            // The stirrup kind follows the stirrup chosen by the caller. A null pcRebar falls into
-            // the closed-stirrup branch and fails at hoopRebar.Center.
+            // The stirrup kind follows the stirrup chosen by the caller.
             if (pcRebar is URear)
             {
                 var familySymbol = symbols.Where(a => a.Name == "梁附加开口箍筋").FirstOrDefault();
