@@ -218,6 +218,21 @@ namespace XB.Tests.Drawing
             Assert.Contains(model.Entities.OfType<DxfInsert>(), i => i.Block.Name == "Header-1");
         }
 
+        [Theory]
+        [InlineData(typeof(PcbDrawing))]
+        [InlineData(typeof(MultiPcbDrawing))]
+        public void ASlabWithoutTrussesIsDrawn(Type command)
+        {
+            PCSlab slab = Slab();
+            slab.TrussRebars.Clear();
+            PlaceAndPick(slab, "DBS6-" + command.Name);
+
+            DxfModel model = DrawAndRead((ICommand)Activator.CreateInstance(command));
+
+            // the leaders of the 3 X bars and the 2 Y bars, none for trusses
+            Assert.Equal(5, model.Entities.OfType<DxfLeader>().Count());
+        }
+
         [Fact]
         public void AHookBentTheOtherWayWeighsTheSame()
         {

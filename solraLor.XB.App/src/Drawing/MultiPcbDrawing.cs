@@ -424,7 +424,7 @@ namespace solraLor.XB.App.Drawing
                     }));
 
                     //标注
-                    if (pcFloor.TrussRebars.First().Normal.X == 1)
+                    if (pcFloor.TrussRebars.FirstOrDefault()?.Normal.X == 1)
                     {
                         // Trusses with the same length share one bubble. Groups are ordered by the
                         // centre of their first bar, and each group's leader column moves 200

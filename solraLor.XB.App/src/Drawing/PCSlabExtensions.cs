@@ -995,7 +995,11 @@ namespace solraLor.XB.App.Drawing
 			int num = (pCSlab.Length > pCSlab.Width) ? pCSlab.Length : pCSlab.Width;
 			int Toedge = PCSlabExtensions.TrussHangPointToEdge(num);
 			// The direction of the first truss decides the layout for all trusses. The rest are
-			// assumed parallel to it. First throws if there are no trusses.
+			// assumed parallel to it. A slab without trusses has no hanging points.
+			if (pCSlab.TrussRebars.Count == 0)
+			{
+				return list;
+			}
 			if (pCSlab.TrussRebars.First<TrussRebar>().Normal.X > 0.99)
 			{
 				List<TrussRebar> trusses = (from x in pCSlab.TrussRebars

@@ -354,7 +354,7 @@ namespace solraLor.XB.App.Drawing
                 return dxfInsert;
             }));
             // 桁架筋标签
-            if (slab.TrussRebars.First().Normal.X == 1)
+            if (slab.TrussRebars.FirstOrDefault()?.Normal.X == 1)
             {
                 // Truss bars of equal length share one label, ordered by position. The label text
                 // is D plus the length divided by 100 with integer division.
