@@ -390,17 +390,17 @@ namespace solraLor.XB.App.PCF
                 var addSpacing = (len - 2 * offset) % settings.OutSlabRebarSpacing;
 
                 int startK = 0;
-                // Where the spacing divides the span exactly, its last bar stands at the span's end.
-                int num = (int)numRebar + (addSpacing != 0 ? 2 : 1);
                 // Side runs skip index 0 and measure the span from the cover and half bar instead
                 // of two clearances.
                 if (l.Key != "Top")
                 {
                     numRebar = (len - offset - pcWall.ProtectiveLayerThickness - settings.OutSlabRebarDiameter / 2) / settings.OutSlabRebarSpacing;
                     addSpacing = (len - offset - pcWall.ProtectiveLayerThickness - settings.OutSlabRebarDiameter / 2) % settings.OutSlabRebarSpacing;
-                    num = (int)numRebar + (addSpacing != 0 ? 2 : 1);
                     startK = 1;
                 }
+
+                // Where the spacing divides the span exactly, its last bar stands at the span's end.
+                int num = (int)numRebar + (addSpacing != 0 ? 2 : 1);
 
                 if (numRebar == 0)
                 {

@@ -356,7 +356,8 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             List<Line> lines = new List<Line>();
 
             //拉伸拉框长度 = 外叶板总高度 - 底部留边 - 顶部留边（仅设置的留边）
-            var height = settings.OutSlabHeight - (settings.IsSetBottomEdge ? settings.BottomEdge : 0) - (settings.IsSetTopEdge ? settings.TopEdge : 0);
+            int bottomEdgeH = settings.IsSetBottomEdge ? settings.BottomEdge : 0;
+            var height = settings.OutSlabHeight - bottomEdgeH - (settings.IsSetTopEdge ? settings.TopEdge : 0);
 
             //创建左侧留边
             if (settings.IsSetLeftEdge && settings.LeftEdge > 0)
@@ -364,7 +365,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
                 //创建左侧矩形拉伸框
                 XYZ p1 = XYZ.Zero.Add(XYZ.BasisY * syveniaWall.Width.MmToFeet());
                 p1 = p1.Add(-XYZ.BasisX * settings.DisToInnerSlabLeft.MmToFeet());
-                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + (settings.IsSetBottomEdge ? settings.BottomEdge : 0)).MmToFeet());
+                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + bottomEdgeH).MmToFeet());
                 XYZ p2 = p1.Add(XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
                 XYZ p3 = p2.Add(XYZ.BasisX * settings.LeftEdge.MmToFeet());
                 XYZ p4 = p3.Add(-XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
@@ -387,7 +388,7 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAInsulationWall
             {
                 XYZ p1 = XYZ.Zero.Add(XYZ.BasisY * syveniaWall.Width.MmToFeet());
                 p1 = p1.Add(-XYZ.BasisX * settings.DisToInnerSlabLeft.MmToFeet());
-                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + (settings.IsSetBottomEdge ? settings.BottomEdge : 0)).MmToFeet());
+                p1 = p1.Add(XYZ.BasisZ * (settings.OutSlabBottomOffset + bottomEdgeH).MmToFeet());
                 p1 = p1.Add(XYZ.BasisX * (settings.OutSlabLength - settings.RightEdge).MmToFeet());
                 XYZ p2 = p1.Add(XYZ.BasisY * settings.InsulationLayerThickness.MmToFeet());
                 XYZ p3 = p2.Add(XYZ.BasisX * settings.RightEdge.MmToFeet());

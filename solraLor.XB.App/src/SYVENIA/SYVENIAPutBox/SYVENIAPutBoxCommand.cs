@@ -265,8 +265,8 @@ namespace solraLor.XB.App.SYVENIA.SYVENIAPutBox
             if (viewModel.Settings.FamilyCategory == FamilyCategory.U42 && syveniaWall.OutSlab != null)
             {
                 // U42 inputs are checked against the outer leaf size, and other parts (or a U42
-                // on a wall without an outer leaf) against the wall. Only the lower bound and the left and bottom
-                // inputs are checked. The check runs after the settings have been
+                // on a wall without an outer leaf) against the wall. Only the lower bound and the
+                // left and bottom inputs are checked. The check runs after the settings have been
                 // saved, so values that fail still persist.
                 if (viewModel.LeftDistance < 0 || viewModel.LeftDistance > syveniaWall.OutSlab.OutSalbLength)
                 {
